@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class BattleReportsList : SwipeGrid
+{
+    public tk2dTextMesh      NoneLabel;
+
+    public void LoadReports()
+    {
+        EmptyData();
+        // Adds a listener on every call; repeated calls can register it more than once.
+        Messenger<GetReportsResponse>.AddListener("BATTLE_REPORTS_UPDATED", OnReportsRetrieved);
+    }
+
+    public void OnReportsRetrieved(GetReportsResponse responce)
+    {
+        EmptyData();
+        // Marks the grid dirty so it redraws with the new list.
+        _dirty = true;
+        foreach (SynCore.Data.DataObject user in responce.reports)
+        {
+            AddData(user as ServiceReportData);
+        }
+    }
+
+    protected override void UpdateElements()
+    {
+        base.UpdateElements();
+        // The empty label shows only when no reports came back.
+        NoneLabel.gameObject.SetActive(_dataSource.Count <= 0);
+    }
+}

@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class ExperimentManager : GameManager
+{
+	private Dictionary<string,string> variables;
+
+	public ExperimentManager() {
+		variables = new Dictionary<string, string>();
+	}
+
+	public override void Startup()
+	{
+		_status = TManagerStatus.Started;
+	}
+	public override void Shutdown()
+	{
+		_status = TManagerStatus.Shutdown;
+	}
+
+	public override void OnAPIResponse(DorvaDex.Data.JSONObject response)
+    {
+        if (response.HasField("variables"))
+        {
+			// Each response that carries variables replaces the whole set. Dictionary.Add throws
+			// if a key repeats.
+			variables.Clear();
+			DorvaDex.Data.JSONObject jsonVariables = response.GetField("variables");
+			foreach (DorvaDex.Data.JSONObject dict in jsonVariables.list) {
+				variables.Add(dict.Key, ""+dict.ToString());
+				Debug.Log("Experiment variable: "+dict.Key+"="+dict.ToString());
+			}
+        }
+    }
+
+    /// <summary>
+    /// Returns def when the key is absent. A stored empty string is still returned as it is.
+    /// </summary>
+    public string getVariableString(string key, string def=null) {
+		if (variables.ContainsKey(key)){
+			return variables[key];
+		}
+		return def;
+    }
+    public int getVariableInt(string key, int def=0) {
+    	string val = getVariableString(key, null);
+    	int ret = def;
+		if (!string.IsNullOrEmpty(val)) {
+			// If the value does not parse, TryParse sets ret to 0 rather than keeping def.
+			int.TryParse(val, out ret);
+		}
+		return ret;
+    }
+
+}

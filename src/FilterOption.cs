@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// One selectable filter entry; id is the skill type ID used for lookups.
+/// </summary>
+public class FilterOption : SynCore.Data.DataObject
+{
+    public string id;
+    public string icon;
+    public string name;
+}

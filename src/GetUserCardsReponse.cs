@@ -1,0 +1,33 @@
+using System;
+using System.Collections.Generic;
+using SynCore.Data;
+using Zaldatra.Data;
+
+public class GetUserCardsReponse : GameServiceResponse
+{
+  public GetUserCardsReponse ()
+  {
+  }
+  
+    public GetUserCardsReponse(JSONObject json) : base(json)
+    {
+        // user_cards is required here; unlike the account reply there is no null check.
+        Cards = new List<ServiceCardData> ();
+        int index = 0;
+        JSONObject obj = json.GetField ("user_cards");
+        foreach (JSONObject unit in obj.list.ToArray()) 
+        {
+            if (unit) 
+            {
+                // Key at the same position gives the card id; it must parse as an integer.
+                Cards.Add (new ServiceCardData (Convert.ToInt32(obj.keys[index]), unit));
+            }
+            index++;
+        }
+    }
+
+    public List<ServiceCardData> Cards {
+        get;
+        set;
+    }
+}

@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using DorvaDex.Data;
+
+namespace Tyrant.Data
+{
+    public class Guide : XmlObject
+    {
+
+
+        /// <summary>
+        /// Flags that start the guide; compared with TutorialFlaqReq.Equals.
+        /// </summary>
+        public List<TutorialFlaqReq> Triggers { get; set; }
+
+
+        public List<TutorialStep> Steps { get; set; }
+    }
+
+
+
+}

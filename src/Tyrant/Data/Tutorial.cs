@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using DorvaDex.Data;
+
+namespace Tyrant.Data
+{
+    public class Tutorial : XmlObject
+    {
+        /// <summary>
+        /// Flags whose match marks the tutorial done.
+        /// </summary>
+        public List<TutorialFlaqReq> Completion { get; set; }
+
+        public List<TutorialStep> Steps { get; set; }
+    }
+}

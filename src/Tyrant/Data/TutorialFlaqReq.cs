@@ -1,0 +1,74 @@
+using System;
+
+namespace Tyrant.Data
+{
+    /// <summary>
+    /// A flag check; Equals lets a value ending in "+" act as a minimum.
+    /// </summary>
+    public class TutorialFlaqReq
+    {
+        public string ID { get; set; }
+
+        public string Key { get; set; }
+
+        public string Value { get; set; }
+
+        public string Popup { get; set; }
+
+        /// <summary>
+        /// Not read by Equals, so it does not affect matching.
+        /// </summary>
+        public bool Satisfied { get; set; }
+
+        public override string ToString()
+        {
+            return string.Format("[TutorialFlaqReq: ID={0}, Key={1}, Value={2}, Popup={3}]", new object[]
+            {
+                this.ID,
+                this.Key,
+                this.Value,
+                this.Popup
+            });
+        }
+
+        /// <summary>
+        /// GetHashCode is not overridden, so these should not be used as hash keys.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            TutorialFlaqReq tutorialFlaqReq = obj as TutorialFlaqReq;
+            if (tutorialFlaqReq == null)
+            {
+                return false;
+            }
+            bool flag = this.ID == tutorialFlaqReq.ID;
+            bool flag2 = this.Key == tutorialFlaqReq.Key;
+            bool flag3 = this.Value == tutorialFlaqReq.Value;
+            if (!flag3)
+            {
+                // A value like "3+" matches any other value that parses to 3 or more, for example
+                // "5". Unparseable numbers count as 0.
+                if (this.Value.Contains("+"))
+                {
+                    int num = 0;
+                    string s = this.Value.Replace("+", string.Empty);
+                    int.TryParse(s, out num);
+                    int num2 = 0;
+                    int.TryParse(tutorialFlaqReq.Value, out num2);
+                    flag3 = (num2 >= num);
+                }
+                else if (tutorialFlaqReq.Value.Contains("+"))
+                {
+                    int num3 = 0;
+                    int.TryParse(this.Value, out num3);
+                    int num4 = 0;
+                    string s2 = tutorialFlaqReq.Value.Replace("+", string.Empty);
+                    int.TryParse(s2, out num4);
+                    flag3 = (num3 >= num4);
+                }
+            }
+            bool flag4 = this.Popup == tutorialFlaqReq.Popup;
+            return flag && flag2 && flag3 && flag4;
+        }
+    }
+}

@@ -1,0 +1,87 @@
+using UnityEngine;
+
+[AddComponentMenu("Tyrant/UI/Web Loading Sprite")]
+[RequireComponent(typeof(tk2dSprite))]
+public class WebLoadingSprite : MonoBehaviour
+{
+	//	VARIABLES
+	protected GameObject _webSprite;
+	protected string _webImage;
+	
+	private tk2dSprite _spriteComponent;
+
+	//	ACCESSORS
+	protected tk2dSprite _sprite
+	{
+		get
+		{
+			if (_spriteComponent == null)
+			{
+				_spriteComponent = GetComponent<tk2dSprite>();
+			}
+			
+			return _spriteComponent;
+		}
+	}
+
+	//	SETTING UP
+	public void SetSprite(TSprite spriteType, string name, string webImage, bool cached = true)
+	{
+		//	if the same web image is already set, leave what we have
+		if (!string.IsNullOrEmpty(webImage) && webImage == _webImage)
+		{
+			return;
+		}
+		
+		_webImage = webImage;
+		ClearWebSprite();
+
+		if (!string.IsNullOrEmpty(webImage))
+		{
+			// A black pixel fills the slot until the download arrives.
+			Managers.Sprite.SwapSprite(_sprite, TSprite.UI, "black_pixel");
+			if (cached)
+				{Managers.Sprite.LoadCachedSprite(webImage, ImageLoaded, true);}
+			else
+				{Managers.Sprite.LoadWebSprite(webImage, ImageLoaded, true);}
+		}
+		else
+		{
+			Managers.Sprite.SwapSprite(_sprite, spriteType, name);
+		}
+	}
+
+	/// <summary>
+	/// Each loaded image comes with its own sprite collection, which is destroyed along with the
+	/// sprite when cleared.
+	/// </summary>
+	private void ImageLoaded(GameObject sprite)
+	{
+		sprite.transform.parent = transform;
+		sprite.transform.localPosition = Vector3.zero;
+		sprite.transform.localScale = Vector3.one;
+		sprite.SetActive(true);
+		
+		_webSprite = sprite;
+	}
+
+	private void ClearWebSprite()
+	{
+		if (_webSprite != null)
+		{
+			var collection = _webSprite.GetComponent<tk2dSprite>().Collection;
+			if (collection != null)
+			{
+				Destroy(collection.gameObject);
+			}
+			
+			Destroy(_webSprite);
+			_webSprite = null;
+		}
+	}
+	
+	void OnDestroy()
+	{
+		ClearWebSprite();
+	}
+}
