@@ -1,8 +1,6 @@
 using System;
-using SynCore.Data;
+using DorvaDex.Data;
 using System.Collections.Generic;
-using Zaldatra.Services;
-using Zaldatra.Data;
 
 /// <summary>
 /// Common server reply; each field present is parsed and several game managers are updated
@@ -282,7 +280,7 @@ public class APIResponse : GameServiceResponse
 
       // Deck, task, notification and analytics updates wait until managers are ready; otherwise
       // callers must run updateData and updateNotifications later.
-      if (SynCore.AbstractManagers.IsReady)
+      if (DorvaDex.AbstractManagers.IsReady)
       {
           updateData();
           updateNotifications();
@@ -304,7 +302,7 @@ public class APIResponse : GameServiceResponse
           {
               var fusion = Managers.Fusion.getFusionByID(userTaskData.ForgeItem);
 
-              Zaldatra.Utils.AppUtil.scheduleNotification("fusion", userTaskData.ForgeEndTime - SynCore.AbstractManagers.GameTime.seconds,
+              Zaldatra.Utils.AppUtil.scheduleNotification("fusion", userTaskData.ForgeEndTime - DorvaDex.AbstractManagers.GameTime.seconds,
                   "Fusion", "Your " + fusion.Name + " fusion has completed!");
           }
 
@@ -312,7 +310,7 @@ public class APIResponse : GameServiceResponse
           {
               var definition = Managers.Upgrade.getDefinition(userTaskData.BaseUpgradeIndex);
 
-              Zaldatra.Utils.AppUtil.scheduleNotification("research", userTaskData.BaseUpgradeEndTime - SynCore.AbstractManagers.GameTime.seconds,
+              Zaldatra.Utils.AppUtil.scheduleNotification("research", userTaskData.BaseUpgradeEndTime - DorvaDex.AbstractManagers.GameTime.seconds,
                   "Research", "Your " + definition.Name + " research has completed.");
           }
 
@@ -321,7 +319,7 @@ public class APIResponse : GameServiceResponse
               var unit = Managers.Deck.getCard(userTaskData.UnitUpgradeIndex);
               var cardData = Managers.Card.GetCardByID(unit.CardID);
 
-              Zaldatra.Utils.AppUtil.scheduleNotification("unit_upgrade", userTaskData.UnitUpgradeEndTime - SynCore.AbstractManagers.GameTime.seconds,
+              Zaldatra.Utils.AppUtil.scheduleNotification("unit_upgrade", userTaskData.UnitUpgradeEndTime - DorvaDex.AbstractManagers.GameTime.seconds,
                   "Upgrade", "Your " + cardData.Name + " upgrade has completed.");
           }
       }

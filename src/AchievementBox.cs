@@ -18,7 +18,7 @@ public class AchievementBox : SwipeElement
   /// Rebuilds one row from the data object; the frame, the progress display and the timed highlight
   /// are all reset on every call.
   /// </summary>
-  public override void UpdateElement(int index, SynCore.Data.DataObject data)
+  public override void UpdateElement(int index, DorvaDex.Data.DataObject data)
   {
     _index = index;
     achievementData = data as ServiceAchievementData;

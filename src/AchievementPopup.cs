@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SynCore.Data;
-using SynCore.AbstractManagers;
+using DorvaDex.Data;
+using static DorvaDex.AbstractManagers;
 
 public class AchievementPopup : Popup
 {
@@ -87,7 +87,7 @@ public class AchievementPopup : Popup
   {
     // endTime and GameTime.seconds are both in seconds; endTime 1000 at time 940 shows 60 seconds
     // left.
-    TimeLeftLabel.text = string.Empty + FormatUtils.TimeDigital(data.endTime - SynCore.AbstractManagers.GameTime.seconds);
+    TimeLeftLabel.text = string.Empty + FormatUtils.TimeDigital(data.endTime - DorvaDex.AbstractManagers.GameTime.seconds);
   }
   /// <summary>
   /// Every optional widget is reset before the new data is applied, so nothing from the previous

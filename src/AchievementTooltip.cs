@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using SynCore.Data;
+using DorvaDex.Data;
 
 public class AchievementTooltip : MonoBehaviour
 {
@@ -51,7 +51,7 @@ public class AchievementTooltip : MonoBehaviour
   /// </summary>
   public void open()
   {
-    List<SynCore.Data.DataObject> achievementRef = Managers.Achievement.getAchievements();
+    List<DorvaDex.Data.DataObject> achievementRef = Managers.Achievement.getAchievements();
     if (achievementRef.Count <= 0)
     {
       gameObject.SetActive(false);

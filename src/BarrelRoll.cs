@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Zaldatra.Services;
 using Zaldatra.Utils;
 
 /// <summary>

@@ -14,7 +14,7 @@ public class BattleReportBox : SwipeElement
     public string VictoryIcon = "icon_victory";
     public string LossIcon = "icon_loss";
     
-    public override void UpdateElement(int index, SynCore.Data.DataObject data)
+    public override void UpdateElement(int index, DorvaDex.Data.DataObject data)
     {
         base.UpdateElement(index, data);
         
@@ -32,7 +32,7 @@ public class BattleReportBox : SwipeElement
 		
 		PlayerName.text = report.name;
 		// report.time must be a whole number of seconds, or long.Parse throws.
-		ElapsedTime.text = FormatUtils.TimeConcise( SynCore.AbstractManagers.GameTime.seconds - long.Parse( report.time ), 2 );
+		ElapsedTime.text = FormatUtils.TimeConcise( DorvaDex.AbstractManagers.GameTime.seconds - long.Parse( report.time ), 2 );
 		Currency.text = "" + report.gold;
 		Scraps.text = "" + report.sp;
     }

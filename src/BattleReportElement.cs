@@ -23,7 +23,7 @@ public class BattleReportElement : GridElement
 	public string VictoryIcon = "icon_victory";
 	public string LossIcon = "icon_loss";
 
-    public override void UpdateElement(int index, SynCore.Data.DataObject data)
+    public override void UpdateElement(int index, DorvaDex.Data.DataObject data)
     {
         base.UpdateElement(index, data);
 		ServiceReportData report = data as ServiceReportData;
@@ -40,7 +40,7 @@ public class BattleReportElement : GridElement
 		PlayerName.text = report.name;
 		// Timestamp converts to seconds since the epoch time; the difference is shown in up to two
 		// units plus "ago".
-		ElapsedTime.text = FormatUtils.TimeConcise( SynCore.AbstractManagers.GameTime.seconds - Tyrant.Utils.DataExtensions.ToInt( timestamp ), 2 ) + " ago";
+		ElapsedTime.text = FormatUtils.TimeConcise( DorvaDex.AbstractManagers.GameTime.seconds - Tyrant.Utils.DataExtensions.ToInt( timestamp ), 2 ) + " ago";
 		if(report.gold != 0)
 		{
 			GoldIcon.gameObject.SetActive(true);

@@ -16,7 +16,7 @@ public class BattleReportsList : SwipeGrid
         EmptyData();
         // Marks the grid dirty so it redraws with the new list.
         _dirty = true;
-        foreach (SynCore.Data.DataObject user in responce.reports)
+        foreach (DorvaDex.Data.DataObject user in responce.reports)
         {
             AddData(user as ServiceReportData);
         }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using SynCore.Data;
-using Zaldatra.Data;
+using DorvaDex.Data;
 
 /// <summary>
 /// Purchase reply; adds the new energy and stamina caps to the common fields.

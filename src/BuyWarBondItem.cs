@@ -1,5 +1,4 @@
 using UnityEngine;
-using SynUtil.SynData;
 
 [AddComponentMenu("Tyrant/Store/Buy War Bond Item")]
 public class BuyWarBondItem : MonoBehaviour

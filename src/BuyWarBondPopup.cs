@@ -128,7 +128,7 @@ public class BuyWarBondPopup : Popup
 	{
 		Debug.Log("displaying items..." + items.Count);
 		
-		List<SynCore.Data.DataObject> _displayData = new List<SynCore.Data.DataObject>();
+		List<DorvaDex.Data.DataObject> _displayData = new List<DorvaDex.Data.DataObject>();
 
 		foreach(WarBondData datum in items) {
 			// Packs with Hidden above zero are not shown.

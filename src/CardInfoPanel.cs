@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GalnoZa.WAFramework;
 using Tyrant;
 using Tyrant.Data;
 

@@ -1,6 +1,6 @@
 using Tyrant.Data;
 using DorvaDex.Data;
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 using UnityEngine;
 using System;
 using System.Collections;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 using DorvaDex.Data;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Tyrant.Data;
-using Tyrant.UI;
 
 
 /// <summary>

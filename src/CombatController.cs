@@ -1,5 +1,3 @@
-using DorvaDex.Utilities;
-using Tyrant.Combat2;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
@@ -63,7 +61,7 @@ public class CombatController : MonoBehaviour
         string terrainName;
 
         int mapBundle = 0;
-        if (Managers.Combat.CombatType == CombatType.Campaign) {
+        if (Managers.Combat.CombatType == TCombatType.Mission) {
             ServiceCampaignData campaign = Managers.Mission.getCampaign(Managers.Mission.getCurrentCampaign());
             locationID = campaign.Location;
             location = Managers.Mission.LocationByID(locationID);

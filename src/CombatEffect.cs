@@ -1,7 +1,6 @@
 using UnityEngine;
 using DorvaDex.Data;
 using Tyrant.Data;
-using Tyrant.UI;
 
 /// <summary>
 /// Plain data for one combat effect; holds no logic.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Tyrant.Api;
 using Tyrant.Data;
 
 /*
@@ -468,7 +467,7 @@ public class CombatEntity : Entity
 	/*
 	 * Play an animation effect on this combat entity, on the ground, at the weapon point (actor) or at the hull.
 	 */
-	public Transform doEffect(CombatEffect effect, bool actor, bool globalParent=false ) {
+	public Transform doEffect(CombatEffect effect, bool actor=false, bool globalParent=false ) {
 		Transform instance = Managers.Effects.GetInstance (TEffect.Skill, effect.EffectName, 1);
 		// When no effect instance is available, callers get null. setStatusEffect still records
 		// that null under its id, so the effect is not retried.

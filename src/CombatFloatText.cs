@@ -1,7 +1,5 @@
-using Gui.Gadgets;
 using UnityEngine;
 using System.Collections;
-using Tyrant.Combat;
 
 public class CombatFloatText : MonoBehaviour {
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Debug=UnityEngine.Debug;
 
-using Tyrant.Card;
 using Tyrant.Data;
 
 public class CombatPlayer : MonoBehaviour {

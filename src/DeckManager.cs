@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using DorvaDex.Data;
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 using Tyrant.Data;
 
 using System.Security.Cryptography;
@@ -135,7 +135,7 @@ public class DeckManager : GameManager
         UpdateInventory(initData.Cards);
         UpdateDecks(initData.Decks);
 
-        MaxDecks = this.Managers.Upgrade.getNumMaxDecks();
+        MaxDecks = Managers.Upgrade.getNumMaxDecks();
     }
 
     public List<ServiceCardData> GetInventoryWithoutDeck()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tyrant.Cache;
 
 public class EditMemberPopup : Popup 
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tyrant.Audio;
 
 public class EditSettingsPopup : Popup 
 {

@@ -9,7 +9,7 @@ public class FilterOptionBox : GridElement
     
     private FilterOption filterOption;
 
-    public override void UpdateElement(int index, SynCore.Data.DataObject data)
+    public override void UpdateElement(int index, DorvaDex.Data.DataObject data)
     {
         _index = index;
         filterOption = (FilterOption) data;

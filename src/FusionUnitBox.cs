@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Scripts.Data;
 using Random = UnityEngine.Random;
 
 

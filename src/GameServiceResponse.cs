@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Zaldatra.Data;
 
 /// <summary>
 /// Base for all server replies: reads basic and request info, pushes achievement lists, then checks
@@ -12,7 +11,7 @@ public abstract class GameServiceResponse
   {
   }
 
-  public GameServiceResponse (SynCore.Data.JSONObject json)
+  public GameServiceResponse (DorvaDex.Data.JSONObject json)
   {
     Response = new ServiceBasicData (json);
     Request = new ServiceRequestData (json);
@@ -21,7 +20,7 @@ public abstract class GameServiceResponse
     if (json.HasField ("user_achievements"))
     {
       List<ServiceAchievementData> achievements = new List<ServiceAchievementData> ();
-      foreach (SynCore.Data.JSONObject achievement in json.GetField("user_achievements").list)
+      foreach (DorvaDex.Data.JSONObject achievement in json.GetField("user_achievements").list)
       {
         achievements.Add (new ServiceAchievementData (achievement));
       }
@@ -32,7 +31,7 @@ public abstract class GameServiceResponse
     if (json.HasField ("completed_achievements"))
     {
       List<ServiceAchievementData> completed = new List<ServiceAchievementData> ();
-      foreach (SynCore.Data.JSONObject achievement in json.GetField("completed_achievements").list)
+      foreach (DorvaDex.Data.JSONObject achievement in json.GetField("completed_achievements").list)
       {
         completed.Add (new ServiceAchievementData (achievement));
       }

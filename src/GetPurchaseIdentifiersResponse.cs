@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using SynCore.Data;
-using Zaldatra.Data;
+using DorvaDex.Data;
 
 public class GetPurchaseIdentifiersResponse : GameServiceResponse
 {

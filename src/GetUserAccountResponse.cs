@@ -1,8 +1,6 @@
 using System;
-using SynCore.Data;
+using DorvaDex.Data;
 using System.Collections.Generic;
-using Zaldatra.Data;
-using Zaldatra.Services;
 using Zaldatra.Utils;
 
 /// <summary>

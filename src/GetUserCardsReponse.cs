@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SynCore.Data;
-using Zaldatra.Data;
+using DorvaDex.Data;
 
 public class GetUserCardsReponse : GameServiceResponse
 {

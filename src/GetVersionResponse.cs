@@ -1,4 +1,4 @@
-using SynCore.Data;
+using DorvaDex.Data;
 
 /// <summary>
 /// Carries only the base fields; the base constructor runs the version check.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SynUtil;
 using System.Collections.Generic;
 using System;
 

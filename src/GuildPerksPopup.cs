@@ -1,5 +1,4 @@
 using UnityEngine;
-using SynUtil.SynData;
 
 /// <summary>
 /// Popup that lists the guild's bonus perks.

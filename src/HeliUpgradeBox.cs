@@ -1,5 +1,6 @@
 using UnityEngine;
 using DorvaDex;
+using DorvaDex.Data;
 
 /// <summary>
 /// One cell in the research grid, showing an equipment item, a card, or a base upgrade image, in

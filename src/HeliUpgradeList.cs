@@ -1,5 +1,6 @@
 using UnityEngine;
 using DorvaDex;
+using DorvaDex.Data;
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-
+using static DorvaDex.AbstractManagers;
 using DorvaDex;
 
 /// <summary>

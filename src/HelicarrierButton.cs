@@ -90,10 +90,10 @@ public class HelicarrierButton : MonoBehaviour {
 		if (t != null && t != tooltip.getTutorialElement()) {
 			return false;
 		}
-		if (id == HELI_RESEARCH && Managers.Mission.MaxCampaignCompleted < Mission.GRASSLANDS_ID) return false;
+		if (id == HELI_RESEARCH && Managers.Mission.MaxCampaignCompleted < Tyrant.Data.Mission.GRASSLANDS_ID) return false;
 		if (id == HELI_GUILD) return false;
 		if (id == HELI_ARMORY && Managers.Fusion.getNumFusions() <= 0) return false;
-		if (id == HELI_COMMAND && Managers.Mission.MaxCampaignCompleted < Mission.CONKLIN_ID) return false;
+		if (id == HELI_COMMAND && Managers.Mission.MaxCampaignCompleted < Tyrant.Data.Mission.CONKLIN_ID) return false;
 		return true;
 	}
 

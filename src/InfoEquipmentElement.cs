@@ -1,7 +1,6 @@
 using Tyrant;
 using DorvaDex.Data;
 using Tyrant.Data;
-using GalnoZa.WAFramework;
 
 public class InfoEquipmentElement : SwipeElement 
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using DorvaDex.Data;
 using Tyrant;
 using Tyrant.Data;
-using GalnoZa.WAFramework;
 
 public class InfopediaElement : GeneralThumbnail
 {

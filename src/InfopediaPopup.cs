@@ -3,7 +3,6 @@ using Tyrant;
 using Tyrant.Data;
 using DorvaDex.Data;
 using System.Collections.Generic;
-using GalnoZa.WAFramework;
 
 public class InfopediaPopup : Popup {
 	

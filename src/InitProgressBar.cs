@@ -1,4 +1,3 @@
-using GalnoZa.WAFramework;
 using UnityEngine;
 
 public class InitProgressBar : MonoBehaviour {

@@ -1,6 +1,5 @@
 using DorvaDex.Data;
 using Tyrant.Data;
-using GalnoZa.WAFramework;
 using System.Collections.Generic;
 
 public class ItemGrid : PagedGrid 

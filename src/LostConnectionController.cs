@@ -4,8 +4,6 @@ using System.Text;
 
 using UnityEngine;
 
-using SynUtil;
-using SynUtil.WebTools;
 
 /// <summary>
 /// Lost-connection screen; counts down, then tests the server and either reloads or offers a manual

@@ -519,7 +519,7 @@ public class MapController : MonoBehaviour
 		{
 			// Prefers a safe region not already holding a marker; otherwise a random location is
 			// returned, which may already be used.
-			if (!isLocationUsed(loc.ID) && getRegion(loc.ID).state == RegionButton.RegionButtonState.SAFE)
+			if (!isLocationUsed(loc.ID) && getRegion(loc.ID).state == RegionButton.STATE_SAFE)
 				return loc.ID;
 		}
 				
@@ -686,7 +686,7 @@ public class MapController : MonoBehaviour
 			if( Managers.Mission.getCampaignLevel(1) <= 0 )
 			{
 				rButton.setMaterial(safeMaterial);
-				rButton.state = RegionButton.RegionButtonState.SAFE;
+				rButton.state = RegionButton.STATE_SAFE;
 			}
 		}
 	}
@@ -697,7 +697,7 @@ public class MapController : MonoBehaviour
 		if (regionButton != null)
 		{
 			regionButton.setMaterial(safeMaterial);
-			regionButton.state = RegionButton.RegionButtonState.SAFE;
+			regionButton.state = RegionButton.STATE_SAFE;
 		}
 	}
 
@@ -720,10 +720,10 @@ public class MapController : MonoBehaviour
 		{
 			// Only NORMAL regions stay untouched; the rest reset to safe before danger is
 			// reapplied, so regions without live markers go back to safe.
-			if (regionButton.state != RegionButton.RegionButtonState.NORMAL)
+			if (regionButton.state != RegionButton.STATE_DARK)
 			{
 				regionButton.setMaterial(safeMaterial);
-				regionButton.state = RegionButton.RegionButtonState.SAFE;
+				regionButton.state = RegionButton.STATE_SAFE;
 			}
 		}
 		
@@ -742,7 +742,7 @@ public class MapController : MonoBehaviour
 			
 			RegionButton regionButton = getRegion(battleButton.marker.location_id);
 			regionButton.setMaterial(dangerMaterial);
-			regionButton.state = RegionButton.RegionButtonState.DANGER;			
+			regionButton.state = RegionButton.STATE_DANGER;			
 		}
 	}
 	

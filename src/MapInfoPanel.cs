@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 
 /// <summary>
 /// Floating info box for the selected battle marker; it follows the marker, scales with map zoom

@@ -94,7 +94,7 @@ public class MapScanner : MonoBehaviour
 			// The recharge end time is counted from the last stamina tick.
 			long timeDuration = staminaTimeToCompletion * Managers.Player.StaminaRechargeTime;
 		
-			Managers.ScreenMgr.SpeedUpPopup.setInfo (SpeedUpType.Scans, "Recharge " + staminaTimeToCompletion + " scans?", string.Empty, Managers.Player.LastStaminaTime, Managers.Player.LastStaminaTime + timeDuration);
+			Managers.ScreenMgr.SpeedUpPopup.setInfo (SpeedUpPopup.SPEED_UP_SCANNER, "Recharge " + staminaTimeToCompletion + " scans?", string.Empty, Managers.Player.LastStaminaTime, Managers.Player.LastStaminaTime + timeDuration);
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
-using SynCore.Data;
-using SynUtil.SynData;
+using DorvaDex.Data;
 
 /// <summary>
 /// One row in a member list; taps go to guildController.
@@ -53,7 +52,7 @@ public class MemberBox : SwipeElement
 				Managers.Sprite.SwapSprite(onlineSprite, TSprite.UI, "red_circle");
 			}
 			// Elapsed seconds as game time now minus lastActiveTime.
-			lastActiveLabel.text = "" + FormatUtils.TimeConcise(SynCore.AbstractManagers.GameTime.seconds - memberData.lastActiveTime, 1) + " ago";
+			lastActiveLabel.text = "" + FormatUtils.TimeConcise(DorvaDex.AbstractManagers.GameTime.seconds - memberData.lastActiveTime, 1) + " ago";
 		}
     }
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 
 /// <summary>
 /// Popup announcing a new event, with a live countdown and a button that sends the player to the

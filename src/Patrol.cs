@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using Zaldatra.Services;
-using Zaldatra.Data;
 using Zaldatra.Utils;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using DorvaDex.Data;
-using TyrantCore.Data;
 
 [AddComponentMenu("Tyrant/Managers/Player Manager")]
 public class PlayerManager : GameManager

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Tyrant.Data;
-using Tyrant.UI;
 
 public class ProfilePanel : CodexPanel {
 

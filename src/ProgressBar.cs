@@ -1,6 +1,6 @@
 using UnityEngine;
-using SynCore;
-using SynCore.AbstractManagers;
+using DorvaDex;
+using static DorvaDex.AbstractManagers;
 
 [AddComponentMenu("Tyrant/Achievements/Progress Bar")]
 public class ProgressBar : MonoBehaviour

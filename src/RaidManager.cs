@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using DorvaDex.Data;
-using TyrantCore.Data;
 
 public class RaidManager : GameManager {
 	public List<ServiceRaidData> CurrentRaids { get; private set; }

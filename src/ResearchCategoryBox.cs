@@ -2,6 +2,10 @@ using UnityEngine;
 
 public class ResearchCategoryBox : SwipeElement
 {
+    public const int HELI_CATEGORY_ID = 1;
+    public const int EQUIPMENT_CATEGORY_ID = 2;
+    public const int FUSION_CATEGORY_ID = 3;
+
     public int categoryID;
     public HeliUpgradePopup upgradePopup;
 

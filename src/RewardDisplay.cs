@@ -1,7 +1,5 @@
-using Gui.Gadgets;
 using UnityEngine;
 using System.Collections.Generic;
-using Tyrant.UI;
 using Tyrant.Data;
 
 [AddComponentMenu("Tyrant/Combat/Reward Display")]

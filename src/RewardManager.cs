@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using DorvaDex.Data;
-using TyrantCore.Data;
 
 [AddComponentMenu("Tyrant/Managers/Reward Manager")]
 public class RewardManager : GameManager {

@@ -29,7 +29,7 @@
         /// <summary>
         /// With null JSON the card gets defaults: first index, level 1, power 1.
         /// </summary>
-        public ServiceCardData(int cardID, JSONObject json)
+        public ServiceCardData(int cardID, JSONObject json = null)
         {
             CardID = cardID;
             if (json == null)

@@ -1,4 +1,3 @@
-using Obsanex.JsonFx.Json;
 
 using DorvaDex.Data;
 

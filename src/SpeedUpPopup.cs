@@ -1,7 +1,6 @@
 using UnityEngine;
 using DorvaDex;
-using DorvaDex.Libs.Json;
-using DorvaDex.Managers;
+using static DorvaDex.AbstractManagers;
 using DorvaDex.Data;
 
 public class SpeedUpPopup : Popup

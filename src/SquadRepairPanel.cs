@@ -1,4 +1,5 @@
 using UnityEngine;
+using static DorvaDex.AbstractManagers;
 using DorvaDex.Data;
 
 public class SquadRepairPanel : MonoBehaviour {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Tyrant;
-using Tyrant.UI;
 using DorvaDex.Data;
 using Tyrant.Data;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game.GameData;
 
 /// <summary>
 /// Stat row that shows the current value and, when it differs, the next value, with an optional

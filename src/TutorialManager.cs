@@ -1,6 +1,6 @@
 using UnityEngine;
-using SynCore;
-using SynCore.Data;
+using DorvaDex;
+using DorvaDex.Data;
 using System.Collections;
 using System.Collections.Generic;
 using Tyrant.Data;
@@ -506,7 +506,7 @@ public class TutorialManager : GameManager
 				return;
 			}
 		}
-		foreach (TutorialHighlight highlight in step.Highlights)
+		foreach (Tyrant.Data.TutorialHighlight highlight in step.Highlights)
 		{
 			Messenger<string>.Broadcast("TUTORIAL_HIGHLIGHT_ELEMENT", highlight.ID);
 		}

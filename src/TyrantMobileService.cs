@@ -1,5 +1,5 @@
-using SynCore;
-using SynCore.Data;
+using DorvaDex;
+using DorvaDex.Data;
 using System;
 using System.Collections;
 using System.Collections.Generic;

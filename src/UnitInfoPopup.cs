@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Tyrant.Data;
 using UnityEngine;
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 using DorvaDex.Data;
 
 /// <summary>
@@ -450,7 +450,7 @@ public class UnitInfoPopup : Popup
     if (Managers.Card.isUpgrading()) {
       ServiceCardData upgrading_card = Managers.Deck.getCard(Managers.Card.getUpgradingIndex());
       string unit_name = Managers.Card.getCardName(upgrading_card.CardID);
-      Managers.ScreenMgr.SpeedUpPopup.setInfo(TCombatType.CT_Upgrade, "You are currently upgrading " + unit_name + ".  Speed this up?",
+      Managers.ScreenMgr.SpeedUpPopup.setInfo(SpeedUpPopup.SPEED_UP_UNIT_UPGRADE, "You are currently upgrading " + unit_name + ".  Speed this up?",
         "",Managers.Card.getUpgradeStartTime(),Managers.Card.getUpgradeEndTime());
     }
     else if (upgradeCost > Managers.Player.SalvagePoints) {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Tyrant.Data;
-using DorvaDex.AbstractManagers;
+using static DorvaDex.AbstractManagers;
 using UnityEngine;
 
 /// <summary>

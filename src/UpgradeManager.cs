@@ -1,10 +1,8 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Game.API;
-using SimpleJSON;
-using SynCore;
-using SynCore.Data;
+using DorvaDex;
+using DorvaDex.Data;
 
 /// <summary>
 /// Holds upgrade definitions and the player's upgrade levels from the init response. Also computes
@@ -155,7 +153,7 @@ public class UpgradeManager : GameManager
 		int amount = getAmountToCollect();
 		// Local state changes before the request. The response only broadcasts or shows a message.
 		Managers.Player.taskData.BankAmount -= amount;
-		Managers.Player.taskData.LastCollectTime = SynCore.AbstractManagers.GameTime.seconds;
+		Managers.Player.taskData.LastCollectTime = DorvaDex.AbstractManagers.GameTime.seconds;
 		base.StartCoroutine(GameManager.Service.collectMoney(new APICallback(this.onUpgradesUpdated)));
 	}
 	
@@ -267,7 +265,7 @@ public class UpgradeManager : GameManager
 		ServiceUserTaskData taskData = Managers.Player.taskData;
 		int amount = taskData.BankAmount;
 		long lastCollect = taskData.LastCollectTime;
-		long now = SynCore.AbstractManagers.GameTime.seconds;
+		long now = DorvaDex.AbstractManagers.GameTime.seconds;
 		long elapsedTime = now - lastCollect;
 		int moneyRate = this.getBankRate();
 		// The rate is per hour, so 5,400 s at 200/hour gives floor(300.0) = 300. The total is then

@@ -1,5 +1,5 @@
 using System;
-using SynCore.Data;
+using DorvaDex.Data;
 
 /// <summary>
 /// One purchasable pack; WarBondCost is a display string, not a number.

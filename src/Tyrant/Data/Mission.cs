@@ -5,6 +5,10 @@ namespace Tyrant.Data
 {
     public class Mission : XmlObject
     {
+        public const int GRASSLANDS_ID = 2;
+
+        public const int CONKLIN_ID = 3;
+
         /// <summary>
         /// No mapper for missions is shown here, so these fields are only declared.
         /// </summary>

@@ -6,6 +6,8 @@ namespace Tyrant.Data
     {
         public string SkillTypeID { get; set; }
 
+        public string Desc { get; set; }
+
         public string Anim { get; set; }
 
         public string Icon { get; set; }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using SynCore.Data;
-using SynUtil.Data;
+using DorvaDex.Data;
 
 
 namespace Tyrant.Data

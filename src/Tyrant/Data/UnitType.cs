@@ -1,4 +1,4 @@
-using SynCore.Data;
+using DorvaDex.Data;
 
 
 namespace Tyrant.Data

@@ -34,7 +34,7 @@ namespace Zaldatra.Utils
 			if (!Managers.Player.NotifSetting) { return; }
 			
             // Caution: changing this breaks cancel in previous app version's notifications
-            GameNotifications.Schedule(triggerTime + SynCore.AbstractManagers.GameTime.seconds, key, title, message, null, null, null);
+            GameNotifications.Schedule(triggerTime + DorvaDex.AbstractManagers.GameTime.seconds, key, title, message, null, null, null);
 
             // The Schedule call above runs even when a negative time skips the Android path.
             if (triggerTime < 0)

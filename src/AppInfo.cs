@@ -1,0 +1,22 @@
+using System;
+
+/// <summary>
+/// Build settings. The game server's address comes from the GAME_SERVER_URL environment variable
+/// unless it is set here at run time.
+/// </summary>
+public static class AppInfo
+{
+	public const string CLIENT_VERSION = "1.0";
+
+	public static bool DevMode = false;
+
+	public static bool IsAmazonBuild = false;
+
+	private static string _zaldatraServerUrl;
+
+	public static string ZaldatraServerUrl
+	{
+		get { return _zaldatraServerUrl ?? Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://127.0.0.1:8080/api"; }
+		set { _zaldatraServerUrl = value; }
+	}
+}

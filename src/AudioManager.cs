@@ -1,0 +1,37 @@
+using UnityEngine;
+
+/// <summary>
+/// Sound effects and music. There is no sound device here, so nothing is played.
+/// </summary>
+public class AudioManager : GameManager
+{
+	public override void Startup()
+	{
+		_status = TManagerStatus.Started;
+	}
+
+	public override void Shutdown()
+	{
+		_status = TManagerStatus.Shutdown;
+	}
+
+	public void PlaySound(AudioClip clip)
+	{
+	}
+
+	public void PlaySound(string soundName)
+	{
+	}
+
+	public void PlayDefaultMusic()
+	{
+	}
+
+	public void PlayBossMusic()
+	{
+	}
+
+	public void StopMusic()
+	{
+	}
+}

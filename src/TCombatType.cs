@@ -1,0 +1,7 @@
+public enum TCombatType
+{
+	Mission,
+	Hunting,
+	Raid,
+	Resume
+}

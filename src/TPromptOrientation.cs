@@ -1,0 +1,6 @@
+public enum TPromptOrientation
+{
+	CENTER,
+	PointingUp,
+	PointingDown
+}

@@ -1,0 +1,5 @@
+public enum TSprite
+{
+	UI,
+	Card
+}

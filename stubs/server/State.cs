@@ -1,0 +1,111 @@
+// Stand-in for the game's server: the in-memory game state, seeded from seed.json.
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	/// <summary>
+	/// One account. The JSON parts are kept in the layout the client reads them in.
+	/// </summary>
+	public class User
+	{
+		public int Id { get; set; }
+		public string Password { get; set; }
+		public JsonObject Data { get; set; }
+		public JsonObject Tasks { get; set; }
+		public JsonArray Units { get; set; }
+		public JsonArray Decks { get; set; }
+		public JsonArray Upgrades { get; set; }
+		public JsonArray Campaigns { get; set; }
+		public JsonObject Completions { get; set; }
+		/// <summary>
+		/// The active battle's battle_data, or null.
+		/// </summary>
+		public JsonObject Battle { get; set; }
+	}
+
+	public class State
+	{
+		private int _nextUserId;
+
+		public JsonObject Seed { get; private set; }
+		public Dictionary<int, User> Users { get; private set; }
+		public long NextBattleId { get; set; }
+
+		public static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
+
+		public State(JsonObject seed)
+		{
+			Seed = seed;
+			Users = new Dictionary<int, User>();
+			NextBattleId = (long)seed["first_battle_id"];
+			_nextUserId = (int)seed["first_user_id"];
+			foreach (JsonNode made in seed["users"].AsArray())
+			{
+				User user = CreateUser((int)made["user_id"], (string)made["password"]);
+				Merge(user.Data, made["user_data"].AsObject());
+				foreach (KeyValuePair<string, JsonNode> progress in made["campaigns"].AsObject())
+				{
+					foreach (JsonNode campaign in user.Campaigns)
+					{
+						if (campaign["id"].ToString() == progress.Key)
+							Merge(campaign.AsObject(), progress.Value.AsObject());
+					}
+				}
+				Merge(user.Completions, made["mission_completions"].AsObject());
+			}
+		}
+
+		/// <summary>
+		/// A new account with the seed's starting values. Id 0 takes the next free id; a null
+		/// password makes a random one.
+		/// </summary>
+		public User CreateUser(int id = 0, string password = null)
+		{
+			while (id == 0 || Users.ContainsKey(id))
+				id = _nextUserId++;
+			JsonObject start = Seed["new_user"].AsObject();
+			long now = Now;
+			User user = new User
+			{
+				Id = id,
+				Password = password ?? Guid.NewGuid().ToString("N").Substring(0, 12),
+				Data = Merge(new JsonObject
+				{
+					["user_id"] = id.ToString(),
+					["name"] = string.Format((string)start["name"], id),
+					["install_date"] = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss"),
+					["last_update_time"] = now,
+					["last_stam_update_time"] = now
+				}, start["user_data"].AsObject()),
+				Tasks = Merge(new JsonObject { ["money_collect_time"] = now }, start["user_tasks"].AsObject()),
+				Units = new JsonArray(),
+				Decks = start["decks"].DeepClone().AsArray(),
+				Upgrades = start["base_upgrades"].DeepClone().AsArray(),
+				Campaigns = Seed["campaigns"].DeepClone().AsArray(),
+				Completions = new JsonObject()
+			};
+			int index = 1;
+			foreach (JsonNode unit in start["units"].AsArray())
+				user.Units.Add(Merge(Merge(new JsonObject { ["unit_index"] = index++ }, Seed["unit_defaults"].AsObject()), unit.AsObject()));
+			Users[id] = user;
+			return user;
+		}
+
+		/// <summary>
+		/// Copies every key of source into target, merging nested objects.
+		/// </summary>
+		public static JsonObject Merge(JsonObject target, JsonObject source)
+		{
+			foreach (KeyValuePair<string, JsonNode> pair in source)
+			{
+				if (pair.Value is JsonObject inner && target[pair.Key] is JsonObject existing)
+					Merge(existing, inner);
+				else
+					target[pair.Key] = pair.Value?.DeepClone();
+			}
+			return target;
+		}
+	}
+}

@@ -1,0 +1,71 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The start jobs: from PlatformSetup to the first screen, reconnecting and restarting.</summary>
+	public class StartTests
+	{
+		[Fact]
+		public void NewPlayerGetsAnAccountAndStartsTheFirstMission()
+		{
+			World.BootInto("Combat");
+			int id = int.Parse(PlayerPrefs.GetString("user_id"));
+			GameServer.User user = World.Server.State.Users[id];
+			Assert.Equal(user.Password, PlayerPrefs.GetString("password"));
+			Assert.NotNull(user.Battle);
+			Assert.Equal(TCombatType.Mission, Managers.Combat.CombatType);
+		}
+
+		[Fact]
+		public void SecondStartReusesTheSavedAccount()
+		{
+			World.Boot();
+			string id = PlayerPrefs.GetString("user_id"), password = PlayerPrefs.GetString("password");
+			int users = World.Server.State.Users.Count;
+			World.Boot(id, password);
+			Assert.Equal(id, Managers.Authentication.UserID);
+			Assert.Equal(users, World.Server.State.Users.Count);
+		}
+
+		[Fact]
+		public void PlayerWithProgressLandsOnTheBase()
+		{
+			World.BootInto("Base", "5000001", "veteran");
+			string screen = Host.Program.Show();
+			Assert.Contains("nameLabel: Veteran", screen);
+			Assert.Contains("levelLabel: 5", screen);
+			Assert.Contains("softCurrencyLabel: 5000/", screen);
+		}
+
+		[Fact]
+		public void LostConnectionReconnectsOnceTheServerIsBack()
+		{
+			World.BootInto("Base", "5000001", "veteran");
+			World.Server.Stop();
+			try
+			{
+				Managers.Initialization.Refresh();
+				World.RunUntil(() => Engine.LoadedLevel == "LostConnection");
+			}
+			finally
+			{
+				World.Server.Open();
+			}
+			Host.Program.Send("LostConnectionController", "ReconnectTapped", null);
+			World.RunUntil(() => Engine.LoadedLevel == "ResetScreen");
+			World.RunUntil(() => Engine.LoadedLevel == "Base");
+		}
+
+		[Fact]
+		public void ResetScreenRestartsTheManagers()
+		{
+			World.BootInto("Base", "5000001", "veteran");
+			bool shutdown = false;
+			Messenger.AddListener("MANAGERS_SHUTDOWN", () => shutdown = true);
+			Application.LoadLevel("ResetScreen");
+			World.RunUntil(() => shutdown && DorvaDex.AbstractManagers.IsReady && Engine.LoadedLevel == "Base");
+		}
+	}
+}
