@@ -95,9 +95,7 @@ namespace GameServer
 		{
 			HttpListenerRequest request = context.Request;
 			string body = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
-			NameValueCollection args = (request.ContentType ?? "").StartsWith("multipart/form-data")
-				? ParseMultipart(body, request.ContentType)
-				: HttpUtility.ParseQueryString(body);
+			NameValueCollection args = HttpUtility.ParseQueryString(body);
 			string message = request.QueryString["message"] ?? args["message"] ?? "";
 			string reply;
 			lock (State)
@@ -109,23 +107,6 @@ namespace GameServer
 			context.Response.ContentLength64 = bytes.Length;
 			context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 			context.Response.Close();
-		}
-
-		private static NameValueCollection ParseMultipart(string body, string contentType)
-		{
-			NameValueCollection args = new NameValueCollection();
-			string boundary = "--" + contentType.Substring(contentType.IndexOf("boundary=") + 9).Trim('"');
-			foreach (string part in body.Split(boundary))
-			{
-				int data = part.IndexOf("\r\n\r\n");
-				int name = part.IndexOf("name=");
-				if (name < 0 || data < 0)
-					continue;
-				string key = part.Substring(name + 5).Split(';', '\r')[0].Trim('"');
-				string value = part.Substring(data + 4);
-				args[key] = value.EndsWith("\r\n") ? value.Substring(0, value.Length - 2) : value;
-			}
-			return args;
 		}
 	}
 }
