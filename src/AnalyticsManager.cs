@@ -11,16 +11,6 @@ public class AnalyticsManager : GameManager
 	/// </summary>
 	public JSONObject CommonFields { get; set; }
 
-	public override void Startup()
-	{
-		_status = TManagerStatus.Started;
-	}
-
-	public override void Shutdown()
-	{
-		_status = TManagerStatus.Shutdown;
-	}
-
 	public void logCortexEvent(string category, string subCategory, string itemID)
 	{
 		StartCoroutine(Service.LogEvent(category, subCategory, itemID));

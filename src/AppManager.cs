@@ -6,14 +6,4 @@ public class AppManager : GameManager
 	public string ANDROID_BUNDLE = "";
 
 	public bool FORCE_TRANSITION { get; set; }
-
-	public override void Startup()
-	{
-		_status = TManagerStatus.Started;
-	}
-
-	public override void Shutdown()
-	{
-		_status = TManagerStatus.Shutdown;
-	}
 }

@@ -9,16 +9,6 @@ public class AssetBundleManager : GameManager
 {
 	private List<int> _loadedBundles = new List<int>();
 
-	public override void Startup()
-	{
-		_status = TManagerStatus.Started;
-	}
-
-	public override void Shutdown()
-	{
-		_status = TManagerStatus.Shutdown;
-	}
-
 	public bool isBundleLoaded(int bundleID)
 	{
 		return _loadedBundles.Contains(bundleID);

@@ -5,16 +5,6 @@ using UnityEngine;
 /// </summary>
 public class AudioManager : GameManager
 {
-	public override void Startup()
-	{
-		_status = TManagerStatus.Started;
-	}
-
-	public override void Shutdown()
-	{
-		_status = TManagerStatus.Shutdown;
-	}
-
 	public void PlaySound(AudioClip clip)
 	{
 	}

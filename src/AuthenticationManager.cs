@@ -19,11 +19,6 @@ public class AuthenticationManager : GameManager
 		StartCoroutine(Service.GetUserAccount(OnUserAccount));
 	}
 
-	public override void Shutdown()
-	{
-		_status = TManagerStatus.Shutdown;
-	}
-
 	/// <summary>
 	/// New credentials in the reply are taken at once when the device has no account (or the saved
 	/// one was rejected) or when they are the saved account's own; another account is offered as a

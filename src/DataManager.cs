@@ -5,16 +5,6 @@ using UnityEngine;
 /// </summary>
 public class DataManager : GameManager
 {
-	public override void Startup()
-	{
-		_status = TManagerStatus.Started;
-	}
-
-	public override void Shutdown()
-	{
-		_status = TManagerStatus.Shutdown;
-	}
-
 	/// <summary>
 	/// The text of the Resources file named by key, e.g. "cardsdata".
 	/// </summary>

@@ -5,16 +5,6 @@ using UnityEngine;
 /// </summary>
 public class EffectsManager : GameManager
 {
-	public override void Startup()
-	{
-		_status = TManagerStatus.Started;
-	}
-
-	public override void Shutdown()
-	{
-		_status = TManagerStatus.Shutdown;
-	}
-
 	/// <summary>
 	/// There is no effect art, so no instance is made; callers skip the effect on null.
 	/// </summary>

@@ -22,12 +22,17 @@ public class GameManager : MonoBehaviour
 		get { return _status; }
 	}
 
+	/// <summary>
+	/// A manager with nothing to load is started at once.
+	/// </summary>
 	public virtual void Startup()
 	{
+		_status = TManagerStatus.Started;
 	}
 
 	public virtual void Shutdown()
 	{
+		_status = TManagerStatus.Shutdown;
 	}
 
 	public virtual void OnAPIResponse(DorvaDex.Data.JSONObject response)

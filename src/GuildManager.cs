@@ -21,16 +21,6 @@ public class GuildManager : GameManager
 		bonusList = new List<ServiceGuildBonusData>();
 	}
 
-	public override void Startup()
-	{
-		_status = TManagerStatus.Started;
-	}
-
-	public override void Shutdown()
-	{
-		_status = TManagerStatus.Shutdown;
-	}
-
 	public void loadTopGuilds()
 	{
 		StartCoroutine(Service.loadTopGuilds());

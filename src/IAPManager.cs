@@ -16,11 +16,6 @@ public class IAPManager : GameManager
 		_status = TManagerStatus.Started;
 	}
 
-	public override void Shutdown()
-	{
-		_status = TManagerStatus.Shutdown;
-	}
-
 	public void RefreshItems()
 	{
 		Messenger.Broadcast("IAP_ITEMS_UPDATED");

@@ -7,16 +7,6 @@ public class InventoryManager : GameManager
 {
 	private List<ServiceInventoryData> _inventory = new List<ServiceInventoryData>();
 
-	public override void Startup()
-	{
-		_status = TManagerStatus.Started;
-	}
-
-	public override void Shutdown()
-	{
-		_status = TManagerStatus.Shutdown;
-	}
-
 	public void setInventory(List<ServiceInventoryData> inventory)
 	{
 		_inventory = inventory;

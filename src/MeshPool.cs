@@ -5,16 +5,6 @@ using UnityEngine;
 /// </summary>
 public class MeshPool : GameManager
 {
-	public override void Startup()
-	{
-		_status = TManagerStatus.Started;
-	}
-
-	public override void Shutdown()
-	{
-		_status = TManagerStatus.Shutdown;
-	}
-
 	public GameObject getMesh(string path, string fallbackPath)
 	{
 		return Instantiate(getMeshResource(path, fallbackPath)) as GameObject;

@@ -6,16 +6,6 @@ using UnityEngine;
 /// </summary>
 public class SpriteManager : GameManager
 {
-	public override void Startup()
-	{
-		_status = TManagerStatus.Started;
-	}
-
-	public override void Shutdown()
-	{
-		_status = TManagerStatus.Shutdown;
-	}
-
 	public void SwapSprite(tk2dBaseSprite sprite, TSprite type, string name)
 	{
 		if (sprite != null)

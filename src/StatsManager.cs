@@ -5,16 +5,6 @@ using DorvaDex.Data;
 /// </summary>
 public class StatsManager : GameManager
 {
-	public override void Startup()
-	{
-		_status = TManagerStatus.Started;
-	}
-
-	public override void Shutdown()
-	{
-		_status = TManagerStatus.Shutdown;
-	}
-
 	public void GetReportsData()
 	{
 		StartCoroutine(Service.GetBattleReports(null));

@@ -30,16 +30,6 @@ public class StoreManager : GameManager
 		StoreItems = new List<ServiceStoreItemData>();
 	}
 
-	public override void Startup()
-	{
-		_status = TManagerStatus.Started;
-	}
-
-	public override void Shutdown()
-	{
-		_status = TManagerStatus.Shutdown;
-	}
-
 	public void Refresh()
 	{
 		StartCoroutine(Service.GetStoreData(OnStoreDataRetrieved));
