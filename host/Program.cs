@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
@@ -141,36 +140,13 @@ namespace Host
 
 		static GameObject Find(string target)
 		{
-			IEnumerable<GameObject> active = All().Where(o => o.activeInHierarchy);
-			GameObject found = active.FirstOrDefault(o => o.name == target) ?? (target.Contains('/') ? GameObject.Find(target) : null);
+			GameObject found = GameObject.Find(target);
 			if (found != null)
 			{
 				return found;
 			}
-			return active.FirstOrDefault(o => o.GetComponents<MonoBehaviour>().Any(c => c.GetType().Name == target));
-		}
-
-		static IEnumerable<GameObject> All()
-		{
-			foreach (GameObject root in Engine.RootObjects.ToList())
-			{
-				foreach (GameObject o in Tree(root))
-				{
-					yield return o;
-				}
-			}
-		}
-
-		static IEnumerable<GameObject> Tree(GameObject obj)
-		{
-			yield return obj;
-			foreach (Transform child in obj.transform)
-			{
-				foreach (GameObject o in Tree(child.gameObject))
-				{
-					yield return o;
-				}
-			}
+			return UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)).Cast<MonoBehaviour>()
+				.Where(c => c.GetType().Name == target).Select(c => c.gameObject).FirstOrDefault();
 		}
 
 		/// <summary>The screen as text: the scene's active objects with their labels' text, and the open popups.</summary>
