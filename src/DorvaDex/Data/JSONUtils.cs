@@ -16,7 +16,7 @@ namespace DorvaDex.Data
 
 		public static long ToJSONLong(this JSONObject json, string key, long defaultValue = 0)
 		{
-			return json == null ? defaultValue : ToLong(json.GetField(key), defaultValue);
+			return ToLong(Field(json, key), defaultValue);
 		}
 
 		public static int OwnToJSONInt(this JSONObject json)
@@ -29,7 +29,7 @@ namespace DorvaDex.Data
 		/// </summary>
 		public static string ToJSONString(this JSONObject json, string key, string defaultValue = "")
 		{
-			JSONObject node = json == null ? null : json.GetField(key);
+			JSONObject node = Field(json, key);
 			if (node == null)
 			{
 				return defaultValue;
@@ -43,7 +43,7 @@ namespace DorvaDex.Data
 
 		public static bool ToJSONBool(this JSONObject json, string key, bool defaultValue = false)
 		{
-			JSONObject node = json == null ? null : json.GetField(key);
+			JSONObject node = Field(json, key);
 			if (node == null || node.str == null)
 			{
 				return defaultValue;
@@ -60,7 +60,7 @@ namespace DorvaDex.Data
 		public static List<int> ToJSONIntList(this JSONObject json, string key)
 		{
 			List<int> result = new List<int>();
-			JSONObject node = json == null ? null : json.GetField(key);
+			JSONObject node = Field(json, key);
 			if (node != null)
 			{
 				foreach (JSONObject item in node.list)
@@ -77,7 +77,7 @@ namespace DorvaDex.Data
 		public static List<string> ToJSONStringList(this JSONObject json, string key)
 		{
 			List<string> result = new List<string>();
-			JSONObject node = json == null ? null : json.GetField(key);
+			JSONObject node = Field(json, key);
 			if (node != null && node.str != null)
 			{
 				result.Add(node.str);
@@ -90,6 +90,11 @@ namespace DorvaDex.Data
 				}
 			}
 			return result;
+		}
+
+		private static JSONObject Field(JSONObject json, string key)
+		{
+			return json == null ? null : json.GetField(key);
 		}
 
 		private static long ToLong(JSONObject node, long defaultValue)

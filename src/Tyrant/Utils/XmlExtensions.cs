@@ -52,9 +52,7 @@ namespace Tyrant.Utils
 
         public static int OwnAttributeToInt(this XmlNode node, string attribute)
         {
-            int value;
-            int.TryParse(node.OwnAttributeToString(attribute), NumberStyles.Integer, CultureInfo.InvariantCulture, out value);
-            return value;
+            return node.OwnAttributeToString(attribute).ToInt();
         }
 
         public static string OwnAttributeToString(this XmlNode node, string attribute)
