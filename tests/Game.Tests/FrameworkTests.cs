@@ -51,7 +51,7 @@ namespace Game.Tests
 		[Fact]
 		public void ConfirmPopupClosesThenRunsItsCallback()
 		{
-			World.BootInto("Base", "5000001", "veteran");
+			World.BootVeteranBase();
 			bool confirmed = false;
 			Managers.ScreenMgr.ConfirmPopup.setConfirmCallback(() => confirmed = !Managers.ScreenMgr.IsPopupOpen);
 			Managers.ScreenMgr.ConfirmPopup.openConfirm("Title", "Sure?");

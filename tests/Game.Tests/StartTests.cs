@@ -24,7 +24,7 @@ namespace Game.Tests
 			World.Boot();
 			string id = PlayerPrefs.GetString("user_id"), password = PlayerPrefs.GetString("password");
 			int users = World.Server.State.Users.Count;
-			World.Boot(id, password);
+			World.Restart(id, password);
 			Assert.Equal(id, Managers.Authentication.UserID);
 			Assert.Equal(users, World.Server.State.Users.Count);
 		}

@@ -1,5 +1,7 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -14,36 +16,63 @@ namespace Game.Tests
 	/// </summary>
 	public static class World
 	{
-		static GameServer.Server _server;
-
-		public static GameServer.Server Server
+		static World()
 		{
-			get
-			{
-				if (_server == null)
-				{
-					_server = GameServer.Server.Start(0);
-					Host.Scenes.Register();
-				}
-				return _server;
-			}
+			Host.Scenes.Register();
 		}
 
-		/// <summary>Starts the program as a player with the given saved account (none: a new player) and runs it until the managers are ready.</summary>
-		public static void Boot(string userId = null, string password = null)
+		/// <summary>The server stand-in of the current run; each <see cref="Boot"/> starts a new one, as the host does.</summary>
+		public static GameServer.Server Server { get; private set; }
+
+		/// <summary>
+		/// Starts the program as a player with the given saved account (none: a new player) and runs it until the managers
+		/// are ready. Each flag named is a saved setting (PlayerPrefs int 1) of that player, such as "skipReview".
+		/// </summary>
+		public static void Boot(string userId = null, string password = null, params string[] savedFlags)
 		{
-			AppInfo.ZaldatraServerUrl = Server.Url;
+			Server?.Stop();
+			Server = GameServer.Server.Start(0);
+			Restart(userId, password, savedFlags);
+		}
+
+		/// <summary>Starts the program again against the same server.</summary>
+		public static void Restart(string userId, string password, params string[] savedFlags)
+		{
 			Engine.Reset();
-			((System.Collections.IDictionary)typeof(Messenger).GetField("_listeners", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+			ResetStatics();
+			AppInfo.ZaldatraServerUrl = Server.Url;
 			if (userId != null)
 			{
 				PlayerPrefs.SetString("user_id", userId);
 				PlayerPrefs.SetString("password", password);
 			}
+			foreach (string flag in savedFlags)
+			{
+				PlayerPrefs.SetInt(flag, 1);
+			}
 			bool ready = false;
 			Messenger.AddListener("MANAGERS_BECAME_READY", () => ready = true);
 			Engine.LoadFirstScene("PlatformSetup");
 			RunUntil(() => ready);
+		}
+
+		static readonly (FieldInfo Field, object Value)[] _statics = new[] { typeof(Managers).Assembly, typeof(FingerGestures).Assembly }
+			.SelectMany(a => a.GetTypes()).Where(t => !t.ContainsGenericParameters)
+			.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			.Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => (f, f.GetValue(null))).ToArray();
+
+		/// <summary>
+		/// The state the game and its plug-ins keep for one run (messages, managers, once-a-run flags) as a new run has
+		/// it: every static field that can change gets back the value it had before the first run, emptied if a collection.
+		/// </summary>
+		static void ResetStatics()
+		{
+			foreach ((FieldInfo field, object value) in _statics)
+			{
+				field.SetValue(null, value);
+				(value as System.Collections.IDictionary)?.Clear();
+				(value as System.Collections.IList)?.Clear();
+			}
 		}
 
 		/// <summary>Runs frames until the condition holds; fails after 20 seconds of real time.</summary>
@@ -59,11 +88,17 @@ namespace Game.Tests
 		}
 
 		/// <summary>Boots and runs until the given scene is loaded and started.</summary>
-		public static void BootInto(string scene, string userId = null, string password = null)
+		public static void BootInto(string scene, string userId = null, string password = null, params string[] savedFlags)
 		{
-			Boot(userId, password);
+			Boot(userId, password, savedFlags);
 			RunUntil(() => Engine.LoadedLevel == scene && Managers.ScreenMgr.CurrentScreen.ToString() == scene);
 			Engine.RunFrame();
+		}
+
+		/// <summary>The seed's player with progress on the Base screen, the review prompt answered before.</summary>
+		public static void BootVeteranBase()
+		{
+			BootInto("Base", "5000001", "veteran", "skipReview");
 		}
 	}
 }
