@@ -91,10 +91,22 @@ namespace Host
 				case "type":
 					Engine.KeyboardText = line.Length > 5 ? line.Substring(5) : "";
 					return true;
+				case "pinch":
+					FingerGestures.RaisePinch(new Vector2(Screen.width / 2, Screen.height / 2), words.Length > 1 ? float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) : 100);
+					Engine.RunFrame();
+					return true;
+				case "back":
+					Engine.PressKey(KeyCode.Escape);
+					Engine.RunFrame();
+					return true;
+				case "tap":
+				case "drag":
+					Console.WriteLine(Touch(words));
+					return true;
 			}
 			if (words.Length < 2)
 			{
-				Console.WriteLine("usage: <object> <method> [argument] | wait <seconds> | type <text> | show | quit");
+				Console.WriteLine("usage: <object> <method> [argument] | tap <object> | drag <object> <target> | pinch <amount> | back | wait <seconds> | type <text> | show | quit");
 				return true;
 			}
 			Console.WriteLine(Send(words[0], words[1], words.Length > 2 ? words[2] : null));
@@ -138,6 +150,53 @@ namespace Host
 			return "sent " + method + " to " + obj.name;
 		}
 
+		/// <summary>
+		/// The finger: `tap object` puts it down and lifts it on the object; `drag object target` puts it down on the
+		/// object, moves it over the target (100 pixels on when both are at one point) and lifts it there, a frame a step.
+		/// </summary>
+		static string Touch(string[] words)
+		{
+			GameObject obj = words.Length > 1 ? Find(words[1]) : null;
+			GameObject target = words.Length > 2 ? Find(words[2].Split(' ')[0]) : null;
+			if (obj == null || (words[0] == "drag" && target == null))
+			{
+				return "no active object " + (obj == null ? (words.Length > 1 ? words[1] : "") : words[2]);
+			}
+			Vector2 from = ScreenPoint(obj);
+			Engine.UnderFinger = obj;
+			if (words[0] == "tap")
+			{
+				FingerGestures.RaiseTap(from);
+				Engine.RunFrame();
+				Engine.UnderFinger = null;
+				return "tapped " + obj.name;
+			}
+			Vector2 to = ScreenPoint(target);
+			if (to == from)
+			{
+				to += new Vector2(100, 0);
+			}
+			Engine.SetMouse(from, true);
+			FingerGestures.RaiseDragBegin(from);
+			Engine.RunFrame();
+			Engine.UnderFinger = target;
+			Engine.SetMouse(to, true);
+			FingerGestures.RaiseDragMove(to, to - from);
+			Engine.RunFrame();
+			Engine.SetMouse(to, false);
+			FingerGestures.RaiseDragEnd(to);
+			Engine.RunFrame();
+			Engine.UnderFinger = null;
+			return "dragged " + obj.name + " to " + target.name;
+		}
+
+		static Vector2 ScreenPoint(GameObject obj)
+		{
+			Camera camera = Camera.main;
+			Vector3 point = camera != null ? camera.WorldToScreenPoint(obj.transform.position) : Vector3.zero;
+			return new Vector2(point.x, point.y);
+		}
+
 		static GameObject Find(string target)
 		{
 			GameObject found = GameObject.Find(target);
@@ -166,8 +225,9 @@ namespace Host
 			{
 				return;
 			}
-			tk2dTextMesh label = obj.GetComponent<tk2dTextMesh>();
-			Popup popup = obj.GetComponent<Popup>();
+			// Read without GetComponent, which gives a placeholder what is asked of it.
+			tk2dTextMesh label = obj.GetComponents<Component>().OfType<tk2dTextMesh>().FirstOrDefault();
+			Popup popup = obj.GetComponents<Component>().OfType<Popup>().FirstOrDefault();
 			string line = new string(' ', depth * 2) + obj.name;
 			if (popup != null)
 			{

@@ -10,12 +10,25 @@ namespace Host
 	{
 		public static void Register()
 		{
+			// The tutorial's arrow points at nothing until a step names its target.
+			Engine.LeaveEmpty(typeof(TutorialArrowPrompt), "Origin");
 			Scene("PlatformSetup", typeof(PlatformSetup));
 			Scene("PreloadScreen", typeof(ScreenLoader));
 			Scene("BootLoader", typeof(Startup));
 			Scene("ResetScreen", typeof(ResetController));
 			Scene("LostConnection", typeof(LostConnectionController));
-			Scene("Base", typeof(HomeBaseController));
+			Scene("Base", typeof(HomeBaseController), held =>
+			{
+				HomeBaseController c = (HomeBaseController)held;
+				// The buildings, as loadHeliBuildings names them; the guild's building is always locked.
+				Building(c.bankPoint, HelicarrierButton.HELI_GENERATOR, "Generator");
+				Building(c.squadPoint, HelicarrierButton.HELI_SQUADS, "Squad Bay");
+				Building(c.engineeringPoint, HelicarrierButton.HELI_RESEARCH, "Research Lab");
+				Building(c.storePoint, HelicarrierButton.HELI_ARMORY, "Armory");
+				Building(c.guildPoint, HelicarrierButton.HELI_GUILD, "Guild");
+				Building(c.commandPoint, HelicarrierButton.HELI_COMMAND, "Command Room");
+				c.heliCamera.gameObject.AddComponent<CameraDrag>();
+			});
 			Scene("Map", typeof(MapController));
 			Scene("Combat", typeof(CombatController));
 			Scene("Guild", typeof(GuildController));
@@ -23,7 +36,11 @@ namespace Host
 			Scene("DebugScreen", typeof(DebugController));
 		}
 
-		static void Scene(string name, params Type[] roots)
+		/// <summary>
+		/// A scene of one root component. What the scene held in its fields (ids, names) is set by held before the
+		/// scene's objects wake, as scene data is.
+		/// </summary>
+		static void Scene(string name, Type root, Action<Component> held = null)
 		{
 			Engine.RegisterScene(name, () =>
 			{
@@ -34,11 +51,22 @@ namespace Host
 					kong.AddComponent<KongGameObject>();
 					UnityEngine.Object.DontDestroyOnLoad(kong);
 				}
-				foreach (Type t in roots)
+				GameObject g = new GameObject(root.Name);
+				if (held == null)
 				{
-					new GameObject(t.Name).AddComponent(t);
+					g.AddComponent(root);
+					return;
 				}
+				g.SetActive(false);
+				held(g.AddComponent(root));
+				g.SetActive(true);
 			});
+		}
+
+		static void Building(HelicarrierButton button, int id, string name)
+		{
+			button.id = id;
+			button.name = name;
 		}
 	}
 }

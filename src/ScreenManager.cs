@@ -69,6 +69,17 @@ public class ScreenManager : GameManager
 		_status = TManagerStatus.Shutdown;
 	}
 
+	/// <summary>
+	/// The device's back key.
+	/// </summary>
+	private void Update()
+	{
+		if (Input.GetKeyDown(KeyCode.Escape))
+		{
+			Messenger.Broadcast("BACK_BUTTON_PRESSED");
+		}
+	}
+
 	private T AddChild<T>(string name) where T : Component
 	{
 		GameObject child = new GameObject(name);

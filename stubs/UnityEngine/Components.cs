@@ -112,7 +112,11 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
+		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+		{
+			hitInfo = new RaycastHit { collider = this, point = transform.position };
+			return Physics.Hits().Contains(this);
+		}
 	}
 
 	public class BoxCollider : Collider

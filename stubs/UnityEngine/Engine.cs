@@ -37,8 +37,36 @@ namespace UnityEngine
 		public static string KeyboardText { get => TouchScreenKeyboard._typed; set => TouchScreenKeyboard.Type(value); }
 		public static bool QuitRequested { get; set; }
 
+		/// <summary>What raycasts hit; an object without a collider is given one, as the scene gave anything that is touched.</summary>
+		public static GameObject UnderFinger
+		{
+			get => Physics._underFinger;
+			set
+			{
+				if (value != null && value.GetComponent<Collider>() == null) value.AddComponent<BoxCollider>();
+				Physics._underFinger = value;
+			}
+		}
+
+		/// <summary>Moves the mouse, pressed or not; a new press is seen by the next frame.</summary>
+		public static void SetMouse(Vector3 position, bool held)
+		{
+			if (held && !Input._held) Input._downFrame = Time.frameCount + 1;
+			Input._mouse = position;
+			Input._held = held;
+		}
+
+		/// <summary>Presses a key; the next frame sees it.</summary>
+		public static void PressKey(KeyCode key)
+		{
+			Input._key = key;
+			Input._keyFrame = Time.frameCount + 1;
+		}
+
 		public static void RegisterScene(string name, Action build) => _scenes[name] = build;
 		public static void MapField(Type owner, string fieldName, Type concrete) => _fieldMaps.Add((owner, fieldName, concrete));
+		/// <summary>A component field that the scenes and prefabs left empty: filling passes it by.</summary>
+		public static void LeaveEmpty(Type owner, string fieldName) => _fieldMaps.Add((owner, fieldName, null));
 		public static void LoadFirstScene(string name) => BuildScene(name);
 
 		public static void RunFrame()
@@ -76,6 +104,9 @@ namespace UnityEngine
 			_pendingLevel = null;
 			LoadedLevel = null;
 			QuitRequested = false;
+			Physics._underFinger = null;
+			Input._held = false;
+			Input._keyFrame = 0;
 			PlayerPrefs._values = null;
 			TouchScreenKeyboard._current = null;
 			TouchScreenKeyboard._typed = null;
@@ -272,7 +303,9 @@ namespace UnityEngine
 
 		static Component FillComponent(Component owner, FieldInfo f)
 		{
-			Type concrete = _fieldMaps.LastOrDefault(m => m.Field == f.Name && m.Owner.IsInstanceOfType(owner)).Concrete ?? f.FieldType;
+			var map = _fieldMaps.LastOrDefault(m => m.Field == f.Name && m.Owner.IsInstanceOfType(owner));
+			if (map.Owner != null && map.Concrete == null) return null;
+			Type concrete = map.Concrete ?? f.FieldType;
 			if (concrete.IsAbstract || concrete == typeof(Component) || concrete == typeof(Behaviour) || concrete == typeof(MonoBehaviour)) return null;
 			if (concrete != typeof(Transform))
 				for (Transform t = owner.transform; t != null; t = t._parent)

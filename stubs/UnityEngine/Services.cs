@@ -129,11 +129,21 @@ namespace UnityEngine
 		public static float dpi => 96;
 	}
 
+	public enum KeyCode { None, Escape }
+
+	/// <summary>
+	/// The mouse and keys as the host moves and presses them: a press is seen in the next frame.
+	/// </summary>
 	public static class Input
 	{
-		public static Vector3 mousePosition => Vector3.zero;
-		public static bool GetMouseButton(int button) => false;
-		public static bool GetMouseButtonDown(int button) => false;
+		internal static Vector3 _mouse;
+		internal static bool _held;
+		internal static int _downFrame, _keyFrame;
+		internal static KeyCode _key;
+		public static Vector3 mousePosition => _mouse;
+		public static bool GetMouseButton(int button) => button == 0 && _held;
+		public static bool GetMouseButtonDown(int button) => button == 0 && _held && _downFrame == Time.frameCount;
+		public static bool GetKeyDown(KeyCode key) => key == _key && _keyFrame == Time.frameCount;
 	}
 
 	public static class SystemInfo
@@ -142,11 +152,27 @@ namespace UnityEngine
 		public static string operatingSystem => Environment.OSVersion.ToString();
 	}
 
+	/// <summary>
+	/// No geometry: every ray hits what the host says is under the finger, that object's colliders and those of the
+	/// objects it sits in, nearest first; with nothing under the finger nothing is hit.
+	/// </summary>
 	public static class Physics
 	{
+		internal static GameObject _underFinger;
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) => Raycast(ray, out hitInfo, distance, -1);
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) => new RaycastHit[0];
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
+		{
+			RaycastHit[] hits = RaycastAll(ray, distance);
+			hitInfo = hits.FirstOrDefault();
+			return hits.Length > 0;
+		}
+		public static RaycastHit[] RaycastAll(Ray ray, float distance) => Hits().Select(c => new RaycastHit { collider = c, point = c.transform.position }).ToArray();
+		internal static IEnumerable<Collider> Hits()
+		{
+			for (Transform t = _underFinger != null ? _underFinger.transform : null; t != null; t = t.parent)
+				foreach (Collider c in t.GetComponents<Collider>())
+					if (c.enabled) yield return c;
+		}
 	}
 
 	public class TouchScreenKeyboard

@@ -6,7 +6,7 @@ using System.Text.Json.Nodes;
 
 namespace GameServer
 {
-	public class Api
+	public partial class Api
 	{
 		private readonly State _state;
 		private readonly Dictionary<string, Action<JsonObject, User, NameValueCollection>> _calls;

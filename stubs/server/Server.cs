@@ -84,6 +84,10 @@ namespace GameServer
 				}
 				catch (Exception e)
 				{
+					if (!listener.IsListening)
+					{
+						return;
+					}
 					Console.Error.WriteLine("server stand-in: " + e);
 					context.Response.StatusCode = 500;
 					context.Response.Close();

@@ -14,7 +14,8 @@ namespace Game.Tests
 			int id = int.Parse(PlayerPrefs.GetString("user_id"));
 			GameServer.User user = World.Server.State.Users[id];
 			Assert.Equal(user.Password, PlayerPrefs.GetString("password"));
-			Assert.NotNull(user.Battle);
+			// The combat screen opens while the battle's request is still on its way.
+			World.RunUntil(() => user.Battle != null);
 			Assert.Equal(TCombatType.Mission, Managers.Combat.CombatType);
 		}
 
