@@ -121,9 +121,12 @@ namespace Host
 			{
 				return "no active object " + target;
 			}
+			// Of overloads, one taking as many arguments as were typed, and whose argument can be typed, comes first.
 			MethodInfo info = obj.GetComponents<MonoBehaviour>()
-				.Select(c => c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-				.FirstOrDefault(m => m != null);
+				.SelectMany(c => c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(m => m.Name == method))
+				.OrderBy(m => m.GetParameters().Length != (argument == null ? 0 : 1))
+				.ThenBy(m => m.GetParameters().Length == 1 && !Typed(m.GetParameters()[0].ParameterType))
+				.FirstOrDefault();
 			if (info == null)
 			{
 				return target + " has no method " + method;
@@ -148,6 +151,11 @@ namespace Host
 				obj.SendMessage(method);
 			}
 			return "sent " + method + " to " + obj.name;
+		}
+
+		static bool Typed(Type type)
+		{
+			return type == typeof(string) || type.IsEnum || typeof(IConvertible).IsAssignableFrom(type);
 		}
 
 		/// <summary>

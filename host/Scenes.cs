@@ -12,6 +12,10 @@ namespace Host
 		{
 			// The tutorial's arrow points at nothing until a step names its target.
 			Engine.LeaveEmpty(typeof(TutorialArrowPrompt), "Origin");
+			Engine.MapField(typeof(HeliUpgradeList), "gridElement", typeof(HeliUpgradeBox));
+			Engine.MapField(typeof(UnitStatPanel), "gridElement", typeof(StatValue));
+			Engine.MapField(typeof(HomeBaseController), "CodexMenu", typeof(CodexPopupMenu));
+			Engine.MapField(typeof(LevelIndicator), "boxTemplate", typeof(MeshRenderer));
 			Scene("PlatformSetup", typeof(PlatformSetup));
 			Scene("PreloadScreen", typeof(ScreenLoader));
 			Scene("BootLoader", typeof(Startup));
@@ -28,6 +32,10 @@ namespace Host
 				Building(c.guildPoint, HelicarrierButton.HELI_GUILD, "Guild");
 				Building(c.commandPoint, HelicarrierButton.HELI_COMMAND, "Command Room");
 				c.heliCamera.gameObject.AddComponent<CameraDrag>();
+				// The research popup's category tabs, and the notice that slides in over the base.
+				c.heliPopup.categoryButtons = new[] { Category(c.heliPopup, "heliCategory", ResearchCategoryBox.HELI_CATEGORY_ID),
+					Category(c.heliPopup, "equipmentCategory", ResearchCategoryBox.EQUIPMENT_CATEGORY_ID), Category(c.heliPopup, "fusionCategory", ResearchCategoryBox.FUSION_CATEGORY_ID) };
+				new GameObject("NotificationPopup").AddComponent<TK2DNotificationPopup>();
 			});
 			Scene("Map", typeof(MapController));
 			Scene("Combat", typeof(CombatController));
@@ -67,6 +75,15 @@ namespace Host
 		{
 			button.id = id;
 			button.name = name;
+		}
+
+		static ResearchCategoryBox Category(HeliUpgradePopup popup, string name, int id)
+		{
+			GameObject tab = new GameObject(name);
+			tab.transform.parent = popup.transform;
+			ResearchCategoryBox box = tab.AddComponent<ResearchCategoryBox>();
+			box.categoryID = id;
+			return box;
 		}
 	}
 }

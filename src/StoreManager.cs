@@ -119,7 +119,18 @@ public class StoreManager : GameManager
 
 	public void UpgradeCard(int unitIndex)
 	{
-		StartCoroutine(Service.UpgradeCard(unitIndex, null));
+		StartCoroutine(Service.UpgradeCard(unitIndex, OnCardUpgraded));
+	}
+
+	/// <summary>
+	/// The reply's user data and timers apply as it is read; a refusal is shown.
+	/// </summary>
+	private void OnCardUpgraded(APIResponse response)
+	{
+		if (!string.IsNullOrEmpty(response.Response.ResultMessage))
+		{
+			Managers.ScreenMgr.Say(response.Response.ResultMessage);
+		}
 	}
 
 	public void rushForging()

@@ -28,6 +28,8 @@ namespace UnityEngine
 		static readonly List<(Object Obj, double At)> _delayed = new List<(Object, double)>();
 		internal static string _pendingLevel;
 		static bool _inEndOfFrame;
+		/// <summary>Outside a frame, what the host does (input, commands) belongs to the next frame.</summary>
+		static bool _inFrame;
 
 		public static float FrameStep { get; set; } = 1 / 30f;
 		public static string LoadedLevel { get; private set; }
@@ -64,6 +66,7 @@ namespace UnityEngine
 		}
 
 		public static void RegisterScene(string name, Action build) => _scenes[name] = build;
+		/// <summary>A component field that the scenes filled with that subclass; a GameObject field, with an object holding that component.</summary>
 		public static void MapField(Type owner, string fieldName, Type concrete) => _fieldMaps.Add((owner, fieldName, concrete));
 		/// <summary>A component field that the scenes and prefabs left empty: filling passes it by.</summary>
 		public static void LeaveEmpty(Type owner, string fieldName) => _fieldMaps.Add((owner, fieldName, null));
@@ -71,6 +74,7 @@ namespace UnityEngine
 
 		public static void RunFrame()
 		{
+			_inFrame = true;
 			Time.Advance(FrameStep);
 			MonoBehaviour[] live = RunStarts();
 			foreach (MonoBehaviour b in live) if (b._started && b.isActiveAndEnabled && !b._destroyed) Call(b, "Update");
@@ -86,11 +90,14 @@ namespace UnityEngine
 				_destroyQueue.RemoveAt(0);
 				DestroyNow(o);
 			}
-			if (_pendingLevel == null) return;
-			string level = _pendingLevel;
-			_pendingLevel = null;
-			foreach (GameObject g in _roots.ToArray()) if (!g._keep) DestroyNow(g);
-			BuildScene(level);
+			if (_pendingLevel != null)
+			{
+				string level = _pendingLevel;
+				_pendingLevel = null;
+				foreach (GameObject g in _roots.ToArray()) if (!g._keep) DestroyNow(g);
+				BuildScene(level);
+			}
+			_inFrame = false;
 		}
 
 		public static void Reset()
@@ -288,7 +295,7 @@ namespace UnityEngine
 				if (ft == typeof(string)) v = "";
 				else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
 				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
-				else if (ft == typeof(GameObject)) v = NewChild(c, f.Name);
+				else if (ft == typeof(GameObject)) v = FillObject(c, f);
 				else if (typeof(Component).IsAssignableFrom(ft)) v = FillComponent(c, f);
 				if (v != null) f.SetValue(c, v);
 			}
@@ -298,6 +305,14 @@ namespace UnityEngine
 		{
 			var g = new GameObject(name);
 			g.transform.SetParent(owner.transform, false);
+			return g;
+		}
+
+		static GameObject FillObject(Component owner, FieldInfo f)
+		{
+			GameObject g = NewChild(owner, f.Name);
+			Type concrete = _fieldMaps.LastOrDefault(m => m.Field == f.Name && m.Owner.IsInstanceOfType(owner)).Concrete;
+			if (concrete != null) AddComponent(g, concrete);
 			return g;
 		}
 
@@ -476,7 +491,7 @@ namespace UnityEngine
 				object y = e.Current;
 				if (y is IEnumerator inner) { co._stack.Push(inner); continue; }
 				co._wait = y;
-				co._yieldFrame = Time.frameCount;
+				co._yieldFrame = Time.frameCount + (_inFrame ? 0 : 1);
 				if (y is WaitForSeconds w) co._resumeAt = Time._time + w._seconds;
 				if (y is WaitForEndOfFrame) co._eofFrame = Time.frameCount + (_inEndOfFrame ? 1 : 0);
 				return;

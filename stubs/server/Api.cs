@@ -17,10 +17,15 @@ namespace GameServer
 			_calls = new Dictionary<string, Action<JsonObject, User, NameValueCollection>>
 			{
 				["init"] = Init,
-				["update"] = Init,
+				["update"] = Update,
 				["startCampaign"] = StartCampaign,
 				["getBattleResults"] = GetBattleResults,
 				["setUserFlag"] = SetUserFlag,
+				["collectMoney"] = CollectMoney,
+				["buildBaseUpgrade"] = BuildBaseUpgrade,
+				["rushUpgrade"] = RushUpgrade,
+				["upgradeUnit"] = UpgradeUnit,
+				["rushUnitUpgrade"] = RushUnitUpgrade,
 				["recordEvent"] = (reply, user, args) => { },
 				["setDeviceToken"] = (reply, user, args) => { }
 			};

@@ -54,6 +54,10 @@ namespace GameServer
 					}
 				}
 				Merge(user.Completions, made["mission_completions"].AsObject());
+				if (made["user_tasks"] is JsonObject tasks)
+					Merge(user.Tasks, tasks);
+				if (made["base_upgrades"] is JsonArray upgrades)
+					user.Upgrades = upgrades.DeepClone().AsArray();
 			}
 		}
 
