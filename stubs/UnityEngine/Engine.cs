@@ -90,13 +90,11 @@ namespace UnityEngine
 				_destroyQueue.RemoveAt(0);
 				DestroyNow(o);
 			}
-			if (_pendingLevel != null)
-			{
-				string level = _pendingLevel;
-				_pendingLevel = null;
-				foreach (GameObject g in _roots.ToArray()) if (!g._keep) DestroyNow(g);
-				BuildScene(level);
-			}
+			if (_pendingLevel == null) { _inFrame = false; return; }
+			string level = _pendingLevel;
+			_pendingLevel = null;
+			foreach (GameObject g in _roots.ToArray()) if (!g._keep) DestroyNow(g);
+			BuildScene(level);
 			_inFrame = false;
 		}
 

@@ -190,7 +190,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ReviewIsAskedOnlyAboveLevelFourAndLaterAsksAgainNextRun()
+		public void ReviewIsAskedOnlyAboveLevelFourAndLaterIsNotRemembered()
 		{
 			World.BootInto("Base", "5000001", "veteran");
 			Host.Program.Send("reviewPopup", "onLaterTapped", null);
