@@ -55,6 +55,13 @@ namespace Game.Tests
 			Host.Program.Send("ConfirmPopup", "OKTapped", null);
 		}
 
+		/// <summary>The server runs the Bank's research and took its 500 credits.</summary>
+		static void AssertBankResearchPaid()
+		{
+			Assert.Equal(2, Server(u => u.Tasks["upgrading_id"]));
+			Assert.Equal(4500, Server(u => u.Data["money"]));
+		}
+
 		static void StartBankResearch()
 		{
 			OpenBankResearch();
@@ -254,8 +261,7 @@ namespace Game.Tests
 			Assert.Contains("softCurrencyLabel: 4500/10000", screen);
 			Assert.Contains("rushCostLabel: 1", screen);
 			Assert.EndsWith("left", Base.upgradeInfoPopup.timerProgress.Label.text);
-			Assert.Equal(2, Server(u => u.Tasks["upgrading_id"]));
-			Assert.Equal(4500, Server(u => u.Data["money"]));
+			AssertBankResearchPaid();
 		}
 
 		[Fact]
@@ -272,8 +278,7 @@ namespace Game.Tests
 			Host.Program.Send("HomeBaseController", "onTapUpgradeHeli", "3");
 			Host.Program.Send("heliPopup", "onUpgradeTapped", null);
 			World.RunUntil(() => Host.Program.Show().Contains("DetailTextSlot: You are already researching something."));
-			Assert.Equal(2, Server(u => u.Tasks["upgrading_id"]));
-			Assert.Equal(4500, Server(u => u.Data["money"]));
+			AssertBankResearchPaid();
 		}
 
 		[Fact]
