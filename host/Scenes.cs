@@ -12,9 +12,15 @@ namespace Host
 		{
 			// The tutorial's arrow points at nothing until a step names its target.
 			Engine.LeaveEmpty(typeof(TutorialArrowPrompt), "Origin");
+			Engine.MapField(typeof(HomeBaseController), "CodexMenu", typeof(CodexPopupMenu));
 			Scene("PlatformSetup", typeof(PlatformSetup));
 			Scene("PreloadScreen", typeof(ScreenLoader));
-			Scene("BootLoader", typeof(Startup));
+			Scene("BootLoader", typeof(Startup), held =>
+			{
+				// The loading screen: the bar that follows the managers' start, and the client's version.
+				Child<InitProgressBar>(held, "InitProgressBar");
+				Child<tk2dTextMesh>(held, "versionLabel").gameObject.AddComponent<ClientVersionLabel>();
+			});
 			Scene("ResetScreen", typeof(ResetController));
 			Scene("LostConnection", typeof(LostConnectionController));
 			Scene("Base", typeof(HomeBaseController), held =>
@@ -28,6 +34,12 @@ namespace Host
 				Building(c.guildPoint, HelicarrierButton.HELI_GUILD, "Guild");
 				Building(c.commandPoint, HelicarrierButton.HELI_COMMAND, "Command Room");
 				c.heliCamera.gameObject.AddComponent<CameraDrag>();
+				// The HUD's Google Play button and frame-rate label; the flying helicopter rolls when tapped.
+				Child<SocialButton>(c, "socialButton");
+				Child<tk2dTextMesh>(c, "fpsLabel").gameObject.AddComponent<FPSLabel>();
+				c.heliTransform.gameObject.AddComponent<BarrelRoll>();
+				// The codex shows the unit's model on a turntable that a drag on it spins.
+				((CodexPopupMenu)c.CodexMenu).UnitsPanel.portraitTransform.gameObject.AddComponent<DragRotation>();
 			});
 			Scene("Map", typeof(MapController));
 			Scene("Combat", typeof(CombatController));
@@ -61,6 +73,14 @@ namespace Host
 				held(g.AddComponent(root));
 				g.SetActive(true);
 			});
+		}
+
+		/// <summary>A scene object that no field names: a new child of the root holding the component.</summary>
+		static T Child<T>(Component root, string name) where T : Component
+		{
+			GameObject child = new GameObject(name);
+			child.transform.parent = root.transform;
+			return child.AddComponent<T>();
 		}
 
 		static void Building(HelicarrierButton button, int id, string name)

@@ -21,8 +21,10 @@ namespace GameServer
 				["startCampaign"] = StartCampaign,
 				["getBattleResults"] = GetBattleResults,
 				["setUserFlag"] = SetUserFlag,
-				["recordEvent"] = (reply, user, args) => { },
-				["setDeviceToken"] = (reply, user, args) => { }
+				["recordEvent"] = RecordEvent,
+				["setDeviceToken"] = SetDeviceToken,
+				["setCurrency"] = SetCurrency,
+				["resetDailyBonus"] = ResetDailyBonus
 			};
 		}
 
@@ -62,6 +64,7 @@ namespace GameServer
 			{
 				reply["password"] = user.Password;
 				reply["user_data"] = user.Data.DeepClone();
+				OfferAccount(reply, user);
 			}
 			else
 				_calls[message](reply, user, args);
@@ -83,6 +86,7 @@ namespace GameServer
 
 		private void Init(JsonObject reply, User user, NameValueCollection args)
 		{
+			StartSession(user);
 			reply["user_data"] = user.Data.DeepClone();
 			reply["user_tasks"] = user.Tasks.DeepClone();
 			reply["user_units"] = user.Units.DeepClone();

@@ -23,6 +23,19 @@ namespace GameServer
 		/// The active battle's battle_data, or null.
 		/// </summary>
 		public JsonObject Battle { get; set; }
+		/// <summary>
+		/// Another account offered at sign-in (0: none), until the player starts a session with this one.
+		/// </summary>
+		public int OfferedUserId { get; set; }
+		/// <summary>
+		/// When the daily bonus was last paid, in unix seconds.
+		/// </summary>
+		public long DailyBonusTime { get; set; }
+		public string DeviceToken { get; set; }
+		/// <summary>
+		/// The analytics events recorded, each "category/sub category/item".
+		/// </summary>
+		public List<string> Events { get; } = new List<string>();
 	}
 
 	public class State
@@ -54,6 +67,7 @@ namespace GameServer
 					}
 				}
 				Merge(user.Completions, made["mission_completions"].AsObject());
+				user.OfferedUserId = (int?)made["offered_user_id"] ?? 0;
 			}
 		}
 
@@ -86,6 +100,7 @@ namespace GameServer
 				Campaigns = Seed["campaigns"].DeepClone().AsArray(),
 				Completions = new JsonObject()
 			};
+			user.DailyBonusTime = now;
 			int index = 1;
 			foreach (JsonNode unit in start["units"].AsArray())
 				user.Units.Add(Merge(Merge(new JsonObject { ["unit_index"] = index++ }, Seed["unit_defaults"].AsObject()), unit.AsObject()));

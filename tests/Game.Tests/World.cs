@@ -30,13 +30,29 @@ namespace Game.Tests
 		/// </summary>
 		public static void Boot(string userId = null, string password = null, params string[] savedFlags)
 		{
+			Launch(userId, password, savedFlags);
+			RunUntil(() => DorvaDex.AbstractManagers.IsReady);
+		}
+
+		/// <summary>
+		/// Starts the program as <see cref="Boot"/> does, on a new server stand-in, and returns at once: the loading screen
+		/// is up and the managers are starting, for what the player sees and does before they are ready.
+		/// </summary>
+		public static void Launch(string userId = null, string password = null, params string[] savedFlags)
+		{
 			Server?.Stop();
 			Server = GameServer.Server.Start(0);
-			Restart(userId, password, savedFlags);
+			Begin(userId, password, savedFlags);
 		}
 
 		/// <summary>Starts the program again against the same server.</summary>
 		public static void Restart(string userId, string password, params string[] savedFlags)
+		{
+			Begin(userId, password, savedFlags);
+			RunUntil(() => DorvaDex.AbstractManagers.IsReady);
+		}
+
+		static void Begin(string userId, string password, string[] savedFlags)
 		{
 			Engine.Reset();
 			ResetStatics();
@@ -50,10 +66,7 @@ namespace Game.Tests
 			{
 				PlayerPrefs.SetInt(flag, 1);
 			}
-			bool ready = false;
-			Messenger.AddListener("MANAGERS_BECAME_READY", () => ready = true);
 			Engine.LoadFirstScene("PlatformSetup");
-			RunUntil(() => ready);
 		}
 
 		static readonly (FieldInfo Field, object Value)[] _statics = new[] { typeof(Managers).Assembly, typeof(FingerGestures).Assembly }
