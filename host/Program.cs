@@ -122,8 +122,10 @@ namespace Host
 				return "no active object " + target;
 			}
 			MethodInfo info = obj.GetComponents<MonoBehaviour>()
-				.Select(c => c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-				.FirstOrDefault(m => m != null);
+				.SelectMany(c => c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				.Where(m => m.Name == method)
+				.OrderBy(m => m.GetParameters().Length == (argument == null ? 0 : 1) ? 0 : 1)
+				.FirstOrDefault();
 			if (info == null)
 			{
 				return target + " has no method " + method;
@@ -199,6 +201,14 @@ namespace Host
 
 		static GameObject Find(string target)
 		{
+			// "name#3": the third active object of that name or path (a copy's "(Clone)" left out), in the order show
+			// lists them.
+			string[] nth = target.Split('#');
+			if (nth.Length == 2 && int.TryParse(nth[1], out int n))
+			{
+				return UnityEngine.Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>()
+					.Where(g => Named(g.transform, nth[0].Split('/'))).Skip(n - 1).FirstOrDefault();
+			}
 			GameObject found = GameObject.Find(target);
 			if (found != null)
 			{
@@ -206,6 +216,18 @@ namespace Host
 			}
 			return UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)).Cast<MonoBehaviour>()
 				.Where(c => c.GetType().Name == target).Select(c => c.gameObject).FirstOrDefault();
+		}
+
+		static bool Named(Transform t, string[] path)
+		{
+			for (int i = path.Length - 1; i >= 0; i--, t = t.parent)
+			{
+				if (t == null || (t.name != path[i] && t.name != path[i] + "(Clone)"))
+				{
+					return false;
+				}
+			}
+			return true;
 		}
 
 		/// <summary>The screen as text: the scene's active objects with their labels' text, and the open popups.</summary>

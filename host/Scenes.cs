@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -12,6 +13,18 @@ namespace Host
 		{
 			// The tutorial's arrow points at nothing until a step names its target.
 			Engine.LeaveEmpty(typeof(TutorialArrowPrompt), "Origin");
+			// The grids' element prefabs, as the code that fills each grid reads its elements.
+			Engine.MapField(typeof(UnitGrid), "gridElement", typeof(UnitBox));
+			Engine.MapField(typeof(SquadGrid), "gridElement", typeof(SquadBox));
+			Engine.MapField(typeof(EquipmentGrid), "gridElement", typeof(EquipmentBox));
+			Engine.MapField(typeof(FusionGrid), "gridElement", typeof(FusionUnitBox));
+			Engine.MapField(typeof(UnitStatPanel), "gridElement", typeof(StatValue));
+			// The squad bay's filters work on its reserves grid, set by the Base scene below.
+			Engine.LeaveEmpty(typeof(RarityFilter), "unitGrid");
+			Engine.LeaveEmpty(typeof(FilterSettingPanel), "unitGrid");
+			Engine.LeaveEmpty(typeof(GeneralFilterPopup), "unitGrid");
+			// Nothing opens the unit picker of a fusion slot.
+			Engine.LeaveEmpty(typeof(FusionSlot), "selectUnitPopup");
 			Scene("PlatformSetup", typeof(PlatformSetup));
 			Scene("PreloadScreen", typeof(ScreenLoader));
 			Scene("BootLoader", typeof(Startup));
@@ -28,6 +41,46 @@ namespace Host
 				Building(c.guildPoint, HelicarrierButton.HELI_GUILD, "Guild");
 				Building(c.commandPoint, HelicarrierButton.HELI_COMMAND, "Command Room");
 				c.heliCamera.gameObject.AddComponent<CameraDrag>();
+				// The squad bay: its squad boxes are buttons; a unit is dragged onto a squad slot, back to the reserves
+				// or into the crusher; the repair panel in use is the repair-energy one.
+				SquadPopup squads = c.squadPopup;
+				squads.currentSquadBox.gameObject.AddComponent<tk2dButton>();
+				squads.squadGrid.gridElement.gameObject.AddComponent<tk2dButton>();
+				squads.gameObject.AddComponent<UnitDragController>();
+				Target(squads.unitGrid.gridElement.gameObject, squads.unitGrid.gridElement.gameObject, "onAddUnit");
+				Target(squads.reservesPanel, squads.gameObject, "onRemoveUnit");
+				Target(squads.transform.Find("scrapCrusherTop").gameObject, squads.gameObject, "onScrapUnit");
+				squads.repairEnergyPanel.AddComponent<SquadRepairPanel>();
+				squads.reservesPanel.transform.SetParent(squads.transform.Find("Inventory"), false);
+				squads.reservesGrid.transform.SetParent(squads.reservesPanel.transform, false);
+				// The filter panel: a rarity filter and a skill filter (a grid of skill icons) over the reserves.
+				squads.filterPanel.AddComponent<RarityFilter>().unitGrid = squads.reservesGrid;
+				FilterSettingPanel skills = squads.filterPanel.AddComponent<FilterSettingPanel>();
+				Field(skills, "unitGrid", squads.reservesGrid);
+				Field(skills, "filterType", FilterSetting.Type.Skill);
+				Element<FilterOptionBox>(skills.transform.Find("iconGrid").GetComponent<PagedGrid>());
+				squads.filterPanel.AddComponent<GeneralFilterPopup>().settingPanels = new[] { skills };
+				// The commander's popup is a popup of its own, not the squad bay.
+				GameObject commander = new GameObject("commanderPopup");
+				commander.transform.SetParent(squads.transform, false);
+				squads.commanderPopup = commander.AddComponent<Popup>();
+				// The Armory's recipe slots (as many as the largest recipe's units and items, and one more); the store's
+				// controller, which shows the units a finished fusion hands out.
+				c.fusionPopup.slots = new FusionSlot[4];
+				for (int i = 0; i < c.fusionPopup.slots.Length; i++)
+				{
+					GameObject slot = new GameObject("slot" + (i + 1));
+					slot.transform.SetParent(c.fusionPopup.transform, false);
+					c.fusionPopup.slots[i] = slot.AddComponent<FusionSlot>();
+				}
+				c.gameObject.AddComponent<StoreController>();
+				// The unit popup's next-level gains are stat rows.
+				Element<StatValue>(c.unitInfoPopup.transform.Find("skillsGrid").GetComponent<PagedGrid>());
+				// Drawn things: the level indicators' boxes and the codex buttons.
+				foreach (LevelIndicator level in c.GetComponentsInChildren<LevelIndicator>(true))
+					level.boxTemplate.AddComponent<MeshRenderer>();
+				c.unitInfoPopup.transform.Find("codexButton").gameObject.AddComponent<MeshRenderer>();
+				c.fusionPopup.codexButton.gameObject.AddComponent<MeshRenderer>();
 			});
 			Scene("Map", typeof(MapController));
 			Scene("Combat", typeof(CombatController));
@@ -61,6 +114,36 @@ namespace Host
 				held(g.AddComponent(root));
 				g.SetActive(true);
 			});
+		}
+
+		/// <summary>
+		/// A drop target on the object: a unit thumbnail dropped there sends the message to the target.
+		/// </summary>
+		static void Target(GameObject obj, GameObject target, string message)
+		{
+			DragTarget drop = obj.AddComponent<DragTarget>();
+			UnityEngine.Object.DestroyImmediate(drop.target);
+			drop.target = target;
+			drop.message = message;
+		}
+
+		/// <summary>
+		/// A serialized field as the scene set it, a private one too.
+		/// </summary>
+		static void Field(Component owner, string name, object value)
+		{
+			owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(owner, value);
+		}
+
+		/// <summary>
+		/// The grid's element prefab where the grid's type alone does not tell it.
+		/// </summary>
+		static void Element<T>(PagedGrid grid) where T : GridElement
+		{
+			UnityEngine.Object.DestroyImmediate(grid.gridElement.gameObject);
+			GameObject element = new GameObject("gridElement");
+			element.transform.SetParent(grid.transform, false);
+			grid.gridElement = element.AddComponent<T>();
 		}
 
 		static void Building(HelicarrierButton button, int id, string name)

@@ -56,6 +56,7 @@ public class StoreController : MonoBehaviour
 		this.storeTimer = base.gameObject.AddComponent<LocalTimer>();
 		this.storeTimer.Interval = 5f;
 		this.storeTimer.NotifyMethod = "checkForForgeItem";
+		this.storeTimer.StartTimer();
 	}
 	
 	private void OnDestroy()

@@ -114,7 +114,7 @@ public class StoreManager : GameManager
 
 	public void SalvageCard(int unitIndex)
 	{
-		StartCoroutine(Service.SalvageCard(unitIndex, null));
+		StartCoroutine(Service.SalvageCard(unitIndex, OnStoreUpdated));
 	}
 
 	public void UpgradeCard(int unitIndex)
@@ -124,15 +124,34 @@ public class StoreManager : GameManager
 
 	public void rushForging()
 	{
-		StartCoroutine(Service.rushForging(null));
+		StartCoroutine(Service.rushForging(OnStoreUpdated));
 	}
 
 	public void updateForge()
 	{
-		StartCoroutine(Service.updateForge(null));
+		StartCoroutine(Service.updateForge(OnStoreUpdated));
 	}
 
+	/// <summary>
+	/// Collects the forge's fusion once its time is up.
+	/// </summary>
 	public void checkForForgeItem()
 	{
+		ServiceUserTaskData tasks = Managers.Player.taskData;
+		if (tasks != null && tasks.ForgeItem > 0 && tasks.ForgeEndTime <= DorvaDex.AbstractManagers.GameTime.seconds)
+		{
+			updateForge();
+		}
+	}
+
+	/// <summary>
+	/// Reading the reply applies it (user, units, tasks, new units); a refusal is shown.
+	/// </summary>
+	private void OnStoreUpdated(APIResponse response)
+	{
+		if (!response.Response.Result)
+		{
+			Managers.ScreenMgr.Say(string.Empty, response.Response.ResultMessage);
+		}
 	}
 }

@@ -297,6 +297,10 @@ public class UnitInfoThumbnail : MonoBehaviour
 
     card = null;
 
+    if (nameLabel != null) {
+      nameLabel.text = "";
+    }
+
     if (unitFrame) {
       unitFrame.setCard(null);
     }

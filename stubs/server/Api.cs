@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -22,7 +23,16 @@ namespace GameServer
 				["getBattleResults"] = GetBattleResults,
 				["setUserFlag"] = SetUserFlag,
 				["recordEvent"] = (reply, user, args) => { },
-				["setDeviceToken"] = (reply, user, args) => { }
+				["setDeviceToken"] = (reply, user, args) => { },
+				["setDeckUnits"] = SetDeckUnits,
+				["setActiveDeck"] = SetActiveDeck,
+				["rushRepairs"] = RushRepairs,
+				["equipUnit"] = EquipUnit,
+				["unequipUnit"] = UnequipUnit,
+				["startFusion"] = StartFusion,
+				["rushFusion"] = RushFusion,
+				["completeStoreItem"] = CompleteStoreItem,
+				["salvageUnit"] = SalvageUnit
 			};
 		}
 
@@ -95,6 +105,8 @@ namespace GameServer
 			reply["max_energy"] = user.Data["max_energy"].DeepClone();
 			reply["max_stamina"] = user.Data["max_stamina"].DeepClone();
 			reply["battle_to_resume"] = user.Battle != null && !user.Battle.ContainsKey("winner") ? 1 : 0;
+			reply["user_inventory"] = user.Inventory.DeepClone();
+			reply["fusion_recipes"] = new JsonArray(Recipes(user).ToArray());
 			State.Merge(reply, _state.Seed["init"].AsObject());
 		}
 

@@ -20,6 +20,10 @@ namespace GameServer
 		public JsonArray Campaigns { get; set; }
 		public JsonObject Completions { get; set; }
 		/// <summary>
+		/// Item counts: {item_id, num_owned} each.
+		/// </summary>
+		public JsonArray Inventory { get; set; }
+		/// <summary>
 		/// The active battle's battle_data, or null.
 		/// </summary>
 		public JsonObject Battle { get; set; }
@@ -54,6 +58,21 @@ namespace GameServer
 					}
 				}
 				Merge(user.Completions, made["mission_completions"].AsObject());
+				// The player's own units, squads, upgrades and items where the seed gives them; a damaged
+				// squad starts repairing now.
+				if (made["units"] != null)
+				{
+					user.Units.Clear();
+					AddUnits(user, made["units"].AsArray());
+				}
+				user.Decks = made["decks"]?.DeepClone().AsArray() ?? user.Decks;
+				user.Upgrades = made["base_upgrades"]?.DeepClone().AsArray() ?? user.Upgrades;
+				user.Inventory = made["inventory"]?.DeepClone().AsArray() ?? user.Inventory;
+				foreach (JsonNode deck in user.Decks)
+				{
+					deck["repair_start_time"] = Now;
+					deck["repair_end_time"] = Now + (int)deck["squad_damage"] * (int)deck["repair_speed"];
+				}
 			}
 		}
 
@@ -84,13 +103,30 @@ namespace GameServer
 				Decks = start["decks"].DeepClone().AsArray(),
 				Upgrades = start["base_upgrades"].DeepClone().AsArray(),
 				Campaigns = Seed["campaigns"].DeepClone().AsArray(),
-				Completions = new JsonObject()
+				Completions = new JsonObject(),
+				Inventory = new JsonArray()
 			};
-			int index = 1;
-			foreach (JsonNode unit in start["units"].AsArray())
-				user.Units.Add(Merge(Merge(new JsonObject { ["unit_index"] = index++ }, Seed["unit_defaults"].AsObject()), unit.AsObject()));
+			AddUnits(user, start["units"].AsArray());
 			Users[id] = user;
 			return user;
+		}
+
+		/// <summary>
+		/// New units for the user, each with the seed's defaults and the next free unit_index; returns them.
+		/// </summary>
+		public JsonArray AddUnits(User user, JsonArray units)
+		{
+			int index = 1;
+			foreach (JsonNode unit in user.Units)
+				index = Math.Max(index, (int)unit["unit_index"] + 1);
+			JsonArray added = new JsonArray();
+			foreach (JsonNode unit in units)
+			{
+				JsonObject made = Merge(Merge(new JsonObject { ["unit_index"] = index++ }, Seed["unit_defaults"].AsObject()), unit.AsObject());
+				user.Units.Add(made);
+				added.Add(made.DeepClone());
+			}
+			return added;
 		}
 
 		/// <summary>
