@@ -121,11 +121,10 @@ namespace Host
 			{
 				return "no active object " + target;
 			}
-			// Of overloads, one taking as many arguments as were typed, and whose argument can be typed, comes first.
 			MethodInfo info = obj.GetComponents<MonoBehaviour>()
-				.SelectMany(c => c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(m => m.Name == method))
-				.OrderBy(m => m.GetParameters().Length != (argument == null ? 0 : 1))
-				.ThenBy(m => m.GetParameters().Length == 1 && !Typed(m.GetParameters()[0].ParameterType))
+				.SelectMany(c => c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				.Where(m => m.Name == method)
+				.OrderBy(m => m.GetParameters().Length == (argument == null ? 0 : 1) ? 0 : 1)
 				.FirstOrDefault();
 			if (info == null)
 			{
@@ -151,11 +150,6 @@ namespace Host
 				obj.SendMessage(method);
 			}
 			return "sent " + method + " to " + obj.name;
-		}
-
-		static bool Typed(Type type)
-		{
-			return type == typeof(string) || type.IsEnum || typeof(IConvertible).IsAssignableFrom(type);
 		}
 
 		/// <summary>
@@ -207,6 +201,14 @@ namespace Host
 
 		static GameObject Find(string target)
 		{
+			// "name#3": the third active object of that name or path (a copy's "(Clone)" left out), in the order show
+			// lists them.
+			string[] nth = target.Split('#');
+			if (nth.Length == 2 && int.TryParse(nth[1], out int n))
+			{
+				return UnityEngine.Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>()
+					.Where(g => Named(g.transform, nth[0].Split('/'))).Skip(n - 1).FirstOrDefault();
+			}
 			GameObject found = GameObject.Find(target);
 			if (found != null)
 			{
@@ -214,6 +216,18 @@ namespace Host
 			}
 			return UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)).Cast<MonoBehaviour>()
 				.Where(c => c.GetType().Name == target).Select(c => c.gameObject).FirstOrDefault();
+		}
+
+		static bool Named(Transform t, string[] path)
+		{
+			for (int i = path.Length - 1; i >= 0; i--, t = t.parent)
+			{
+				if (t == null || (t.name != path[i] && t.name != path[i] + "(Clone)"))
+				{
+					return false;
+				}
+			}
+			return true;
 		}
 
 		/// <summary>The screen as text: the scene's active objects with their labels' text, and the open popups.</summary>

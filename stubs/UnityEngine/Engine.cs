@@ -66,7 +66,6 @@ namespace UnityEngine
 		}
 
 		public static void RegisterScene(string name, Action build) => _scenes[name] = build;
-		/// <summary>A component field that the scenes filled with that subclass; a GameObject field, with an object holding that component.</summary>
 		public static void MapField(Type owner, string fieldName, Type concrete) => _fieldMaps.Add((owner, fieldName, concrete));
 		/// <summary>A component field that the scenes and prefabs left empty: filling passes it by.</summary>
 		public static void LeaveEmpty(Type owner, string fieldName) => _fieldMaps.Add((owner, fieldName, null));
@@ -293,7 +292,7 @@ namespace UnityEngine
 				if (ft == typeof(string)) v = "";
 				else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
 				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
-				else if (ft == typeof(GameObject)) v = FillObject(c, f);
+				else if (ft == typeof(GameObject)) v = NewChild(c, f.Name);
 				else if (typeof(Component).IsAssignableFrom(ft)) v = FillComponent(c, f);
 				if (v != null) f.SetValue(c, v);
 			}
@@ -303,14 +302,6 @@ namespace UnityEngine
 		{
 			var g = new GameObject(name);
 			g.transform.SetParent(owner.transform, false);
-			return g;
-		}
-
-		static GameObject FillObject(Component owner, FieldInfo f)
-		{
-			GameObject g = NewChild(owner, f.Name);
-			Type concrete = _fieldMaps.LastOrDefault(m => m.Field == f.Name && m.Owner.IsInstanceOfType(owner)).Concrete;
-			if (concrete != null) AddComponent(g, concrete);
 			return g;
 		}
 

@@ -56,7 +56,7 @@ namespace GameServer
 		/// </summary>
 		private void UpgradeUnit(JsonObject reply, User user, NameValueCollection args)
 		{
-			JsonObject unit = FindUnit(user, Int(args["unit_index"]));
+			JsonNode unit = Unit(user, Int(args["unit_index"]));
 			int salvage = Int(user.Data["salvage"]);
 			if (Int(user.Tasks["unit_upgrade_index"]) > 0)
 				Fail(reply, "You are already upgrading a unit.");
@@ -128,29 +128,9 @@ namespace GameServer
 		{
 			if (Int(user.Tasks[key]) <= 0)
 				Fail(reply, idle);
-			else if (Rush(reply, user, Long(user.Tasks[timer + "_end_time"])))
+			else if (Spend(reply, user, Long(user.Tasks[timer + "_end_time"]) - State.Now))
 				finish(user);
 			BaseReply(reply, user);
-		}
-
-		/// <summary>
-		/// Takes the Volt Coins for finishing a timer that ends at end: free for the last hc_f seconds, else
-		/// hc_ph * hours^hc_e rounded up, the client's own price. False, with the reply failed, when they are short.
-		/// </summary>
-		private bool Rush(JsonObject reply, User user, long end)
-		{
-			JsonNode prices = _state.Seed["init"];
-			double seconds = Math.Max(0, end - State.Now);
-			int cost = seconds <= Double(prices["hc_f"]) ? 0 : (int)Math.Ceiling(Double(prices["hc_ph"]) * Math.Pow(seconds / 3600.0, Double(prices["hc_e"])));
-			int tokens = Int(user.Data["tokens"]);
-			if (tokens < cost)
-			{
-				Fail(reply, "You do not have enough Volt Coins for that.");
-				return false;
-			}
-			user.Data["tokens"] = tokens - cost;
-			user.Data["tokens_spent"] = Int(user.Data["tokens_spent"]) + cost;
-			return true;
 		}
 
 		/// <summary>
@@ -176,7 +156,7 @@ namespace GameServer
 
 		private void FinishUnitUpgrade(User user)
 		{
-			JsonObject unit = FindUnit(user, Int(user.Tasks["unit_upgrade_index"]));
+			JsonNode unit = Unit(user, Int(user.Tasks["unit_upgrade_index"]));
 			if (unit != null)
 				unit["level"] = Int(unit["level"]) + 1;
 			ClearTask(user, "unit_upgrade_index", "unit_upgrade");
@@ -237,25 +217,9 @@ namespace GameServer
 			return null;
 		}
 
-		private static JsonObject FindUnit(User user, int unitIndex)
-		{
-			foreach (JsonNode unit in user.Units)
-			{
-				if (Int(unit["unit_index"]) == unitIndex)
-					return unit.AsObject();
-			}
-			return null;
-		}
-
 		private static long Long(JsonNode node)
 		{
 			long.TryParse(node?.ToString(), out long value);
-			return value;
-		}
-
-		private static double Double(JsonNode node)
-		{
-			double.TryParse(node?.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double value);
 			return value;
 		}
 	}

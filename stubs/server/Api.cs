@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -21,13 +22,24 @@ namespace GameServer
 				["startCampaign"] = StartCampaign,
 				["getBattleResults"] = GetBattleResults,
 				["setUserFlag"] = SetUserFlag,
+				["recordEvent"] = RecordEvent,
+				["setDeviceToken"] = SetDeviceToken,
+				["setCurrency"] = SetCurrency,
+				["resetDailyBonus"] = ResetDailyBonus,
+				["setDeckUnits"] = SetDeckUnits,
+				["setActiveDeck"] = SetActiveDeck,
+				["rushRepairs"] = RushRepairs,
+				["equipUnit"] = EquipUnit,
+				["unequipUnit"] = UnequipUnit,
+				["startFusion"] = StartFusion,
+				["rushFusion"] = RushFusion,
+				["completeStoreItem"] = CompleteStoreItem,
+				["salvageUnit"] = SalvageUnit,
 				["collectMoney"] = CollectMoney,
 				["buildBaseUpgrade"] = BuildBaseUpgrade,
 				["rushUpgrade"] = RushUpgrade,
 				["upgradeUnit"] = UpgradeUnit,
-				["rushUnitUpgrade"] = RushUnitUpgrade,
-				["recordEvent"] = (reply, user, args) => { },
-				["setDeviceToken"] = (reply, user, args) => { }
+				["rushUnitUpgrade"] = RushUnitUpgrade
 			};
 		}
 
@@ -67,6 +79,7 @@ namespace GameServer
 			{
 				reply["password"] = user.Password;
 				reply["user_data"] = user.Data.DeepClone();
+				OfferAccount(reply, user);
 			}
 			else
 				_calls[message](reply, user, args);
@@ -88,6 +101,7 @@ namespace GameServer
 
 		private void Init(JsonObject reply, User user, NameValueCollection args)
 		{
+			StartSession(user);
 			reply["user_data"] = user.Data.DeepClone();
 			reply["user_tasks"] = user.Tasks.DeepClone();
 			reply["user_units"] = user.Units.DeepClone();
@@ -100,6 +114,8 @@ namespace GameServer
 			reply["max_energy"] = user.Data["max_energy"].DeepClone();
 			reply["max_stamina"] = user.Data["max_stamina"].DeepClone();
 			reply["battle_to_resume"] = user.Battle != null && !user.Battle.ContainsKey("winner") ? 1 : 0;
+			reply["user_inventory"] = user.Inventory.DeepClone();
+			reply["fusion_recipes"] = new JsonArray(Recipes(user).ToArray());
 			State.Merge(reply, _state.Seed["init"].AsObject());
 		}
 

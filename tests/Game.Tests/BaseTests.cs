@@ -8,7 +8,8 @@ namespace Game.Tests
 	/// <summary>
 	/// The home base's jobs: status, buildings, the bank, the camera, research and unit upgrades with their timers
 	/// and speed-ups, settings and notices. The seed's veteran has 5000 credits, 100 Volt Coins, 25 scrap and 300
-	/// credits banked; research of the next Bank level costs 500 credits and 60 seconds.
+	/// credits banked; research of the next Bank level costs 500 credits and 60 seconds, a Scout's next level 10 scrap
+	/// and 60 seconds (unit 4 is at level 1, unit 2 at level 2).
 	/// </summary>
 	public class BaseTests
 	{
@@ -40,14 +41,6 @@ namespace Game.Tests
 			World.RunUntil(() => frames-- <= 0);
 		}
 
-		/// <summary>The research popup on the Bank's next level, as its box in the list opens it.</summary>
-		static void OpenBankResearch()
-		{
-			Host.Program.Run("tap engineeringPoint");
-			Engine.RunFrame();
-			Host.Program.Send("gridElement", "OnTappedButton", null);
-		}
-
 		/// <summary>The confirmation asks that question and OK is tapped.</summary>
 		static void Confirm(string question)
 		{
@@ -62,9 +55,12 @@ namespace Game.Tests
 			Assert.Equal(4500, Server(u => u.Data["money"]));
 		}
 
+		/// <summary>The research of the Bank's next level, from its box in the list (the second, after the Factory).</summary>
 		static void StartBankResearch()
 		{
-			OpenBankResearch();
+			Host.Program.Run("tap engineeringPoint");
+			Engine.RunFrame();
+			Host.Program.Send("gridElement(Clone)", "OnTappedButton", null);
 			Host.Program.Send("upgradeInfoPopup", "onUpgradeTapped", null);
 			World.RunUntil(() => Managers.Upgrade.isUpgrading());
 		}
@@ -109,10 +105,12 @@ namespace Game.Tests
 		{
 			World.BootVeteranBase();
 			Host.Program.Run("tap guildPoint");
-			Host.Program.Run("tap storePoint");
 			Assert.False(Managers.ScreenMgr.IsPopupOpen);
 			Host.Program.Run("tap engineeringPoint");
 			Assert.True(Base.heliPopup.gameObject.activeSelf);
+			Host.Program.Send("heliPopup", "ClosePopup", null);
+			Host.Program.Run("tap storePoint");
+			Assert.True(Base.fusionPopup.gameObject.activeSelf);
 		}
 
 		[Fact]
@@ -213,9 +211,9 @@ namespace Game.Tests
 		public void UnitUpgradeTakesScrapAndRunsItsTimer()
 		{
 			World.BootVeteranBase();
-			StartUnitUpgrade(2);
+			StartUnitUpgrade(4);
 			Assert.Equal(15, Managers.Player.SalvagePoints);
-			Assert.Equal(2, Server(u => u.Tasks["unit_upgrade_index"]));
+			Assert.Equal(4, Server(u => u.Tasks["unit_upgrade_index"]));
 			World.RunUntil(() => Base.unitInfoPopup.speedUpPanel.activeSelf);
 			Assert.Contains("Upgrading - ", Base.unitInfoPopup.upgradeProgressBar.Label.text);
 		}
@@ -224,11 +222,11 @@ namespace Game.Tests
 		public void UnitUpgradeSpeedUpFinishesItForVoltCoins()
 		{
 			World.BootVeteranBase();
-			StartUnitUpgrade(2);
+			StartUnitUpgrade(4);
 			World.RunUntil(() => Base.unitInfoPopup.rushCostLabel.text == "1");
 			Host.Program.Send("unitInfoPopup", "onRushTapped", null);
 			Confirm("Speed up Upgrade for 1 Volt Coins?");
-			World.RunUntil(() => Managers.Deck.getCard(2).Level == 2);
+			World.RunUntil(() => Managers.Deck.getCard(4).Level == 2);
 			Assert.False(Managers.Card.isUpgrading());
 			Assert.Equal(99, Managers.Player.WarBonds);
 			Assert.Equal(99, Server(u => u.Data["tokens"]));
@@ -240,15 +238,18 @@ namespace Game.Tests
 			World.BootVeteranBase();
 			Host.Program.Run("tap engineeringPoint");
 			Engine.RunFrame();
-			Assert.Equal(5, Base.heliPopup.upgradeList.getCount());
-			Assert.DoesNotContain("nameLabel: Factory", Host.Program.Show());
-			Host.Program.Send("upgradeList", "onToggleCheckBox", null);
-			Engine.RunFrame();
-			Assert.Contains("nameLabel: Factory", Host.Program.Show());
+			Assert.Equal(6, Base.heliPopup.upgradeList.getCount());
+			Assert.Contains("nameLabel: Engineering", Host.Program.Show());
+			// The Gunship's fusion is researched already and hidden until completed research is shown.
 			Host.Program.Send("fusionCategory", "onTapped", null);
 			Engine.RunFrame();
 			Assert.Equal(1, Base.heliPopup.upgradeList.getCount());
 			Assert.Contains("nameLabel: Sniper", Host.Program.Show());
+			Assert.DoesNotContain("nameLabel: Gunship", Host.Program.Show());
+			Host.Program.Send("upgradeList", "onToggleCheckBox", null);
+			Engine.RunFrame();
+			Assert.Equal(2, Base.heliPopup.upgradeList.getCount());
+			Assert.Contains("nameLabel: Gunship", Host.Program.Show());
 		}
 
 		[Fact]
@@ -300,7 +301,7 @@ namespace Game.Tests
 		{
 			World.BootVeteranBase();
 			StartBankResearch();
-			StartUnitUpgrade(2);
+			StartUnitUpgrade(4);
 			// A minute passes on the server's clock and the game's.
 			Server(u =>
 			{
@@ -309,7 +310,7 @@ namespace Game.Tests
 			});
 			bool refreshed = false;
 			Messenger.AddListener("INITIAL_DATA_UPDATED", () => refreshed = true);
-			World.RunUntil(() => refreshed && Managers.Upgrade.getUpgradeLevel(2) == 2 && Managers.Deck.getCard(2).Level == 2);
+			World.RunUntil(() => refreshed && Managers.Upgrade.getUpgradeLevel(2) == 2 && Managers.Deck.getCard(4).Level == 2);
 			Assert.Equal(0, Managers.Player.taskData.BaseUpgradeIndex);
 			Assert.Equal(0, Managers.Player.taskData.UnitUpgradeIndex);
 		}
@@ -329,16 +330,16 @@ namespace Game.Tests
 		public void SpeedUpDialogRushesTheUnitUpgradeAskedAbout()
 		{
 			World.BootVeteranBase();
-			StartUnitUpgrade(4);
-			Host.Program.Send("HomeBaseController", "openUnitPopup", "2");
+			StartUnitUpgrade(2);
+			Host.Program.Send("HomeBaseController", "openUnitPopup", "4");
 			Host.Program.Send("unitInfoPopup", "onUpgradeTapped", null);
 			SpeedUpPopup dialog = Managers.ScreenMgr.SpeedUpPopup;
 			Assert.True(dialog.gameObject.activeSelf);
-			Assert.Equal("You are currently upgrading Tank.  Speed this up?", dialog.descLabel.text);
+			Assert.Equal("You are currently upgrading Scout.  Speed this up?", dialog.descLabel.text);
 			Assert.Equal("1", dialog.costLabel.text);
 			Host.Program.Send("SpeedUpPopup", "onRushTapped", null);
 			Confirm("Speed up Upgrade for 1 Volt Coins?");
-			World.RunUntil(() => Managers.Deck.getCard(4).Level == 2);
+			World.RunUntil(() => Managers.Deck.getCard(2).Level == 3);
 			Assert.False(dialog.gameObject.activeSelf);
 			Assert.Equal(99, Server(u => u.Data["tokens"]));
 		}
@@ -360,16 +361,16 @@ namespace Game.Tests
 			}
 			Host.Program.Send("ConfirmPopup", "OKTapped", null);
 			World.RunUntil(() => Managers.Upgrade.getUpgradeLevel(2) == 2);
-			// The day-long research costs 240 Volt Coins; the player holds 99.
+			// With no Volt Coins left, the one a unit upgrade's speed-up costs is asked for.
+			Server(u => { u.Data["tokens"] = 0; });
+			StartUnitUpgrade(4);
+			World.RunUntil(() => Managers.Player.WarBonds == 0);
 			int requested = 0;
 			Messenger<int>.AddListener("PREMIUM_CURRENCY_REQUESTED", n => requested = n);
-			Host.Program.Send("HomeBaseController", "openUpgradeInfo", "7");
-			Host.Program.Send("upgradeInfoPopup", "onUpgradeTapped", null);
-			World.RunUntil(() => Managers.Upgrade.isUpgrading());
-			dialog.setInfo(SpeedUpPopup.SPEED_UP_RESEARCH, "", "", Managers.Upgrade.getUpgradeStartTime(), Managers.Upgrade.getUpgradeEndTime());
+			dialog.setInfo(SpeedUpPopup.SPEED_UP_UNIT_UPGRADE, "", "", Managers.Card.getUpgradeStartTime(), Managers.Card.getUpgradeEndTime());
 			Host.Program.Send("SpeedUpPopup", "onRushTapped", null);
-			Assert.Equal(141, requested);
-			Assert.Equal(99, Server(u => u.Data["tokens"]));
+			Assert.Equal(1, requested);
+			Assert.True(Managers.Card.isUpgrading());
 		}
 
 		/// <summary>A settings button tapped on the base: the notice and the button's sprite change.</summary>
@@ -422,7 +423,7 @@ namespace Game.Tests
 			Assert.Contains(EtceteraAndroid.Calls, c => c.StartsWith("scheduleNotification ") && c.EndsWith(" Your Bank research has completed."));
 			Host.Program.Send("HomeBaseController", "onTapNotif", null);
 			EtceteraAndroid.Calls.Clear();
-			StartUnitUpgrade(2);
+			StartUnitUpgrade(4);
 			Assert.Empty(EtceteraAndroid.Calls);
 		}
 
@@ -451,7 +452,7 @@ namespace Game.Tests
 			Server(u => { u.Data["salvage"] = 5; });
 			Managers.Initialization.Refresh();
 			World.RunUntil(() => Managers.Player.SalvagePoints == 5);
-			Host.Program.Send("HomeBaseController", "openUnitPopup", "2");
+			Host.Program.Send("HomeBaseController", "openUnitPopup", "4");
 			Host.Program.Send("unitInfoPopup", "onUpgradeTapped", null);
 			Assert.Contains("DetailTextSlot: You do not have enough Scrap for that.  Earn more scrap from missions or by salvaging units.", Host.Program.Show());
 			Assert.Equal(0, Server(u => u.Tasks["unit_upgrade_index"]));
