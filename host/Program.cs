@@ -199,6 +199,14 @@ namespace Host
 
 		static GameObject Find(string target)
 		{
+			// "name#2": the second active object of that name or path, in the order show prints them; a list's rows share a name.
+			int hash = target.LastIndexOf('#');
+			if (hash > 0 && int.TryParse(target.Substring(hash + 1), out int nth))
+			{
+				string path = "/" + target.Substring(0, hash).Trim('/');
+				return UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>()
+					.Where(t => PathOf(t).EndsWith(path)).Select(t => t.gameObject).Skip(nth - 1).FirstOrDefault();
+			}
 			GameObject found = GameObject.Find(target);
 			if (found != null)
 			{
@@ -206,6 +214,11 @@ namespace Host
 			}
 			return UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)).Cast<MonoBehaviour>()
 				.Where(c => c.GetType().Name == target).Select(c => c.gameObject).FirstOrDefault();
+		}
+
+		static string PathOf(Transform t)
+		{
+			return t == null ? "" : PathOf(t.parent) + "/" + t.name;
 		}
 
 		/// <summary>The screen as text: the scene's active objects with their labels' text, and the open popups.</summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -31,7 +32,34 @@ namespace Host
 			});
 			Scene("Map", typeof(MapController));
 			Scene("Combat", typeof(CombatController));
-			Scene("Guild", typeof(GuildController));
+			// The lists' rows, as the code that fills each list reads them.
+			Engine.MapField(typeof(GuildList), "gridElement", typeof(GuildBox));
+			Engine.MapField(typeof(MemberList), "gridElement", typeof(MemberBox));
+			Engine.MapField(typeof(BonusList), "gridElement", typeof(BonusBox));
+			Engine.MapField(typeof(UnitGrid), "gridElement", typeof(UnitBox));
+			Engine.MapField(typeof(BattleReportsList), "gridElement", typeof(BattleReportBox));
+			// The recruit panel shows the guild screen's recruits list.
+			Engine.LeaveEmpty(typeof(RecruitPanel), "recruitsList");
+			Scene("Guild", typeof(GuildController), held =>
+			{
+				GuildController c = (GuildController)held;
+				// The frames onMyGuildUpdated switches between hold the parts of each side.
+				Into(c.inGuildFrame, c.guildNameLabel, c.rankLabel, c.ratingLabel, c.membersLabel, c.onlineMembersBar, c.activeMembersBar,
+					c.totalMembersBar, c.messageLabel, c.memberList, c.editSettingsButton, (Component)typeof(GuildController)
+					.GetField("perksLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(c));
+				Into(c.noGuildFrame, c.recruitingGuildsList, c.inviteGuildsList);
+				// The tabs setTab names, each with the panel it shows; chat and recruits are panels of their own.
+				Tab(c, "noGuildInfo", c.recruitingGuildsList.gameObject);
+				Tab(c, "noGuildInvites", c.inviteGuildsList.gameObject);
+				Tab(c, "topGuildList", c.topGuildsList.gameObject);
+				Tab(c, "myGuildInfo", c.memberList.gameObject);
+				Tab(c, "chat", Panel<ChatPanel>(c.inGuildFrame, "chatPanel", "room_id", "guild").gameObject);
+				RecruitPanel recruits = Panel<RecruitPanel>(c.inGuildFrame, "recruitsPanel", "recruitsList", c.recruitsList);
+				c.recruitsList.transform.parent = recruits.transform;
+				Tab(c, "recruitsPanel", recruits.gameObject);
+				// The message OKTapped shows for a name it refuses, after the rule it checks.
+				c.createGuildPopup.InvalidMessage = "A guild name has 3 to 16 letters or digits.";
+			});
 			Scene("Transition", typeof(TransitionController));
 			Scene("DebugScreen", typeof(DebugController));
 		}
@@ -61,6 +89,36 @@ namespace Host
 				held(g.AddComponent(root));
 				g.SetActive(true);
 			});
+		}
+
+		static void Into(GameObject frame, params Component[] parts)
+		{
+			foreach (Component part in parts)
+			{
+				part.transform.parent = frame.transform;
+			}
+		}
+
+		static void Tab(GuildController controller, string id, GameObject panel)
+		{
+			TabButton tab = new GameObject(id).AddComponent<TabButton>();
+			tab.transform.parent = controller.transform;
+			tab.buttonID = id;
+			UnityEngine.Object.DestroyImmediate(tab.tabPanel);
+			tab.tabPanel = panel;
+			controller.tabs.Add(tab);
+		}
+
+		/// <summary>
+		/// A panel of the scene under the parent, with one field that the scene set.
+		/// </summary>
+		static T Panel<T>(GameObject parent, string name, string field, object value) where T : Component
+		{
+			GameObject panel = new GameObject(name);
+			panel.transform.parent = parent.transform;
+			T component = panel.AddComponent<T>();
+			typeof(T).GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(component, value);
+			return component;
 		}
 
 		static void Building(HelicarrierButton button, int id, string name)

@@ -223,8 +223,8 @@ public class ChatRoom
 
     /// <summary>
     /// Trims to the newest 100 messages before building the text. The latest index becomes one past
-    /// the newest server time seen, for example 1700 becomes 1701; local messages have time 0 and
-    /// never raise it.
+    /// the newest server time seen, for example 1700 becomes 1701; local messages have time 0, below
+    /// every server line.
     /// </summary>
     private void dirtyMessages()
     {
@@ -239,7 +239,7 @@ public class ChatRoom
             string message = cd.getMessage();
             chatStr += message + "\n";
 
-            if (cd.time > latestTimeIndex)
+            if (cd.time >= latestTimeIndex)
                 latestTimeIndex = cd.time + 1;
         }
 

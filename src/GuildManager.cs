@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using DorvaDex.Data;
 
 /// <summary>
 /// The player's guild, invites, guild lists and recruits. The calls go to the server; the lists
@@ -128,5 +129,52 @@ public class GuildManager : GameManager
 	public int getNumActiveMembers()
 	{
 		return IsInGuild ? myGuildData.numActiveMembers : 0;
+	}
+
+	/// <summary>
+	/// The guild calls go through SendAPI with no callback, so their replies arrive here: each list
+	/// a reply carries is stored, then its message is sent. faction_data is the player's guild, null
+	/// when the player has none.
+	/// </summary>
+	public override void OnAPIResponse(JSONObject response)
+	{
+		if (response.HasField("faction_bonuses"))
+		{
+			bonusList = response.ToJSONList<ServiceGuildBonusData>("faction_bonuses");
+		}
+		if (response.HasField("faction_invites"))
+		{
+			guildInvites = response.ToJSONList<ServiceGuildData>("faction_invites");
+		}
+		if (response.HasField("top_factions"))
+		{
+			topGuilds = response.ToJSONList<ServiceGuildData>("top_factions");
+		}
+		if (response.HasField("recruiting_factions"))
+		{
+			recruitingGuilds = response.ToJSONList<ServiceGuildData>("recruiting_factions");
+		}
+		if (response.HasField("users_lfg"))
+		{
+			recruitsList = response.ToJSONList<ServiceGuildMemberData>("users_lfg");
+		}
+		if (response.HasField("faction_data"))
+		{
+			JSONObject guild = response.GetField("faction_data");
+			myGuildData = guild ? new ServiceGuildData(guild) : null;
+			Messenger.Broadcast("MY_GUILD_UPDATED");
+		}
+		if (response.HasField("faction_invites"))
+		{
+			Messenger.Broadcast("GUILD_INVITES_UPDATED");
+		}
+		if (response.HasField("top_factions") || response.HasField("recruiting_factions"))
+		{
+			Messenger.Broadcast("GUILD_LIST_UPDATED");
+		}
+		if (response.HasField("users_lfg"))
+		{
+			Messenger.Broadcast("RECRUITS_UPDATED");
+		}
 	}
 }

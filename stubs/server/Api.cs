@@ -21,6 +21,23 @@ namespace GameServer
 				["startCampaign"] = StartCampaign,
 				["getBattleResults"] = GetBattleResults,
 				["setUserFlag"] = SetUserFlag,
+				["getTopFactions"] = GetTopFactions,
+				["getRecruitingFactions"] = GetRecruitingFactions,
+				["getUsersLFG"] = GetUsersLFG,
+				["createFaction"] = CreateFaction,
+				["joinFaction"] = JoinFaction,
+				["acceptFactionInvite"] = AcceptFactionInvite,
+				["leaveFaction"] = LeaveFaction,
+				["updateFaction"] = UpdateFaction,
+				["setFactionMessage"] = SetFactionMessage,
+				["setFactionSettings"] = SetFactionSettings,
+				["getGuildMemberDeck"] = GetGuildMemberDeck,
+				["kickFactionMember"] = KickFactionMember,
+				["assignFactionLeader"] = AssignFactionLeader,
+				["sendFactionInvite"] = SendFactionInvite,
+				["getChat"] = GetChat,
+				["sendChat"] = SendChat,
+				["getBattleReports"] = GetBattleReports,
 				["recordEvent"] = (reply, user, args) => { },
 				["setDeviceToken"] = (reply, user, args) => { }
 			};
@@ -96,6 +113,7 @@ namespace GameServer
 			reply["max_stamina"] = user.Data["max_stamina"].DeepClone();
 			reply["battle_to_resume"] = user.Battle != null && !user.Battle.ContainsKey("winner") ? 1 : 0;
 			State.Merge(reply, _state.Seed["init"].AsObject());
+			AddSocial(reply, user);
 		}
 
 		private void StartCampaign(JsonObject reply, User user, NameValueCollection args)

@@ -25,7 +25,7 @@ namespace GameServer
 		public JsonObject Battle { get; set; }
 	}
 
-	public class State
+	public partial class State
 	{
 		private int _nextUserId;
 

@@ -1,0 +1,402 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Text.Json.Nodes;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The guild, chat, faction and battle report jobs (G1–G19), driven as the host drives them.</summary>
+	public class GuildTests
+	{
+		static SocialState Social => World.Server.State.Social;
+		static User Veteran => World.Server.State.Users[5000001];
+
+		static string Show() => Host.Program.Show();
+
+		static void Run(params string[] lines)
+		{
+			foreach (string line in lines)
+			{
+				Host.Program.Run(line);
+			}
+		}
+
+		/// <summary>Whether each text is on the screen, each below the one before.</summary>
+		static bool InOrder(string screen, params string[] texts)
+		{
+			int[] places = texts.Select(t => screen.IndexOf(t)).ToArray();
+			return places.All(p => p >= 0) && places.SequenceEqual(places.OrderBy(p => p));
+		}
+
+		static void RunUntilShown(string text) => World.RunUntil(() => Show().Contains(text));
+
+		/// <summary>Runs frames for a second of game time, for what should not happen.</summary>
+		static void RunASecond()
+		{
+			float until = Time.time + 1;
+			World.RunUntil(() => Time.time > until);
+		}
+
+		/// <summary>Another player's call to the server, as their own client makes it.</summary>
+		static JsonObject Call(int user, string password, string message, params string[] args)
+		{
+			Dictionary<string, string> form = new Dictionary<string, string> { ["user_id"] = user.ToString(), ["password"] = password };
+			foreach (string arg in args)
+			{
+				form[arg.Split('=')[0]] = arg.Substring(arg.IndexOf('=') + 1);
+			}
+			using HttpClient http = new HttpClient();
+			HttpResponseMessage reply = http.PostAsync(World.Server.Url + "?message=" + message, new FormUrlEncodedContent(form)).Result;
+			return JsonNode.Parse(reply.Content.ReadAsStringAsync().Result).AsObject();
+		}
+
+		/// <summary>The veteran on the guild screen, the recruiting guilds listed.</summary>
+		static void OpenGuildScreen()
+		{
+			World.BootVeteranBase();
+			Run("tap commandPoint");
+			RunUntilShown("nameLabel: 3. Night Owls");
+		}
+
+		static void JoinIronWolves()
+		{
+			OpenGuildScreen();
+			Run("recruitingGuildsList/gridElement(Clone)#1 onTapped", "ConfirmPopup OKTapped");
+			RunUntilShown("nameLabel: Leader: Ana");
+		}
+
+		/// <summary>The veteran creates Redfox; the screen then asks for the guild once more, and that reply is in too.</summary>
+		static void CreateRedfox()
+		{
+			OpenGuildScreen();
+			int updates = 0;
+			Messenger.AddListener("MY_GUILD_UPDATED", () => updates++);
+			Run("GuildController onTapNewGuild", "type Redfox");
+			World.RunUntil(() => updates == 2);
+			RunUntilShown("nameLabel: Leader: Veteran");
+		}
+
+		/// <summary>The veteran leads Redfox, which Hana joined on his invite.</summary>
+		static void LeadRedfoxWithHana()
+		{
+			CreateRedfox();
+			Call(5000001, "veteran", "sendFactionInvite", "target_user_id=5000058");
+			Call(5000058, "hana", "acceptFactionInvite", "faction_id=" + Social.GuildOf(Veteran).Id);
+			Run("GuildController onMyGuildInfoTapped");
+			RunUntilShown("nameLabel: Hana");
+		}
+
+		[Fact]
+		public void G1_GuildScreenOpensWithoutAGuildAndSwitchesTabs()
+		{
+			OpenGuildScreen();
+			string screen = Show();
+			Assert.Contains("nameLabel: 1. Iron Wolves", screen);
+			Assert.DoesNotContain("guildNameLabel", screen);
+			Run("GuildController onNoGuildInvitesTapped");
+			RunUntilShown("nameLabel: 2. Steel Rain");
+			Assert.DoesNotContain("Night Owls", Show());
+			Run("GuildController onTapReturn");
+			World.RunUntil(() => Engine.LoadedLevel == "Base");
+		}
+
+		[Fact]
+		public void G2_JoiningARecruitingGuildAsksFirst()
+		{
+			OpenGuildScreen();
+			Run("recruitingGuildsList/gridElement(Clone)#2 onTapped");
+			Assert.Contains("DetailTextSlot: Join Night Owls?", Show());
+			Run("ConfirmPopup OKTapped");
+			RunUntilShown("guildNameLabel: Night Owls");
+			Assert.Equal(102, (int)Veteran.Data["faction_id"]);
+		}
+
+		[Fact]
+		public void G3_AnAcceptedInviteJoinsThatGuild()
+		{
+			OpenGuildScreen();
+			Run("GuildController onNoGuildInvitesTapped");
+			RunUntilShown("nameLabel: 2. Steel Rain");
+			Run("inviteGuildsList/gridElement(Clone)#1 onTapped");
+			Assert.Contains("TitleTextSlot: Accept Invite", Show());
+			Run("ConfirmPopup OKTapped");
+			RunUntilShown("guildNameLabel: Steel Rain");
+			Assert.Empty(Social.GuildOf(Veteran).Invites);
+		}
+
+		[Fact]
+		public void G4_TopGuildsAreRankedByRating()
+		{
+			OpenGuildScreen();
+			Run("GuildController onTopGuildListTapped");
+			RunUntilShown("nameLabel: 4. Vanguard");
+			string screen = Show();
+			Assert.True(InOrder(screen, "1. Iron Wolves", "2. Steel Rain", "3. Night Owls", "4. Vanguard"));
+			Assert.Contains("leaderNameLabel: Leader: Dana", screen);
+			// A row of the top list offers nothing to do.
+			Run("topGuildsList/gridElement(Clone)#1 onTapped");
+			Assert.DoesNotContain("[popup]", Show());
+		}
+
+		[Fact]
+		public void G5_AGuildNeedsAValidFreeName()
+		{
+			OpenGuildScreen();
+			Run("GuildController onTapNewGuild", "type ab");
+			RunUntilShown("DetailTextSlot: A guild name has 3 to 16 letters or digits.");
+			Run("MessagePopup CloseButtonTapped", "CreateGuildPopup TextboxTapped", "type Vanguard");
+			RunUntilShown("DetailTextSlot: The name Vanguard is taken.");
+			Run("MessagePopup CloseButtonTapped", "CreateGuildPopup TextboxTapped", "type Redfox");
+			RunUntilShown("guildNameLabel: Redfox");
+			Assert.DoesNotContain("createGuildPopup [popup]", Show());
+			Assert.Equal(Veteran.Id, Social.GuildOf(Veteran).LeaderId);
+		}
+
+		[Fact]
+		public void G6_MyGuildShowsItsStandingAndSortedMembers()
+		{
+			JoinIronWolves();
+			string screen = Show();
+			Assert.Contains("rankLabel: Rank 1", screen);
+			Assert.Contains("ratingLabel: 3,050", screen);
+			Assert.Contains("membersLabel: 4 Members (4 active)", screen);
+			Assert.Contains("messageLabel: Hunt together, win together.", screen);
+			Assert.Contains("perksLabel: Command Pod Health +5", screen);
+			// The leader first, then who is online, then by name.
+			Assert.True(InOrder(screen, "nameLabel: Leader: Ana", "nameLabel: Eli", "nameLabel: Veteran", "nameLabel: Fay"));
+			Assert.DoesNotContain("editSettingsButton", screen);
+		}
+
+		[Fact]
+		public void G7_LeavingShowsTheGuildsToJoinAgain()
+		{
+			JoinIronWolves();
+			Run("GuildController leaveGuild");
+			World.RunUntil(() => !Managers.Guild.IsInGuild);
+			RunUntilShown("nameLabel: 1. Iron Wolves");
+			Assert.DoesNotContain("guildNameLabel", Show());
+			Assert.Equal(0, (int)Veteran.Data["faction_id"]);
+		}
+
+		[Fact]
+		public void G8_TheLeaderSavesMessageAndRecruitment()
+		{
+			CreateRedfox();
+			Run("GuildController onEditSettings", "editSettingsPopup onRecruitmentUp", "editSettingsPopup onMinRatingUp", "editSettingsPopup onMinRatingUp",
+				"editSettingsPopup GuildMessageTapped", "type Welcome [foxes]^");
+			RunUntilShown("messageLabel: Welcome foxes^^");
+			Assert.Contains("recruitmentStatusLabel: Invite-only", Show());
+			Run("editSettingsPopup OKTapped");
+			Guild guild = Social.GuildOf(Veteran);
+			World.RunUntil(() => guild.MinRating == 1000);
+			Assert.Equal(1, guild.RecruitmentStatus);
+			Assert.Equal("Welcome foxes^^", guild.Message);
+		}
+
+		[Fact]
+		public void G9_AMembersSquadLoadsInTheirPopup()
+		{
+			JoinIronWolves();
+			Run("memberList/gridElement(Clone)#1 onTapped");
+			Assert.Contains("deckLabel: Loading Squad...", Show());
+			RunUntilShown("nameLabel: Rifleman");
+			string screen = Show();
+			Assert.Contains("memberPopup [popup]", screen);
+			Assert.Contains("ratingLabel: 1,450", screen);
+			Assert.DoesNotContain("deckLabel", screen);
+		}
+
+		[Fact]
+		public void G10_TheLeaderKicksAMember()
+		{
+			LeadRedfoxWithHana();
+			Run("memberList/gridElement(Clone)#2 onTapped", "memberPopup onKickTapped");
+			Assert.Contains("textLabel: Remove this player from your guild?", Show());
+			Run("ConfirmPopup OKTapped");
+			World.RunUntil(() => !Show().Contains("nameLabel: Hana"));
+			Assert.Equal(0, (int)World.Server.State.Users[5000058].Data["faction_id"]);
+		}
+
+		[Fact]
+		public void G11_TheLeaderHandsTheGuildToAMember()
+		{
+			LeadRedfoxWithHana();
+			Assert.Contains("editSettingsButton", Show());
+			Run("memberList/gridElement(Clone)#2 onTapped", "memberPopup onPromoteTapped", "ConfirmPopup OKTapped");
+			RunUntilShown("nameLabel: Leader: Hana");
+			Assert.DoesNotContain("editSettingsButton", Show());
+			Assert.Equal(5000058, Social.GuildOf(Veteran).LeaderId);
+		}
+
+		[Fact]
+		public void G12_ARecruitFoundByNameIsInvited()
+		{
+			JoinIronWolves();
+			Run("GuildController onRecruitsTapped");
+			RunUntilShown("nameLabel: Ivo");
+			Run("RecruitPanel onTapRecruitLabel", "type Han");
+			RunUntilShown("recruitSearchLabel: Han");
+			Run("RecruitPanel onSearchRecruits");
+			World.RunUntil(() => !Show().Contains("nameLabel: Ivo"));
+			Run("recruitsList/gridElement(Clone)#2 onTapped");
+			Assert.Contains("DetailTextSlot: Invite Hana to your guild?", Show());
+			Run("ConfirmPopup OKTapped");
+			World.RunUntil(() => Social.GuildOf(Veteran).Invites.Contains(5000058));
+		}
+
+		[Fact]
+		public void G13_PerksShowWhichTheActiveMembersReach()
+		{
+			JoinIronWolves();
+			Run("GuildController openPerksPopup");
+			RunUntilShown("nameLabel: Upgrade Times -15%");
+			Assert.Contains("valueLabel: Active Members: 5+", Show());
+			Assert.Equal(new[] { true, false, false }, Managers.Guild.bonusList.Select(b => b.isActive));
+		}
+
+		[Fact]
+		public void G14_GuildChatShowsItsLinesOnceAndGoesOffline()
+		{
+			OpenGuildScreen();
+			Run("GuildController onNoGuildInvitesTapped");
+			RunUntilShown("nameLabel: 2. Steel Rain");
+			Run("inviteGuildsList/gridElement(Clone)#1 onTapped", "ConfirmPopup OKTapped");
+			RunUntilShown("guildNameLabel: Steel Rain");
+			Run("GuildController onChatTapped");
+			RunUntilShown("Kai^CffffffFF: Good, we need a fifth squad.");
+			// Three polls (every 5 s) later each line is still there once.
+			float until = Time.time + 16;
+			World.RunUntil(() => Time.time > until);
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(Show(), "fifth squad"));
+			lock (World.Server.State)
+			{
+				Social.ChatEnabled = false;
+			}
+			RunUntilShown("Chat is currently offline.");
+		}
+
+		[Fact]
+		public void G15_ALineSentStaysOnceAndOthersLinesComeBack()
+		{
+			JoinIronWolves();
+			Run("GuildController onChatTapped");
+			RunUntilShown("Count me in.");
+			Run("ChatPanel onChatInputTapped", "type Hello wolves");
+			RunUntilShown("Veteran^CffffffFF: Hello wolves");
+			Call(5000055, "eli", "sendChat", "chat_room=guild", "text=Hi Veteran", "last_chat_id=0");
+			RunUntilShown("Eli^CffffffFF: Hi Veteran");
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(Show(), "Hello wolves"));
+			int lines = Social.GuildOf(Veteran).Chat.Count;
+			Run("ChatPanel onChatInputTapped", "type ");
+			RunASecond();
+			Assert.Equal(lines, Social.GuildOf(Veteran).Chat.Count);
+		}
+
+		/// <summary>No code opens the faction popup; the test opens it as a scene button would, and picks a faction as its row does.</summary>
+		static FactionPopup OpenFactionPopup()
+		{
+			FactionPopup popup = Object.FindObjectOfType<HomeBaseController>().factionPopup;
+			popup.OpenPopup();
+			return popup;
+		}
+
+		[Fact]
+		public void G16_JoiningAFactionTakesItsLevel()
+		{
+			World.BootVeteranBase();
+			FactionPopup popup = OpenFactionPopup();
+			Assert.Contains("nameLabel: Join a Faction!", Show());
+			popup.onFactionTapped(Managers.Faction.factions[0]);
+			Assert.True(popup.joinButton.gameObject.activeSelf);
+			popup.onJoinTapped();
+			RunUntilShown("numMembersLabel: 2 Members");
+			Assert.Equal(1, Managers.Faction.getMyFactionID());
+
+			World.Restart("5000062", "jo", "skipReview");
+			World.RunUntil(() => Engine.LoadedLevel == "Base" && Object.FindObjectOfType<HomeBaseController>() != null);
+			popup = OpenFactionPopup();
+			popup.onFactionTapped(Managers.Faction.factions[0]);
+			Assert.Contains("levelReqLabel: Requires Lv. 3", Show());
+			Assert.False(popup.joinButton.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void G17_LeavingAFactionAsksFirst()
+		{
+			World.BootVeteranBase();
+			FactionPopup popup = OpenFactionPopup();
+			popup.onFactionTapped(Managers.Faction.factions[1]);
+			popup.onJoinTapped();
+			World.RunUntil(() => Managers.Faction.getMyFactionID() == 2);
+			popup.onLeaveTapped();
+			Assert.Contains("textLabel: Leave your faction and lose all Faction points?", Show());
+			Run("ConfirmPopup OKTapped");
+			World.RunUntil(() => Managers.Faction.getMyFactionID() == 0);
+			Assert.Equal(0, (int)Veteran.Data["faction_id"]);
+		}
+
+		[Fact]
+		public void G18_ReportsListTheBattlesNewestFirst()
+		{
+			World.BootVeteranBase();
+			Run("HomeBaseController onTapReports");
+			RunUntilShown("PlayerName: Boris");
+			string screen = Show();
+			Assert.True(InOrder(screen, "PlayerName: Dana", "PlayerName: Ivo", "PlayerName: Boris"));
+			Assert.Contains("ElapsedTime: 2h 0m", screen);
+			lock (World.Server.State)
+			{
+				Social.AddBattleReport(Veteran, World.Server.State.Users[5000059], true, 10, 75, 2);
+			}
+			Run("socialPopup CloseButtonTapped", "HomeBaseController onTapReports");
+			RunUntilShown("PlayerName: Hank");
+			Assert.True(InOrder(Show(), "PlayerName: Hank", "PlayerName: Dana"));
+		}
+
+		/// <summary>
+		/// The revenge button sits on a BattleReportElement, which no list in the code makes (the reports list makes
+		/// SwipeElements); the test makes one as a scene would.
+		/// </summary>
+		[Fact]
+		public void G19_RevengeOpensTheCombatScreenWithoutABattle()
+		{
+			World.BootVeteranBase();
+			JsonObject report = Social.Reports(Veteran)[0];
+			BattleReportElement element = new GameObject("report").AddComponent<BattleReportElement>();
+			element.UpdateElement(0, new ServiceReportData(new DorvaDex.Data.JSONObject(report.ToJsonString())));
+			Assert.True(element.Revenge.gameObject.activeSelf);
+			element.OnBattleButton();
+			World.RunUntil(() => Engine.LoadedLevel == "Combat");
+			Assert.Equal(TCombatType.Hunting, Managers.Combat.CombatType);
+			Assert.Equal("5000054", Managers.Combat.targetID);
+			Assert.Equal((string)report["time"], Managers.Combat.timestamp);
+			RunASecond();
+			Assert.Null(Veteran.Battle);
+		}
+
+		[Fact]
+		public void TheServerKeepsTheGuildsRules()
+		{
+			World.BootVeteranBase();
+			// Invite-only and closed guilds take no one who asks, nor does a guild whose minimum rating is above the player's.
+			Assert.False((bool)Call(5000059, "hank", "joinFaction", "faction_id=103")["result"]);
+			Assert.False((bool)Call(5000059, "hank", "joinFaction", "faction_id=104")["result"]);
+			Call(5000053, "chen", "setFactionSettings", "recruitment_status=0", "min_rating=1000");
+			Assert.False((bool)Call(5000059, "hank", "joinFaction", "faction_id=103")["result"]);
+			Assert.True((bool)Call(5000057, "gus", "joinFaction", "faction_id=103")["result"]);
+			// Only the leader sets the message or kicks.
+			Assert.False((bool)Call(5000056, "fay", "setFactionMessage", "text=Hi")["result"]);
+			Assert.False((bool)Call(5000056, "fay", "kickFactionMember", "target_user_id=5000055")["result"]);
+			// A leader who leaves hands the guild to the highest rating; the last one out closes it.
+			Call(5000051, "ana", "leaveFaction");
+			Assert.Equal(5000055, Social.Guilds.Single(g => g.Id == 101).LeaderId);
+			Call(5000052, "boris", "leaveFaction");
+			Assert.DoesNotContain(Social.Guilds, g => g.Id == 102);
+			// The fixed factions ask for a level.
+			Assert.False((bool)Call(5000062, "jo", "joinFaction", "faction_id=1")["result"]);
+		}
+	}
+}
