@@ -57,6 +57,10 @@ namespace Host
 				RecruitPanel recruits = Panel<RecruitPanel>(c.inGuildFrame, "recruitsPanel", "recruitsList", c.recruitsList);
 				c.recruitsList.transform.parent = recruits.transform;
 				Tab(c, "recruitsPanel", recruits.gameObject);
+				// The member popup's unit rows have no Base screen here to open a unit with (onUnitTapped checks for none).
+				UnitBox unitRow = (UnitBox)c.memberPopup.deckGrid.gridElement;
+				UnityEngine.Object.DestroyImmediate(unitRow.baseController.gameObject);
+				unitRow.baseController = null;
 				// The message OKTapped shows for a name it refuses, after the rule it checks.
 				c.createGuildPopup.InvalidMessage = "A guild name has 3 to 16 letters or digits.";
 			});
