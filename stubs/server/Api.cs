@@ -34,7 +34,24 @@ namespace GameServer
 				["startFusion"] = StartFusion,
 				["rushFusion"] = RushFusion,
 				["completeStoreItem"] = CompleteStoreItem,
-				["salvageUnit"] = SalvageUnit
+				["salvageUnit"] = SalvageUnit,
+				["getTopFactions"] = GetTopFactions,
+				["getRecruitingFactions"] = GetRecruitingFactions,
+				["getUsersLFG"] = GetUsersLFG,
+				["createFaction"] = CreateFaction,
+				["joinFaction"] = JoinFaction,
+				["acceptFactionInvite"] = AcceptFactionInvite,
+				["leaveFaction"] = LeaveFaction,
+				["updateFaction"] = UpdateFaction,
+				["setFactionMessage"] = SetFactionMessage,
+				["setFactionSettings"] = SetFactionSettings,
+				["getGuildMemberDeck"] = GetGuildMemberDeck,
+				["kickFactionMember"] = KickFactionMember,
+				["assignFactionLeader"] = AssignFactionLeader,
+				["sendFactionInvite"] = SendFactionInvite,
+				["getChat"] = GetChat,
+				["sendChat"] = SendChat,
+				["getBattleReports"] = GetBattleReports
 			};
 		}
 
@@ -112,6 +129,7 @@ namespace GameServer
 			reply["user_inventory"] = user.Inventory.DeepClone();
 			reply["fusion_recipes"] = new JsonArray(Recipes(user).ToArray());
 			State.Merge(reply, _state.Seed["init"].AsObject());
+			AddSocial(reply, user);
 		}
 
 		private void StartCampaign(JsonObject reply, User user, NameValueCollection args)

@@ -42,7 +42,7 @@ namespace GameServer
 		public List<string> Events { get; } = new List<string>();
 	}
 
-	public class State
+	public partial class State
 	{
 		private int _nextUserId;
 
