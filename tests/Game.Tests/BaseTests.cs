@@ -7,7 +7,7 @@ namespace Game.Tests
 {
 	/// <summary>
 	/// The home base's jobs: status, buildings, the bank, the camera, research and unit upgrades with their timers
-	/// and speed-ups, settings and notices. The seed's veteran has 5000 credits, 100 Volt Coins, 25 scrap and 300
+	/// and speed-ups, settings and notices. The seed's veteran has 5000 credits, 100 Volt Coins, no scrap and 300
 	/// credits banked; research of the next Bank level costs 500 credits and 60 seconds, a Scout's next level 10 scrap
 	/// and 60 seconds (unit 4 is at level 1, unit 2 at level 2).
 	/// </summary>
@@ -65,6 +65,14 @@ namespace Game.Tests
 			World.RunUntil(() => Managers.Upgrade.isUpgrading());
 		}
 
+		/// <summary>The player has earned that much scrap: the server's count, read again by the client.</summary>
+		static void Scrap(int amount)
+		{
+			Server(u => { u.Data["salvage"] = amount; });
+			Managers.Initialization.Refresh();
+			World.RunUntil(() => Managers.Player.SalvagePoints == amount);
+		}
+
 		static void StartUnitUpgrade(int unitIndex)
 		{
 			Host.Program.Send("HomeBaseController", "openUnitPopup", unitIndex.ToString());
@@ -80,7 +88,7 @@ namespace Game.Tests
 			string screen = Host.Program.Show();
 			Assert.Contains("softCurrencyLabel: 5000/10000", screen);
 			Assert.Contains("hardCurrencyLabel: 100", screen);
-			Assert.Contains("salvageLabel: 25", screen);
+			Assert.Contains("salvageLabel: 0", screen);
 			Assert.Contains("nameLabel: Veteran", screen);
 			Assert.Contains("levelLabel: 5", screen);
 			Assert.Contains("Label: 50/200", screen);
@@ -211,6 +219,7 @@ namespace Game.Tests
 		public void UnitUpgradeTakesScrapAndRunsItsTimer()
 		{
 			World.BootVeteranBase();
+			Scrap(25);
 			StartUnitUpgrade(4);
 			Assert.Equal(15, Managers.Player.SalvagePoints);
 			Assert.Equal(4, Server(u => u.Tasks["unit_upgrade_index"]));
@@ -222,6 +231,7 @@ namespace Game.Tests
 		public void UnitUpgradeSpeedUpFinishesItForVoltCoins()
 		{
 			World.BootVeteranBase();
+			Scrap(10);
 			StartUnitUpgrade(4);
 			World.RunUntil(() => Base.unitInfoPopup.rushCostLabel.text == "1");
 			Host.Program.Send("unitInfoPopup", "onRushTapped", null);
@@ -301,6 +311,7 @@ namespace Game.Tests
 		{
 			World.BootVeteranBase();
 			StartBankResearch();
+			Scrap(10);
 			StartUnitUpgrade(4);
 			// A minute passes on the server's clock and the game's.
 			Server(u =>
@@ -330,6 +341,7 @@ namespace Game.Tests
 		public void SpeedUpDialogRushesTheUnitUpgradeAskedAbout()
 		{
 			World.BootVeteranBase();
+			Scrap(20);
 			StartUnitUpgrade(2);
 			Host.Program.Send("HomeBaseController", "openUnitPopup", "4");
 			Host.Program.Send("unitInfoPopup", "onUpgradeTapped", null);
@@ -363,6 +375,7 @@ namespace Game.Tests
 			World.RunUntil(() => Managers.Upgrade.getUpgradeLevel(2) == 2);
 			// With no Volt Coins left, the one a unit upgrade's speed-up costs is asked for.
 			Server(u => { u.Data["tokens"] = 0; });
+			Scrap(10);
 			StartUnitUpgrade(4);
 			World.RunUntil(() => Managers.Player.WarBonds == 0);
 			int requested = 0;
@@ -422,6 +435,7 @@ namespace Game.Tests
 			StartBankResearch();
 			Assert.Contains(EtceteraAndroid.Calls, c => c.StartsWith("scheduleNotification ") && c.EndsWith(" Your Bank research has completed."));
 			Host.Program.Send("HomeBaseController", "onTapNotif", null);
+			Scrap(10);
 			EtceteraAndroid.Calls.Clear();
 			StartUnitUpgrade(4);
 			Assert.Empty(EtceteraAndroid.Calls);
@@ -449,9 +463,6 @@ namespace Game.Tests
 			World.BootVeteranBase();
 			Host.Program.Send("HomeBaseController", "onTapMusic", null);
 			Assert.Contains("MessageSlot: Music Disabled", Host.Program.Show());
-			Server(u => { u.Data["salvage"] = 5; });
-			Managers.Initialization.Refresh();
-			World.RunUntil(() => Managers.Player.SalvagePoints == 5);
 			Host.Program.Send("HomeBaseController", "openUnitPopup", "4");
 			Host.Program.Send("unitInfoPopup", "onUpgradeTapped", null);
 			Assert.Contains("DetailTextSlot: You do not have enough Scrap for that.  Earn more scrap from missions or by salvaging units.", Host.Program.Show());
