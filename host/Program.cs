@@ -199,6 +199,13 @@ namespace Host
 
 		static GameObject Find(string target)
 		{
+			// "name#n": the n-th active object of that name, in the order show lists them.
+			int hash = target.LastIndexOf('#');
+			if (hash > 0 && int.TryParse(target.Substring(hash + 1), out int n))
+			{
+				return UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>()
+					.Where(t => t.name == target.Substring(0, hash)).Select(t => t.gameObject).Skip(n - 1).FirstOrDefault();
+			}
 			GameObject found = GameObject.Find(target);
 			if (found != null)
 			{

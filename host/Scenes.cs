@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -13,6 +14,10 @@ namespace Host
 			// The tutorial's arrow points at nothing until a step names its target.
 			Engine.LeaveEmpty(typeof(TutorialArrowPrompt), "Origin");
 			Engine.MapField(typeof(HomeBaseController), "CodexMenu", typeof(CodexPopupMenu));
+			// The store's tiles and the box's units; a tile buys through the store's one controller.
+			Engine.MapField(typeof(StoreGrid), "gridElement", typeof(StoreGridBox));
+			Engine.MapField(typeof(GachaGrid), "gridElement", typeof(GachaGridBox));
+			Engine.LeaveEmpty(typeof(StoreGridBox), "storeController");
 			Scene("PlatformSetup", typeof(PlatformSetup));
 			Scene("PreloadScreen", typeof(ScreenLoader));
 			Scene("BootLoader", typeof(Startup), held =>
@@ -40,6 +45,19 @@ namespace Host
 				c.heliTransform.gameObject.AddComponent<BarrelRoll>();
 				// The codex shows the unit's model on a turntable that a drag on it spins.
 				((CodexPopupMenu)c.CodexMenu).UnitsPanel.portraitTransform.gameObject.AddComponent<DragRotation>();
+				// The store's controller lives on the base screen, awake from the start; the store's banner sits in its popup,
+				// and a ribbon holds its label, so that hiding the ribbon hides what the label last said.
+				StoreController store = c.storePopup._controller;
+				StoreGridBox tile = (StoreGridBox)c.storePopup.storeGrid.gridElement;
+				Within(store, c.transform);
+				Within(store.storeBanner, c.storePopup.transform);
+				Within(store.storeBanner.timeLeftLabel, store.storeBanner.timeLeftRibbon.transform);
+				Within(store.storeBanner.discountLabel, store.storeBanner.discountRibbon.transform);
+				Within(tile.timeLeftLabel, tile.timeLeftRibbon.transform);
+				Within(tile.discountLabel, tile.discountRibbon.transform);
+				tile.storeController = store;
+				// The new unit's crate falls its 600 in half a second, as long as it then waits to open.
+				Serialized(store.newUnitsPopup, "DropSpeed", 1200f);
 			});
 			Scene("Map", typeof(MapController));
 			Scene("Combat", typeof(CombatController));
@@ -81,6 +99,19 @@ namespace Host
 			GameObject child = new GameObject(name);
 			child.transform.parent = root.transform;
 			return child.AddComponent<T>();
+		}
+
+		/// <summary>
+		/// A value the scene held in a field the component keeps to itself.
+		/// </summary>
+		static void Serialized(Component component, string field, object value)
+		{
+			component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(component, value);
+		}
+
+		static void Within(Component part, Transform holder)
+		{
+			part.transform.parent = holder;
 		}
 
 		static void Building(HelicarrierButton button, int id, string name)

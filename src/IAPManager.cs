@@ -1,12 +1,17 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Real-money Volt Coin packs. No store billing is available here, so there are no packs and no
-/// purchase goes through.
+/// Real-money Volt Coin packs and bundles: the packs come from the game server, the payment from the app store, and
+/// the server verifies the store's receipt before it gives what was bought.
 /// </summary>
 public class IAPManager : GameManager
 {
-	public bool CanMakePayments { get { return false; } }
+	/// <summary>
+	/// The store the packs are sold in, as the store items name their bundles.
+	/// </summary>
+	private const string PLATFORM = "google";
+
+	public bool CanMakePayments { get { return AppStoreBilling.CanMakePayments; } }
 	public bool IsTransactionPending { get; private set; }
 	public List<WarBondData> Items { get; private set; }
 
@@ -18,12 +23,59 @@ public class IAPManager : GameManager
 
 	public void RefreshItems()
 	{
+		StartCoroutine(Service.GetPurchaseIdentifiers(PLATFORM, OnIdentifiersRetrieved));
+	}
+
+	private void OnIdentifiersRetrieved(GetPurchaseIdentifiersResponse response)
+	{
+		Items = new List<WarBondData>();
+		foreach (ServicePurchaseIdentifierData identifier in response.Identifiers)
+		{
+			WarBondData item = new WarBondData();
+			item.ProductID = identifier.Identifier;
+			item.WarBondAmount = identifier.Warbonds;
+			// The display price is in cents.
+			item.WarBondCost = (identifier.DisplayPrice / 100f).ToString("$0.00", System.Globalization.CultureInfo.InvariantCulture);
+			item.WarBondIcon = identifier.Icon;
+			item.Hidden = identifier.Hidden;
+			item.Discount = identifier.Discount;
+			item.SpecialIcon = identifier.SpecialIcon;
+			item.EndTime = identifier.EndTime;
+			Items.Add(item);
+		}
 		Messenger.Broadcast("IAP_ITEMS_UPDATED");
 	}
 
+	/// <summary>
+	/// Asks the app store for the product; a paid purchase stays pending until the server has verified its receipt.
+	/// </summary>
 	public void Purchase(string productID)
 	{
-		Messenger<string>.Broadcast("IAP_PURCHASE_FAILED", "In-app purchases are not enabled on this device.");
+		AppStoreBilling.Purchase(productID, OnPurchased, OnPurchaseFailed);
+	}
+
+	private void OnPurchased(string receipt, string signature)
+	{
+		IsTransactionPending = true;
+		StartCoroutine(Service.VerifyPurchase(PLATFORM, receipt, signature, OnPurchaseVerified));
+	}
+
+	private void OnPurchaseVerified(VerifyPurchaseResponse response)
+	{
+		IsTransactionPending = false;
+		if (response.Response.Result)
+		{
+			Messenger.Broadcast("IAP_PURCHASE_SUCCESS");
+		}
+		else
+		{
+			OnPurchaseFailed(response.Response.ResultMessage);
+		}
+	}
+
+	private void OnPurchaseFailed(string message)
+	{
+		Messenger<string>.Broadcast("IAP_PURCHASE_FAILED", message);
 	}
 
 	public void Reset()

@@ -83,9 +83,11 @@ public class StoreController : MonoBehaviour
 	protected void OnSuccessPack(BuyResponse response)
 	{
 		List<Card> list = Managers.Card.BuildFromCardData(response.NewCards, true);
-		string picture = this._lastPromoItem.Picture;
-		// This message is shown after every successful purchase, whether or not cards came back.
-		Managers.ScreenMgr.Say("Purchase did not return any cards.");
+		string picture = this._lastPromoItem?.Picture;
+		if (list.Count == 0)
+		{
+			Managers.ScreenMgr.Say("Purchase did not return any cards.");
+		}
 		// Updated store items in the response replace the cached list.
 		if (response.StoreItems != null)
 		{
@@ -178,6 +180,10 @@ public class StoreController : MonoBehaviour
 			}
 			return 0;
 		});
+		if (Managers.Store.StoreBanner != null)
+		{
+			this.storeBanner.UpdateElement(Managers.Store.StoreBanner);
+		}
 		Messenger.Broadcast("STORE_ITEMS_REFRESHED");
 	}
 	

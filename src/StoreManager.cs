@@ -16,6 +16,11 @@ public class StoreManager : GameManager
 	public List<ServiceStoreItemData> StoreItems { get; private set; }
 
 	/// <summary>
+	/// The featured item, or null when the server features none.
+	/// </summary>
+	public ServiceStoreItemData StoreBanner { get; private set; }
+
+	/// <summary>
 	/// Price curves sent by the server: credits bought with Volt Coins (SC_*) and rushing a timer
 	/// (HC_*: free seconds, Volt Coins per hour and the exponent on hours).
 	/// </summary>
@@ -40,6 +45,7 @@ public class StoreManager : GameManager
 		if (response.StoreItems != null)
 		{
 			StoreItems = response.StoreItems;
+			StoreBanner = response.StoreBanner;
 			Messenger.Broadcast("STORE_ITEMS_UPDATED");
 		}
 	}
@@ -107,9 +113,12 @@ public class StoreManager : GameManager
 		return (int)Math.Ceiling(HC_PER_HOUR * Math.Pow(seconds / 3600.0, HC_EXP));
 	}
 
+	/// <summary>
+	/// Credits for Volt Coins; the reply's user data reaches the player as the reply is read.
+	/// </summary>
 	public void buyCoins(int amount)
 	{
-		StartCoroutine(Service.buyCoins(amount, null));
+		StartCoroutine(Service.buyCoins(amount, OnStoreDataRetrieved));
 	}
 
 	public void SalvageCard(int unitIndex)

@@ -36,6 +36,10 @@ namespace GameServer
 		/// The analytics events recorded, each "category/sub category/item".
 		/// </summary>
 		public List<string> Events { get; } = new List<string>();
+		/// <summary>
+		/// The user's store items, made from the seed's when the user first opens the store.
+		/// </summary>
+		public JsonArray Store { get; set; }
 	}
 
 	public class State
