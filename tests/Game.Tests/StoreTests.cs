@@ -121,10 +121,6 @@ namespace Game.Tests
 			Run("tap gridElement(Clone)#6", "PriceText: $2.99");
 			Host.Program.Run("StoreInfoPopup YesTapped");
 			World.RunUntil(() => !Screen.Contains("titleLabel: Starter Bundle"));
-			for (int i = 0; i < 10; i++)
-			{
-				Engine.RunFrame();
-			}
 			Assert.False(Managers.IAP.IsTransactionPending);
 			Assert.Equal(100, Coins);
 			Assert.Equal(units, Veteran.Units.Count);
