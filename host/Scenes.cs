@@ -27,6 +27,10 @@ namespace Host
 			Engine.LeaveEmpty(typeof(GeneralFilterPopup), "unitGrid");
 			// Nothing opens the unit picker of a fusion slot.
 			Engine.LeaveEmpty(typeof(FusionSlot), "selectUnitPopup");
+			// The store's tiles and the box's units; a tile buys through the store's one controller.
+			Engine.MapField(typeof(StoreGrid), "gridElement", typeof(StoreGridBox));
+			Engine.MapField(typeof(GachaGrid), "gridElement", typeof(GachaGridBox));
+			Engine.LeaveEmpty(typeof(StoreGridBox), "storeController");
 			Scene("PlatformSetup", typeof(PlatformSetup));
 			Scene("PreloadScreen", typeof(ScreenLoader));
 			Scene("BootLoader", typeof(Startup), held =>
@@ -77,8 +81,7 @@ namespace Host
 				GameObject commander = new GameObject("commanderPopup");
 				commander.transform.SetParent(squads.transform, false);
 				squads.commanderPopup = commander.AddComponent<Popup>();
-				// The Armory's recipe slots (as many as the largest recipe's units and items, and one more); the store's
-				// controller, which shows the units a finished fusion hands out.
+				// The Armory's recipe slots (as many as the largest recipe's units and items, and one more).
 				c.fusionPopup.slots = new FusionSlot[4];
 				for (int i = 0; i < c.fusionPopup.slots.Length; i++)
 				{
@@ -86,7 +89,6 @@ namespace Host
 					slot.transform.SetParent(c.fusionPopup.transform, false);
 					c.fusionPopup.slots[i] = slot.AddComponent<FusionSlot>();
 				}
-				c.gameObject.AddComponent<StoreController>();
 				// The unit popup's next-level gains are stat rows.
 				Element<StatValue>(c.unitInfoPopup.transform.Find("skillsGrid").GetComponent<PagedGrid>());
 				// Drawn things: the level indicators' boxes and the codex buttons.
@@ -94,6 +96,19 @@ namespace Host
 					level.boxTemplate.AddComponent<MeshRenderer>();
 				c.unitInfoPopup.transform.Find("codexButton").gameObject.AddComponent<MeshRenderer>();
 				c.fusionPopup.codexButton.gameObject.AddComponent<MeshRenderer>();
+				// The store's controller lives on the base screen, awake from the start; the store's banner sits in its popup,
+				// and a ribbon holds its label, so that hiding the ribbon hides what the label last said.
+				StoreController store = c.storePopup._controller;
+				StoreGridBox tile = (StoreGridBox)c.storePopup.storeGrid.gridElement;
+				Into(c.gameObject, store);
+				Into(c.storePopup.gameObject, store.storeBanner);
+				Into(store.storeBanner.timeLeftRibbon.gameObject, store.storeBanner.timeLeftLabel);
+				Into(store.storeBanner.discountRibbon.gameObject, store.storeBanner.discountLabel);
+				Into(tile.timeLeftRibbon.gameObject, tile.timeLeftLabel);
+				Into(tile.discountRibbon.gameObject, tile.discountLabel);
+				tile.storeController = store;
+				// The new unit's crate falls its 600 in half a second, as long as it then waits to open.
+				Field(store.newUnitsPopup, "DropSpeed", 1200f);
 				// The research popup's category tabs (ids 1 to 3: base, equipment, fusion), and the notice that slides
 				// in over the base.
 				c.heliPopup.categoryButtons = new[] { Child<ResearchCategoryBox>(c.heliPopup, "heliCategory"),
