@@ -94,7 +94,7 @@ namespace GameServer
 			Init(reply, user, args);
 		}
 
-		private void BaseReply(JsonObject reply, User user)
+		private static void BaseReply(JsonObject reply, User user)
 		{
 			reply["user_data"] = user.Data.DeepClone();
 			reply["user_tasks"] = user.Tasks.DeepClone();
