@@ -92,10 +92,16 @@ namespace GameServer
 				FinishUnitUpgrade(user);
 			Accrue(user);
 			Init(reply, user, args);
+			reply["time"] = State.Now;
 		}
 
+		/// <summary>
+		/// The user's state after the call; its time is the clock as the reply leaves, never before a time the call
+		/// set (the client counts the bank from money_collect_time up to the reply's time).
+		/// </summary>
 		private static void BaseReply(JsonObject reply, User user)
 		{
+			reply["time"] = State.Now;
 			reply["user_data"] = user.Data.DeepClone();
 			reply["user_tasks"] = user.Tasks.DeepClone();
 			reply["user_units"] = user.Units.DeepClone();

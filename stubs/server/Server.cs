@@ -89,8 +89,15 @@ namespace GameServer
 						return;
 					}
 					Console.Error.WriteLine("server stand-in: " + e);
-					context.Response.StatusCode = 500;
-					context.Response.Close();
+					try
+					{
+						context.Response.StatusCode = 500;
+						context.Response.Close();
+					}
+					catch (ObjectDisposedException)
+					{
+						// The listener closed the response while it was being answered: the server is stopping.
+					}
 				}
 			}
 		}

@@ -148,8 +148,8 @@ namespace Game.Tests
 				u.Data["money"] = 9900;
 			});
 			Managers.Initialization.Refresh();
-			World.RunUntil(() => Managers.Player.Gold == 9900);
 			// 300 banked + 1.5 hours at 100 an hour.
+			World.RunUntil(() => Managers.Player.taskData.BankAmount == 450 && Managers.Player.Gold == 9900);
 			Assert.Equal(450, Managers.Upgrade.getCurrentBankAmount());
 			Host.Program.Run("tap bankPoint");
 			World.RunUntil(() => Managers.Player.Gold == 10000);
