@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -29,7 +30,41 @@ namespace Host
 				Building(c.commandPoint, HelicarrierButton.HELI_COMMAND, "Command Room");
 				c.heliCamera.gameObject.AddComponent<CameraDrag>();
 			});
-			Scene("Map", typeof(MapController));
+			// The map's markers are clones of a prefab; MapController's camera is the map camera's own.
+			Engine.MapField(typeof(MapController), "battleMarkerPrefab", typeof(BattleButton));
+			Engine.LeaveEmpty(typeof(MapController), "camera");
+			Scene("Map", typeof(MapController), held =>
+			{
+				MapController c = (MapController)held;
+				// The camera, at the zoomed-in depth within the pinch limits.
+				c.camera = c.GetComponentsInChildren<MapCameraController>(true)[0].gameObject.AddComponent<Camera>();
+				c.camera.transform.position = new Vector3(0, 0, -1250f);
+				// The world map holds the 44 regions r1..r44 that InitializeRegions colours, each a mesh.
+				c.mapObject.name = "world_map";
+				c.mapObject.transform.parent = c.map;
+				for (int id = 1; id <= 44; id++)
+				{
+					GameObject region = new GameObject("r" + id);
+					region.AddComponent<MeshRenderer>();
+					region.transform.parent = c.mapObject.transform;
+				}
+				c.dangerMaterial = new Material { name = "danger" };
+				c.safeMaterial = new Material { name = "safe" };
+				// The info panel's three skill icons and the more-info button that onFingerTap knows by its name.
+				Held(c.mapInfoPanel, "skillIcons", new[] { Icon(c.mapInfoPanel, 1), Icon(c.mapInfoPanel, 2), Icon(c.mapInfoPanel, 3) });
+				c.mapInfoPanel.transform.Find("moreInfoButton").name = "MoreInfo";
+				// The scan button.
+				new GameObject("MapScanner").AddComponent<MapScanner>().transform.parent = c.transform;
+				// Each raid's mesh holds the Nodes its battle markers sit on.
+				foreach (ServiceRaidData raid in Managers.Raid.CurrentRaids)
+				{
+					Transform mesh = ((GameObject)Resources.Load("Map/" + raid.MeshName)).transform;
+					if (mesh.Find("Nodes") == null)
+					{
+						new GameObject("Nodes").transform.parent = mesh;
+					}
+				}
+			});
 			Scene("Combat", typeof(CombatController));
 			Scene("Guild", typeof(GuildController));
 			Scene("Transition", typeof(TransitionController));
@@ -61,6 +96,19 @@ namespace Host
 				held(g.AddComponent(root));
 				g.SetActive(true);
 			});
+		}
+
+		/// <summary>A serialized field the scene set, private ones included.</summary>
+		static void Held(Component owner, string field, object value)
+		{
+			owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(owner, value);
+		}
+
+		static tk2dSprite Icon(Component panel, int number)
+		{
+			GameObject icon = new GameObject("skillIcon" + number);
+			icon.transform.parent = panel.transform;
+			return icon.AddComponent<tk2dSprite>();
 		}
 
 		static void Building(HelicarrierButton button, int id, string name)

@@ -1,6 +1,7 @@
 // Stand-in for iTween: each tween puts its object at the end values at once and sends its oncomplete on the next frame.
 using System;
 using System.Collections;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public class iTween : MonoBehaviour
@@ -8,6 +9,7 @@ public class iTween : MonoBehaviour
 	public enum EaseType { linear, easeOutQuad, easeInOutQuad, easeInOutCubic, easeInBounce }
 
 	private Hashtable _args;
+	private string _kind;
 
 	public static Hashtable Hash(params object[] args)
 	{
@@ -181,9 +183,24 @@ public class iTween : MonoBehaviour
 		return start;
 	}
 
-	private static void Launch(GameObject target, Hashtable args)
+	/// <summary>
+	/// As iTween's conflict check: a tween replaces the one of its kind (move, scale, rotate, look) still running on
+	/// the object, whose oncomplete then never comes.
+	/// </summary>
+	private static void Launch(GameObject target, Hashtable args, [CallerMemberName] string method = null)
 	{
-		target.AddComponent<iTween>()._args = args;
+		string kind = method.Replace("To", "").Replace("From", "").Replace("By", "");
+		foreach (iTween tween in target.GetComponents<iTween>())
+		{
+			if (kind != "Value" && tween._kind == kind)
+			{
+				tween.enabled = false;
+				Destroy(tween);
+			}
+		}
+		iTween launched = target.AddComponent<iTween>();
+		launched._args = args;
+		launched._kind = kind;
 	}
 
 	private void Update()

@@ -114,7 +114,7 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
 		{
-			hitInfo = new RaycastHit { collider = this, point = transform.position };
+			hitInfo = new RaycastHit { collider = this, point = Physics.Point(ray, this) };
 			return Physics.Hits().Contains(this);
 		}
 	}

@@ -71,6 +71,8 @@ namespace UnityEngine
 
 		public static void RunFrame()
 		{
+			// A level asked for between frames (by the host's input) was asked for at the end of the last frame.
+			LoadPendingLevel();
 			Time.Advance(FrameStep);
 			MonoBehaviour[] live = RunStarts();
 			foreach (MonoBehaviour b in live) if (b._started && b.isActiveAndEnabled && !b._destroyed) Call(b, "Update");
@@ -86,6 +88,11 @@ namespace UnityEngine
 				_destroyQueue.RemoveAt(0);
 				DestroyNow(o);
 			}
+			LoadPendingLevel();
+		}
+
+		static void LoadPendingLevel()
+		{
 			if (_pendingLevel == null) return;
 			string level = _pendingLevel;
 			_pendingLevel = null;
@@ -288,7 +295,7 @@ namespace UnityEngine
 				if (ft == typeof(string)) v = "";
 				else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
 				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
-				else if (ft == typeof(GameObject)) v = NewChild(c, f.Name);
+				else if (ft == typeof(GameObject)) v = Prefab(c, f) ?? NewChild(c, f.Name);
 				else if (typeof(Component).IsAssignableFrom(ft)) v = FillComponent(c, f);
 				if (v != null) f.SetValue(c, v);
 			}
@@ -298,6 +305,20 @@ namespace UnityEngine
 		{
 			var g = new GameObject(name);
 			g.transform.SetParent(owner.transform, false);
+			return g;
+		}
+
+		/// <summary>
+		/// A GameObject field that MapField names held a prefab holding that component: an asset outside the scene,
+		/// whose clones are active.
+		/// </summary>
+		static GameObject Prefab(Component owner, FieldInfo f)
+		{
+			Type concrete = _fieldMaps.LastOrDefault(m => m.Field == f.Name && m.Owner.IsInstanceOfType(owner)).Concrete;
+			if (concrete == null) return null;
+			var g = new GameObject(f.Name) { _prefab = true, _activeSelf = false };
+			_roots.Remove(g);
+			g.AddComponent(concrete);
 			return g;
 		}
 

@@ -154,7 +154,8 @@ namespace UnityEngine
 
 	/// <summary>
 	/// No geometry: every ray hits what the host says is under the finger, that object's colliders and those of the
-	/// objects it sits in, nearest first; with nothing under the finger nothing is hit.
+	/// objects it sits in, nearest first; with nothing under the finger nothing is hit. Each collider is a flat face
+	/// toward the camera at its object's depth, so a ray hits it where it crosses that depth.
 	/// </summary>
 	public static class Physics
 	{
@@ -166,7 +167,12 @@ namespace UnityEngine
 			hitInfo = hits.FirstOrDefault();
 			return hits.Length > 0;
 		}
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) => Hits().Select(c => new RaycastHit { collider = c, point = c.transform.position }).ToArray();
+		public static RaycastHit[] RaycastAll(Ray ray, float distance) => Hits().Select(c => new RaycastHit { collider = c, point = Point(ray, c) }).ToArray();
+		internal static Vector3 Point(Ray ray, Collider c)
+		{
+			Vector3 p = c.transform.position;
+			return ray.direction.z == 0 ? p : ray.origin + ray.direction * ((p.z - ray.origin.z) / ray.direction.z);
+		}
 		internal static IEnumerable<Collider> Hits()
 		{
 			for (Transform t = _underFinger != null ? _underFinger.transform : null; t != null; t = t.parent)

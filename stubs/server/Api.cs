@@ -21,6 +21,12 @@ namespace GameServer
 				["startCampaign"] = StartCampaign,
 				["getBattleResults"] = GetBattleResults,
 				["setUserFlag"] = SetUserFlag,
+				["getHuntingTargets"] = GetHuntingTargets,
+				["scanTargets"] = ScanTargets,
+				["rechargeStamina"] = RechargeStamina,
+				["startHuntingBattle"] = StartHuntingBattle,
+				["startRevengeBattle"] = StartRevengeBattle,
+				["fightRaidBattle"] = FightRaidBattle,
 				["recordEvent"] = (reply, user, args) => { },
 				["setDeviceToken"] = (reply, user, args) => { }
 			};
@@ -127,10 +133,10 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A battle against the seed's enemy: the player attacks with the active squad and has drawn
-		/// the first cards, so the client waits for the player's first card.
+		/// A battle against the seed's enemy, or the given one (enemy_name, enemy_units): the player attacks
+		/// with the active squad and has drawn the first cards, so the client waits for the player's first card.
 		/// </summary>
-		private JsonObject NewBattle(User user, int campaignId)
+		private JsonObject NewBattle(User user, int campaignId, JsonObject enemy = null)
 		{
 			JsonObject seed = _state.Seed["battle"].AsObject();
 			JsonObject attack = new JsonObject();
@@ -146,9 +152,9 @@ namespace GameServer
 					draws.Add(uid);
 			}
 			uid = 200;
-			foreach (JsonNode unit in seed["enemy_units"].AsArray())
+			foreach (JsonNode unit in (enemy ?? seed)["enemy_units"].AsArray())
 				defend[(++uid).ToString()] = Card(unit, 0);
-			string enemyName = (string)seed["enemy_name"];
+			string enemyName = (string)(enemy ?? seed)["enemy_name"];
 			foreach (JsonNode campaign in user.Campaigns)
 			{
 				if (Int(campaign["id"]) == campaignId)

@@ -23,6 +23,10 @@ namespace GameServer
 		/// The active battle's battle_data, or null.
 		/// </summary>
 		public JsonObject Battle { get; set; }
+		/// <summary>
+		/// The rivals found for this user, as hunting_targets entries.
+		/// </summary>
+		public JsonArray Targets { get; set; } = new JsonArray();
 	}
 
 	public class State
