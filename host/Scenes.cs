@@ -13,9 +13,15 @@ namespace Host
 		{
 			// The tutorial's arrow points at nothing until a step names its target.
 			Engine.LeaveEmpty(typeof(TutorialArrowPrompt), "Origin");
+			Engine.MapField(typeof(HomeBaseController), "CodexMenu", typeof(CodexPopupMenu));
 			Scene("PlatformSetup", typeof(PlatformSetup));
 			Scene("PreloadScreen", typeof(ScreenLoader));
-			Scene("BootLoader", typeof(Startup));
+			Scene("BootLoader", typeof(Startup), held =>
+			{
+				// The loading screen: the bar that follows the managers' start, and the client's version.
+				Child<InitProgressBar>(held, "InitProgressBar");
+				Child<tk2dTextMesh>(held, "versionLabel").gameObject.AddComponent<ClientVersionLabel>();
+			});
 			Scene("ResetScreen", typeof(ResetController));
 			Scene("LostConnection", typeof(LostConnectionController));
 			Scene("Base", typeof(HomeBaseController), held =>
@@ -29,6 +35,12 @@ namespace Host
 				Building(c.guildPoint, HelicarrierButton.HELI_GUILD, "Guild");
 				Building(c.commandPoint, HelicarrierButton.HELI_COMMAND, "Command Room");
 				c.heliCamera.gameObject.AddComponent<CameraDrag>();
+				// The HUD's Google Play button and frame-rate label; the flying helicopter rolls when tapped.
+				Child<SocialButton>(c, "socialButton");
+				Child<tk2dTextMesh>(c, "fpsLabel").gameObject.AddComponent<FPSLabel>();
+				c.heliTransform.gameObject.AddComponent<BarrelRoll>();
+				// The codex shows the unit's model on a turntable that a drag on it spins.
+				((CodexPopupMenu)c.CodexMenu).UnitsPanel.portraitTransform.gameObject.AddComponent<DragRotation>();
 			});
 			// The map's markers are clones of a prefab; MapController's camera is the map camera's own.
 			Engine.MapField(typeof(MapController), "battleMarkerPrefab", typeof(BattleButton));
@@ -51,10 +63,10 @@ namespace Host
 				c.dangerMaterial = new Material { name = "danger" };
 				c.safeMaterial = new Material { name = "safe" };
 				// The info panel's three skill icons and the more-info button that onFingerTap knows by its name.
-				Held(c.mapInfoPanel, "skillIcons", new[] { Icon(c.mapInfoPanel, 1), Icon(c.mapInfoPanel, 2), Icon(c.mapInfoPanel, 3) });
+				Held(c.mapInfoPanel, "skillIcons", new[] { Child<tk2dSprite>(c.mapInfoPanel, "skillIcon1"), Child<tk2dSprite>(c.mapInfoPanel, "skillIcon2"), Child<tk2dSprite>(c.mapInfoPanel, "skillIcon3") });
 				c.mapInfoPanel.transform.Find("moreInfoButton").name = "MoreInfo";
 				// The scan button.
-				new GameObject("MapScanner").AddComponent<MapScanner>().transform.parent = c.transform;
+				Child<MapScanner>(c, "MapScanner");
 				// Each raid's mesh holds the Nodes its battle markers sit on.
 				foreach (ServiceRaidData raid in Managers.Raid.CurrentRaids)
 				{
@@ -104,11 +116,12 @@ namespace Host
 			owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(owner, value);
 		}
 
-		static tk2dSprite Icon(Component panel, int number)
+		/// <summary>A scene object that no field names: a new child of the root holding the component.</summary>
+		static T Child<T>(Component root, string name) where T : Component
 		{
-			GameObject icon = new GameObject("skillIcon" + number);
-			icon.transform.parent = panel.transform;
-			return icon.AddComponent<tk2dSprite>();
+			GameObject child = new GameObject(name);
+			child.transform.parent = root.transform;
+			return child.AddComponent<T>();
 		}
 
 		static void Building(HelicarrierButton button, int id, string name)

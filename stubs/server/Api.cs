@@ -27,8 +27,10 @@ namespace GameServer
 				["startHuntingBattle"] = StartHuntingBattle,
 				["startRevengeBattle"] = StartRevengeBattle,
 				["fightRaidBattle"] = FightRaidBattle,
-				["recordEvent"] = (reply, user, args) => { },
-				["setDeviceToken"] = (reply, user, args) => { }
+				["recordEvent"] = RecordEvent,
+				["setDeviceToken"] = SetDeviceToken,
+				["setCurrency"] = SetCurrency,
+				["resetDailyBonus"] = ResetDailyBonus
 			};
 		}
 
@@ -68,6 +70,7 @@ namespace GameServer
 			{
 				reply["password"] = user.Password;
 				reply["user_data"] = user.Data.DeepClone();
+				OfferAccount(reply, user);
 			}
 			else
 				_calls[message](reply, user, args);
@@ -89,6 +92,7 @@ namespace GameServer
 
 		private void Init(JsonObject reply, User user, NameValueCollection args)
 		{
+			StartSession(user);
 			reply["user_data"] = user.Data.DeepClone();
 			reply["user_tasks"] = user.Tasks.DeepClone();
 			reply["user_units"] = user.Units.DeepClone();

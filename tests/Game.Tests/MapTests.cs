@@ -7,13 +7,16 @@ namespace Game.Tests
 {
 	/// <summary>
 	/// The map jobs: the targets and the selection, scans, and the battles launched from the map. The veteran's map
-	/// holds campaigns 4 and 5, the raid's two nodes and three rivals.
+	/// holds campaigns 4 and 5, the raid's two nodes and three rivals, other users of the server.
 	/// </summary>
 	public class MapTests
 	{
 		const int Veteran = 5000001;
 
 		static User Player => World.Server.State.Users[Veteran];
+
+		/// <summary>The name of the player's rival at that place of the server's list.</summary>
+		static string Rival(int index) => (string)Player.Targets[index]["name"];
 
 		/// <summary>Taps the base's map button and runs until the seven targets are on the map.</summary>
 		static MapController OpenMap()
@@ -90,8 +93,7 @@ namespace Game.Tests
 			// On a later visit the rivals last received are there as the map starts.
 			Host.Program.Send("HomeBaseController", "onTapMap", null);
 			Managers.ScreenMgr.ScreenParams.Add("pvp", "1");
-			ShowsTarget("Rook");
-			Assert.Contains("subtitleLabel: Iron Wolves", Host.Program.Show());
+			ShowsTarget(Rival(0));
 		}
 
 		[Fact]
@@ -110,7 +112,7 @@ namespace Game.Tests
 			Assert.False(Managers.ScreenMgr.DialogPopup.isOpen());
 			// Left of the first target is the last, the third rival.
 			Host.Program.Send("MapController", "onTapLeft", null);
-			ShowsTarget("Brutus");
+			ShowsTarget(Rival(2));
 			World.RunUntil(() => Host.Program.Show().Contains("timerValue: 00:5"));
 		}
 
@@ -142,12 +144,14 @@ namespace Game.Tests
 		public void ScanningSpendsStaminaAndFocusesTheNewRival()
 		{
 			BootOnMap();
+			string oldest = (string)Player.Targets[0]["user_id"];
 			Host.Program.Send("MapScanner", "onTapScan", null);
-			ShowsTarget("Ghost");
+			World.RunUntil(() => (string)Player.Targets[0]["user_id"] != oldest);
+			ShowsTarget(Rival(2));
 			Assert.Equal(4, (int)Player.Data["stamina"]);
 			// The list holds three: the oldest rival made room.
-			Assert.DoesNotContain(Object.FindObjectsOfType(typeof(BattleButton)).Cast<BattleButton>(), b => b.marker.battle_id == "5000002");
-			Assert.Equal(7, Object.FindObjectsOfType(typeof(BattleButton)).Length);
+			World.RunUntil(() => Object.FindObjectsOfType(typeof(BattleButton)).Length == 7);
+			Assert.DoesNotContain(Object.FindObjectsOfType(typeof(BattleButton)).Cast<BattleButton>(), b => b.marker.battle_id == oldest);
 		}
 
 		[Fact]
@@ -205,10 +209,10 @@ namespace Game.Tests
 		public void LaunchingARivalOpensOneHuntAgainstThatRival()
 		{
 			BootOnMap();
-			Host.Program.Run("tap r2/battleMarkerPrefab(Clone)");
-			ShowsTarget("Vixen");
+			Host.Program.Run("tap r1/battleMarkerPrefab(Clone)");
+			ShowsTarget(Rival(0));
 			Launch();
-			Assert.Equal("Vixen", (string)Player.Battle["enemy_name"]);
+			Assert.Equal(Rival(0), (string)Player.Battle["enemy_name"]);
 			Assert.Equal(Managers.Combat.BattleID, (long)Player.Battle["battle_id"]);
 			// No campaign battle follows the hunt.
 			for (int i = 0; i < 30; i++)
@@ -259,13 +263,13 @@ namespace Game.Tests
 			World.Server.State.Seed["rival_time"] = 6;
 			MapController map = OpenMap();
 			ReadIntro("Green Hell");
-			Host.Program.Run("tap r2/battleMarkerPrefab(Clone)");
-			ShowsTarget("Vixen");
-			Assert.Same(map.dangerMaterial, Region(map, 2));
+			Host.Program.Run("tap r1/battleMarkerPrefab(Clone)");
+			ShowsTarget(Rival(0));
+			Assert.Same(map.dangerMaterial, Region(map, 1));
 			World.RunUntil(() => Object.FindObjectsOfType(typeof(BattleButton)).Length == 4);
-			// The selection goes back to the first unfinished mission, and the rivals' regions are safe again.
+			// The selection goes back to the first unfinished mission, and the rivals' region is safe again.
 			ShowsTarget("Green Hell");
-			Assert.Same(map.safeMaterial, Region(map, 2));
+			Assert.Same(map.safeMaterial, Region(map, 1));
 		}
 
 		[Fact]
