@@ -18,11 +18,17 @@ namespace Game.Tests
 		/// <summary>The name of the player's rival at that place of the server's list.</summary>
 		static string Rival(int index) => (string)Player.Targets[index]["name"];
 
+		/// <summary>The markers shown on the map, each for one target.</summary>
+		static BattleButton[] Markers()
+		{
+			return Object.FindObjectsOfType(typeof(BattleButton)).Cast<BattleButton>().Where(b => b.marker != null).ToArray();
+		}
+
 		/// <summary>Taps the base's map button and runs until the seven targets are on the map.</summary>
 		static MapController OpenMap()
 		{
 			Host.Program.Send("HomeBaseController", "onTapMap", null);
-			World.RunUntil(() => Engine.LoadedLevel == "Map" && Object.FindObjectsOfType(typeof(BattleButton)).Length == 7);
+			World.RunUntil(() => Engine.LoadedLevel == "Map" && Markers().Length == 7);
 			return Object.FindObjectOfType<MapController>();
 		}
 
@@ -150,8 +156,8 @@ namespace Game.Tests
 			ShowsTarget(Rival(2));
 			Assert.Equal(4, (int)Player.Data["stamina"]);
 			// The list holds three: the oldest rival made room.
-			World.RunUntil(() => Object.FindObjectsOfType(typeof(BattleButton)).Length == 7);
-			Assert.DoesNotContain(Object.FindObjectsOfType(typeof(BattleButton)).Cast<BattleButton>(), b => b.marker.battle_id == oldest);
+			World.RunUntil(() => Markers().Length == 7);
+			Assert.DoesNotContain(Markers(), b => b.marker.battle_id == oldest);
 		}
 
 		[Fact]
@@ -266,7 +272,7 @@ namespace Game.Tests
 			Host.Program.Run("tap r1/battleMarkerPrefab(Clone)");
 			ShowsTarget(Rival(0));
 			Assert.Same(map.dangerMaterial, Region(map, 1));
-			World.RunUntil(() => Object.FindObjectsOfType(typeof(BattleButton)).Length == 4);
+			World.RunUntil(() => Markers().Length == 4);
 			// The selection goes back to the first unfinished mission, and the rivals' region is safe again.
 			ShowsTarget("Green Hell");
 			Assert.Same(map.safeMaterial, Region(map, 1));
