@@ -89,8 +89,15 @@ namespace GameServer
 						return;
 					}
 					Console.Error.WriteLine("server stand-in: " + e);
-					context.Response.StatusCode = 500;
-					context.Response.Close();
+					// The client may have gone away with the reply half sent; then there is nobody to tell.
+					try
+					{
+						context.Response.StatusCode = 500;
+						context.Response.Close();
+					}
+					catch (Exception)
+					{
+					}
 				}
 			}
 		}

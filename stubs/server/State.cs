@@ -28,6 +28,10 @@ namespace GameServer
 		/// </summary>
 		public JsonObject Battle { get; set; }
 		/// <summary>
+		/// The rivals found for this user, as hunting_targets entries.
+		/// </summary>
+		public JsonArray Targets { get; set; } = new JsonArray();
+		/// <summary>
 		/// Another account offered at sign-in (0: none), until the player starts a session with this one.
 		/// </summary>
 		public int OfferedUserId { get; set; }

@@ -312,8 +312,8 @@ namespace Game.Tests
 			popup.onFactionTapped(Managers.Faction.factions[0]);
 			Assert.True(popup.joinButton.gameObject.activeSelf);
 			popup.onJoinTapped();
-			RunUntilShown("numMembersLabel: 2 Members");
-			Assert.Equal(1, Managers.Faction.getMyFactionID());
+			World.RunUntil(() => Managers.Faction.getMyFactionID() == 1);
+			RunUntilShown("numMembersLabel: " + World.Server.State.Users.Values.Count(u => u.Data["faction_id"]?.ToString() == "1") + " Members");
 
 			World.Restart("5000062", "jo", "skipReview");
 			World.RunUntil(() => Engine.LoadedLevel == "Base" && Object.FindObjectOfType<HomeBaseController>() != null);
