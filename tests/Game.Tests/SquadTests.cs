@@ -154,8 +154,8 @@ namespace Game.Tests
 			Play("tap squadPoint", "squadPopup onEditSquadTapped", "reservesGrid/gridElement#2 onUnitTapped", "unitInfoPopup onTapEquipment");
 			Assert.Contains("inventoryLabel: 1 / 2", Shown("equipmentPopup"));
 			Play("equipmentPopup/grid/gridElement#2 onTapped", "equipmentPopup onEquipTapped");
-			World.RunUntil(() => (int)Unit(8)["equipment_id"] == 101);
-			Assert.Contains("equipmentName: Combat Armor", Shown("unitInfoPopup"));
+			World.RunUntil(() => Shown("unitInfoPopup").Contains("equipmentName: Combat Armor"));
+			Assert.Equal(101, (int)Unit(8)["equipment_id"]);
 			Play("unitInfoPopup onTapEquipment", "equipmentPopup onRemoveTapped");
 			World.RunUntil(() => (int)Unit(8)["equipment_id"] == 0);
 		}
@@ -188,8 +188,7 @@ namespace Game.Tests
 			Assert.Null(Unit(1));
 			Assert.Null(Unit(2));
 			Assert.Equal(1, (int)Veteran.Inventory.First(i => (int)i["item_id"] == 104)["num_owned"]);
-			Play("wait 1");
-			Assert.Contains("Fusing - ", Shown("fusionPopup"));
+			World.RunUntil(() => Shown("fusionPopup").Contains("Fusing - "));
 		}
 
 		[Fact]
