@@ -157,10 +157,10 @@ namespace Host
 		static string Touch(string[] words)
 		{
 			GameObject obj = words.Length > 1 ? Find(words[1]) : null;
-			GameObject target = words.Length > 2 ? Find(words[2].Split(' ')[0]) : null;
-			if (obj == null || (words[0] == "drag" && target == null))
+			string targetName = words.Length > 2 ? words[2].Split(' ')[0] : "";
+			if (obj == null || (words[0] == "drag" && targetName.Length == 0))
 			{
-				return "no active object " + (obj == null ? (words.Length > 1 ? words[1] : "") : words[2]);
+				return "no active object " + (obj == null ? (words.Length > 1 ? words[1] : "") : targetName);
 			}
 			Vector2 from = ScreenPoint(obj);
 			Engine.UnderFinger = obj;
@@ -171,14 +171,16 @@ namespace Host
 				Engine.UnderFinger = null;
 				return "tapped " + obj.name;
 			}
-			Vector2 to = ScreenPoint(target);
+			Engine.SetMouse(from, true);
+			FingerGestures.RaiseDragBegin(from);
+			Engine.RunFrame();
+			// A target the drag itself shows (a drop slot) is found once the drag has begun.
+			GameObject target = Find(targetName);
+			Vector2 to = target != null ? ScreenPoint(target) : from;
 			if (to == from)
 			{
 				to += new Vector2(100, 0);
 			}
-			Engine.SetMouse(from, true);
-			FingerGestures.RaiseDragBegin(from);
-			Engine.RunFrame();
 			Engine.UnderFinger = target;
 			Engine.SetMouse(to, true);
 			FingerGestures.RaiseDragMove(to, to - from);
@@ -187,7 +189,7 @@ namespace Host
 			FingerGestures.RaiseDragEnd(to);
 			Engine.RunFrame();
 			Engine.UnderFinger = null;
-			return "dragged " + obj.name + " to " + target.name;
+			return target == null ? "no active object " + targetName : "dragged " + obj.name + " to " + target.name;
 		}
 
 		static Vector2 ScreenPoint(GameObject obj)

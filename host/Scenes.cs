@@ -30,7 +30,33 @@ namespace Host
 				c.heliCamera.gameObject.AddComponent<CameraDrag>();
 			});
 			Scene("Map", typeof(MapController));
-			Scene("Combat", typeof(CombatController));
+			Scene("Combat", typeof(CombatController), null, built =>
+			{
+				CombatController c = (CombatController)built;
+				// The lane slots a card is dragged onto, shown while a card is dragged (or in the tutorial).
+				c.player.fieldSlots.SetActive(false);
+				for (int i = 0; i < 8; i++)
+				{
+					FieldSlot(c, i);
+				}
+				// Dragging a card from the hand shows the slots; the blank object the field filling gave is not used.
+				UnitDragController drag = c.gameObject.AddComponent<UnitDragController>();
+				UnityEngine.Object.Destroy(drag.dragTargetObject);
+				drag.dragTargetObject = c.player.fieldSlots;
+				// The lane from a tapped unit to its target is drawn with a material.
+				c.targetPointer.laneMaterial = new Material();
+				// The unit popup: the base's controller is not in this scene; its level boxes and codex button are art.
+				UnityEngine.Object.DestroyImmediate(c.infoPopup.controller.gameObject);
+				c.infoPopup.controller = null;
+				foreach (LevelIndicator levels in c.infoPopup.GetComponentsInChildren<LevelIndicator>(true))
+				{
+					levels.boxTemplate.AddComponent<MeshRenderer>();
+				}
+				c.infoPopup.transform.Find("codexButton").gameObject.AddComponent<MeshRenderer>();
+				// The outcome's rewards count up for a second.
+				c.player.OutcomePopup.Rewards.GoldTextSlot.duration = 1;
+				c.player.OutcomePopup.Rewards.SPTextSlot.duration = 1;
+			});
 			Scene("Guild", typeof(GuildController));
 			Scene("Transition", typeof(TransitionController));
 			Scene("DebugScreen", typeof(DebugController));
@@ -38,9 +64,10 @@ namespace Host
 
 		/// <summary>
 		/// A scene of one root component. What the scene held in its fields (ids, names) is set by held before the
-		/// scene's objects wake, as scene data is.
+		/// scene's objects wake, as scene data is, or by built right after they wake where no object reads it while
+		/// waking: then each popup's labels wake as they are made, before the popup hides itself.
 		/// </summary>
-		static void Scene(string name, Type root, Action<Component> held = null)
+		static void Scene(string name, Type root, Action<Component> held = null, Action<Component> built = null)
 		{
 			Engine.RegisterScene(name, () =>
 			{
@@ -54,13 +81,29 @@ namespace Host
 				GameObject g = new GameObject(root.Name);
 				if (held == null)
 				{
-					g.AddComponent(root);
+					Component c = g.AddComponent(root);
+					built?.Invoke(c);
 					return;
 				}
 				g.SetActive(false);
 				held(g.AddComponent(root));
 				g.SetActive(true);
 			});
+		}
+
+		/// <summary>
+		/// A lane slot of the player's field, by its field order; it tells the controller's slot selection where the card is.
+		/// </summary>
+		static void FieldSlot(CombatController c, int fieldOrder)
+		{
+			GameObject slot = new GameObject("slot" + fieldOrder);
+			slot.transform.parent = c.player.fieldSlots.transform;
+			slot.AddComponent<BoxCollider>();
+			CombatFieldTarget target = slot.AddComponent<CombatFieldTarget>();
+			// The controller, not the blank object the field filling gave.
+			UnityEngine.Object.Destroy(target.target);
+			target.fieldOrder = fieldOrder;
+			target.target = c.gameObject;
 		}
 
 		static void Building(HelicarrierButton button, int id, string name)

@@ -41,4 +41,13 @@ public class CombatOutcomePopup : Popup
 		ClosePopup();
 		Messenger.Broadcast("COMBAT_OUTCOME_CONFIRMED");
 	}
+
+	/// <summary>
+	/// The button by the scrap (SP) gained goes back to base at once, past the level-up popup.
+	/// </summary>
+	public void SPButtonTapped()
+	{
+		ClosePopup();
+		Messenger.Broadcast("COMBAT_SP_GAIN_CONFIRMED");
+	}
 }

@@ -22,6 +22,8 @@ public class CombatSurrenderPopup : Popup
   {
     Managers.Audio.PlaySound(ButtonTappedSound);
     ClosePopup();
+
+    Messenger.Broadcast("COMBAT_SURRENDER_CANCELED");
   }
 
   /// <summary>

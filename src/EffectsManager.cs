@@ -6,11 +6,11 @@ using UnityEngine;
 public class EffectsManager : GameManager
 {
 	/// <summary>
-	/// There is no effect art, so no instance is made; callers skip the effect on null.
+	/// A new instance of the named effect (Resources "Effects/name"); projectiles move and time out with it.
 	/// </summary>
 	public Transform GetInstance(TEffect type, string effectName, int count)
 	{
-		return null;
+		return ((GameObject)Instantiate(Resources.Load("Effects/" + effectName))).transform;
 	}
 
 	public void EnsureQuality(Transform root, int quality)

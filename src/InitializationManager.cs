@@ -39,6 +39,12 @@ public class InitializationManager : GameManager
 	private void OnInitData(InitResponse response)
 	{
 		LastResponse = response;
+		// A battle left unfinished is resumed with the host and battle ids the init reply carries.
+		if (response.battleToResume)
+		{
+			Managers.Combat.HostID = response.BattleData.HostID;
+			Managers.Combat.BattleID = response.BattleData.BattleID;
+		}
 		Managers.Player.UpdateMaxEnergy(response.MaxEnergy);
 		Managers.Player.UpdateMaxStamina(response.MaxStamina);
 		_applyWhenReady = !DorvaDex.AbstractManagers.IsReady;

@@ -2,6 +2,7 @@ using UnityEngine;
 using Tyrant.Utils;
 
 [AddComponentMenu("Tyrant/UI/Text Label")]
+[RequireComponent(typeof(tk2dTextMesh))]
 public class TextLabel : MonoBehaviour
 {
 	//	VARIABLES

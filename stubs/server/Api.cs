@@ -20,6 +20,8 @@ namespace GameServer
 				["update"] = Init,
 				["startCampaign"] = StartCampaign,
 				["getBattleResults"] = GetBattleResults,
+				["playCard"] = PlayCard,
+				["forfeitBattle"] = ForfeitBattle,
 				["setUserFlag"] = SetUserFlag,
 				["recordEvent"] = (reply, user, args) => { },
 				["setDeviceToken"] = (reply, user, args) => { }
@@ -95,13 +97,15 @@ namespace GameServer
 			reply["max_energy"] = user.Data["max_energy"].DeepClone();
 			reply["max_stamina"] = user.Data["max_stamina"].DeepClone();
 			reply["battle_to_resume"] = user.Battle != null && !user.Battle.ContainsKey("winner") ? 1 : 0;
+			if (ActiveBattle(user) != null)
+				reply["battle_data"] = user.Battle.DeepClone();
 			State.Merge(reply, _state.Seed["init"].AsObject());
 		}
 
 		private void StartCampaign(JsonObject reply, User user, NameValueCollection args)
 		{
 			if (user.Battle == null || user.Battle.ContainsKey("winner"))
-				user.Battle = NewBattle(user, Int(args["campaign_id"]));
+				user.Battle = CampaignBattle(user, Int(args["campaign_id"]));
 			GetBattleResults(reply, user, args);
 		}
 

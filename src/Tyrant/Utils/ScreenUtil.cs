@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text;
 using UnityEngine;
 
@@ -46,7 +47,8 @@ namespace Tyrant.Utils
 			float pickedZ = 0;
 			foreach (RaycastHit hit in Physics.RaycastAll(camera.ScreenPointToRay(screenPos), float.PositiveInfinity))
 			{
-				T component = hit.collider.GetComponent<T>();
+				// Only a component the object really has: a mesh is not taken for a button.
+				T component = hit.collider.GetComponents<T>().FirstOrDefault();
 				float z = hit.collider.transform.position.z;
 				if (component != null && (picked == null || z < pickedZ))
 				{
@@ -58,18 +60,18 @@ namespace Tyrant.Utils
 		}
 
 		/// <summary>
-		/// The CombatEntity owning the collider under the screen point, if it is under root (any
-		/// entity when root is null).
+		/// The CombatEntity whose mesh (its CombatComponent) holds the collider under the screen
+		/// point, if it is under root (any entity when root is null).
 		/// </summary>
 		public static CombatEntity PickEntity(Transform root, Vector2 screenPos, Camera camera)
 		{
 			Transform picked = PickComponent<Transform>(screenPos, camera);
 			for (Transform t = picked; t != null; t = t.parent)
 			{
-				CombatEntity entity = t.GetComponent<CombatEntity>();
-				if (entity != null)
+				CombatComponent component = t.GetComponents<CombatComponent>().FirstOrDefault();
+				if (component != null && component.entity != null)
 				{
-					return (root == null || t.IsChildOf(root)) ? entity : null;
+					return (root == null || t.IsChildOf(root)) ? component.entity : null;
 				}
 			}
 			return null;
