@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -12,9 +13,31 @@ namespace Host
 		{
 			// The tutorial's arrow points at nothing until a step names its target.
 			Engine.LeaveEmpty(typeof(TutorialArrowPrompt), "Origin");
+			Engine.MapField(typeof(HomeBaseController), "CodexMenu", typeof(CodexPopupMenu));
+			// The grids' element prefabs, as the code that fills each grid reads its elements.
+			Engine.MapField(typeof(UnitGrid), "gridElement", typeof(UnitBox));
+			Engine.MapField(typeof(SquadGrid), "gridElement", typeof(SquadBox));
+			Engine.MapField(typeof(EquipmentGrid), "gridElement", typeof(EquipmentBox));
+			Engine.MapField(typeof(FusionGrid), "gridElement", typeof(FusionUnitBox));
+			Engine.MapField(typeof(UnitStatPanel), "gridElement", typeof(StatValue));
+			// The squad bay's filters work on its reserves grid, set by the Base scene below.
+			Engine.LeaveEmpty(typeof(RarityFilter), "unitGrid");
+			Engine.LeaveEmpty(typeof(FilterSettingPanel), "unitGrid");
+			Engine.LeaveEmpty(typeof(GeneralFilterPopup), "unitGrid");
+			// Nothing opens the unit picker of a fusion slot.
+			Engine.LeaveEmpty(typeof(FusionSlot), "selectUnitPopup");
+			// The store's tiles and the box's units; a tile buys through the store's one controller.
+			Engine.MapField(typeof(StoreGrid), "gridElement", typeof(StoreGridBox));
+			Engine.MapField(typeof(GachaGrid), "gridElement", typeof(GachaGridBox));
+			Engine.LeaveEmpty(typeof(StoreGridBox), "storeController");
 			Scene("PlatformSetup", typeof(PlatformSetup));
 			Scene("PreloadScreen", typeof(ScreenLoader));
-			Scene("BootLoader", typeof(Startup));
+			Scene("BootLoader", typeof(Startup), held =>
+			{
+				// The loading screen: the bar that follows the managers' start, and the client's version.
+				Child<InitProgressBar>(held, "InitProgressBar");
+				Child<tk2dTextMesh>(held, "versionLabel").gameObject.AddComponent<ClientVersionLabel>();
+			});
 			Scene("ResetScreen", typeof(ResetController));
 			Scene("LostConnection", typeof(LostConnectionController));
 			Scene("Base", typeof(HomeBaseController), held =>
@@ -28,6 +51,63 @@ namespace Host
 				Building(c.guildPoint, HelicarrierButton.HELI_GUILD, "Guild");
 				Building(c.commandPoint, HelicarrierButton.HELI_COMMAND, "Command Room");
 				c.heliCamera.gameObject.AddComponent<CameraDrag>();
+				// The HUD's Google Play button and frame-rate label; the flying helicopter rolls when tapped.
+				Child<SocialButton>(c, "socialButton");
+				Child<tk2dTextMesh>(c, "fpsLabel").gameObject.AddComponent<FPSLabel>();
+				c.heliTransform.gameObject.AddComponent<BarrelRoll>();
+				// The codex shows the unit's model on a turntable that a drag on it spins.
+				((CodexPopupMenu)c.CodexMenu).UnitsPanel.portraitTransform.gameObject.AddComponent<DragRotation>();
+				// The squad bay: its squad boxes are buttons; a unit is dragged onto a squad slot, back to the reserves
+				// or into the crusher; the repair panel in use is the repair-energy one.
+				SquadPopup squads = c.squadPopup;
+				squads.currentSquadBox.gameObject.AddComponent<tk2dButton>();
+				squads.squadGrid.gridElement.gameObject.AddComponent<tk2dButton>();
+				squads.gameObject.AddComponent<UnitDragController>();
+				Target(squads.unitGrid.gridElement.gameObject, squads.unitGrid.gridElement.gameObject, "onAddUnit");
+				Target(squads.reservesPanel, squads.gameObject, "onRemoveUnit");
+				Target(squads.transform.Find("scrapCrusherTop").gameObject, squads.gameObject, "onScrapUnit");
+				squads.repairEnergyPanel.AddComponent<SquadRepairPanel>();
+				squads.reservesPanel.transform.SetParent(squads.transform.Find("Inventory"), false);
+				squads.reservesGrid.transform.SetParent(squads.reservesPanel.transform, false);
+				// The filter panel: a rarity filter and a skill filter (a grid of skill icons) over the reserves.
+				squads.filterPanel.AddComponent<RarityFilter>().unitGrid = squads.reservesGrid;
+				FilterSettingPanel skills = squads.filterPanel.AddComponent<FilterSettingPanel>();
+				Field(skills, "unitGrid", squads.reservesGrid);
+				Field(skills, "filterType", FilterSetting.Type.Skill);
+				Element<FilterOptionBox>(skills.transform.Find("iconGrid").GetComponent<PagedGrid>());
+				squads.filterPanel.AddComponent<GeneralFilterPopup>().settingPanels = new[] { skills };
+				// The commander's popup is a popup of its own, not the squad bay.
+				GameObject commander = new GameObject("commanderPopup");
+				commander.transform.SetParent(squads.transform, false);
+				squads.commanderPopup = commander.AddComponent<Popup>();
+				// The Armory's recipe slots (as many as the largest recipe's units and items, and one more).
+				c.fusionPopup.slots = new FusionSlot[4];
+				for (int i = 0; i < c.fusionPopup.slots.Length; i++)
+				{
+					GameObject slot = new GameObject("slot" + (i + 1));
+					slot.transform.SetParent(c.fusionPopup.transform, false);
+					c.fusionPopup.slots[i] = slot.AddComponent<FusionSlot>();
+				}
+				// The unit popup's next-level gains are stat rows.
+				Element<StatValue>(c.unitInfoPopup.transform.Find("skillsGrid").GetComponent<PagedGrid>());
+				// Drawn things: the level indicators' boxes and the codex buttons.
+				foreach (LevelIndicator level in c.GetComponentsInChildren<LevelIndicator>(true))
+					level.boxTemplate.AddComponent<MeshRenderer>();
+				c.unitInfoPopup.transform.Find("codexButton").gameObject.AddComponent<MeshRenderer>();
+				c.fusionPopup.codexButton.gameObject.AddComponent<MeshRenderer>();
+				// The store's controller lives on the base screen, awake from the start; the store's banner sits in its popup,
+				// and a ribbon holds its label, so that hiding the ribbon hides what the label last said.
+				StoreController store = c.storePopup._controller;
+				StoreGridBox tile = (StoreGridBox)c.storePopup.storeGrid.gridElement;
+				Into(c.gameObject, store);
+				Into(c.storePopup.gameObject, store.storeBanner);
+				Into(store.storeBanner.timeLeftRibbon.gameObject, store.storeBanner.timeLeftLabel);
+				Into(store.storeBanner.discountRibbon.gameObject, store.storeBanner.discountLabel);
+				Into(tile.timeLeftRibbon.gameObject, tile.timeLeftLabel);
+				Into(tile.discountRibbon.gameObject, tile.discountLabel);
+				tile.storeController = store;
+				// The new unit's crate falls its 600 in half a second, as long as it then waits to open.
+				Field(store.newUnitsPopup, "DropSpeed", 1200f);
 			});
 			Scene("Map", typeof(MapController));
 			Scene("Combat", typeof(CombatController), null, built =>
@@ -57,7 +137,37 @@ namespace Host
 				c.player.OutcomePopup.Rewards.GoldTextSlot.duration = 1;
 				c.player.OutcomePopup.Rewards.SPTextSlot.duration = 1;
 			});
-			Scene("Guild", typeof(GuildController));
+			// The lists' rows, as the code that fills each list reads them.
+			Engine.MapField(typeof(GuildList), "gridElement", typeof(GuildBox));
+			Engine.MapField(typeof(MemberList), "gridElement", typeof(MemberBox));
+			Engine.MapField(typeof(BonusList), "gridElement", typeof(BonusBox));
+			Engine.MapField(typeof(BattleReportsList), "gridElement", typeof(BattleReportBox));
+			// The recruit panel shows the guild screen's recruits list.
+			Engine.LeaveEmpty(typeof(RecruitPanel), "recruitsList");
+			Scene("Guild", typeof(GuildController), held =>
+			{
+				GuildController c = (GuildController)held;
+				// The frames onMyGuildUpdated switches between hold the parts of each side.
+				Into(c.inGuildFrame, c.guildNameLabel, c.rankLabel, c.ratingLabel, c.membersLabel, c.onlineMembersBar, c.activeMembersBar,
+					c.totalMembersBar, c.messageLabel, c.memberList, c.editSettingsButton, (Component)typeof(GuildController)
+					.GetField("perksLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(c));
+				Into(c.noGuildFrame, c.recruitingGuildsList, c.inviteGuildsList);
+				// The tabs setTab names, each with the panel it shows; chat and recruits are panels of their own.
+				Tab(c, "noGuildInfo", c.recruitingGuildsList.gameObject);
+				Tab(c, "noGuildInvites", c.inviteGuildsList.gameObject);
+				Tab(c, "topGuildList", c.topGuildsList.gameObject);
+				Tab(c, "myGuildInfo", c.memberList.gameObject);
+				Tab(c, "chat", Panel<ChatPanel>(c.inGuildFrame, "chatPanel", "room_id", "guild").gameObject);
+				RecruitPanel recruits = Panel<RecruitPanel>(c.inGuildFrame, "recruitsPanel", "recruitsList", c.recruitsList);
+				c.recruitsList.transform.parent = recruits.transform;
+				Tab(c, "recruitsPanel", recruits.gameObject);
+				// The member popup's unit rows have no Base screen here to open a unit with (onUnitTapped checks for none).
+				UnitBox unitRow = (UnitBox)c.memberPopup.deckGrid.gridElement;
+				UnityEngine.Object.DestroyImmediate(unitRow.baseController.gameObject);
+				unitRow.baseController = null;
+				// The message OKTapped shows for a name it refuses, after the rule it checks.
+				c.createGuildPopup.InvalidMessage = "A guild name has 3 to 16 letters or digits.";
+			});
 			Scene("Transition", typeof(TransitionController));
 			Scene("DebugScreen", typeof(DebugController));
 		}
@@ -104,6 +214,74 @@ namespace Host
 			UnityEngine.Object.Destroy(target.target);
 			target.fieldOrder = fieldOrder;
 			target.target = c.gameObject;
+		}
+
+		/// <summary>A scene object that no field names: a new child of the root holding the component.</summary>
+		static T Child<T>(Component root, string name) where T : Component
+		{
+			GameObject child = new GameObject(name);
+			child.transform.parent = root.transform;
+			return child.AddComponent<T>();
+		}
+
+		/// <summary>
+		/// A drop target on the object: a unit thumbnail dropped there sends the message to the target.
+		/// </summary>
+		static void Target(GameObject obj, GameObject target, string message)
+		{
+			DragTarget drop = obj.AddComponent<DragTarget>();
+			UnityEngine.Object.DestroyImmediate(drop.target);
+			drop.target = target;
+			drop.message = message;
+		}
+
+		/// <summary>
+		/// A serialized field as the scene set it, a private one too.
+		/// </summary>
+		static void Field(Component owner, string name, object value)
+		{
+			owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(owner, value);
+		}
+
+		/// <summary>
+		/// The grid's element prefab where the grid's type alone does not tell it.
+		/// </summary>
+		static void Element<T>(PagedGrid grid) where T : GridElement
+		{
+			UnityEngine.Object.DestroyImmediate(grid.gridElement.gameObject);
+			GameObject element = new GameObject("gridElement");
+			element.transform.SetParent(grid.transform, false);
+			grid.gridElement = element.AddComponent<T>();
+		}
+
+		static void Into(GameObject frame, params Component[] parts)
+		{
+			foreach (Component part in parts)
+			{
+				part.transform.parent = frame.transform;
+			}
+		}
+
+		static void Tab(GuildController controller, string id, GameObject panel)
+		{
+			TabButton tab = new GameObject(id).AddComponent<TabButton>();
+			tab.transform.parent = controller.transform;
+			tab.buttonID = id;
+			UnityEngine.Object.DestroyImmediate(tab.tabPanel);
+			tab.tabPanel = panel;
+			controller.tabs.Add(tab);
+		}
+
+		/// <summary>
+		/// A panel of the scene under the parent, with one field that the scene set.
+		/// </summary>
+		static T Panel<T>(GameObject parent, string name, string field, object value) where T : Component
+		{
+			GameObject panel = new GameObject(name);
+			panel.transform.parent = parent.transform;
+			T component = panel.AddComponent<T>();
+			Field(component, field, value);
+			return component;
 		}
 
 		static void Building(HelicarrierButton button, int id, string name)

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -23,8 +24,41 @@ namespace GameServer
 				["playCard"] = PlayCard,
 				["forfeitBattle"] = ForfeitBattle,
 				["setUserFlag"] = SetUserFlag,
-				["recordEvent"] = (reply, user, args) => { },
-				["setDeviceToken"] = (reply, user, args) => { }
+				["getStoreData"] = GetStoreData,
+				["buyStoreItem"] = BuyStoreItem,
+				["buyCoins"] = BuyCoins,
+				["getPurchaseIdentifiers"] = GetPurchaseIdentifiers,
+				["verifyPurchase"] = VerifyPurchase,
+				["recordEvent"] = RecordEvent,
+				["setDeviceToken"] = SetDeviceToken,
+				["setCurrency"] = SetCurrency,
+				["resetDailyBonus"] = ResetDailyBonus,
+				["setDeckUnits"] = SetDeckUnits,
+				["setActiveDeck"] = SetActiveDeck,
+				["rushRepairs"] = RushRepairs,
+				["equipUnit"] = EquipUnit,
+				["unequipUnit"] = UnequipUnit,
+				["startFusion"] = StartFusion,
+				["rushFusion"] = RushFusion,
+				["completeStoreItem"] = CompleteStoreItem,
+				["salvageUnit"] = SalvageUnit,
+				["getTopFactions"] = GetTopFactions,
+				["getRecruitingFactions"] = GetRecruitingFactions,
+				["getUsersLFG"] = GetUsersLFG,
+				["createFaction"] = CreateFaction,
+				["joinFaction"] = JoinFaction,
+				["acceptFactionInvite"] = AcceptFactionInvite,
+				["leaveFaction"] = LeaveFaction,
+				["updateFaction"] = UpdateFaction,
+				["setFactionMessage"] = SetFactionMessage,
+				["setFactionSettings"] = SetFactionSettings,
+				["getGuildMemberDeck"] = GetGuildMemberDeck,
+				["kickFactionMember"] = KickFactionMember,
+				["assignFactionLeader"] = AssignFactionLeader,
+				["sendFactionInvite"] = SendFactionInvite,
+				["getChat"] = GetChat,
+				["sendChat"] = SendChat,
+				["getBattleReports"] = GetBattleReports
 			};
 		}
 
@@ -64,6 +98,7 @@ namespace GameServer
 			{
 				reply["password"] = user.Password;
 				reply["user_data"] = user.Data.DeepClone();
+				OfferAccount(reply, user);
 			}
 			else
 				_calls[message](reply, user, args);
@@ -85,6 +120,7 @@ namespace GameServer
 
 		private void Init(JsonObject reply, User user, NameValueCollection args)
 		{
+			StartSession(user);
 			reply["user_data"] = user.Data.DeepClone();
 			reply["user_tasks"] = user.Tasks.DeepClone();
 			reply["user_units"] = user.Units.DeepClone();
@@ -99,7 +135,10 @@ namespace GameServer
 			reply["battle_to_resume"] = user.Battle != null && !user.Battle.ContainsKey("winner") ? 1 : 0;
 			if (ActiveBattle(user) != null)
 				reply["battle_data"] = user.Battle.DeepClone();
+			reply["user_inventory"] = user.Inventory.DeepClone();
+			reply["fusion_recipes"] = new JsonArray(Recipes(user).ToArray());
 			State.Merge(reply, _state.Seed["init"].AsObject());
+			AddSocial(reply, user);
 		}
 
 		private void StartCampaign(JsonObject reply, User user, NameValueCollection args)

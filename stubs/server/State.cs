@@ -20,12 +20,33 @@ namespace GameServer
 		public JsonArray Campaigns { get; set; }
 		public JsonObject Completions { get; set; }
 		/// <summary>
+		/// Item counts: {item_id, num_owned} each.
+		/// </summary>
+		public JsonArray Inventory { get; set; }
+		/// <summary>
 		/// The active battle's battle_data, or null.
 		/// </summary>
 		public JsonObject Battle { get; set; }
+		/// <summary>
+		/// Another account offered at sign-in (0: none), until the player starts a session with this one.
+		/// </summary>
+		public int OfferedUserId { get; set; }
+		/// <summary>
+		/// When the daily bonus was last paid, in unix seconds.
+		/// </summary>
+		public long DailyBonusTime { get; set; }
+		public string DeviceToken { get; set; }
+		/// <summary>
+		/// The analytics events recorded, each "category/sub category/item".
+		/// </summary>
+		public List<string> Events { get; } = new List<string>();
+		/// <summary>
+		/// The user's store items, made from the seed's when the user first opens the store.
+		/// </summary>
+		public JsonArray Store { get; set; }
 	}
 
-	public class State
+	public partial class State
 	{
 		private int _nextUserId;
 
@@ -54,6 +75,22 @@ namespace GameServer
 					}
 				}
 				Merge(user.Completions, made["mission_completions"].AsObject());
+				user.OfferedUserId = (int?)made["offered_user_id"] ?? 0;
+				// The player's own units, squads, upgrades and items where the seed gives them; a damaged
+				// squad starts repairing now.
+				if (made["units"] != null)
+				{
+					user.Units.Clear();
+					AddUnits(user, made["units"].AsArray());
+				}
+				user.Decks = made["decks"]?.DeepClone().AsArray() ?? user.Decks;
+				user.Upgrades = made["base_upgrades"]?.DeepClone().AsArray() ?? user.Upgrades;
+				user.Inventory = made["inventory"]?.DeepClone().AsArray() ?? user.Inventory;
+				foreach (JsonNode deck in user.Decks)
+				{
+					deck["repair_start_time"] = Now;
+					deck["repair_end_time"] = Now + (int)deck["squad_damage"] * (int)deck["repair_speed"];
+				}
 			}
 		}
 
@@ -84,13 +121,31 @@ namespace GameServer
 				Decks = start["decks"].DeepClone().AsArray(),
 				Upgrades = start["base_upgrades"].DeepClone().AsArray(),
 				Campaigns = Seed["campaigns"].DeepClone().AsArray(),
-				Completions = new JsonObject()
+				Completions = new JsonObject(),
+				Inventory = new JsonArray()
 			};
-			int index = 1;
-			foreach (JsonNode unit in start["units"].AsArray())
-				user.Units.Add(Merge(Merge(new JsonObject { ["unit_index"] = index++ }, Seed["unit_defaults"].AsObject()), unit.AsObject()));
+			user.DailyBonusTime = now;
+			AddUnits(user, start["units"].AsArray());
 			Users[id] = user;
 			return user;
+		}
+
+		/// <summary>
+		/// New units for the user, each with the seed's defaults and the next free unit_index; returns them.
+		/// </summary>
+		public JsonArray AddUnits(User user, JsonArray units)
+		{
+			int index = 1;
+			foreach (JsonNode unit in user.Units)
+				index = Math.Max(index, (int)unit["unit_index"] + 1);
+			JsonArray added = new JsonArray();
+			foreach (JsonNode unit in units)
+			{
+				JsonObject made = Merge(Merge(new JsonObject { ["unit_index"] = index++ }, Seed["unit_defaults"].AsObject()), unit.AsObject());
+				user.Units.Add(made);
+				added.Add(made.DeepClone());
+			}
+			return added;
 		}
 
 		/// <summary>
