@@ -130,7 +130,7 @@ namespace Host
 				c.dangerMaterial = new Material { name = "danger" };
 				c.safeMaterial = new Material { name = "safe" };
 				// The info panel's three skill icons and the more-info button that onFingerTap knows by its name.
-				Held(c.mapInfoPanel, "skillIcons", new[] { Child<tk2dSprite>(c.mapInfoPanel, "skillIcon1"), Child<tk2dSprite>(c.mapInfoPanel, "skillIcon2"), Child<tk2dSprite>(c.mapInfoPanel, "skillIcon3") });
+				Field(c.mapInfoPanel, "skillIcons", new[] { Child<tk2dSprite>(c.mapInfoPanel, "skillIcon1"), Child<tk2dSprite>(c.mapInfoPanel, "skillIcon2"), Child<tk2dSprite>(c.mapInfoPanel, "skillIcon3") });
 				c.mapInfoPanel.transform.Find("moreInfoButton").name = "MoreInfo";
 				// The scan button.
 				Child<MapScanner>(c, "MapScanner");
@@ -144,7 +144,33 @@ namespace Host
 					}
 				}
 			});
-			Scene("Combat", typeof(CombatController));
+			Scene("Combat", typeof(CombatController), null, built =>
+			{
+				CombatController c = (CombatController)built;
+				// The lane slots a card is dragged onto, shown while a card is dragged (or in the tutorial).
+				c.player.fieldSlots.SetActive(false);
+				for (int i = 0; i < 8; i++)
+				{
+					FieldSlot(c, i);
+				}
+				// Dragging a card from the hand shows the slots; the blank object the field filling gave is not used.
+				UnitDragController drag = c.gameObject.AddComponent<UnitDragController>();
+				UnityEngine.Object.Destroy(drag.dragTargetObject);
+				drag.dragTargetObject = c.player.fieldSlots;
+				// The lane from a tapped unit to its target is drawn with a material.
+				c.targetPointer.laneMaterial = new Material();
+				// The unit popup: the base's controller is not in this scene; its level boxes and codex button are art.
+				UnityEngine.Object.DestroyImmediate(c.infoPopup.controller.gameObject);
+				c.infoPopup.controller = null;
+				foreach (LevelIndicator levels in c.infoPopup.GetComponentsInChildren<LevelIndicator>(true))
+				{
+					levels.boxTemplate.AddComponent<MeshRenderer>();
+				}
+				c.infoPopup.transform.Find("codexButton").gameObject.AddComponent<MeshRenderer>();
+				// The outcome's rewards count up for a second.
+				c.player.OutcomePopup.Rewards.GoldTextSlot.duration = 1;
+				c.player.OutcomePopup.Rewards.SPTextSlot.duration = 1;
+			});
 			// The lists' rows, as the code that fills each list reads them.
 			Engine.MapField(typeof(GuildList), "gridElement", typeof(GuildBox));
 			Engine.MapField(typeof(MemberList), "gridElement", typeof(MemberBox));
@@ -182,9 +208,10 @@ namespace Host
 
 		/// <summary>
 		/// A scene of one root component. What the scene held in its fields (ids, names) is set by held before the
-		/// scene's objects wake, as scene data is.
+		/// scene's objects wake, as scene data is, or by built right after they wake where no object reads it while
+		/// waking: then each popup's labels wake as they are made, before the popup hides itself.
 		/// </summary>
-		static void Scene(string name, Type root, Action<Component> held = null)
+		static void Scene(string name, Type root, Action<Component> held = null, Action<Component> built = null)
 		{
 			Engine.RegisterScene(name, () =>
 			{
@@ -198,7 +225,8 @@ namespace Host
 				GameObject g = new GameObject(root.Name);
 				if (held == null)
 				{
-					g.AddComponent(root);
+					Component c = g.AddComponent(root);
+					built?.Invoke(c);
 					return;
 				}
 				g.SetActive(false);
@@ -207,10 +235,19 @@ namespace Host
 			});
 		}
 
-		/// <summary>A serialized field the scene set, private ones included.</summary>
-		static void Held(Component owner, string field, object value)
+		/// <summary>
+		/// A lane slot of the player's field, by its field order; it tells the controller's slot selection where the card is.
+		/// </summary>
+		static void FieldSlot(CombatController c, int fieldOrder)
 		{
-			owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(owner, value);
+			GameObject slot = new GameObject("slot" + fieldOrder);
+			slot.transform.parent = c.player.fieldSlots.transform;
+			slot.AddComponent<BoxCollider>();
+			CombatFieldTarget target = slot.AddComponent<CombatFieldTarget>();
+			// The controller, not the blank object the field filling gave.
+			UnityEngine.Object.Destroy(target.target);
+			target.fieldOrder = fieldOrder;
+			target.target = c.gameObject;
 		}
 
 		/// <summary>A scene object that no field names: a new child of the root holding the component.</summary>
