@@ -269,6 +269,9 @@ namespace GameServer
 				if (Int(campaign["progress"]) >= Int(campaign["max_progress"]) && Int(campaign["level"]) <= 0)
 					campaign["level"] = 1;
 			}
+			// The player who was attacked gets the battle's report.
+			if (_state.Users.TryGetValue(Int(battle["enemy_id"]), out User attacked))
+				Social.AddBattleReport(attacked, user, !won, 0, 0, 0);
 			battle["winner"] = won;
 			battle["rewards"] = new JsonArray(new JsonObject
 			{

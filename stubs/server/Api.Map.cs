@@ -143,7 +143,7 @@ namespace GameServer
 				if (Int(unit["deck_id"]) == Int(rival.Data["active_deck"]))
 					units.Add(unit.DeepClone());
 			}
-			return new JsonObject { ["enemy_name"] = rival.Data["name"].DeepClone(), ["enemy_units"] = units };
+			return new JsonObject { ["enemy_id"] = rival.Id, ["enemy_name"] = rival.Data["name"].DeepClone(), ["enemy_units"] = units };
 		}
 
 		/// <summary>
@@ -163,7 +163,7 @@ namespace GameServer
 		{
 			JsonNode deck = rival.Decks.FirstOrDefault(d => Int(d["deck_id"]) == Int(rival.Data["active_deck"]));
 			int factionId = Int(rival.Data["faction_id"]);
-			JsonNode faction = _state.Seed["init"]["factions"].AsArray().FirstOrDefault(f => Int(f["id"]) == factionId);
+			JsonNode faction = Social.Seed["factions"].AsArray().FirstOrDefault(f => Int(f["id"]) == factionId);
 			return new JsonObject
 			{
 				["user_id"] = rival.Id.ToString(),

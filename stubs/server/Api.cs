@@ -214,7 +214,7 @@ namespace GameServer
 				["player_maxhealth"] = seed["player_maxhealth"].DeepClone(),
 				["enemy_maxhealth"] = seed["enemy_maxhealth"].DeepClone(),
 				["enemy_name"] = enemyName,
-				["enemy_id"] = 0,
+				["enemy_id"] = enemy?["enemy_id"]?.DeepClone() ?? 0,
 				["enemy_size"] = defend.Count,
 				["attack_deck"] = attack,
 				["defend_deck"] = defend,

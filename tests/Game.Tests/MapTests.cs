@@ -212,6 +212,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AHuntThatEndsLeavesItsReportWithTheRival()
+		{
+			BootOnMap();
+			Host.Program.Run("tap r1/battleMarkerPrefab(Clone)");
+			ShowsTarget(Rival(0));
+			User rival = World.Server.State.Users[int.Parse((string)Player.Targets[0]["user_id"])];
+			int reports = World.Server.State.Social.Reports(rival).Count;
+			Launch();
+			Host.Program.Send("CombatPlayer", "SurrenderTapped", null);
+			Host.Program.Send("SurrenderPopup", "OKButtonTapped", null);
+			World.RunUntil(() => GameObject.Find("OutcomePopup") != null);
+			Assert.Equal(reports + 1, World.Server.State.Social.Reports(rival).Count);
+			Assert.Contains("\"victory\":true", (string)World.Server.State.Social.Reports(rival)[0]["data"]);
+		}
+
+		[Fact]
 		public void LaunchingARivalOpensOneHuntAgainstThatRival()
 		{
 			BootOnMap();
