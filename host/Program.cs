@@ -190,6 +190,16 @@ namespace Host
 			return "dragged " + obj.name + " to " + target.name;
 		}
 
+		static string PathOf(GameObject obj)
+		{
+			string path = "";
+			for (Transform t = obj.transform; t != null; t = t.parent)
+			{
+				path = "/" + t.name + path;
+			}
+			return path;
+		}
+
 		static Vector2 ScreenPoint(GameObject obj)
 		{
 			Camera camera = Camera.main;
@@ -199,6 +209,13 @@ namespace Host
 
 		static GameObject Find(string target)
 		{
+			// "path#n": the n-th active object on that path, counting from 0, as rows of one list share a name.
+			int hash = target.LastIndexOf('#');
+			if (hash > 0 && int.TryParse(target.Substring(hash + 1), out int nth))
+			{
+				string path = "/" + target.Substring(0, hash).Trim('/');
+				return UnityEngine.Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().Where(g => PathOf(g).EndsWith(path)).ElementAtOrDefault(nth);
+			}
 			GameObject found = GameObject.Find(target);
 			if (found != null)
 			{
@@ -232,6 +249,11 @@ namespace Host
 			if (popup != null)
 			{
 				line += " [popup]";
+			}
+			tk2dButton button = obj.GetComponents<Component>().OfType<tk2dButton>().FirstOrDefault();
+			if (button != null && !button.enabled)
+			{
+				line += " [disabled]";
 			}
 			if (label != null && !string.IsNullOrEmpty(label.text))
 			{

@@ -15,13 +15,16 @@ public class AudioManager : GameManager
 
 	public void PlayDefaultMusic()
 	{
+		Debug.Log("music: default");
 	}
 
 	public void PlayBossMusic()
 	{
+		Debug.Log("music: boss");
 	}
 
 	public void StopMusic()
 	{
+		Debug.Log("music: stopped");
 	}
 }

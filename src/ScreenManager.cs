@@ -37,6 +37,7 @@ public class ScreenManager : GameManager
 	private List<Popup> _popups = new List<Popup>();
 	private Popup _messagePopup;
 	private bool _connectionLost;
+	private List<tk2dButton> _lockedButtons = new List<tk2dButton>();
 
 	private void Awake()
 	{
@@ -195,12 +196,32 @@ public class ScreenManager : GameManager
 	#endregion
 
 	#region Tutorial
+	/// <summary>
+	/// Turns off every button that is not on one of the exceptions (the tutorial's message, prompts and
+	/// the elements they point at), until UnlockUI; buttons already off stay as they were.
+	/// </summary>
 	public void LockUI(List<GameObject> exceptions)
 	{
+		foreach (tk2dButton button in FindObjectsOfType(typeof(tk2dButton)) as tk2dButton[])
+		{
+			if (button.enabled && !exceptions.Exists(e => e != null && button.transform.IsChildOf(e.transform)))
+			{
+				button.enabled = false;
+				_lockedButtons.Add(button);
+			}
+		}
 	}
 
 	public void UnlockUI()
 	{
+		foreach (tk2dButton button in _lockedButtons)
+		{
+			if (button != null)
+			{
+				button.enabled = true;
+			}
+		}
+		_lockedButtons.Clear();
 	}
 	#endregion
 }

@@ -254,6 +254,7 @@ public class TutorialManager : GameManager
 		if (Disabled && !_currentGuide) 
 		{
 			ClearElements();
+			UnlockUI();
 		} 
 	}
 	

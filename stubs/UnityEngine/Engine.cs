@@ -18,6 +18,7 @@ namespace UnityEngine
 		const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
 		static readonly List<(Type Owner, string Field, Type Concrete)> _fieldMaps = new List<(Type, string, Type)>();
+		static readonly List<(Type Owner, string Field, int Count)> _arraySizes = new List<(Type, string, int)>();
 		static readonly Dictionary<(Type, string), MethodInfo[]> _methods = new Dictionary<(Type, string), MethodInfo[]>();
 		static readonly Dictionary<(Type, string), MethodInfo> _calls = new Dictionary<(Type, string), MethodInfo>();
 		internal static readonly List<GameObject> _roots = new List<GameObject>();
@@ -64,7 +65,10 @@ namespace UnityEngine
 		}
 
 		public static void RegisterScene(string name, Action build) => _scenes[name] = build;
+		/// <summary>The concrete type a component field holds; the field may be named by the end of its path ("SkillPanel/Grid/gridElement").</summary>
 		public static void MapField(Type owner, string fieldName, Type concrete) => _fieldMaps.Add((owner, fieldName, concrete));
+		/// <summary>An array of objects or components that the scenes held filled: filling makes that many, one child each.</summary>
+		public static void ArraySize(Type owner, string fieldName, int count) => _arraySizes.Add((owner, fieldName, count));
 		/// <summary>A component field that the scenes and prefabs left empty: filling passes it by.</summary>
 		public static void LeaveEmpty(Type owner, string fieldName) => _fieldMaps.Add((owner, fieldName, null));
 		public static void LoadFirstScene(string name) => BuildScene(name);
@@ -286,12 +290,25 @@ namespace UnityEngine
 				Type ft = f.FieldType;
 				object v = null;
 				if (ft == typeof(string)) v = "";
-				else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
+				else if (ft.IsArray) v = FillArray(c, f);
 				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
-				else if (ft == typeof(GameObject)) v = NewChild(c, f.Name);
+				else if (ft == typeof(GameObject)) v = FillComponent(c, f)?.gameObject;
 				else if (typeof(Component).IsAssignableFrom(ft)) v = FillComponent(c, f);
 				if (v != null) f.SetValue(c, v);
 			}
+		}
+
+		static Array FillArray(Component owner, FieldInfo f)
+		{
+			Type et = f.FieldType.GetElementType();
+			int count = _arraySizes.LastOrDefault(m => m.Field == f.Name && m.Owner.IsInstanceOfType(owner)).Count;
+			Array a = Array.CreateInstance(et, typeof(Component).IsAssignableFrom(et) || et == typeof(GameObject) ? count : 0);
+			for (int i = 0; i < a.Length; i++)
+			{
+				GameObject child = NewChild(owner, f.Name + i);
+				a.SetValue(et == typeof(GameObject) ? child : et == typeof(Transform) ? child.transform : (object)AddComponent(child, et), i);
+			}
+			return a;
 		}
 
 		static GameObject NewChild(Component owner, string name)
@@ -303,9 +320,13 @@ namespace UnityEngine
 
 		static Component FillComponent(Component owner, FieldInfo f)
 		{
-			var map = _fieldMaps.LastOrDefault(m => m.Field == f.Name && m.Owner.IsInstanceOfType(owner));
+			string path = "/" + f.Name;
+			for (Transform t = owner.transform; t != null; t = t._parent) path = "/" + t.name + path;
+			var map = _fieldMaps.LastOrDefault(m => (m.Field == f.Name || path.EndsWith("/" + m.Field)) && m.Owner.IsInstanceOfType(owner));
 			if (map.Owner != null && map.Concrete == null) return null;
 			Type concrete = map.Concrete ?? f.FieldType;
+			// A GameObject field gets a blank child, holding the mapped component if one is named.
+			if (f.FieldType == typeof(GameObject)) return concrete == typeof(GameObject) ? NewChild(owner, f.Name).transform : AddComponent(NewChild(owner, f.Name), concrete);
 			if (concrete.IsAbstract || concrete == typeof(Component) || concrete == typeof(Behaviour) || concrete == typeof(MonoBehaviour)) return null;
 			if (concrete != typeof(Transform))
 				for (Transform t = owner.transform; t != null; t = t._parent)

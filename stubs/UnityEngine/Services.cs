@@ -212,8 +212,13 @@ namespace UnityEngine
 			public void Authenticate(Action<bool> callback) => callback?.Invoke(false);
 		}
 		public static ILocalUser localUser { get; } = new LocalUser();
-		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) => callback?.Invoke(false);
-		public static void ReportScore(long score, string board, Action<bool> callback) => callback?.Invoke(false);
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) => NotReported("progress " + progress + " on " + achievementID, callback);
+		public static void ReportScore(long score, string board, Action<bool> callback) => NotReported("score " + score + " on " + board, callback);
+		static void NotReported(string report, Action<bool> callback)
+		{
+			Debug.Log("Social: " + report + " not reported; nobody is signed in");
+			callback?.Invoke(false);
+		}
 		public static void ShowAchievementsUI() { }
 	}
 

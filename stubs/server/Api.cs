@@ -22,7 +22,10 @@ namespace GameServer
 				["getBattleResults"] = GetBattleResults,
 				["setUserFlag"] = SetUserFlag,
 				["recordEvent"] = (reply, user, args) => { },
-				["setDeviceToken"] = (reply, user, args) => { }
+				["setDeviceToken"] = (reply, user, args) => { },
+				["completeAchievement"] = CompleteAchievement,
+				["getUnitInfo"] = GetUnitInfo,
+				["getItemFusionInfo"] = GetItemFusionInfo
 			};
 		}
 
@@ -96,6 +99,7 @@ namespace GameServer
 			reply["max_stamina"] = user.Data["max_stamina"].DeepClone();
 			reply["battle_to_resume"] = user.Battle != null && !user.Battle.ContainsKey("winner") ? 1 : 0;
 			State.Merge(reply, _state.Seed["init"].AsObject());
+			Objectives(reply, user);
 		}
 
 		private void StartCampaign(JsonObject reply, User user, NameValueCollection args)

@@ -20,6 +20,11 @@ namespace GameServer
 		public JsonArray Campaigns { get; set; }
 		public JsonObject Completions { get; set; }
 		/// <summary>
+		/// The player's objectives and running events, made from the seed on first use.
+		/// </summary>
+		public JsonArray Achievements { get; set; }
+		public JsonArray Events { get; set; }
+		/// <summary>
 		/// The active battle's battle_data, or null.
 		/// </summary>
 		public JsonObject Battle { get; set; }

@@ -1,0 +1,268 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The objectives, events, infopedia and codex jobs, driven as the host drives them.</summary>
+	public class ObjectiveTests
+	{
+		/// <summary>The seed's player with objectives and events, on the Base screen.</summary>
+		static void BootOfficerBase()
+		{
+			World.BootInto("Base", "5000002", "officer", "skipReview");
+		}
+
+		static void Run(params string[] commands)
+		{
+			foreach (string command in commands)
+			{
+				Host.Program.Run(command);
+				Engine.RunFrame();
+			}
+		}
+
+		static GameServer.User Officer => World.Server.State.Users[5000002];
+
+		/// <summary>What the program printed while the action ran.</summary>
+		internal static string Output(Action action)
+		{
+			TextWriter console = Console.Out;
+			StringWriter output = new StringWriter();
+			Console.SetOut(output);
+			try
+			{
+				action();
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			return output.ToString();
+		}
+
+		[Fact]
+		public void QuestButtonListsTheObjectivesWithRewardsAndTimeLeft()
+		{
+			BootOfficerBase();
+			Run("HomeBaseController onTapQuests", "achievementList/gridElement(Clone)#0 OnTappedButton");
+			string screen = Host.Program.Show();
+			Assert.Contains("NameLabel: Cross the Desert", screen);
+			Assert.Contains("GoldLabel: 1000", screen);
+			// A day from the server's start: 24:00:00 or a second less.
+			Assert.Matches("TimeLeftLabel: (24:00:00|23:59:5)", screen);
+			Assert.Contains("nameLabel: Take the Harbor", screen);
+			Assert.Contains("Label: 4/5", screen);
+			Assert.Contains("Label: 5/10", screen);
+		}
+
+		[Fact]
+		public void ClaimingACompleteObjectiveAddsItsRewardAndOnlyCompleteOnesOfferIt()
+		{
+			BootOfficerBase();
+			Run("HomeBaseController onTapQuests", "achievementList/gridElement(Clone)#0 OnTappedButton");
+			Assert.DoesNotContain("CompleteAchievementButton", Host.Program.Show());
+			// The server refuses an objective that is not complete, whoever asks.
+			bool replied = false;
+			Messenger.AddListener("ACHIEVEMENTS_UPDATED", () => replied = true);
+			Managers.Achievement.completeAchievement(9);
+			World.RunUntil(() => replied);
+			Assert.Equal(9, Officer.Achievements.Count);
+			Assert.Equal(5000, Managers.Player.Gold);
+			Run("achievementList/gridElement OnTappedButton");
+			Assert.Contains("CompleteAchievementButton", Host.Program.Show());
+			Run("achievementPopup OnCompleteAchievement");
+			World.RunUntil(() => Managers.Achievement.getAchievements().Count == 8);
+			Assert.Equal(5500, Managers.Player.Gold);
+			Assert.Equal(105, Managers.Player.WarBonds);
+			Assert.Equal(5, Officer.Units.Count);
+			Assert.DoesNotContain(Managers.Achievement.getAchievements(), a => ((ServiceAchievementData)a).name == "Take the Harbor");
+			Assert.Equal(8, Officer.Achievements.Count);
+		}
+
+		[Fact]
+		public void ViewGoesWhereEachObjectiveIsDone()
+		{
+			BootOfficerBase();
+			// Sorted: Take the Harbor, Cross the Desert, Build Your Army, Upgrade the Bank, ..., Reach Level 10.
+			Run("HomeBaseController onTapQuests", "achievementList/gridElement(Clone)#7 OnTappedButton");
+			Assert.DoesNotContain("ViewAchievementButton", Host.Program.Show());
+			Run("achievementList/gridElement(Clone)#2 OnTappedButton", "achievementPopup OnViewAchievement");
+			Assert.Contains("heliPopup [popup]", Host.Program.Show());
+			Run("HomeBaseController onTapQuests", "achievementList/gridElement(Clone)#0 OnTappedButton");
+			Host.Program.Run("achievementPopup OnViewAchievement");
+			Assert.Equal("2", Managers.ScreenMgr.ScreenParams["campaign_id"]);
+			World.RunUntil(() => Engine.LoadedLevel == "Map");
+		}
+
+		[Fact]
+		public void CompletionPopupsShowOneAfterAnother()
+		{
+			BootOfficerBase();
+			Run("HomeBaseController onTapQuests", "achievementPopup OnCompleteAchievement");
+			World.RunUntil(() => Host.Program.Show().Contains("achievementCompletePopup [popup]"));
+			Assert.Contains("NameLabel: Take the Harbor", Host.Program.Show());
+			Run("achievementCompletePopup CloseButtonTapped");
+			string screen = Host.Program.Show();
+			Assert.Contains("NameLabel: Build Your Army", screen);
+			Assert.Contains("GoldLabel: 200", screen);
+			Run("achievementCompletePopup CloseButtonTapped");
+			Assert.DoesNotContain("achievementCompletePopup", Host.Program.Show());
+		}
+
+		[Fact]
+		public void NewObjectiveSpeechPlaysOnceAndTheBannerNamesTheFirstObjective()
+		{
+			BootOfficerBase();
+			string screen = Host.Program.Show();
+			Assert.Contains("allyText: Commander, enemy ships on the radar!", screen);
+			Assert.Contains("statusLabel: Objective Complete", screen);
+			Assert.Contains("nameLabel: Take the Harbor", screen);
+			Assert.Equal(1, PlayerPrefs.GetInt("viewed_achievement.9"));
+			Managers.ScreenMgr.DialogPopup.ClosePopup();
+			Managers.ScreenMgr.NavigateTo(TScreen.Base);
+			World.RunUntil(() => Engine.LoadedLevel == "Base" && GameObject.Find("HomeBaseController") != null);
+			Engine.RunFrame();
+			Engine.RunFrame();
+			Assert.False(Managers.ScreenMgr.DialogPopup.isOpen());
+		}
+
+		[Fact]
+		public void NewEventPopupGoesToTheEventsCampaign()
+		{
+			BootOfficerBase();
+			Assert.Contains("nameLabel: Elite Supply Drop", Host.Program.Show());
+			Run("eventGrid/gridElement(Clone)#1 OnTappedButton");
+			Assert.Contains("nameLabel: Desert Offensive", Host.Program.Show());
+			Host.Program.Run("newEventPopup onViewTapped");
+			Assert.Equal("2", Managers.ScreenMgr.ScreenParams["campaign_id"]);
+			World.RunUntil(() => Engine.LoadedLevel == "Map");
+		}
+
+		[Fact]
+		public void EventListBrowsesTheActiveEvents()
+		{
+			BootOfficerBase();
+			Assert.Equal(3, Managers.Events.getActiveEvents().Count);
+			Run("eventGrid/gridElement(Clone)#0 OnTappedButton");
+			string screen = Host.Program.Show();
+			Assert.Contains("descLabel: A crate of fresh recruits.", screen);
+			Assert.Contains("nameLabel: Recruit Crate", screen);
+			Assert.Matches("timeLeftLabel: (24:00:00|23:59:5)", screen);
+		}
+
+		[Fact]
+		public void PlatformAchievementsAreDroppedAndTheScoreRefusedWhenNobodyIsSignedIn()
+		{
+			World.BootVeteranBase();
+			Assert.Equal(1, PlayerPrefs.GetInt("GPGStartup"));
+			string output = Output(() =>
+			{
+				Managers.Achievement.recordMissionProgress(3);
+				Managers.Achievement.recordUnitAcquired(5);
+				Managers.Achievement.recordPvpRating(1500);
+			});
+			Assert.DoesNotContain("Social: progress", output);
+			Assert.Single(output.Split('\n'), line => line.StartsWith("Social: score 1500"));
+		}
+
+		[Fact]
+		public void InfopediaTabsListUnitsEquipmentAndSkills()
+		{
+			World.BootVeteranBase();
+			Run("HomeBaseController OnTapInfopedia");
+			Assert.Contains("nameLabel: Gunship", Host.Program.Show());
+			Run("InfopediaPopup OnTapSkills");
+			string screen = Host.Program.Show();
+			Assert.Contains("Name: Pierce", screen);
+			Assert.DoesNotContain("nameLabel: Gunship", screen);
+			Run("InfopediaPopup OnTapEquipment");
+			Assert.Contains("nameLabel: Bayonet Rifle", Host.Program.Show());
+		}
+
+		[Fact]
+		public void EntryShowsItsFusionTreeAndBackReturnsToTheList()
+		{
+			World.BootVeteranBase();
+			Run("HomeBaseController OnTapInfopedia", "CardsPanel/Grid/gridElement(Clone)#4 OnTappedUnit");
+			World.RunUntil(() => Host.Program.Show().Contains("FuseFrom1"));
+			string screen = Host.Program.Show();
+			Assert.Contains("TitleTextSlot:  - Gunship", screen);
+			Assert.Contains("nameLabel: Tank", screen);
+			Assert.Contains("nameLabel: Medic", screen);
+			Run("FuseFrom1 OnTappedUnitFrom");
+			World.RunUntil(() => Host.Program.Show().Contains("FuseInto0"));
+			Assert.Contains("TitleTextSlot:  - Medic", Host.Program.Show());
+			Run("UnitPanel Pop");
+			Assert.Contains("CardsPanel", Host.Program.Show());
+		}
+
+		[Fact]
+		public void EntryOpensFromAnObjectivesUnit()
+		{
+			BootOfficerBase();
+			Run("HomeBaseController onTapQuests", "achievementPopup onUnitTapped", "unitInfoPopup onTapCodex");
+			World.RunUntil(() => Host.Program.Show().Contains("FuseFrom1"));
+			string screen = Host.Program.Show();
+			Assert.Contains("TitleTextSlot:  - Sniper", screen);
+			Assert.Contains("nameLabel: Rifleman", screen);
+			Assert.Contains("nameLabel: Scout", screen);
+		}
+
+		[Fact]
+		public void CodexMenuShowsOnePanelAtATime()
+		{
+			World.BootVeteranBase();
+			Run("HomeBaseController onTapCodex");
+			string screen = Host.Program.Show();
+			Assert.Contains("levelLabel: Level 5", screen);
+			Assert.DoesNotContain("SkillsPanel", screen);
+			Run("CodexMenu onSkillsTapped");
+			screen = Host.Program.Show();
+			Assert.Contains("Name: Strike", screen);
+			Assert.DoesNotContain("ProfilePanel", screen);
+		}
+
+		[Fact]
+		public void UnitsFilterByRarityAndTheSameRarityTwiceClearsIt()
+		{
+			World.BootVeteranBase();
+			Run("HomeBaseController onTapCodex", "CodexMenu onUnitsTapped", "UnitsPanel SetRarity2");
+			Assert.Equal(new[] { "Medic", "Tank" }, UnitsShown());
+			Run("units/gridElement(Clone)#0 onUnitTapped");
+			string screen = Host.Program.Show();
+			Assert.Contains("nameLabel: Tank", screen);
+			Assert.Contains("Label: Armored", screen);
+			Run("UnitsPanel SetRarity2");
+			Assert.Equal(6, UnitsShown().Length);
+		}
+
+		static string[] UnitsShown()
+		{
+			return UnityEngine.Object.FindObjectsOfType(typeof(CodexUnitBox)).Cast<CodexUnitBox>().Select(b => b.thumbnail.GetComponentsInChildren<tk2dTextMesh>().First(l => l.name == "nameLabel").text).ToArray();
+		}
+
+		[Fact]
+		public void RankingsPanelOpensWithNoRowsSinceNothingFillsIt()
+		{
+			World.BootVeteranBase();
+			Run("HomeBaseController onTapCodex", "CodexMenu onRankingsTapped");
+			Assert.True(GameObject.Find("CodexMenu/RankingsPanel") != null);
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(Table)));
+		}
+
+		[Fact]
+		public void SkillTooltipNamesAndDescribesTheSkill()
+		{
+			World.BootVeteranBase();
+			Run("HomeBaseController onTapCodex", "CodexMenu onUnitsTapped", "UnitsPanel SetRarity2", "units/gridElement(Clone)#0 onUnitTapped",
+				"UnitsPanel/statPanel/gridElement(Clone)#1 onSkillTapped");
+			string screen = Host.Program.Show();
+			Assert.Contains("TooltipPopup [popup]", screen);
+			Assert.Contains("nameLabel: Armored", screen);
+			Assert.Contains("label: Reduces damage taken by X.", screen);
+		}
+	}
+}

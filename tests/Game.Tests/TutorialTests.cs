@@ -1,0 +1,140 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The tutorial, the guides after it and the story dialogs, driven as the host drives them.</summary>
+	public class TutorialTests
+	{
+		static void Run(params string[] commands)
+		{
+			foreach (string command in commands)
+			{
+				Host.Program.Run(command);
+				Engine.RunFrame();
+			}
+		}
+
+		static string Dialog => Managers.ScreenMgr.DialogPopup.isOpen() ? Managers.ScreenMgr.DialogPopup.allyText.text : "";
+
+		/// <summary>Taps the dialog and waits for its next line, or for it to close.</summary>
+		static void TapDialog()
+		{
+			string before = Dialog;
+			Run("DialogPopup onTapped");
+			World.RunUntil(() => Dialog != before);
+		}
+
+		static bool Locked(string button) => !GameObject.Find(button).GetComponent<tk2dButton>().enabled;
+
+		static int ServerFlag => (int)World.Server.State.Users[int.Parse(PlayerPrefs.GetString("user_id"))].Data["flags"]["tutorial"];
+
+		[Fact]
+		public void FirstLaunchTutorialRunsToItsEnd()
+		{
+			World.BootInto("Combat");
+			World.RunUntil(() => Dialog.StartsWith("Welcome, Commander."));
+			Assert.Contains("Highlight", Host.Program.Show());
+			TapDialog();
+			TapDialog();
+			Assert.Equal("Drag a card from your hand onto the battlefield.", Dialog);
+			Assert.True(GameObject.Find("DragPrompt(Clone)").activeSelf);
+			Assert.True(Locked("MessagePopup/OKButton"));
+			// Playing the card and winning are the combat's (CombatPlayer sends these events once a battle is played).
+			Managers.Tutorial.SendEvent("playedCard", "1");
+			Assert.StartsWith("Well done.", Dialog);
+			Managers.Tutorial.SendEvent("completedMission", "1", "1");
+			World.RunUntil(() => ServerFlag == 1);
+			Managers.ScreenMgr.NavigateTo(TScreen.Base);
+			World.RunUntil(() => Dialog.StartsWith("Victory!"));
+			TapDialog();
+			Assert.StartsWith("The Generator makes credits", Dialog);
+			Assert.Equal("heli.1", Managers.Tutorial.getArrowTarget().ElementID);
+			Assert.False(((HomeBaseController)Object.FindObjectOfType(typeof(HomeBaseController))).squadPoint.isEnabled());
+			// An hour of the generator's work.
+			Managers.Player.taskData.LastCollectTime -= 3600;
+			TapDialog();
+			Run("tap bankPoint");
+			World.RunUntil(() => Dialog.StartsWith("Credits pay"));
+			TapDialog();
+			Assert.Equal("heli.2", Managers.Tutorial.getArrowTarget().ElementID);
+			TapDialog();
+			Run("tap squadPoint");
+			// The squad popup and the map send these once they open (their own issues).
+			Managers.Tutorial.SendEvent("popup", "squad", "1");
+			Assert.StartsWith("Up to eight units", Dialog);
+			Managers.Tutorial.SendEvent("popup", "squad", "0");
+			Assert.StartsWith("Your next missions are on the map.", Dialog);
+			Managers.Tutorial.SendEvent("nav", "map");
+			Assert.Equal(-1, Managers.Player.TutorialSetting);
+			Assert.True(Managers.Tutorial.Disabled);
+			Assert.False(Locked("MessagePopup/OKButton"));
+		}
+
+		[Fact]
+		public void TappingTheDialogShowsTheNextLineAndOkConfirmsTheStep()
+		{
+			World.BootInto("Combat");
+			World.RunUntil(() => Dialog.StartsWith("Welcome, Commander."));
+			TapDialog();
+			Assert.Equal("Bring the enemy commander's health to zero to win.", Dialog);
+			Run("MessagePopup OKTapped");
+			Assert.Equal("Drag a card from your hand onto the battlefield.", Dialog);
+		}
+
+		[Fact]
+		public void SkippingAsksFirstAndYesEndsTheTutorial()
+		{
+			World.BootInto("Combat");
+			World.RunUntil(() => Dialog.StartsWith("Welcome, Commander."));
+			Run("MessagePopup SkipTutorialTapped", "ConfirmDisable(Clone) NoTapped");
+			Assert.StartsWith("Welcome, Commander.", Dialog);
+			Assert.Null(GameObject.Find("ConfirmDisable(Clone)"));
+			Assert.Equal(0, ServerFlag);
+			Run("MessagePopup SkipTutorialTapped", "ConfirmDisable(Clone) YesTapped");
+			World.RunUntil(() => ServerFlag == -1 && Managers.Tutorial.Disabled);
+			Assert.Equal("", Dialog);
+			Assert.False(Locked("MessagePopup/OKButton"));
+		}
+
+		[Fact]
+		public void BackButtonInTheTutorialBattleQuitsAndEndsTheTutorial()
+		{
+			World.BootInto("Combat");
+			World.RunUntil(() => Dialog.StartsWith("Welcome, Commander."));
+			Host.Program.Run("back");
+			Assert.True(Engine.QuitRequested);
+			World.RunUntil(() => ServerFlag == -1);
+		}
+
+		[Fact]
+		public void GuidesShowOnceAfterTheTutorialWithoutLocking()
+		{
+			World.BootVeteranBase();
+			Run("HomeBaseController onTapStore");
+			Assert.Equal("The Quartermaster sells units for credits and war bonds.", Dialog);
+			Assert.False(Locked("MessagePopup/OKButton"));
+			TapDialog();
+			Assert.Equal("A bigger Factory unlocks better units.", Dialog);
+			TapDialog();
+			Assert.Equal(1, PlayerPrefs.GetInt("guide.2"));
+			Run("storePopup CloseButtonTapped", "HomeBaseController onTapStore");
+			Assert.Equal("", Dialog);
+		}
+
+		[Fact]
+		public void StoryDialogPlaysMusicBlowsUpTheSecondCarrierAndGoesToTheMap()
+		{
+			string output = ObjectiveTests.Output(() => World.BootInto("Base", "5000002", "officer", "skipReview"));
+			Assert.Contains("music: boss", output);
+			Assert.Equal("Commander, enemy ships on the radar!", Dialog);
+			Assert.NotNull(GameObject.Find("secondHeliLocation/secondHeli(Clone)"));
+			TapDialog();
+			World.RunUntil(() => PlayerPrefs.GetInt("helicarrier_destroyed") == 1);
+			Assert.Equal("They are firing on the second carrier!", Dialog);
+			TapDialog();
+			World.RunUntil(() => Engine.LoadedLevel == "Map");
+		}
+	}
+}
