@@ -200,6 +200,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void EquipmentEntryShowsWhatItIsFusedFromAndInto()
+		{
+			World.BootVeteranBase();
+			Run("HomeBaseController OnTapInfopedia", "InfopediaPopup OnTapEquipment", "EquipPanel/Grid/gridElement(Clone)#1 OnTappedEquip");
+			World.RunUntil(() => Host.Program.Show().Contains("FuseFrom1"));
+			string screen = Host.Program.Show();
+			Assert.Contains("nameLabel: Combat Knife", screen);
+			Assert.Contains("nameLabel: Kevlar Vest", screen);
+			Run("FuseFrom0 OnTappedEquipFrom");
+			World.RunUntil(() => Host.Program.Show().Contains("FuseInto0"));
+			Assert.Contains("TitleTextSlot:  - Combat Knife", Host.Program.Show());
+		}
+
+		[Fact]
 		public void EntryOpensFromAnObjectivesUnit()
 		{
 			BootOfficerBase();
