@@ -122,8 +122,10 @@ namespace Host
 				return "no active object " + target;
 			}
 			MethodInfo info = obj.GetComponents<MonoBehaviour>()
-				.Select(c => c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-				.FirstOrDefault(m => m != null);
+				.SelectMany(c => c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				.Where(m => m.Name == method)
+				.OrderBy(m => m.GetParameters().Length == (argument == null ? 0 : 1) ? 0 : 1)
+				.FirstOrDefault();
 			if (info == null)
 			{
 				return target + " has no method " + method;
@@ -190,16 +192,6 @@ namespace Host
 			return "dragged " + obj.name + " to " + target.name;
 		}
 
-		static string PathOf(GameObject obj)
-		{
-			string path = "";
-			for (Transform t = obj.transform; t != null; t = t.parent)
-			{
-				path = "/" + t.name + path;
-			}
-			return path;
-		}
-
 		static Vector2 ScreenPoint(GameObject obj)
 		{
 			Camera camera = Camera.main;
@@ -209,12 +201,13 @@ namespace Host
 
 		static GameObject Find(string target)
 		{
-			// "path#n": the n-th active object on that path, counting from 0, as rows of one list share a name.
-			int hash = target.LastIndexOf('#');
-			if (hash > 0 && int.TryParse(target.Substring(hash + 1), out int nth))
+			// "name#3": the third active object of that name or path (a copy's "(Clone)" left out), in the order show
+			// lists them.
+			string[] nth = target.Split('#');
+			if (nth.Length == 2 && int.TryParse(nth[1], out int n))
 			{
-				string path = "/" + target.Substring(0, hash).Trim('/');
-				return UnityEngine.Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().Where(g => PathOf(g).EndsWith(path)).ElementAtOrDefault(nth);
+				return UnityEngine.Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>()
+					.Where(g => Named(g.transform, nth[0].Split('/'))).Skip(n - 1).FirstOrDefault();
 			}
 			GameObject found = GameObject.Find(target);
 			if (found != null)
@@ -223,6 +216,18 @@ namespace Host
 			}
 			return UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)).Cast<MonoBehaviour>()
 				.Where(c => c.GetType().Name == target).Select(c => c.gameObject).FirstOrDefault();
+		}
+
+		static bool Named(Transform t, string[] path)
+		{
+			for (int i = path.Length - 1; i >= 0; i--, t = t.parent)
+			{
+				if (t == null || (t.name != path[i] && t.name != path[i] + "(Clone)"))
+				{
+					return false;
+				}
+			}
+			return true;
 		}
 
 		/// <summary>The screen as text: the scene's active objects with their labels' text, and the open popups.</summary>

@@ -16,6 +16,11 @@ public class StoreManager : GameManager
 	public List<ServiceStoreItemData> StoreItems { get; private set; }
 
 	/// <summary>
+	/// The featured item, or null when the server features none.
+	/// </summary>
+	public ServiceStoreItemData StoreBanner { get; private set; }
+
+	/// <summary>
 	/// Price curves sent by the server: credits bought with Volt Coins (SC_*) and rushing a timer
 	/// (HC_*: free seconds, Volt Coins per hour and the exponent on hours).
 	/// </summary>
@@ -40,6 +45,7 @@ public class StoreManager : GameManager
 		if (response.StoreItems != null)
 		{
 			StoreItems = response.StoreItems;
+			StoreBanner = response.StoreBanner;
 			Messenger.Broadcast("STORE_ITEMS_UPDATED");
 		}
 	}
@@ -107,14 +113,17 @@ public class StoreManager : GameManager
 		return (int)Math.Ceiling(HC_PER_HOUR * Math.Pow(seconds / 3600.0, HC_EXP));
 	}
 
+	/// <summary>
+	/// Credits for Volt Coins; the reply's user data reaches the player as the reply is read.
+	/// </summary>
 	public void buyCoins(int amount)
 	{
-		StartCoroutine(Service.buyCoins(amount, null));
+		StartCoroutine(Service.buyCoins(amount, OnStoreDataRetrieved));
 	}
 
 	public void SalvageCard(int unitIndex)
 	{
-		StartCoroutine(Service.SalvageCard(unitIndex, null));
+		StartCoroutine(Service.SalvageCard(unitIndex, OnStoreUpdated));
 	}
 
 	public void UpgradeCard(int unitIndex)
@@ -124,15 +133,34 @@ public class StoreManager : GameManager
 
 	public void rushForging()
 	{
-		StartCoroutine(Service.rushForging(null));
+		StartCoroutine(Service.rushForging(OnStoreUpdated));
 	}
 
 	public void updateForge()
 	{
-		StartCoroutine(Service.updateForge(null));
+		StartCoroutine(Service.updateForge(OnStoreUpdated));
 	}
 
+	/// <summary>
+	/// Collects the forge's fusion once its time is up.
+	/// </summary>
 	public void checkForForgeItem()
 	{
+		ServiceUserTaskData tasks = Managers.Player.taskData;
+		if (tasks != null && tasks.ForgeItem > 0 && tasks.ForgeEndTime <= DorvaDex.AbstractManagers.GameTime.seconds)
+		{
+			updateForge();
+		}
+	}
+
+	/// <summary>
+	/// Reading the reply applies it (user, units, tasks, new units); a refusal is shown.
+	/// </summary>
+	private void OnStoreUpdated(APIResponse response)
+	{
+		if (!response.Response.Result)
+		{
+			Managers.ScreenMgr.Say(string.Empty, response.Response.ResultMessage);
+		}
 	}
 }

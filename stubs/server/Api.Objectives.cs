@@ -12,13 +12,12 @@ namespace GameServer
 	{
 		/// <summary>
 		/// The keys every init and update carries from this part of the state: the player's objectives with their
-		/// progress, the player's running events and the fusion recipes.
+		/// progress and the player's running events.
 		/// </summary>
 		private void Objectives(JsonObject reply, User user)
 		{
 			reply["user_achievements"] = Achievements(user);
 			reply["active_events"] = Seeded(user, "events").DeepClone();
-			reply["fusion_recipes"] = _state.Seed["fusion_recipes"].DeepClone();
 		}
 
 		/// <summary>
@@ -39,10 +38,7 @@ namespace GameServer
 			user.Data["money"] = Math.Min(Int(user.Data["money"]) + Int(reward["sc"]), Int(user.Data["money_cap"]));
 			user.Data["tokens"] = Int(user.Data["tokens"]) + Int(reward["hc"]);
 			if (reward["unit"] != null)
-			{
-				JsonObject unit = State.Merge(new JsonObject { ["unit_index"] = user.Units.Max(u => Int(u["unit_index"])) + 1 }, _state.Seed["unit_defaults"].AsObject());
-				user.Units.Add(State.Merge(State.Merge(unit, new JsonObject { ["deck_id"] = 0, ["slot_id"] = -1 }), reward["unit"].AsObject()));
-			}
+				_state.AddUnits(user, new JsonArray(State.Merge(new JsonObject { ["deck_id"] = 0, ["slot_id"] = -1 }, reward["unit"].AsObject())));
 			JsonArray completed = new JsonArray(WithProgress(claimed, user));
 			Seeded(user, "achievements").Remove(claimed);
 			foreach (JsonNode reached in Seeded(user, "achievements").Where(a => IsComplete(a, user) && !before.Contains(a)))
@@ -126,7 +122,7 @@ namespace GameServer
 		/// </summary>
 		private JsonArray Seeded(User user, string list)
 		{
-			JsonArray made = list == "events" ? user.Events : user.Achievements;
+			JsonArray made = list == "events" ? user.ActiveEvents : user.Achievements;
 			if (made != null)
 				return made;
 			made = new JsonArray();
@@ -141,7 +137,7 @@ namespace GameServer
 				made.Add(item);
 			}
 			if (list == "events")
-				user.Events = made;
+				user.ActiveEvents = made;
 			else
 				user.Achievements = made;
 			return made;

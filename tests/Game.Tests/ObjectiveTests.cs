@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -12,7 +10,7 @@ namespace Game.Tests
 		/// <summary>The seed's player with objectives and events, on the Base screen.</summary>
 		static void BootOfficerBase()
 		{
-			World.BootInto("Base", "5000002", "officer", "skipReview");
+			World.BootInto("Base", "5000004", "officer", "skipReview");
 		}
 
 		static void Run(params string[] commands)
@@ -24,30 +22,13 @@ namespace Game.Tests
 			}
 		}
 
-		static GameServer.User Officer => World.Server.State.Users[5000002];
-
-		/// <summary>What the program printed while the action ran.</summary>
-		internal static string Output(Action action)
-		{
-			TextWriter console = Console.Out;
-			StringWriter output = new StringWriter();
-			Console.SetOut(output);
-			try
-			{
-				action();
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
-			return output.ToString();
-		}
+		static GameServer.User Officer => World.Server.State.Users[5000004];
 
 		[Fact]
 		public void QuestButtonListsTheObjectivesWithRewardsAndTimeLeft()
 		{
 			BootOfficerBase();
-			Run("HomeBaseController onTapQuests", "achievementList/gridElement(Clone)#0 OnTappedButton");
+			Run("HomeBaseController onTapQuests", "achievementList/gridElement#2 OnTappedButton");
 			string screen = Host.Program.Show();
 			Assert.Contains("NameLabel: Cross the Desert", screen);
 			Assert.Contains("GoldLabel: 1000", screen);
@@ -62,7 +43,7 @@ namespace Game.Tests
 		public void ClaimingACompleteObjectiveAddsItsRewardAndOnlyCompleteOnesOfferIt()
 		{
 			BootOfficerBase();
-			Run("HomeBaseController onTapQuests", "achievementList/gridElement(Clone)#0 OnTappedButton");
+			Run("HomeBaseController onTapQuests", "achievementList/gridElement#2 OnTappedButton");
 			Assert.DoesNotContain("CompleteAchievementButton", Host.Program.Show());
 			// The server refuses an objective that is not complete, whoever asks.
 			bool replied = false;
@@ -71,7 +52,7 @@ namespace Game.Tests
 			World.RunUntil(() => replied);
 			Assert.Equal(9, Officer.Achievements.Count);
 			Assert.Equal(5000, Managers.Player.Gold);
-			Run("achievementList/gridElement OnTappedButton");
+			Run("achievementList/gridElement#1 OnTappedButton");
 			Assert.Contains("CompleteAchievementButton", Host.Program.Show());
 			Run("achievementPopup OnCompleteAchievement");
 			World.RunUntil(() => Managers.Achievement.getAchievements().Count == 8);
@@ -87,11 +68,11 @@ namespace Game.Tests
 		{
 			BootOfficerBase();
 			// Sorted: Take the Harbor, Cross the Desert, Build Your Army, Upgrade the Bank, ..., Reach Level 10.
-			Run("HomeBaseController onTapQuests", "achievementList/gridElement(Clone)#7 OnTappedButton");
+			Run("HomeBaseController onTapQuests", "achievementList/gridElement#9 OnTappedButton");
 			Assert.DoesNotContain("ViewAchievementButton", Host.Program.Show());
-			Run("achievementList/gridElement(Clone)#2 OnTappedButton", "achievementPopup OnViewAchievement");
+			Run("achievementList/gridElement#4 OnTappedButton", "achievementPopup OnViewAchievement");
 			Assert.Contains("heliPopup [popup]", Host.Program.Show());
-			Run("HomeBaseController onTapQuests", "achievementList/gridElement(Clone)#0 OnTappedButton");
+			Run("HomeBaseController onTapQuests", "achievementList/gridElement#2 OnTappedButton");
 			Host.Program.Run("achievementPopup OnViewAchievement");
 			Assert.Equal("2", Managers.ScreenMgr.ScreenParams["campaign_id"]);
 			World.RunUntil(() => Engine.LoadedLevel == "Map");
@@ -134,7 +115,7 @@ namespace Game.Tests
 		{
 			BootOfficerBase();
 			Assert.Contains("nameLabel: Elite Supply Drop", Host.Program.Show());
-			Run("eventGrid/gridElement(Clone)#1 OnTappedButton");
+			Run("eventGrid/gridElement#3 OnTappedButton");
 			Assert.Contains("nameLabel: Desert Offensive", Host.Program.Show());
 			Host.Program.Run("newEventPopup onViewTapped");
 			Assert.Equal("2", Managers.ScreenMgr.ScreenParams["campaign_id"]);
@@ -146,7 +127,7 @@ namespace Game.Tests
 		{
 			BootOfficerBase();
 			Assert.Equal(3, Managers.Events.getActiveEvents().Count);
-			Run("eventGrid/gridElement(Clone)#0 OnTappedButton");
+			Run("eventGrid/gridElement#2 OnTappedButton");
 			string screen = Host.Program.Show();
 			Assert.Contains("descLabel: A crate of fresh recruits.", screen);
 			Assert.Contains("nameLabel: Recruit Crate", screen);
@@ -158,7 +139,7 @@ namespace Game.Tests
 		{
 			World.BootVeteranBase();
 			Assert.Equal(1, PlayerPrefs.GetInt("GPGStartup"));
-			string output = Output(() =>
+			string output = DebugTests.Logged(() =>
 			{
 				Managers.Achievement.recordMissionProgress(3);
 				Managers.Achievement.recordUnitAcquired(5);
@@ -179,22 +160,22 @@ namespace Game.Tests
 			Assert.Contains("Name: Pierce", screen);
 			Assert.DoesNotContain("nameLabel: Gunship", screen);
 			Run("InfopediaPopup OnTapEquipment");
-			Assert.Contains("nameLabel: Bayonet Rifle", Host.Program.Show());
+			Assert.Contains("nameLabel: Evasion Module", Host.Program.Show());
 		}
 
 		[Fact]
 		public void EntryShowsItsFusionTreeAndBackReturnsToTheList()
 		{
 			World.BootVeteranBase();
-			Run("HomeBaseController OnTapInfopedia", "CardsPanel/Grid/gridElement(Clone)#4 OnTappedUnit");
+			Run("HomeBaseController OnTapInfopedia", "CardsPanel/Grid/gridElement#6 OnTappedUnit");
 			World.RunUntil(() => Host.Program.Show().Contains("FuseFrom1"));
 			string screen = Host.Program.Show();
 			Assert.Contains("TitleTextSlot:  - Gunship", screen);
-			Assert.Contains("nameLabel: Tank", screen);
-			Assert.Contains("nameLabel: Medic", screen);
+			Assert.Contains("nameLabel: Rifleman", screen);
+			Assert.Contains("nameLabel: Scout", screen);
 			Run("FuseFrom1 OnTappedUnitFrom");
 			World.RunUntil(() => Host.Program.Show().Contains("FuseInto0"));
-			Assert.Contains("TitleTextSlot:  - Medic", Host.Program.Show());
+			Assert.Contains("TitleTextSlot:  - Scout", Host.Program.Show());
 			Run("UnitPanel Pop");
 			Assert.Contains("CardsPanel", Host.Program.Show());
 		}
@@ -203,14 +184,15 @@ namespace Game.Tests
 		public void EquipmentEntryShowsWhatItIsFusedFromAndInto()
 		{
 			World.BootVeteranBase();
-			Run("HomeBaseController OnTapInfopedia", "InfopediaPopup OnTapEquipment", "EquipPanel/Grid/gridElement(Clone)#1 OnTappedEquip");
+			Run("HomeBaseController OnTapInfopedia", "InfopediaPopup OnTapEquipment", "EquipPanel/Grid/gridElement#3 OnTappedEquip");
 			World.RunUntil(() => Host.Program.Show().Contains("FuseFrom1"));
 			string screen = Host.Program.Show();
-			Assert.Contains("nameLabel: Combat Knife", screen);
-			Assert.Contains("nameLabel: Kevlar Vest", screen);
+			Assert.Contains("TitleTextSlot:  - Evasion Module", screen);
+			Assert.Contains("nameLabel: Combat Armor", screen);
+			Assert.Contains("nameLabel: Rifle Scope", screen);
 			Run("FuseFrom0 OnTappedEquipFrom");
 			World.RunUntil(() => Host.Program.Show().Contains("FuseInto0"));
-			Assert.Contains("TitleTextSlot:  - Combat Knife", Host.Program.Show());
+			Assert.Contains("TitleTextSlot:  - Combat Armor", Host.Program.Show());
 		}
 
 		[Fact]
@@ -221,8 +203,8 @@ namespace Game.Tests
 			World.RunUntil(() => Host.Program.Show().Contains("FuseFrom1"));
 			string screen = Host.Program.Show();
 			Assert.Contains("TitleTextSlot:  - Sniper", screen);
-			Assert.Contains("nameLabel: Rifleman", screen);
-			Assert.Contains("nameLabel: Scout", screen);
+			Assert.Contains("nameLabel: Medic", screen);
+			Assert.Contains("nameLabel: Tank", screen);
 		}
 
 		[Fact]
@@ -245,7 +227,7 @@ namespace Game.Tests
 			World.BootVeteranBase();
 			Run("HomeBaseController onTapCodex", "CodexMenu onUnitsTapped", "UnitsPanel SetRarity2");
 			Assert.Equal(new[] { "Medic", "Tank" }, UnitsShown());
-			Run("units/gridElement(Clone)#0 onUnitTapped");
+			Run("units/gridElement#2 onUnitTapped");
 			string screen = Host.Program.Show();
 			Assert.Contains("nameLabel: Tank", screen);
 			Assert.Contains("Label: Armored", screen);
@@ -271,8 +253,8 @@ namespace Game.Tests
 		public void SkillTooltipNamesAndDescribesTheSkill()
 		{
 			World.BootVeteranBase();
-			Run("HomeBaseController onTapCodex", "CodexMenu onUnitsTapped", "UnitsPanel SetRarity2", "units/gridElement(Clone)#0 onUnitTapped",
-				"UnitsPanel/statPanel/gridElement(Clone)#1 onSkillTapped");
+			Run("HomeBaseController onTapCodex", "CodexMenu onUnitsTapped", "UnitsPanel SetRarity2", "units/gridElement#2 onUnitTapped",
+				"UnitsPanel/statPanel/gridElement#3 onSkillTapped");
 			string screen = Host.Program.Show();
 			Assert.Contains("TooltipPopup [popup]", screen);
 			Assert.Contains("nameLabel: Armored", screen);

@@ -55,17 +55,24 @@ namespace Game.Tests
 			// An hour of the generator's work.
 			Managers.Player.taskData.LastCollectTime -= 3600;
 			TapDialog();
+			bool collected = false;
+			Messenger.AddListener("UPGRADES_UPDATED", () => collected = true);
 			Run("tap bankPoint");
-			World.RunUntil(() => Dialog.StartsWith("Credits pay"));
+			Assert.StartsWith("Credits pay", Dialog);
+			// The collection's reply: the base again, or a message to close first.
+			World.RunUntil(() => collected || Managers.ScreenMgr.IsPopupOpen);
+			if (Managers.ScreenMgr.IsPopupOpen)
+			{
+				Run("ScreenMgr/MessagePopup CloseButtonTapped");
+			}
 			TapDialog();
 			Assert.Equal("heli.2", Managers.Tutorial.getArrowTarget().ElementID);
 			TapDialog();
 			Run("tap squadPoint");
-			// The squad popup and the map send these once they open (their own issues).
-			Managers.Tutorial.SendEvent("popup", "squad", "1");
 			Assert.StartsWith("Up to eight units", Dialog);
-			Managers.Tutorial.SendEvent("popup", "squad", "0");
+			Run("squadPopup CloseButtonTapped");
 			Assert.StartsWith("Your next missions are on the map.", Dialog);
+			// The map sends this once it has opened (its own issue).
 			Managers.Tutorial.SendEvent("nav", "map");
 			Assert.Equal(-1, Managers.Player.TutorialSetting);
 			Assert.True(Managers.Tutorial.Disabled);
@@ -126,7 +133,7 @@ namespace Game.Tests
 		[Fact]
 		public void StoryDialogPlaysMusicBlowsUpTheSecondCarrierAndGoesToTheMap()
 		{
-			string output = ObjectiveTests.Output(() => World.BootInto("Base", "5000002", "officer", "skipReview"));
+			string output = DebugTests.Logged(() => World.BootInto("Base", "5000004", "officer", "skipReview"));
 			Assert.Contains("music: boss", output);
 			Assert.Equal("Commander, enemy ships on the radar!", Dialog);
 			Assert.NotNull(GameObject.Find("secondHeliLocation/secondHeli(Clone)"));
