@@ -30,6 +30,7 @@ namespace Host
 			Engine.MapField(typeof(StoreGrid), "gridElement", typeof(StoreGridBox));
 			Engine.MapField(typeof(GachaGrid), "gridElement", typeof(GachaGridBox));
 			Engine.LeaveEmpty(typeof(StoreGridBox), "storeController");
+			Engine.LeaveEmpty(typeof(NewEventPopup), "storeController");
 			// The objectives' rows; the infopedia's three lists, its fusion tree's slots, and its detail panels that hold no
 			// list; the codex's skills; the level indicators' boxes are drawn.
 			Engine.MapField(typeof(AchievementList), "gridElement", typeof(AchievementBox));
@@ -127,6 +128,7 @@ namespace Host
 				Into(tile.timeLeftRibbon.gameObject, tile.timeLeftLabel);
 				Into(tile.discountRibbon.gameObject, tile.discountLabel);
 				tile.storeController = store;
+				c.newEventPopup.storeController = store;
 				// The new unit's crate falls its 600 in half a second, as long as it then waits to open.
 				Field(store.newUnitsPopup, "DropSpeed", 1200f);
 			});

@@ -114,7 +114,7 @@ namespace Game.Tests
 		public void NewEventPopupGoesToTheEventsCampaign()
 		{
 			BootOfficerBase();
-			Assert.Contains("nameLabel: Elite Supply Drop", Host.Program.Show());
+			Assert.Contains("nameLabel: Starter Week", Host.Program.Show());
 			Run("eventGrid/gridElement#3 OnTappedButton");
 			Assert.Contains("nameLabel: Desert Offensive", Host.Program.Show());
 			Host.Program.Run("newEventPopup onViewTapped");
@@ -129,8 +129,8 @@ namespace Game.Tests
 			Assert.Equal(3, Managers.Events.getActiveEvents().Count);
 			Run("eventGrid/gridElement#2 OnTappedButton");
 			string screen = Host.Program.Show();
-			Assert.Contains("descLabel: A crate of fresh recruits.", screen);
-			Assert.Contains("nameLabel: Recruit Crate", screen);
+			Assert.Contains("descLabel: Pull units from the Supply Drop crate.", screen);
+			Assert.Contains("nameLabel: Supply Drop", screen);
 			Assert.Matches("timeLeftLabel: (24:00:00|23:59:5)", screen);
 		}
 
