@@ -257,6 +257,11 @@ namespace Host
 			{
 				line += " [popup]";
 			}
+			tk2dButton button = obj.GetComponents<Component>().OfType<tk2dButton>().FirstOrDefault();
+			if (button != null && !button.enabled)
+			{
+				line += " [disabled]";
+			}
 			if (label != null && !string.IsNullOrEmpty(label.text))
 			{
 				line += ": " + label.text.Replace("\n", " ");

@@ -30,6 +30,20 @@ namespace Host
 			Engine.MapField(typeof(StoreGrid), "gridElement", typeof(StoreGridBox));
 			Engine.MapField(typeof(GachaGrid), "gridElement", typeof(GachaGridBox));
 			Engine.LeaveEmpty(typeof(StoreGridBox), "storeController");
+			Engine.LeaveEmpty(typeof(NewEventPopup), "storeController");
+			// The objectives' rows; the infopedia's three lists, its fusion tree's slots, and its detail panels that hold no
+			// list; the codex's skills; the level indicators' boxes are drawn.
+			Engine.MapField(typeof(AchievementList), "gridElement", typeof(AchievementBox));
+			Engine.MapField(typeof(SwipeGrid), "CardsPanel/Grid/gridElement", typeof(InfopediaElement));
+			Engine.MapField(typeof(SwipeGrid), "EquipPanel/Grid/gridElement", typeof(InfopediaElement));
+			Engine.MapField(typeof(SwipeGrid), "SkillPanel/Grid/gridElement", typeof(InfoSkillElement));
+			Engine.ArraySize(typeof(CardInfoPanel), "FuseFrom", 3);
+			Engine.ArraySize(typeof(CardInfoPanel), "FuseInto", 3);
+			Engine.ArraySize(typeof(CardInfoPanel), "FuseLoading", 2);
+			Engine.LeaveEmpty(typeof(UnitInfopediaPanel), "Grid");
+			Engine.LeaveEmpty(typeof(CardInfoPanel), "Grid");
+			Engine.MapField(typeof(SkillsGrid), "gridElement", typeof(SkillElement));
+			Engine.MapField(typeof(LevelIndicator), "boxTemplate", typeof(MeshRenderer));
 			Scene("PlatformSetup", typeof(PlatformSetup));
 			Scene("PreloadScreen", typeof(ScreenLoader));
 			Scene("BootLoader", typeof(Startup), held =>
@@ -56,7 +70,17 @@ namespace Host
 				Child<tk2dTextMesh>(c, "fpsLabel").gameObject.AddComponent<FPSLabel>();
 				c.heliTransform.gameObject.AddComponent<BarrelRoll>();
 				// The codex shows the unit's model on a turntable that a drag on it spins.
-				((CodexPopupMenu)c.CodexMenu).UnitsPanel.portraitTransform.gameObject.AddComponent<DragRotation>();
+				CodexPopupMenu codex = (CodexPopupMenu)c.CodexMenu;
+				codex.UnitsPanel.portraitTransform.gameObject.AddComponent<DragRotation>();
+				// The codex shows one panel at a time (the scene held them hidden); its units and the new event popup's
+				// events are rows of their own kind.
+				foreach (GameObject panel in new[] { codex.ProfilePanel.gameObject, codex.UnitsPanel.gameObject, codex.SkillsPanel.gameObject, codex.RankingsPanel })
+					panel.SetActive(false);
+				Element<CodexUnitBox>(codex.UnitsPanel.units);
+				Element<EventBox>(c.newEventPopup.eventGrid);
+				// The second carrier's explosion, and the objective popup that listens for completions on the base.
+				c.secondHeli.AddComponent<Animation>();
+				new GameObject("achievementCompletePopup").AddComponent<AchievementCompletePopup>();
 				// The squad bay: its squad boxes are buttons; a unit is dragged onto a squad slot, back to the reserves
 				// or into the crusher; the repair panel in use is the repair-energy one.
 				SquadPopup squads = c.squadPopup;
@@ -90,9 +114,7 @@ namespace Host
 				}
 				// The unit popup's next-level gains are stat rows.
 				Element<StatValue>(c.unitInfoPopup.transform.Find("skillsGrid").GetComponent<PagedGrid>());
-				// Drawn things: the level indicators' boxes and the codex buttons.
-				foreach (LevelIndicator level in c.GetComponentsInChildren<LevelIndicator>(true))
-					level.boxTemplate.AddComponent<MeshRenderer>();
+				// Drawn things: the codex buttons (the level indicators' boxes are drawn wherever they are, above).
 				c.unitInfoPopup.transform.Find("codexButton").gameObject.AddComponent<MeshRenderer>();
 				c.fusionPopup.codexButton.gameObject.AddComponent<MeshRenderer>();
 				// The store's controller lives on the base screen, awake from the start; the store's banner sits in its popup,
@@ -106,6 +128,7 @@ namespace Host
 				Into(tile.timeLeftRibbon.gameObject, tile.timeLeftLabel);
 				Into(tile.discountRibbon.gameObject, tile.discountLabel);
 				tile.storeController = store;
+				c.newEventPopup.storeController = store;
 				// The new unit's crate falls its 600 in half a second, as long as it then waits to open.
 				Field(store.newUnitsPopup, "DropSpeed", 1200f);
 			});
@@ -147,6 +170,10 @@ namespace Host
 			Scene("Combat", typeof(CombatController), null, built =>
 			{
 				CombatController c = (CombatController)built;
+				// The places the tutorial's prompts point at.
+				PromptTarget(c.player.PlayerPanel, "playerPanel");
+				PromptTarget(c.battleParent, "combatField");
+				PromptTarget(c.player.EnemyPanel, "enemyHealth");
 				// The lane slots a card is dragged onto, shown while a card is dragged (or in the tutorial).
 				c.player.fieldSlots.SetActive(false);
 				for (int i = 0; i < 8; i++)
@@ -159,13 +186,9 @@ namespace Host
 				drag.dragTargetObject = c.player.fieldSlots;
 				// The lane from a tapped unit to its target is drawn with a material.
 				c.targetPointer.laneMaterial = new Material();
-				// The unit popup: the base's controller is not in this scene; its level boxes and codex button are art.
+				// The unit popup: the base's controller is not in this scene; its codex button is art.
 				UnityEngine.Object.DestroyImmediate(c.infoPopup.controller.gameObject);
 				c.infoPopup.controller = null;
-				foreach (LevelIndicator levels in c.infoPopup.GetComponentsInChildren<LevelIndicator>(true))
-				{
-					levels.boxTemplate.AddComponent<MeshRenderer>();
-				}
 				c.infoPopup.transform.Find("codexButton").gameObject.AddComponent<MeshRenderer>();
 				// The outcome's rewards count up for a second.
 				c.player.OutcomePopup.Rewards.GoldTextSlot.duration = 1;
@@ -230,8 +253,10 @@ namespace Host
 					return;
 				}
 				g.SetActive(false);
-				held(g.AddComponent(root));
+				Component made = g.AddComponent(root);
+				held(made);
 				g.SetActive(true);
+				built?.Invoke(made);
 			});
 		}
 
@@ -316,6 +341,12 @@ namespace Host
 			T component = panel.AddComponent<T>();
 			Field(component, field, value);
 			return component;
+		}
+
+		/// <summary>A scene object the tutorial's steps name by id.</summary>
+		static void PromptTarget(Component holder, string id)
+		{
+			holder.gameObject.AddComponent<TutorialElement>().ElementID = id;
 		}
 
 		static void Building(HelicarrierButton button, int id, string name)

@@ -64,7 +64,10 @@ namespace GameServer
 				["sendFactionInvite"] = SendFactionInvite,
 				["getChat"] = GetChat,
 				["sendChat"] = SendChat,
-				["getBattleReports"] = GetBattleReports
+				["getBattleReports"] = GetBattleReports,
+				["completeAchievement"] = CompleteAchievement,
+				["getUnitInfo"] = GetUnitInfo,
+				["getItemFusionInfo"] = GetItemFusionInfo
 			};
 		}
 
@@ -145,6 +148,7 @@ namespace GameServer
 			reply["fusion_recipes"] = new JsonArray(Recipes(user).ToArray());
 			State.Merge(reply, _state.Seed["init"].AsObject());
 			AddSocial(reply, user);
+			Objectives(reply, user);
 		}
 
 		private void StartCampaign(JsonObject reply, User user, NameValueCollection args)

@@ -24,6 +24,11 @@ namespace GameServer
 		/// </summary>
 		public JsonArray Inventory { get; set; }
 		/// <summary>
+		/// The player's objectives and running events, made from the seed on first use.
+		/// </summary>
+		public JsonArray Achievements { get; set; }
+		public JsonArray ActiveEvents { get; set; }
+		/// <summary>
 		/// The active battle's battle_data, or null.
 		/// </summary>
 		public JsonObject Battle { get; set; }

@@ -17,13 +17,23 @@ namespace Game.Tests
 			get { return World.Server.State.Users[5000001]; }
 		}
 
-		/// <summary>The veteran on the base starts a campaign's battle as the map does and waits for the first hand.</summary>
+		/// <summary>
+		/// The veteran on the base starts a campaign's battle as the map does, reads the campaign's story lines and waits
+		/// for the first hand.
+		/// </summary>
 		static void EnterCampaign(int campaign)
 		{
 			World.BootVeteranBase();
 			Host.Program.Send("Mission", "startCampaign", campaign.ToString());
 			Host.Program.Send("Combat", "StartMission", null);
-			World.RunUntil(() => GameObject.Find("Card101") != null);
+			World.RunUntil(() =>
+			{
+				if (Managers.ScreenMgr.DialogPopup.isOpen())
+				{
+					Host.Program.Send("DialogPopup", "onTapped", null);
+				}
+				return GameObject.Find("Card101") != null;
+			});
 		}
 
 		/// <summary>Runs until the player holds cards to play again, or the outcome shows.</summary>

@@ -27,7 +27,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>What the program logs while the job runs: the only trace of the sign-in stand-ins' panels.</summary>
-		static string Logged(Action job)
+		internal static string Logged(Action job)
 		{
 			System.IO.TextWriter console = Console.Out;
 			System.IO.StringWriter log = new System.IO.StringWriter();
