@@ -31,6 +31,20 @@ namespace Host
 			Engine.MapField(typeof(StoreGrid), "gridElement", typeof(StoreGridBox));
 			Engine.MapField(typeof(GachaGrid), "gridElement", typeof(GachaGridBox));
 			Engine.LeaveEmpty(typeof(StoreGridBox), "storeController");
+			Engine.LeaveEmpty(typeof(NewEventPopup), "storeController");
+			// The objectives' rows; the infopedia's three lists, its fusion tree's slots, and its detail panels that hold no
+			// list; the codex's skills; the level indicators' boxes are drawn.
+			Engine.MapField(typeof(AchievementList), "gridElement", typeof(AchievementBox));
+			Engine.MapField(typeof(SwipeGrid), "CardsPanel/Grid/gridElement", typeof(InfopediaElement));
+			Engine.MapField(typeof(SwipeGrid), "EquipPanel/Grid/gridElement", typeof(InfopediaElement));
+			Engine.MapField(typeof(SwipeGrid), "SkillPanel/Grid/gridElement", typeof(InfoSkillElement));
+			Engine.ArraySize(typeof(CardInfoPanel), "FuseFrom", 3);
+			Engine.ArraySize(typeof(CardInfoPanel), "FuseInto", 3);
+			Engine.ArraySize(typeof(CardInfoPanel), "FuseLoading", 2);
+			Engine.LeaveEmpty(typeof(UnitInfopediaPanel), "Grid");
+			Engine.LeaveEmpty(typeof(CardInfoPanel), "Grid");
+			Engine.MapField(typeof(SkillsGrid), "gridElement", typeof(SkillElement));
+			Engine.MapField(typeof(LevelIndicator), "boxTemplate", typeof(MeshRenderer));
 			Scene("PlatformSetup", typeof(PlatformSetup));
 			Scene("PreloadScreen", typeof(ScreenLoader));
 			Scene("BootLoader", typeof(Startup), held =>
@@ -57,7 +71,17 @@ namespace Host
 				Child<tk2dTextMesh>(c, "fpsLabel").gameObject.AddComponent<FPSLabel>();
 				c.heliTransform.gameObject.AddComponent<BarrelRoll>();
 				// The codex shows the unit's model on a turntable that a drag on it spins.
-				((CodexPopupMenu)c.CodexMenu).UnitsPanel.portraitTransform.gameObject.AddComponent<DragRotation>();
+				CodexPopupMenu codex = (CodexPopupMenu)c.CodexMenu;
+				codex.UnitsPanel.portraitTransform.gameObject.AddComponent<DragRotation>();
+				// The codex shows one panel at a time (the scene held them hidden); its units and the new event popup's
+				// events are rows of their own kind.
+				foreach (GameObject panel in new[] { codex.ProfilePanel.gameObject, codex.UnitsPanel.gameObject, codex.SkillsPanel.gameObject, codex.RankingsPanel })
+					panel.SetActive(false);
+				Element<CodexUnitBox>(codex.UnitsPanel.units);
+				Element<EventBox>(c.newEventPopup.eventGrid);
+				// The second carrier's explosion, and the objective popup that listens for completions on the base.
+				c.secondHeli.AddComponent<Animation>();
+				new GameObject("achievementCompletePopup").AddComponent<AchievementCompletePopup>();
 				// The squad bay: its squad boxes are buttons; a unit is dragged onto a squad slot, back to the reserves
 				// or into the crusher; the repair panel in use is the repair-energy one.
 				SquadPopup squads = c.squadPopup;
@@ -91,9 +115,7 @@ namespace Host
 				}
 				// The unit popup's next-level gains are stat rows.
 				Element<StatValue>(c.unitInfoPopup.transform.Find("skillsGrid").GetComponent<PagedGrid>());
-				// Drawn things: the level indicators' boxes and the codex buttons.
-				foreach (LevelIndicator level in c.GetComponentsInChildren<LevelIndicator>(true))
-					level.boxTemplate.AddComponent<MeshRenderer>();
+				// Drawn things: the codex buttons (the level indicators' boxes are drawn wherever they are, above).
 				c.unitInfoPopup.transform.Find("codexButton").gameObject.AddComponent<MeshRenderer>();
 				c.fusionPopup.codexButton.gameObject.AddComponent<MeshRenderer>();
 				// The store's controller lives on the base screen, awake from the start; the store's banner sits in its popup,
@@ -107,6 +129,7 @@ namespace Host
 				Into(tile.timeLeftRibbon.gameObject, tile.timeLeftLabel);
 				Into(tile.discountRibbon.gameObject, tile.discountLabel);
 				tile.storeController = store;
+				c.newEventPopup.storeController = store;
 				// The new unit's crate falls its 600 in half a second, as long as it then waits to open.
 				Field(store.newUnitsPopup, "DropSpeed", 1200f);
 				// The research popup's category tabs (ids 1 to 3: base, equipment, fusion), and the notice that slides
@@ -117,8 +140,68 @@ namespace Host
 					c.heliPopup.categoryButtons[i].categoryID = i + 1;
 				new GameObject("NotificationPopup").AddComponent<TK2DNotificationPopup>();
 			});
-			Scene("Map", typeof(MapController));
-			Scene("Combat", typeof(CombatController));
+			// The map's markers are clones of a prefab; MapController's camera is the map camera's own.
+			Engine.MapField(typeof(MapController), "battleMarkerPrefab", typeof(BattleButton));
+			Engine.LeaveEmpty(typeof(MapController), "camera");
+			Scene("Map", typeof(MapController), held =>
+			{
+				MapController c = (MapController)held;
+				// The camera, at the zoomed-in depth within the pinch limits.
+				c.camera = c.GetComponentsInChildren<MapCameraController>(true)[0].gameObject.AddComponent<Camera>();
+				c.camera.transform.position = new Vector3(0, 0, -1250f);
+				// The world map holds the 44 regions r1..r44 that InitializeRegions colours, each a mesh.
+				c.mapObject.name = "world_map";
+				c.mapObject.transform.parent = c.map;
+				for (int id = 1; id <= 44; id++)
+				{
+					GameObject region = new GameObject("r" + id);
+					region.AddComponent<MeshRenderer>();
+					region.transform.parent = c.mapObject.transform;
+				}
+				c.dangerMaterial = new Material { name = "danger" };
+				c.safeMaterial = new Material { name = "safe" };
+				// The info panel's three skill icons and the more-info button that onFingerTap knows by its name.
+				Field(c.mapInfoPanel, "skillIcons", new[] { Child<tk2dSprite>(c.mapInfoPanel, "skillIcon1"), Child<tk2dSprite>(c.mapInfoPanel, "skillIcon2"), Child<tk2dSprite>(c.mapInfoPanel, "skillIcon3") });
+				c.mapInfoPanel.transform.Find("moreInfoButton").name = "MoreInfo";
+				// The scan button.
+				Child<MapScanner>(c, "MapScanner");
+				// Each raid's mesh holds the Nodes its battle markers sit on.
+				foreach (ServiceRaidData raid in Managers.Raid.CurrentRaids)
+				{
+					Transform mesh = ((GameObject)Resources.Load("Map/" + raid.MeshName)).transform;
+					if (mesh.Find("Nodes") == null)
+					{
+						new GameObject("Nodes").transform.parent = mesh;
+					}
+				}
+			});
+			Scene("Combat", typeof(CombatController), null, built =>
+			{
+				CombatController c = (CombatController)built;
+				// The places the tutorial's prompts point at.
+				PromptTarget(c.player.PlayerPanel, "playerPanel");
+				PromptTarget(c.battleParent, "combatField");
+				PromptTarget(c.player.EnemyPanel, "enemyHealth");
+				// The lane slots a card is dragged onto, shown while a card is dragged (or in the tutorial).
+				c.player.fieldSlots.SetActive(false);
+				for (int i = 0; i < 8; i++)
+				{
+					FieldSlot(c, i);
+				}
+				// Dragging a card from the hand shows the slots; the blank object the field filling gave is not used.
+				UnitDragController drag = c.gameObject.AddComponent<UnitDragController>();
+				UnityEngine.Object.Destroy(drag.dragTargetObject);
+				drag.dragTargetObject = c.player.fieldSlots;
+				// The lane from a tapped unit to its target is drawn with a material.
+				c.targetPointer.laneMaterial = new Material();
+				// The unit popup: the base's controller is not in this scene; its codex button is art.
+				UnityEngine.Object.DestroyImmediate(c.infoPopup.controller.gameObject);
+				c.infoPopup.controller = null;
+				c.infoPopup.transform.Find("codexButton").gameObject.AddComponent<MeshRenderer>();
+				// The outcome's rewards count up for a second.
+				c.player.OutcomePopup.Rewards.GoldTextSlot.duration = 1;
+				c.player.OutcomePopup.Rewards.SPTextSlot.duration = 1;
+			});
 			// The lists' rows, as the code that fills each list reads them.
 			Engine.MapField(typeof(GuildList), "gridElement", typeof(GuildBox));
 			Engine.MapField(typeof(MemberList), "gridElement", typeof(MemberBox));
@@ -156,9 +239,10 @@ namespace Host
 
 		/// <summary>
 		/// A scene of one root component. What the scene held in its fields (ids, names) is set by held before the
-		/// scene's objects wake, as scene data is.
+		/// scene's objects wake, as scene data is, or by built right after they wake where no object reads it while
+		/// waking: then each popup's labels wake as they are made, before the popup hides itself.
 		/// </summary>
-		static void Scene(string name, Type root, Action<Component> held = null)
+		static void Scene(string name, Type root, Action<Component> held = null, Action<Component> built = null)
 		{
 			Engine.RegisterScene(name, () =>
 			{
@@ -172,13 +256,31 @@ namespace Host
 				GameObject g = new GameObject(root.Name);
 				if (held == null)
 				{
-					g.AddComponent(root);
+					Component c = g.AddComponent(root);
+					built?.Invoke(c);
 					return;
 				}
 				g.SetActive(false);
-				held(g.AddComponent(root));
+				Component made = g.AddComponent(root);
+				held(made);
 				g.SetActive(true);
+				built?.Invoke(made);
 			});
+		}
+
+		/// <summary>
+		/// A lane slot of the player's field, by its field order; it tells the controller's slot selection where the card is.
+		/// </summary>
+		static void FieldSlot(CombatController c, int fieldOrder)
+		{
+			GameObject slot = new GameObject("slot" + fieldOrder);
+			slot.transform.parent = c.player.fieldSlots.transform;
+			slot.AddComponent<BoxCollider>();
+			CombatFieldTarget target = slot.AddComponent<CombatFieldTarget>();
+			// The controller, not the blank object the field filling gave.
+			UnityEngine.Object.Destroy(target.target);
+			target.fieldOrder = fieldOrder;
+			target.target = c.gameObject;
 		}
 
 		/// <summary>A scene object that no field names: a new child of the root holding the component.</summary>
@@ -247,6 +349,12 @@ namespace Host
 			T component = panel.AddComponent<T>();
 			Field(component, field, value);
 			return component;
+		}
+
+		/// <summary>A scene object the tutorial's steps name by id.</summary>
+		static void PromptTarget(Component holder, string id)
+		{
+			holder.gameObject.AddComponent<TutorialElement>().ElementID = id;
 		}
 
 		static void Building(HelicarrierButton button, int id, string name)

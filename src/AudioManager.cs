@@ -62,7 +62,7 @@ public class AudioManager : GameManager
 		if (playing != _playing)
 		{
 			_playing = playing;
-			Debug.Log(playing != null ? "music: " + playing : "music stopped");
+			Debug.Log(playing != null ? "music: " + playing : "music: stopped");
 		}
 	}
 }

@@ -21,12 +21,20 @@ namespace GameServer
 				["update"] = Update,
 				["startCampaign"] = StartCampaign,
 				["getBattleResults"] = GetBattleResults,
+				["playCard"] = PlayCard,
+				["forfeitBattle"] = ForfeitBattle,
 				["setUserFlag"] = SetUserFlag,
 				["getStoreData"] = GetStoreData,
 				["buyStoreItem"] = BuyStoreItem,
 				["buyCoins"] = BuyCoins,
 				["getPurchaseIdentifiers"] = GetPurchaseIdentifiers,
 				["verifyPurchase"] = VerifyPurchase,
+				["getHuntingTargets"] = GetHuntingTargets,
+				["scanTargets"] = ScanTargets,
+				["rechargeStamina"] = RechargeStamina,
+				["startHuntingBattle"] = StartHuntingBattle,
+				["startRevengeBattle"] = StartRevengeBattle,
+				["fightRaidBattle"] = FightRaidBattle,
 				["recordEvent"] = RecordEvent,
 				["setDeviceToken"] = SetDeviceToken,
 				["setCurrency"] = SetCurrency,
@@ -57,6 +65,9 @@ namespace GameServer
 				["getChat"] = GetChat,
 				["sendChat"] = SendChat,
 				["getBattleReports"] = GetBattleReports,
+				["completeAchievement"] = CompleteAchievement,
+				["getUnitInfo"] = GetUnitInfo,
+				["getItemFusionInfo"] = GetItemFusionInfo,
 				["collectMoney"] = CollectMoney,
 				["buildBaseUpgrade"] = BuildBaseUpgrade,
 				["rushUpgrade"] = RushUpgrade,
@@ -136,16 +147,19 @@ namespace GameServer
 			reply["max_energy"] = user.Data["max_energy"].DeepClone();
 			reply["max_stamina"] = user.Data["max_stamina"].DeepClone();
 			reply["battle_to_resume"] = user.Battle != null && !user.Battle.ContainsKey("winner") ? 1 : 0;
+			if (ActiveBattle(user) != null)
+				reply["battle_data"] = user.Battle.DeepClone();
 			reply["user_inventory"] = user.Inventory.DeepClone();
 			reply["fusion_recipes"] = new JsonArray(Recipes(user).ToArray());
 			State.Merge(reply, _state.Seed["init"].AsObject());
 			AddSocial(reply, user);
+			Objectives(reply, user);
 		}
 
 		private void StartCampaign(JsonObject reply, User user, NameValueCollection args)
 		{
 			if (user.Battle == null || user.Battle.ContainsKey("winner"))
-				user.Battle = NewBattle(user, Int(args["campaign_id"]));
+				user.Battle = CampaignBattle(user, Int(args["campaign_id"]));
 			GetBattleResults(reply, user, args);
 		}
 
@@ -171,10 +185,10 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A battle against the seed's enemy: the player attacks with the active squad and has drawn
-		/// the first cards, so the client waits for the player's first card.
+		/// A battle against the seed's enemy, or the given one (enemy_name, enemy_units): the player attacks
+		/// with the active squad and has drawn the first cards, so the client waits for the player's first card.
 		/// </summary>
-		private JsonObject NewBattle(User user, int campaignId)
+		private JsonObject NewBattle(User user, int campaignId, JsonObject enemy = null)
 		{
 			JsonObject seed = _state.Seed["battle"].AsObject();
 			JsonObject attack = new JsonObject();
@@ -190,9 +204,9 @@ namespace GameServer
 					draws.Add(uid);
 			}
 			uid = 200;
-			foreach (JsonNode unit in seed["enemy_units"].AsArray())
+			foreach (JsonNode unit in (enemy ?? seed)["enemy_units"].AsArray())
 				defend[(++uid).ToString()] = Card(unit, 0);
-			string enemyName = (string)seed["enemy_name"];
+			string enemyName = (string)(enemy ?? seed)["enemy_name"];
 			foreach (JsonNode campaign in user.Campaigns)
 			{
 				if (Int(campaign["id"]) == campaignId)
@@ -209,7 +223,7 @@ namespace GameServer
 				["player_maxhealth"] = seed["player_maxhealth"].DeepClone(),
 				["enemy_maxhealth"] = seed["enemy_maxhealth"].DeepClone(),
 				["enemy_name"] = enemyName,
-				["enemy_id"] = 0,
+				["enemy_id"] = enemy?["enemy_id"]?.DeepClone() ?? 0,
 				["enemy_size"] = defend.Count,
 				["attack_deck"] = attack,
 				["defend_deck"] = defend,

@@ -89,14 +89,14 @@ namespace GameServer
 						return;
 					}
 					Console.Error.WriteLine("server stand-in: " + e);
+					// The client may have gone away with the reply half sent; then there is nobody to tell.
 					try
 					{
 						context.Response.StatusCode = 500;
 						context.Response.Close();
 					}
-					catch (ObjectDisposedException)
+					catch (Exception)
 					{
-						// The listener closed the response while it was being answered: the server is stopping.
 					}
 				}
 			}

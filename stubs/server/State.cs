@@ -24,9 +24,18 @@ namespace GameServer
 		/// </summary>
 		public JsonArray Inventory { get; set; }
 		/// <summary>
+		/// The player's objectives and running events, made from the seed on first use.
+		/// </summary>
+		public JsonArray Achievements { get; set; }
+		public JsonArray ActiveEvents { get; set; }
+		/// <summary>
 		/// The active battle's battle_data, or null.
 		/// </summary>
 		public JsonObject Battle { get; set; }
+		/// <summary>
+		/// The rivals found for this user, as hunting_targets entries.
+		/// </summary>
+		public JsonArray Targets { get; set; } = new JsonArray();
 		/// <summary>
 		/// Another account offered at sign-in (0: none), until the player starts a session with this one.
 		/// </summary>
