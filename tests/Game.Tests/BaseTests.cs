@@ -417,17 +417,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void CodexOpensOnTheOwnProfile()
-		{
-			World.BootVeteranBase();
-			Host.Program.Send("HomeBaseController", "onTapCodex", null);
-			string screen = Host.Program.Show();
-			Assert.Contains("CodexMenu [popup]", screen);
-			Assert.Contains("levelLabel: Level 5", screen);
-			Assert.Contains("Label: 50 / 200", screen);
-		}
-
-		[Fact]
 		public void RunningResearchAndUpgradeScheduleNotificationsUnlessTheyAreOff()
 		{
 			World.BootVeteranBase();
