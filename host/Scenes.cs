@@ -20,6 +20,7 @@ namespace Host
 			Engine.MapField(typeof(EquipmentGrid), "gridElement", typeof(EquipmentBox));
 			Engine.MapField(typeof(FusionGrid), "gridElement", typeof(FusionUnitBox));
 			Engine.MapField(typeof(UnitStatPanel), "gridElement", typeof(StatValue));
+			Engine.MapField(typeof(HeliUpgradeList), "gridElement", typeof(HeliUpgradeBox));
 			// The squad bay's filters work on its reserves grid, set by the Base scene below.
 			Engine.LeaveEmpty(typeof(RarityFilter), "unitGrid");
 			Engine.LeaveEmpty(typeof(FilterSettingPanel), "unitGrid");
@@ -131,6 +132,13 @@ namespace Host
 				c.newEventPopup.storeController = store;
 				// The new unit's crate falls its 600 in half a second, as long as it then waits to open.
 				Field(store.newUnitsPopup, "DropSpeed", 1200f);
+				// The research popup's category tabs (ids 1 to 3: base, equipment, fusion), and the notice that slides
+				// in over the base.
+				c.heliPopup.categoryButtons = new[] { Child<ResearchCategoryBox>(c.heliPopup, "heliCategory"),
+					Child<ResearchCategoryBox>(c.heliPopup, "equipmentCategory"), Child<ResearchCategoryBox>(c.heliPopup, "fusionCategory") };
+				for (int i = 0; i < c.heliPopup.categoryButtons.Length; i++)
+					c.heliPopup.categoryButtons[i].categoryID = i + 1;
+				new GameObject("NotificationPopup").AddComponent<TK2DNotificationPopup>();
 			});
 			// The map's markers are clones of a prefab; MapController's camera is the map camera's own.
 			Engine.MapField(typeof(MapController), "battleMarkerPrefab", typeof(BattleButton));

@@ -18,7 +18,7 @@ namespace GameServer
 			_calls = new Dictionary<string, Action<JsonObject, User, NameValueCollection>>
 			{
 				["init"] = Init,
-				["update"] = Init,
+				["update"] = Update,
 				["startCampaign"] = StartCampaign,
 				["getBattleResults"] = GetBattleResults,
 				["playCard"] = PlayCard,
@@ -67,7 +67,12 @@ namespace GameServer
 				["getBattleReports"] = GetBattleReports,
 				["completeAchievement"] = CompleteAchievement,
 				["getUnitInfo"] = GetUnitInfo,
-				["getItemFusionInfo"] = GetItemFusionInfo
+				["getItemFusionInfo"] = GetItemFusionInfo,
+				["collectMoney"] = CollectMoney,
+				["buildBaseUpgrade"] = BuildBaseUpgrade,
+				["rushUpgrade"] = RushUpgrade,
+				["upgradeUnit"] = UpgradeUnit,
+				["rushUnitUpgrade"] = RushUnitUpgrade
 			};
 		}
 

@@ -95,6 +95,8 @@ namespace GameServer
 				user.Decks = made["decks"]?.DeepClone().AsArray() ?? user.Decks;
 				user.Upgrades = made["base_upgrades"]?.DeepClone().AsArray() ?? user.Upgrades;
 				user.Inventory = made["inventory"]?.DeepClone().AsArray() ?? user.Inventory;
+				if (made["user_tasks"] is JsonObject tasks)
+					Merge(user.Tasks, tasks);
 				foreach (JsonNode deck in user.Decks)
 				{
 					deck["repair_start_time"] = Now;
