@@ -77,7 +77,7 @@ namespace Host
 			{
 				return true;
 			}
-			string[] words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+			string[] words = Words(line);
 			switch (words[0])
 			{
 				case "quit":
@@ -111,6 +111,30 @@ namespace Host
 			}
 			Console.WriteLine(Send(words[0], words[1], words.Length > 2 ? words[2] : null));
 			return true;
+		}
+
+		/// <summary>
+		/// The command, the object and the rest of the line; a name with spaces is given in quotes ("Card 101").
+		/// </summary>
+		static string[] Words(string line)
+		{
+			System.Collections.Generic.List<string> words = new System.Collections.Generic.List<string>();
+			line = line.Trim();
+			while (line.Length > 0 && words.Count < 2)
+			{
+				int end = line[0] == '"' ? line.IndexOf('"', 1) : line.IndexOf(' ');
+				if (end < 0)
+				{
+					end = line.Length;
+				}
+				words.Add(line.Substring(line[0] == '"' ? 1 : 0, end - (line[0] == '"' ? 1 : 0)));
+				line = line.Substring(Math.Min(end + 1, line.Length)).Trim();
+			}
+			if (line.Length > 0)
+			{
+				words.Add(line.Length > 1 && line[0] == '"' && line[line.Length - 1] == '"' ? line.Substring(1, line.Length - 2) : line);
+			}
+			return words.ToArray();
 		}
 
 		/// <summary>Sends a message to the first active object matching a name, path or component type: a tap on a button wired to it.</summary>
@@ -159,7 +183,7 @@ namespace Host
 		static string Touch(string[] words)
 		{
 			GameObject obj = words.Length > 1 ? Find(words[1]) : null;
-			string targetName = words.Length > 2 ? words[2].Split(' ')[0] : "";
+			string targetName = words.Length > 2 ? words[2] : "";
 			if (obj == null || (words[0] == "drag" && targetName.Length == 0))
 			{
 				return "no active object " + (obj == null ? (words.Length > 1 ? words[1] : "") : targetName);

@@ -20,7 +20,7 @@ public class CombatHandPanel : MonoBehaviour
 	public void AddCardToHand(int uid, ServiceCombatCardMapData cardData)
 	{
 		GameObject card = (GameObject)Instantiate(cardPrefab.gameObject);
-		card.name = "Card" + uid;
+		card.name = "Card " + uid;
 		card.transform.parent = transform;
 		card.transform.localScale = Vector3.one;
 		card.SetActive(true);

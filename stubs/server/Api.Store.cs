@@ -81,6 +81,11 @@ namespace GameServer
 		/// </summary>
 		private void VerifyPurchase(JsonObject reply, User user, NameValueCollection args)
 		{
+			if (_state.StoreConfirms == null || !_state.StoreConfirms(args["receipt_data"], args["signature"]))
+			{
+				Fail(reply, "The store does not confirm this purchase.");
+				return;
+			}
 			string productId = null;
 			try
 			{

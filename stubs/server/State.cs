@@ -62,6 +62,11 @@ namespace GameServer
 		public JsonObject Seed { get; private set; }
 		public Dictionary<int, User> Users { get; private set; }
 		public long NextBattleId { get; set; }
+		/// <summary>
+		/// The app store that confirms a purchase's receipt and signature. No store is here, so none is set and every
+		/// receipt is refused; only a test's own call sets one.
+		/// </summary>
+		public Func<string, string, bool> StoreConfirms { get; set; }
 
 		public static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 

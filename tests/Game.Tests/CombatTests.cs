@@ -32,7 +32,7 @@ namespace Game.Tests
 				{
 					Host.Program.Send("DialogPopup", "onTapped", null);
 				}
-				return GameObject.Find("Card101") != null;
+				return GameObject.Find("Card 101") != null;
 			});
 		}
 
@@ -60,7 +60,7 @@ namespace Game.Tests
 
 			// A story line opens while the enemy's turn comes in: the turn plays only once the line is read.
 			Managers.ScreenMgr.DialogPopup.loadLines(new List<MissionSpeechLine> { new MissionSpeechLine { CommanderID = "advisor", Speech = "Hold the line.", CameraPosition = -1, PlayAnimation = -1 } });
-			Host.Program.Run("drag Card101 slot0");
+			Host.Program.Run("drag \"Card 101\" slot0");
 			World.RunUntil(() => Veteran.Battle["turn"]["3"] != null);
 			for (int i = 0; i < 300; i++)
 			{
@@ -77,7 +77,7 @@ namespace Game.Tests
 		public void DraggingACardOntoASlotPlaysItAndTheTurnsAfterIt()
 		{
 			EnterCampaign(2);
-			Host.Program.Run("drag Card101 slot0");
+			Host.Program.Run("drag \"Card 101\" slot0");
 			PlayOn();
 			JsonNode play = Veteran.Battle["turn"]["1"]["plays"][0];
 			Assert.Equal(101, (int)play["card_uid"]);
@@ -85,23 +85,23 @@ namespace Game.Tests
 			Assert.Equal(0, Unit(101).fieldOrder);
 			// The enemy's sniper came down in the rifleman's lane and hit it: 4 - 3.
 			Assert.Equal(1, Unit(101).getHealth());
-			Assert.Null(GameObject.Find("Card101"));
+			Assert.Null(GameObject.Find("Card 101"));
 			Assert.Null(GameObject.Find("slot0"));
-			Assert.NotNull(GameObject.Find("Card102"));
+			Assert.NotNull(GameObject.Find("Card 102"));
 		}
 
 		[Fact]
 		public void PlayingACardFromItsInfoPopupPutsItOnAFreeSlot()
 		{
 			EnterCampaign(2);
-			Host.Program.Send("Card102", "onCombatUnitTapped", null);
+			Host.Program.Send("Card 102", "onCombatUnitTapped", null);
 			Assert.NotNull(GameObject.Find("infoPopup/playButton"));
 			Host.Program.Send("infoPopup", "onPlayTapped", null);
 			PlayOn();
 			JsonNode play = Veteran.Battle["turn"]["1"]["plays"][0];
 			Assert.Equal(102, (int)play["card_uid"]);
 			Assert.Equal(Unit(102).fieldOrder, (int)play["field_order"]);
-			Assert.Null(GameObject.Find("Card102"));
+			Assert.Null(GameObject.Find("Card 102"));
 		}
 
 		[Fact]
@@ -110,7 +110,7 @@ namespace Game.Tests
 			EnterCampaign(2);
 			Host.Program.Send("CombatPlayer", "AutoPilotTapped", null);
 			World.RunUntil(() => (bool)Veteran.Data["flags"]["autopilot"]);
-			Host.Program.Run("drag Card101 slot0");
+			Host.Program.Run("drag \"Card 101\" slot0");
 			World.RunUntil(() => Veteran.Battle["turn"]["3"]?["plays"] != null);
 			Host.Program.Send("CombatPlayer", "AutoPilotTapped", null);
 			World.RunUntil(() => !(bool)Veteran.Data["flags"]["autopilot"]);
@@ -134,7 +134,7 @@ namespace Game.Tests
 		public void TappingAUnitShowsItsDetailsAndItsInfo()
 		{
 			EnterCampaign(2);
-			Host.Program.Run("drag Card102 slot2");
+			Host.Program.Run("drag \"Card 102\" slot2");
 			PlayOn();
 			Host.Program.Run("tap CombatEntity-scout/scout(Clone)");
 			string screen = Host.Program.Show();
@@ -172,7 +172,7 @@ namespace Game.Tests
 		public void LeavingABattleKeepsItAndTheNextStartResumesItWithTheInitIds()
 		{
 			EnterCampaign(2);
-			Host.Program.Run("drag Card101 slot0");
+			Host.Program.Run("drag \"Card 101\" slot0");
 			PlayOn();
 			Host.Program.Send("CombatController", "onTapReturn", null);
 			World.RunUntil(() => Engine.LoadedLevel == "Base");
@@ -183,7 +183,7 @@ namespace Game.Tests
 			Assert.Equal(TCombatType.Resume, Managers.Combat.CombatType);
 			Assert.Equal(5000001, Managers.Combat.HostID);
 			Assert.Equal((long)Veteran.Battle["battle_id"], Managers.Combat.BattleID);
-			World.RunUntil(() => GameObject.Find("Card102") != null);
+			World.RunUntil(() => GameObject.Find("Card 102") != null);
 			Assert.Contains("TurnLabel: 3", Host.Program.Show());
 		}
 
@@ -193,7 +193,7 @@ namespace Game.Tests
 			EnterCampaign(3);
 			Host.Program.Send("CombatController", "onPlayerSpeedTapped", null);
 			Host.Program.Send("CombatController", "onPlayerSpeedTapped", null);
-			foreach (string drag in new[] { "drag Card101 slot0", "drag Card102 slot1", "drag Card103 slot2" })
+			foreach (string drag in new[] { "drag \"Card 101\" slot0", "drag \"Card 102\" slot1", "drag \"Card 103\" slot2" })
 			{
 				Host.Program.Run(drag);
 				PlayOn();
@@ -216,7 +216,7 @@ namespace Game.Tests
 		{
 			World.BootInto("Combat");
 			GameServer.User user = World.Server.State.Users[int.Parse(Managers.Authentication.UserID)];
-			foreach (string drag in new[] { "drag Card101 slot0", "drag Card102 slot1", "drag Card103 slot2" })
+			foreach (string drag in new[] { "drag \"Card 101\" slot0", "drag \"Card 102\" slot1", "drag \"Card 103\" slot2" })
 			{
 				// The tutorial's lines are read as they come.
 				World.RunUntil(() =>
@@ -251,7 +251,7 @@ namespace Game.Tests
 			{
 				client.PostAsync(World.Server.Url + "?message=playCard", new FormUrlEncodedContent(form)).Result.EnsureSuccessStatusCode();
 			}
-			Host.Program.Run("drag Card102 slot1");
+			Host.Program.Run("drag \"Card 102\" slot1");
 			World.RunUntil(() => GameObject.Find("ScreenMgr/MessagePopup") != null);
 			string screen = Host.Program.Show();
 			Assert.Contains("TitleTextSlot: Error", screen);

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
 using UnityEngine;
 using Xunit;
 
@@ -250,7 +252,19 @@ namespace Game.Tests
 			World.RunUntil(() => Managers.IAP.Items.Count > 0);
 			Assert.Equal(new[] { "voltcoins_50", "voltcoins_120", "voltcoins_300", "bundle_starter" }, Managers.IAP.Items.Select(p => p.ProductID));
 			Assert.Equal(1, Managers.IAP.Items[3].Hidden);
+			// A receipt the store does not confirm gives nothing.
+			Dictionary<string, string> forged = new Dictionary<string, string>
+			{
+				["user_id"] = "5000001", ["password"] = "veteran", ["platform"] = "google",
+				["receipt_data"] = "{\"orderId\":\"order.1\",\"productId\":\"voltcoins_120\"}", ["signature"] = "signed.1"
+			};
+			using (HttpClient client = new HttpClient())
+			{
+				Assert.Contains("\"result\":false", client.PostAsync(World.Server.Url + "?message=verifyPurchase", new FormUrlEncodedContent(forged)).Result.Content.ReadAsStringAsync().Result);
+			}
+			Assert.Equal(100, Coins);
 			AppStoreBilling.Paid = true;
+			World.Server.State.StoreConfirms = (receipt, signature) => true;
 			Run("HomeBaseController onTapPremiumCurrency", "WarBondPopup [popup]");
 			Host.Program.Run("tap gridElement(Clone)");
 			World.RunUntil(() => Coins == 220 && !Screen.Contains("WarBondPopup [popup]"));
