@@ -191,7 +191,8 @@ namespace Game.Tests
 			Assert.Contains("recruitmentStatusLabel: Invite-only", Show());
 			Run("editSettingsPopup OKTapped");
 			Guild guild = Social.GuildOf(Veteran);
-			World.RunUntil(() => guild.MinRating == 1000);
+			// The message and the settings go out together; either may arrive first.
+			World.RunUntil(() => guild.MinRating == 1000 && guild.Message.Length > 0);
 			Assert.Equal(1, guild.RecruitmentStatus);
 			Assert.Equal("Welcome foxes^^", guild.Message);
 		}
