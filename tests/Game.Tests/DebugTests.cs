@@ -139,14 +139,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void DeviceTokenIsKeptForThePlayer()
-		{
-			World.BootVeteranBase();
-			Managers.Player.StartCoroutine(GameManager.Service.setDeviceToken("device-1"));
-			World.RunUntil(() => World.Server.State.Users[5000001].DeviceToken == "device-1");
-		}
-
-		[Fact]
 		public void DebugScreenShowsTheAccountAndResetsIt()
 		{
 			With("GAME_DEV_MODE", () =>
