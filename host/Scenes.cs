@@ -11,6 +11,8 @@ namespace Host
 	{
 		public static void Register()
 		{
+			// The base screen's controller is the one of the Base scene; other screens' prefabs name none.
+			Engine.FoundAboveOnly(typeof(HomeBaseController));
 			// The tutorial's arrow points at nothing until a step names its target.
 			Engine.LeaveEmpty(typeof(TutorialArrowPrompt), "Origin");
 			Engine.MapField(typeof(HomeBaseController), "CodexMenu", typeof(CodexPopupMenu));
@@ -194,9 +196,7 @@ namespace Host
 				drag.dragTargetObject = c.player.fieldSlots;
 				// The lane from a tapped unit to its target is drawn with a material.
 				c.targetPointer.laneMaterial = new Material();
-				// The unit popup: the base's controller is not in this scene; its codex button is art.
-				UnityEngine.Object.DestroyImmediate(c.infoPopup.controller.gameObject);
-				c.infoPopup.controller = null;
+				// The unit popup's codex button is art.
 				c.infoPopup.transform.Find("codexButton").gameObject.AddComponent<MeshRenderer>();
 				// The outcome's rewards count up for a second.
 				c.player.OutcomePopup.Rewards.GoldTextSlot.duration = 1;
@@ -226,10 +226,6 @@ namespace Host
 				RecruitPanel recruits = Panel<RecruitPanel>(c.inGuildFrame, "recruitsPanel", "recruitsList", c.recruitsList);
 				c.recruitsList.transform.parent = recruits.transform;
 				Tab(c, "recruitsPanel", recruits.gameObject);
-				// The member popup's unit rows have no Base screen here to open a unit with (onUnitTapped checks for none).
-				UnitBox unitRow = (UnitBox)c.memberPopup.deckGrid.gridElement;
-				UnityEngine.Object.DestroyImmediate(unitRow.baseController.gameObject);
-				unitRow.baseController = null;
 				// The message OKTapped shows for a name it refuses, after the rule it checks.
 				c.createGuildPopup.InvalidMessage = "A guild name has 3 to 16 letters or digits.";
 			});

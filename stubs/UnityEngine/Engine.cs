@@ -18,6 +18,7 @@ namespace UnityEngine
 		const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
 		static readonly List<(Type Owner, string Field, Type Concrete)> _fieldMaps = new List<(Type, string, Type)>();
+		static readonly List<Type> _aboveOnly = new List<Type>();
 		static readonly List<(Type Owner, string Field, int Count)> _arraySizes = new List<(Type, string, int)>();
 		static readonly Dictionary<(Type, string), MethodInfo[]> _methods = new Dictionary<(Type, string), MethodInfo[]>();
 		static readonly Dictionary<(Type, string), MethodInfo> _calls = new Dictionary<(Type, string), MethodInfo>();
@@ -71,6 +72,11 @@ namespace UnityEngine
 		public static void ArraySize(Type owner, string fieldName, int count) => _arraySizes.Add((owner, fieldName, count));
 		/// <summary>A component field that the scenes and prefabs left empty: filling passes it by.</summary>
 		public static void LeaveEmpty(Type owner, string fieldName) => _fieldMaps.Add((owner, fieldName, null));
+		/// <summary>
+		/// A component of that type fills a field only when found above it (a screen's controller): the prefabs of other
+		/// screens left such a field empty.
+		/// </summary>
+		public static void FoundAboveOnly(Type type) => _aboveOnly.Add(type);
 		public static void LoadFirstScene(string name) => BuildScene(name);
 
 		public static void RunFrame()
@@ -341,6 +347,7 @@ namespace UnityEngine
 					Component found = t._go._components.FirstOrDefault(concrete.IsInstanceOfType);
 					if (found != null) return found;
 				}
+			if (_aboveOnly.Contains(concrete)) return null;
 			GameObject child = NewChild(owner, f.Name);
 			return concrete == typeof(Transform) ? child.transform : AddComponent(child, concrete);
 		}

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: WWW (a real HTTP request through HttpClient) and WWWForm.
+// Stand-in for the Unity engine: WWW (a real HTTP request through HttpClient, one at a time in the order made) and WWWForm.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -16,6 +16,9 @@ namespace UnityEngine
 	public sealed class WWW : IDisposable
 	{
 		static readonly HttpClient _client = new HttpClient();
+		static readonly object _queue = new object();
+		// The request made last: each waits for the one before it, so the server sees them in the order the game made them.
+		static Task _last = Task.CompletedTask;
 		volatile bool _done;
 		string _text = "", _error;
 
@@ -23,7 +26,7 @@ namespace UnityEngine
 		public WWW(string url, WWWForm form)
 		{
 			this.url = url;
-			Task.Run(() => Fetch(form));
+			lock (_queue) _last = _last.ContinueWith(_ => Fetch(form)).Unwrap();
 		}
 
 		async Task Fetch(WWWForm form)

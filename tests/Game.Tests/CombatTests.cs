@@ -212,32 +212,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void NewPlayersFirstMissionIsWonThroughTheTutorialAndEndsOnTheBase()
-		{
-			World.BootInto("Combat");
-			GameServer.User user = World.Server.State.Users[int.Parse(Managers.Authentication.UserID)];
-			foreach (string drag in new[] { "drag \"Card 101\" slot0", "drag \"Card 102\" slot1", "drag \"Card 103\" slot2" })
-			{
-				// The tutorial's lines are read as they come.
-				World.RunUntil(() =>
-				{
-					if (Managers.ScreenMgr.DialogPopup.isOpen())
-					{
-						Managers.ScreenMgr.DialogPopup.onTapped();
-					}
-					return GameObject.Find("HandPanel") != null;
-				});
-				Host.Program.Run(drag);
-			}
-			World.RunUntil(() => GameObject.Find("OutcomePopup") != null);
-			Assert.Contains("TitleTextSlot: Victory!", Host.Program.Show());
-			Host.Program.Send("OutcomePopup", "SPButtonTapped", null);
-			World.RunUntil(() => Engine.LoadedLevel == "Base");
-			Assert.Equal(1, (int)user.Campaigns[0]["progress"]);
-			Assert.Equal(1100, (int)user.Data["money"]);
-		}
-
-		[Fact]
 		public void ACardTheServerNoLongerHoldsShowsAnErrorAndReturnsToBase()
 		{
 			EnterCampaign(2);

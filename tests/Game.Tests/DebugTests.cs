@@ -70,7 +70,7 @@ namespace Game.Tests
 			World.BootVeteranBase();
 			// Tried and marked before the answer; the stand-in never signs in, so it stays at 1 and is not retried.
 			Assert.Equal(1, PlayerPrefs.GetInt("GPGStartup", 0));
-			World.BootInto("Combat");
+			World.BootIntoFirstBattle();
 			Assert.False(PlayerPrefs.HasKey("GPGStartup"));
 		}
 
@@ -228,7 +228,7 @@ namespace Game.Tests
 		[Fact]
 		public void TutorialStepsAreRecordedAsEvents()
 		{
-			World.BootInto("Combat");
+			World.BootIntoFirstBattle();
 			GameServer.User user = World.Server.State.Users[int.Parse(PlayerPrefs.GetString("user_id"))];
 			// The player taps through the first step's lines; the next step is then recorded.
 			string shown = null;

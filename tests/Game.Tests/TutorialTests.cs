@@ -26,6 +26,20 @@ namespace Game.Tests
 			World.RunUntil(() => Dialog != before);
 		}
 
+		/// <summary>Taps an open dialog on to its next line, as the player reads it; true once the condition holds.</summary>
+		static bool ReadLines(System.Func<bool> condition)
+		{
+			if (condition())
+			{
+				return true;
+			}
+			if (Managers.ScreenMgr.DialogPopup.isOpen())
+			{
+				Managers.ScreenMgr.DialogPopup.onTapped();
+			}
+			return false;
+		}
+
 		static bool Locked(string button) => !GameObject.Find(button).GetComponent<tk2dButton>().enabled;
 
 		static int ServerFlag => (int)World.Server.State.Users[int.Parse(PlayerPrefs.GetString("user_id"))].Data["flags"]["tutorial"];
@@ -33,7 +47,7 @@ namespace Game.Tests
 		[Fact]
 		public void FirstLaunchTutorialRunsToItsEnd()
 		{
-			World.BootInto("Combat");
+			World.BootIntoFirstBattle();
 			World.RunUntil(() => Dialog.StartsWith("Welcome, Commander."));
 			Assert.Contains("Highlight", Host.Program.Show());
 			TapDialog();
@@ -41,12 +55,25 @@ namespace Game.Tests
 			Assert.Equal("Drag a card from your hand onto the battlefield.", Dialog);
 			Assert.True(GameObject.Find("DragPrompt(Clone)").activeSelf);
 			Assert.True(Locked("MessagePopup/OKButton"));
-			// Playing the card and winning are the combat's (CombatPlayer sends these events once a battle is played).
-			Managers.Tutorial.SendEvent("playedCard", "1");
-			Assert.StartsWith("Well done.", Dialog);
-			Managers.Tutorial.SendEvent("completedMission", "1", "1");
+			// The battle is played to its end, its lines read as they come; the first card is praised.
+			string[] cards = { "Card 101", "Card 102", "Card 103" };
+			for (int i = 0; i < cards.Length; i++)
+			{
+				World.RunUntil(() => ReadLines(() => GameObject.Find("HandPanel") != null && GameObject.Find(cards[i]) != null));
+				Run("drag \"" + cards[i] + "\" slot" + i);
+				if (i == 0)
+				{
+					World.RunUntil(() => Dialog.StartsWith("Well done."));
+				}
+			}
+			World.RunUntil(() => ReadLines(() => GameObject.Find("OutcomePopup") != null));
 			World.RunUntil(() => ServerFlag == 1);
-			Managers.ScreenMgr.NavigateTo(TScreen.Base);
+			Assert.Contains("TitleTextSlot: Victory!", Host.Program.Show());
+			GameServer.User user = World.Server.State.Users[int.Parse(PlayerPrefs.GetString("user_id"))];
+			Assert.Equal(1, (int)user.Campaigns[0]["progress"]);
+			Assert.Equal(1100, (int)user.Data["money"]);
+			// The scrap button goes to the base as the outcome's OK does.
+			Run("OutcomePopup SPButtonTapped");
 			World.RunUntil(() => Dialog.StartsWith("Victory!"));
 			TapDialog();
 			Assert.StartsWith("The Generator makes credits", Dialog);
@@ -72,9 +99,8 @@ namespace Game.Tests
 			Assert.StartsWith("Up to eight units", Dialog);
 			Run("squadPopup CloseButtonTapped");
 			Assert.StartsWith("Your next missions are on the map.", Dialog);
-			// The map sends this once it has opened (its own issue).
-			Managers.Tutorial.SendEvent("nav", "map");
-			Assert.Equal(-1, Managers.Player.TutorialSetting);
+			Run("HomeBaseController onTapMap");
+			World.RunUntil(() => Engine.LoadedLevel == "Map" && Managers.Player.TutorialSetting == -1);
 			Assert.True(Managers.Tutorial.Disabled);
 			Assert.False(Locked("MessagePopup/OKButton"));
 		}
@@ -82,7 +108,7 @@ namespace Game.Tests
 		[Fact]
 		public void TappingTheDialogShowsTheNextLineAndOkConfirmsTheStep()
 		{
-			World.BootInto("Combat");
+			World.BootIntoFirstBattle();
 			World.RunUntil(() => Dialog.StartsWith("Welcome, Commander."));
 			TapDialog();
 			Assert.Equal("Bring the enemy commander's health to zero to win.", Dialog);
@@ -93,7 +119,7 @@ namespace Game.Tests
 		[Fact]
 		public void SkippingAsksFirstAndYesEndsTheTutorial()
 		{
-			World.BootInto("Combat");
+			World.BootIntoFirstBattle();
 			World.RunUntil(() => Dialog.StartsWith("Welcome, Commander."));
 			Run("MessagePopup SkipTutorialTapped", "ConfirmDisable(Clone) NoTapped");
 			Assert.StartsWith("Welcome, Commander.", Dialog);
@@ -108,7 +134,7 @@ namespace Game.Tests
 		[Fact]
 		public void BackButtonInTheTutorialBattleQuitsAndEndsTheTutorial()
 		{
-			World.BootInto("Combat");
+			World.BootIntoFirstBattle();
 			World.RunUntil(() => Dialog.StartsWith("Welcome, Commander."));
 			Host.Program.Run("back");
 			Assert.True(Engine.QuitRequested);

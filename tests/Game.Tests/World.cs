@@ -108,6 +108,13 @@ namespace Game.Tests
 			Engine.RunFrame();
 		}
 
+		/// <summary>A new player in the first battle, its reply in: what the player sees before reading or playing.</summary>
+		public static void BootIntoFirstBattle()
+		{
+			BootInto("Combat");
+			RunUntil(() => Managers.Combat.LastCombatData != null);
+		}
+
 		/// <summary>The seed's player with progress on the Base screen, the review prompt answered before.</summary>
 		public static void BootVeteranBase()
 		{
