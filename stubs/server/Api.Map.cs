@@ -81,22 +81,10 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A battle against a rival on the user's list, who defends with the active squad.
+		/// A hunt or a revenge: a battle against the user named, who defends with the active squad (the map offers its
+		/// rivals, a report its attacker, the debug screen its fixed test users).
 		/// </summary>
 		private void StartHuntingBattle(JsonObject reply, User user, NameValueCollection args)
-		{
-			if (!user.Targets.Any(t => (string)t["user_id"] == args["target_user_id"]))
-			{
-				Fail(reply, "This rival is no longer on your map.");
-				return;
-			}
-			OpenBattle(reply, user, args, Squad(_state.Users[Int(args["target_user_id"])]));
-		}
-
-		/// <summary>
-		/// A revenge battle: against the user named, on the list or not.
-		/// </summary>
-		private void StartRevengeBattle(JsonObject reply, User user, NameValueCollection args)
 		{
 			if (!_state.Users.TryGetValue(Int(args["target_user_id"]), out User rival) || rival == user)
 			{

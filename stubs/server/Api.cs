@@ -33,7 +33,7 @@ namespace GameServer
 				["scanTargets"] = ScanTargets,
 				["rechargeStamina"] = RechargeStamina,
 				["startHuntingBattle"] = StartHuntingBattle,
-				["startRevengeBattle"] = StartRevengeBattle,
+				["startRevengeBattle"] = StartHuntingBattle,
 				["fightRaidBattle"] = FightRaidBattle,
 				["recordEvent"] = RecordEvent,
 				["setDeviceToken"] = SetDeviceToken,

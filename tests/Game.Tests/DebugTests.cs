@@ -185,13 +185,10 @@ namespace Game.Tests
 			With("GAME_DEV_MODE", () =>
 			{
 				OpenDebugScreen();
-				bool answered = false;
-				Messenger<ServiceCombatData>.AddListener("COMBAT_STARTED", data => answered = true);
-				Messenger<string>.AddListener("COMBAT_ERROR", text => answered = true);
 				Host.Program.Send("DebugController", "onTapFight2", null);
-				World.RunUntil(() => answered && Engine.LoadedLevel == "Combat");
+				World.RunUntil(() => Engine.LoadedLevel == "Combat" && Managers.Combat.LastCombatData != null);
 				Assert.Equal("5013571", Managers.Combat.targetID);
-				Assert.True(World.Server.State.Users.ContainsKey(5013571));
+				Assert.Equal(World.Server.State.Users[5013571].Data["name"].ToString(), (string)World.Server.State.Users[5000001].Battle["enemy_name"]);
 			});
 		}
 
