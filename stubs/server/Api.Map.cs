@@ -67,14 +67,8 @@ namespace GameServer
 			int max = Int(user.Data["max_stamina"]);
 			long missing = max - (long)Math.Floor(Stamina(user, now));
 			long left = (long)user.Data["last_stam_update_time"] + missing * Int(user.Data["stamina_recharge_time"]) - now;
-			int cost = SpeedUpCost(left);
-			if (Int(user.Data["tokens"]) < cost)
-			{
-				Fail(reply, "Not enough Volt Coins.");
+			if (!Spend(reply, user, left))
 				return;
-			}
-			user.Data["tokens"] = Int(user.Data["tokens"]) - cost;
-			user.Data["tokens_spent"] = Int(user.Data["tokens_spent"]) + cost;
 			user.Data["stamina"] = max;
 			user.Data["last_stam_update_time"] = now;
 			reply["user_data"] = user.Data.DeepClone();

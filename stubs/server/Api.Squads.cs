@@ -195,11 +195,7 @@ namespace GameServer
 		/// </summary>
 		private bool Spend(JsonObject reply, User user, long seconds)
 		{
-			JsonNode prices = _state.Seed["init"];
-			double free = double.Parse((string)prices["hc_f"], System.Globalization.CultureInfo.InvariantCulture);
-			double perHour = double.Parse((string)prices["hc_ph"], System.Globalization.CultureInfo.InvariantCulture);
-			double exponent = double.Parse((string)prices["hc_e"], System.Globalization.CultureInfo.InvariantCulture);
-			int cost = seconds <= free ? 0 : (int)Math.Ceiling(perHour * Math.Pow(seconds / 3600.0, exponent));
+			int cost = SpeedUpCost(seconds);
 			if (Int(user.Data["tokens"]) < cost)
 			{
 				Fail(reply, "You need " + cost + " Volt Coins for that.");
