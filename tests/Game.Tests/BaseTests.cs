@@ -15,14 +15,12 @@ namespace Game.Tests
 	{
 		static HomeBaseController Base => (HomeBaseController)Object.FindObjectOfType(typeof(HomeBaseController));
 
-		static GameServer.User Veteran => World.Server.State.Users[5000001];
-
 		/// <summary>Reads (or changes) the server's state under its lock, as a request would.</summary>
 		static int Server(System.Func<GameServer.User, JsonNode> read)
 		{
 			lock (World.Server.State)
 			{
-				JsonNode value = read(Veteran);
+				JsonNode value = read(World.Veteran);
 				return value == null ? 0 : int.Parse(value.ToString());
 			}
 		}
@@ -31,7 +29,7 @@ namespace Game.Tests
 		{
 			lock (World.Server.State)
 			{
-				change(Veteran);
+				change(World.Veteran);
 			}
 		}
 

@@ -12,11 +12,6 @@ namespace Game.Tests
 	/// </summary>
 	public class CombatTests
 	{
-		static GameServer.User Veteran
-		{
-			get { return World.Server.State.Users[5000001]; }
-		}
-
 		/// <summary>
 		/// The veteran on the base starts a campaign's battle as the map does, reads the campaign's story lines and waits
 		/// for the first hand.
@@ -61,7 +56,7 @@ namespace Game.Tests
 			// A story line opens while the enemy's turn comes in: the turn plays only once the line is read.
 			Managers.ScreenMgr.DialogPopup.loadLines(new List<MissionSpeechLine> { new MissionSpeechLine { CommanderID = "advisor", Speech = "Hold the line.", CameraPosition = -1, PlayAnimation = -1 } });
 			Host.Program.Run("drag \"Card 101\" slot0");
-			World.RunUntil(() => Veteran.Battle["turn"]["3"] != null);
+			World.RunUntil(() => World.Veteran.Battle["turn"]["3"] != null);
 			for (int i = 0; i < 300; i++)
 			{
 				Engine.RunFrame();
@@ -79,7 +74,7 @@ namespace Game.Tests
 			EnterCampaign(2);
 			Host.Program.Run("drag \"Card 101\" slot0");
 			PlayOn();
-			JsonNode play = Veteran.Battle["turn"]["1"]["plays"][0];
+			JsonNode play = World.Veteran.Battle["turn"]["1"]["plays"][0];
 			Assert.Equal(101, (int)play["card_uid"]);
 			Assert.Equal(0, (int)play["field_order"]);
 			Assert.Equal(0, Unit(101).fieldOrder);
@@ -98,7 +93,7 @@ namespace Game.Tests
 			Assert.NotNull(GameObject.Find("infoPopup/playButton"));
 			Host.Program.Send("infoPopup", "onPlayTapped", null);
 			PlayOn();
-			JsonNode play = Veteran.Battle["turn"]["1"]["plays"][0];
+			JsonNode play = World.Veteran.Battle["turn"]["1"]["plays"][0];
 			Assert.Equal(102, (int)play["card_uid"]);
 			Assert.Equal(Unit(102).fieldOrder, (int)play["field_order"]);
 			Assert.Null(GameObject.Find("Card 102"));
@@ -109,11 +104,11 @@ namespace Game.Tests
 		{
 			EnterCampaign(2);
 			Host.Program.Send("CombatPlayer", "AutoPilotTapped", null);
-			World.RunUntil(() => (bool)Veteran.Data["flags"]["autopilot"]);
+			World.RunUntil(() => (bool)World.Veteran.Data["flags"]["autopilot"]);
 			Host.Program.Run("drag \"Card 101\" slot0");
-			World.RunUntil(() => Veteran.Battle["turn"]["3"]?["plays"] != null);
+			World.RunUntil(() => World.Veteran.Battle["turn"]["3"]?["plays"] != null);
 			Host.Program.Send("CombatPlayer", "AutoPilotTapped", null);
-			World.RunUntil(() => !(bool)Veteran.Data["flags"]["autopilot"]);
+			World.RunUntil(() => !(bool)World.Veteran.Data["flags"]["autopilot"]);
 		}
 
 		[Fact]
@@ -126,7 +121,7 @@ namespace Game.Tests
 				Host.Program.Send("CombatController", "onPlayerSpeedTapped", null);
 				Assert.Contains("speedLabel: Speed: " + speed + "x", Host.Program.Show());
 				World.RunUntil(() => timer.Interval == 1.5f / speed);
-				Assert.Equal(speed, (int)Veteran.Data["flags"]["speed"]);
+				Assert.Equal(speed, (int)World.Veteran.Data["flags"]["speed"]);
 			}
 		}
 
@@ -158,14 +153,14 @@ namespace Game.Tests
 			Host.Program.Send("SurrenderPopup", "CancelButtonTapped", null);
 			Assert.True(canceled);
 			Assert.Null(GameObject.Find("SurrenderPopup"));
-			Assert.False(Veteran.Battle.ContainsKey("winner"));
+			Assert.False(World.Veteran.Battle.ContainsKey("winner"));
 
 			Host.Program.Run("back");
 			Host.Program.Send("SurrenderPopup", "OKButtonTapped", null);
 			World.RunUntil(() => GameObject.Find("OutcomePopup") != null);
 			Assert.Contains("TitleTextSlot: Defeat", Host.Program.Show());
-			Assert.False((bool)Veteran.Battle["winner"]);
-			Assert.Equal(1, (int)Veteran.Campaigns[1]["progress"]);
+			Assert.False((bool)World.Veteran.Battle["winner"]);
+			Assert.Equal(1, (int)World.Veteran.Campaigns[1]["progress"]);
 		}
 
 		[Fact]
@@ -176,13 +171,13 @@ namespace Game.Tests
 			PlayOn();
 			Host.Program.Send("CombatController", "onTapReturn", null);
 			World.RunUntil(() => Engine.LoadedLevel == "Base");
-			Assert.False(Veteran.Battle.ContainsKey("winner"));
+			Assert.False(World.Veteran.Battle.ContainsKey("winner"));
 
 			World.Restart("5000001", "veteran", "skipReview");
 			// The resume went out before any battle reply came: its ids are the init reply's.
 			Assert.Equal(TCombatType.Resume, Managers.Combat.CombatType);
 			Assert.Equal(5000001, Managers.Combat.HostID);
-			Assert.Equal((long)Veteran.Battle["battle_id"], Managers.Combat.BattleID);
+			Assert.Equal((long)World.Veteran.Battle["battle_id"], Managers.Combat.BattleID);
 			World.RunUntil(() => GameObject.Find("Card 102") != null);
 			Assert.Contains("TurnLabel: 3", Host.Program.Show());
 		}
@@ -206,9 +201,9 @@ namespace Game.Tests
 			World.RunUntil(() => Engine.LoadedLevel == "Base" && Managers.ScreenMgr.CurrentScreen == TScreen.Base);
 			Engine.RunFrame();
 			Assert.Contains("levelLabel: 6", Host.Program.Show());
-			Assert.Equal(5300, (int)Veteran.Data["money"]);
-			Assert.Equal(600, (int)Veteran.Data["xp"]);
-			Assert.Equal(1, (int)Veteran.Campaigns[2]["progress"]);
+			Assert.Equal(5300, (int)World.Veteran.Data["money"]);
+			Assert.Equal(600, (int)World.Veteran.Data["xp"]);
+			Assert.Equal(1, (int)World.Veteran.Campaigns[2]["progress"]);
 		}
 
 		[Fact]
@@ -219,7 +214,7 @@ namespace Game.Tests
 			Dictionary<string, string> form = new Dictionary<string, string>
 			{
 				["user_id"] = "5000001", ["password"] = "veteran", ["host_id"] = "5000001",
-				["battle_id"] = Veteran.Battle["battle_id"].ToString(), ["card_uid"] = "102", ["skip"] = "0", ["field_order"] = "1"
+				["battle_id"] = World.Veteran.Battle["battle_id"].ToString(), ["card_uid"] = "102", ["skip"] = "0", ["field_order"] = "1"
 			};
 			using (HttpClient client = new HttpClient())
 			{

@@ -12,8 +12,6 @@ namespace Game.Tests
 	public class GuildTests
 	{
 		static SocialState Social => World.Server.State.Social;
-		static User Veteran => World.Server.State.Users[5000001];
-
 		static string Show() => Host.Program.Show();
 
 		static void Run(params string[] lines)
@@ -31,7 +29,6 @@ namespace Game.Tests
 			return places.All(p => p >= 0) && places.SequenceEqual(places.OrderBy(p => p));
 		}
 
-		static void RunUntilShown(string text) => World.RunUntil(() => Show().Contains(text));
 
 		/// <summary>Runs frames for a second of game time, for what should not happen.</summary>
 		static void RunASecond()
@@ -58,14 +55,14 @@ namespace Game.Tests
 		{
 			World.BootVeteranBase();
 			Run("tap commandPoint");
-			RunUntilShown("nameLabel: 3. Night Owls");
+			World.RunUntilShown("nameLabel: 3. Night Owls");
 		}
 
 		static void JoinIronWolves()
 		{
 			OpenGuildScreen();
 			Run("recruitingGuildsList/gridElement(Clone)#1 onTapped", "ConfirmPopup OKTapped");
-			RunUntilShown("nameLabel: Leader: Ana");
+			World.RunUntilShown("nameLabel: Leader: Ana");
 		}
 
 		/// <summary>The veteran creates Redfox; the screen then asks for the guild once more, and that reply is in too.</summary>
@@ -76,7 +73,7 @@ namespace Game.Tests
 			Messenger.AddListener("MY_GUILD_UPDATED", () => updates++);
 			Run("GuildController onTapNewGuild", "type Redfox");
 			World.RunUntil(() => updates == 2);
-			RunUntilShown("nameLabel: Leader: Veteran");
+			World.RunUntilShown("nameLabel: Leader: Veteran");
 		}
 
 		/// <summary>The veteran leads Redfox, which Hana joined on his invite.</summary>
@@ -84,9 +81,9 @@ namespace Game.Tests
 		{
 			CreateRedfox();
 			Call(5000001, "veteran", "sendFactionInvite", "target_user_id=5000058");
-			Call(5000058, "hana", "acceptFactionInvite", "faction_id=" + Social.GuildOf(Veteran).Id);
+			Call(5000058, "hana", "acceptFactionInvite", "faction_id=" + Social.GuildOf(World.Veteran).Id);
 			Run("GuildController onMyGuildInfoTapped");
-			RunUntilShown("nameLabel: Hana");
+			World.RunUntilShown("nameLabel: Hana");
 		}
 
 		[Fact]
@@ -97,7 +94,7 @@ namespace Game.Tests
 			Assert.Contains("nameLabel: 1. Iron Wolves", screen);
 			Assert.DoesNotContain("guildNameLabel", screen);
 			Run("GuildController onNoGuildInvitesTapped");
-			RunUntilShown("nameLabel: 2. Steel Rain");
+			World.RunUntilShown("nameLabel: 2. Steel Rain");
 			Assert.DoesNotContain("Night Owls", Show());
 			Run("GuildController onTapReturn");
 			World.RunUntil(() => Engine.LoadedLevel == "Base");
@@ -110,8 +107,8 @@ namespace Game.Tests
 			Run("recruitingGuildsList/gridElement(Clone)#2 onTapped");
 			Assert.Contains("DetailTextSlot: Join Night Owls?", Show());
 			Run("ConfirmPopup OKTapped");
-			RunUntilShown("guildNameLabel: Night Owls");
-			Assert.Equal(102, (int)Veteran.Data["faction_id"]);
+			World.RunUntilShown("guildNameLabel: Night Owls");
+			Assert.Equal(102, (int)World.Veteran.Data["faction_id"]);
 		}
 
 		[Fact]
@@ -119,12 +116,12 @@ namespace Game.Tests
 		{
 			OpenGuildScreen();
 			Run("GuildController onNoGuildInvitesTapped");
-			RunUntilShown("nameLabel: 2. Steel Rain");
+			World.RunUntilShown("nameLabel: 2. Steel Rain");
 			Run("inviteGuildsList/gridElement(Clone)#1 onTapped");
 			Assert.Contains("TitleTextSlot: Accept Invite", Show());
 			Run("ConfirmPopup OKTapped");
-			RunUntilShown("guildNameLabel: Steel Rain");
-			Assert.Empty(Social.GuildOf(Veteran).Invites);
+			World.RunUntilShown("guildNameLabel: Steel Rain");
+			Assert.Empty(Social.GuildOf(World.Veteran).Invites);
 		}
 
 		[Fact]
@@ -132,7 +129,7 @@ namespace Game.Tests
 		{
 			OpenGuildScreen();
 			Run("GuildController onTopGuildListTapped");
-			RunUntilShown("nameLabel: 4. Vanguard");
+			World.RunUntilShown("nameLabel: 4. Vanguard");
 			string screen = Show();
 			Assert.True(InOrder(screen, "1. Iron Wolves", "2. Steel Rain", "3. Night Owls", "4. Vanguard"));
 			Assert.Contains("leaderNameLabel: Leader: Dana", screen);
@@ -146,13 +143,13 @@ namespace Game.Tests
 		{
 			OpenGuildScreen();
 			Run("GuildController onTapNewGuild", "type ab");
-			RunUntilShown("DetailTextSlot: A guild name has 3 to 16 letters or digits.");
+			World.RunUntilShown("DetailTextSlot: A guild name has 3 to 16 letters or digits.");
 			Run("MessagePopup CloseButtonTapped", "CreateGuildPopup TextboxTapped", "type Vanguard");
-			RunUntilShown("DetailTextSlot: The name Vanguard is taken.");
+			World.RunUntilShown("DetailTextSlot: The name Vanguard is taken.");
 			Run("MessagePopup CloseButtonTapped", "CreateGuildPopup TextboxTapped", "type Redfox");
-			RunUntilShown("guildNameLabel: Redfox");
+			World.RunUntilShown("guildNameLabel: Redfox");
 			Assert.DoesNotContain("createGuildPopup [popup]", Show());
-			Assert.Equal(Veteran.Id, Social.GuildOf(Veteran).LeaderId);
+			Assert.Equal(World.Veteran.Id, Social.GuildOf(World.Veteran).LeaderId);
 		}
 
 		[Fact]
@@ -176,9 +173,9 @@ namespace Game.Tests
 			JoinIronWolves();
 			Run("GuildController leaveGuild");
 			World.RunUntil(() => !Managers.Guild.IsInGuild);
-			RunUntilShown("nameLabel: 1. Iron Wolves");
+			World.RunUntilShown("nameLabel: 1. Iron Wolves");
 			Assert.DoesNotContain("guildNameLabel", Show());
-			Assert.Equal(0, (int)Veteran.Data["faction_id"]);
+			Assert.Equal(0, (int)World.Veteran.Data["faction_id"]);
 		}
 
 		[Fact]
@@ -187,10 +184,10 @@ namespace Game.Tests
 			CreateRedfox();
 			Run("GuildController onEditSettings", "editSettingsPopup onRecruitmentUp", "editSettingsPopup onMinRatingUp", "editSettingsPopup onMinRatingUp",
 				"editSettingsPopup GuildMessageTapped", "type Welcome [foxes]^");
-			RunUntilShown("messageLabel: Welcome foxes^^");
+			World.RunUntilShown("messageLabel: Welcome foxes^^");
 			Assert.Contains("recruitmentStatusLabel: Invite-only", Show());
 			Run("editSettingsPopup OKTapped");
-			Guild guild = Social.GuildOf(Veteran);
+			Guild guild = Social.GuildOf(World.Veteran);
 			// The message and the settings go out together; either may arrive first.
 			World.RunUntil(() => guild.MinRating == 1000 && guild.Message.Length > 0);
 			Assert.Equal(1, guild.RecruitmentStatus);
@@ -203,7 +200,7 @@ namespace Game.Tests
 			JoinIronWolves();
 			Run("memberList/gridElement(Clone)#1 onTapped");
 			Assert.Contains("deckLabel: Loading Squad...", Show());
-			RunUntilShown("nameLabel: Rifleman");
+			World.RunUntilShown("nameLabel: Rifleman");
 			string screen = Show();
 			Assert.Contains("memberPopup [popup]", screen);
 			Assert.Contains("ratingLabel: 1,450", screen);
@@ -227,9 +224,9 @@ namespace Game.Tests
 			LeadRedfoxWithHana();
 			Assert.Contains("editSettingsButton", Show());
 			Run("memberList/gridElement(Clone)#2 onTapped", "memberPopup onPromoteTapped", "ConfirmPopup OKTapped");
-			RunUntilShown("nameLabel: Leader: Hana");
+			World.RunUntilShown("nameLabel: Leader: Hana");
 			Assert.DoesNotContain("editSettingsButton", Show());
-			Assert.Equal(5000058, Social.GuildOf(Veteran).LeaderId);
+			Assert.Equal(5000058, Social.GuildOf(World.Veteran).LeaderId);
 		}
 
 		[Fact]
@@ -237,15 +234,15 @@ namespace Game.Tests
 		{
 			JoinIronWolves();
 			Run("GuildController onRecruitsTapped");
-			RunUntilShown("nameLabel: Ivo");
+			World.RunUntilShown("nameLabel: Ivo");
 			Run("RecruitPanel onTapRecruitLabel", "type Han");
-			RunUntilShown("recruitSearchLabel: Han");
+			World.RunUntilShown("recruitSearchLabel: Han");
 			Run("RecruitPanel onSearchRecruits");
 			World.RunUntil(() => !Show().Contains("nameLabel: Ivo"));
 			Run("recruitsList/gridElement(Clone)#2 onTapped");
 			Assert.Contains("DetailTextSlot: Invite Hana to your guild?", Show());
 			Run("ConfirmPopup OKTapped");
-			World.RunUntil(() => Social.GuildOf(Veteran).Invites.Contains(5000058));
+			World.RunUntil(() => Social.GuildOf(World.Veteran).Invites.Contains(5000058));
 		}
 
 		[Fact]
@@ -253,7 +250,7 @@ namespace Game.Tests
 		{
 			JoinIronWolves();
 			Run("GuildController openPerksPopup");
-			RunUntilShown("nameLabel: Upgrade Times -15%");
+			World.RunUntilShown("nameLabel: Upgrade Times -15%");
 			Assert.Contains("valueLabel: Active Members: 5+", Show());
 			Assert.Equal(new[] { true, false, false }, Managers.Guild.bonusList.Select(b => b.isActive));
 		}
@@ -263,11 +260,11 @@ namespace Game.Tests
 		{
 			OpenGuildScreen();
 			Run("GuildController onNoGuildInvitesTapped");
-			RunUntilShown("nameLabel: 2. Steel Rain");
+			World.RunUntilShown("nameLabel: 2. Steel Rain");
 			Run("inviteGuildsList/gridElement(Clone)#1 onTapped", "ConfirmPopup OKTapped");
-			RunUntilShown("guildNameLabel: Steel Rain");
+			World.RunUntilShown("guildNameLabel: Steel Rain");
 			Run("GuildController onChatTapped");
-			RunUntilShown("Kai^CffffffFF: Good, we need a fifth squad.");
+			World.RunUntilShown("Kai^CffffffFF: Good, we need a fifth squad.");
 			// Three polls (every 5 s) later each line is still there once.
 			float until = Time.time + 16;
 			World.RunUntil(() => Time.time > until);
@@ -276,7 +273,7 @@ namespace Game.Tests
 			{
 				Social.ChatEnabled = false;
 			}
-			RunUntilShown("Chat is currently offline.");
+			World.RunUntilShown("Chat is currently offline.");
 		}
 
 		[Fact]
@@ -284,16 +281,16 @@ namespace Game.Tests
 		{
 			JoinIronWolves();
 			Run("GuildController onChatTapped");
-			RunUntilShown("Count me in.");
+			World.RunUntilShown("Count me in.");
 			Run("ChatPanel onChatInputTapped", "type Hello wolves");
-			RunUntilShown("Veteran^CffffffFF: Hello wolves");
+			World.RunUntilShown("Veteran^CffffffFF: Hello wolves");
 			Call(5000055, "eli", "sendChat", "chat_room=guild", "text=Hi Veteran", "last_chat_id=0");
-			RunUntilShown("Eli^CffffffFF: Hi Veteran");
+			World.RunUntilShown("Eli^CffffffFF: Hi Veteran");
 			Assert.Single(System.Text.RegularExpressions.Regex.Matches(Show(), "Hello wolves"));
-			int lines = Social.GuildOf(Veteran).Chat.Count;
+			int lines = Social.GuildOf(World.Veteran).Chat.Count;
 			Run("ChatPanel onChatInputTapped", "type ");
 			RunASecond();
-			Assert.Equal(lines, Social.GuildOf(Veteran).Chat.Count);
+			Assert.Equal(lines, Social.GuildOf(World.Veteran).Chat.Count);
 		}
 
 		/// <summary>No code opens the faction popup; the test opens it as a scene button would, and picks a faction as its row does.</summary>
@@ -314,7 +311,7 @@ namespace Game.Tests
 			Assert.True(popup.joinButton.gameObject.activeSelf);
 			popup.onJoinTapped();
 			World.RunUntil(() => Managers.Faction.getMyFactionID() == 1);
-			RunUntilShown("numMembersLabel: " + World.Server.State.Users.Values.Count(u => u.Data["faction_id"]?.ToString() == "1") + " Members");
+			World.RunUntilShown("numMembersLabel: " + World.Server.State.Users.Values.Count(u => u.Data["faction_id"]?.ToString() == "1") + " Members");
 
 			World.Restart("5000062", "jo", "skipReview");
 			World.RunUntil(() => Engine.LoadedLevel == "Base" && Object.FindObjectOfType<HomeBaseController>() != null);
@@ -336,7 +333,7 @@ namespace Game.Tests
 			Assert.Contains("textLabel: Leave your faction and lose all Faction points?", Show());
 			Run("ConfirmPopup OKTapped");
 			World.RunUntil(() => Managers.Faction.getMyFactionID() == 0);
-			Assert.Equal(0, (int)Veteran.Data["faction_id"]);
+			Assert.Equal(0, (int)World.Veteran.Data["faction_id"]);
 		}
 
 		[Fact]
@@ -344,16 +341,16 @@ namespace Game.Tests
 		{
 			World.BootVeteranBase();
 			Run("HomeBaseController onTapReports");
-			RunUntilShown("PlayerName: Boris");
+			World.RunUntilShown("PlayerName: Boris");
 			string screen = Show();
 			Assert.True(InOrder(screen, "PlayerName: Dana", "PlayerName: Ivo", "PlayerName: Boris"));
 			Assert.Contains("ElapsedTime: 2h 0m", screen);
 			lock (World.Server.State)
 			{
-				Social.AddBattleReport(Veteran, World.Server.State.Users[5000059], true, 10, 75, 2);
+				Social.AddBattleReport(World.Veteran, World.Server.State.Users[5000059], true, 10, 75, 2);
 			}
 			Run("socialPopup CloseButtonTapped", "HomeBaseController onTapReports");
-			RunUntilShown("PlayerName: Hank");
+			World.RunUntilShown("PlayerName: Hank");
 			Assert.True(InOrder(Show(), "PlayerName: Hank", "PlayerName: Dana"));
 		}
 
@@ -365,7 +362,7 @@ namespace Game.Tests
 		public void G19_RevengeOpensTheCombatScreenWithoutABattle()
 		{
 			World.BootVeteranBase();
-			JsonObject report = Social.Reports(Veteran)[0];
+			JsonObject report = Social.Reports(World.Veteran)[0];
 			BattleReportElement element = new GameObject("report").AddComponent<BattleReportElement>();
 			element.UpdateElement(0, new ServiceReportData(new DorvaDex.Data.JSONObject(report.ToJsonString())));
 			Assert.True(element.Revenge.gameObject.activeSelf);
@@ -375,7 +372,7 @@ namespace Game.Tests
 			Assert.Equal("5000054", Managers.Combat.targetID);
 			Assert.Equal((string)report["time"], Managers.Combat.timestamp);
 			RunASecond();
-			Assert.Null(Veteran.Battle);
+			Assert.Null(World.Veteran.Battle);
 		}
 
 		[Fact]

@@ -11,9 +11,7 @@ namespace Game.Tests
 	/// </summary>
 	public class MapTests
 	{
-		const int Veteran = 5000001;
-
-		static User Player => World.Server.State.Users[Veteran];
+		static User Player => World.Veteran;
 
 		/// <summary>The name of the player's rival at that place of the server's list.</summary>
 		static string Rival(int index) => (string)Player.Targets[index]["name"];
@@ -189,7 +187,7 @@ namespace Game.Tests
 			Player.Data["stamina"] = 0;
 			Player.Data["last_stam_update_time"] = State.Now;
 			Player.Data["tokens"] = 2;
-			World.Restart(Veteran.ToString(), "veteran", "skipReview");
+			World.Restart("5000001", "veteran", "skipReview");
 			OpenMap();
 			ReadIntro("Green Hell");
 			int asked = 0;
@@ -263,7 +261,7 @@ namespace Game.Tests
 			World.BootVeteranBase();
 			Player.Decks[0]["squad_damage"] = 20;
 			Player.Decks[0]["repair_start_time"] = State.Now;
-			World.Restart(Veteran.ToString(), "veteran", "skipReview");
+			World.Restart("5000001", "veteran", "skipReview");
 			OpenMap();
 			ReadIntro("Green Hell");
 			Host.Program.Send("MapController", "onBattleTapped", null);

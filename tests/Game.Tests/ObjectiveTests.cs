@@ -13,22 +13,13 @@ namespace Game.Tests
 			World.BootInto("Base", "5000004", "officer", "skipReview");
 		}
 
-		static void Run(params string[] commands)
-		{
-			foreach (string command in commands)
-			{
-				Host.Program.Run(command);
-				Engine.RunFrame();
-			}
-		}
-
 		static GameServer.User Officer => World.Server.State.Users[5000004];
 
 		[Fact]
 		public void QuestButtonListsTheObjectivesWithRewardsAndTimeLeft()
 		{
 			BootOfficerBase();
-			Run("HomeBaseController onTapQuests", "achievementList/gridElement#2 OnTappedButton");
+			World.Run("HomeBaseController onTapQuests", "achievementList/gridElement#2 OnTappedButton");
 			string screen = Host.Program.Show();
 			Assert.Contains("NameLabel: Cross the Desert", screen);
 			Assert.Contains("GoldLabel: 1000", screen);
@@ -43,7 +34,7 @@ namespace Game.Tests
 		public void ClaimingACompleteObjectiveAddsItsRewardAndOnlyCompleteOnesOfferIt()
 		{
 			BootOfficerBase();
-			Run("HomeBaseController onTapQuests", "achievementList/gridElement#2 OnTappedButton");
+			World.Run("HomeBaseController onTapQuests", "achievementList/gridElement#2 OnTappedButton");
 			Assert.DoesNotContain("CompleteAchievementButton", Host.Program.Show());
 			// The server refuses an objective that is not complete, whoever asks.
 			bool replied = false;
@@ -52,9 +43,9 @@ namespace Game.Tests
 			World.RunUntil(() => replied);
 			Assert.Equal(9, Officer.Achievements.Count);
 			Assert.Equal(5000, Managers.Player.Gold);
-			Run("achievementList/gridElement#1 OnTappedButton");
+			World.Run("achievementList/gridElement#1 OnTappedButton");
 			Assert.Contains("CompleteAchievementButton", Host.Program.Show());
-			Run("achievementPopup OnCompleteAchievement");
+			World.Run("achievementPopup OnCompleteAchievement");
 			World.RunUntil(() => Managers.Achievement.getAchievements().Count == 8);
 			Assert.Equal(5500, Managers.Player.Gold);
 			Assert.Equal(105, Managers.Player.WarBonds);
@@ -68,11 +59,11 @@ namespace Game.Tests
 		{
 			BootOfficerBase();
 			// Sorted: Take the Harbor, Cross the Desert, Build Your Army, Upgrade the Bank, ..., Reach Level 10.
-			Run("HomeBaseController onTapQuests", "achievementList/gridElement#9 OnTappedButton");
+			World.Run("HomeBaseController onTapQuests", "achievementList/gridElement#9 OnTappedButton");
 			Assert.DoesNotContain("ViewAchievementButton", Host.Program.Show());
-			Run("achievementList/gridElement#4 OnTappedButton", "achievementPopup OnViewAchievement");
+			World.Run("achievementList/gridElement#4 OnTappedButton", "achievementPopup OnViewAchievement");
 			Assert.Contains("heliPopup [popup]", Host.Program.Show());
-			Run("HomeBaseController onTapQuests", "achievementList/gridElement#2 OnTappedButton");
+			World.Run("HomeBaseController onTapQuests", "achievementList/gridElement#2 OnTappedButton");
 			Host.Program.Run("achievementPopup OnViewAchievement");
 			Assert.Equal("2", Managers.ScreenMgr.ScreenParams["campaign_id"]);
 			World.RunUntil(() => Engine.LoadedLevel == "Map");
@@ -82,14 +73,14 @@ namespace Game.Tests
 		public void CompletionPopupsShowOneAfterAnother()
 		{
 			BootOfficerBase();
-			Run("HomeBaseController onTapQuests", "achievementPopup OnCompleteAchievement");
+			World.Run("HomeBaseController onTapQuests", "achievementPopup OnCompleteAchievement");
 			World.RunUntil(() => Host.Program.Show().Contains("achievementCompletePopup [popup]"));
 			Assert.Contains("NameLabel: Take the Harbor", Host.Program.Show());
-			Run("achievementCompletePopup CloseButtonTapped");
+			World.Run("achievementCompletePopup CloseButtonTapped");
 			string screen = Host.Program.Show();
 			Assert.Contains("NameLabel: Build Your Army", screen);
 			Assert.Contains("GoldLabel: 200", screen);
-			Run("achievementCompletePopup CloseButtonTapped");
+			World.Run("achievementCompletePopup CloseButtonTapped");
 			Assert.DoesNotContain("achievementCompletePopup", Host.Program.Show());
 		}
 
@@ -115,7 +106,7 @@ namespace Game.Tests
 		{
 			BootOfficerBase();
 			Assert.Contains("nameLabel: Starter Week", Host.Program.Show());
-			Run("eventGrid/gridElement#3 OnTappedButton");
+			World.Run("eventGrid/gridElement#3 OnTappedButton");
 			Assert.Contains("nameLabel: Desert Offensive", Host.Program.Show());
 			Host.Program.Run("newEventPopup onViewTapped");
 			Assert.Equal("2", Managers.ScreenMgr.ScreenParams["campaign_id"]);
@@ -127,7 +118,7 @@ namespace Game.Tests
 		{
 			BootOfficerBase();
 			Assert.Equal(3, Managers.Events.getActiveEvents().Count);
-			Run("eventGrid/gridElement#2 OnTappedButton");
+			World.Run("eventGrid/gridElement#2 OnTappedButton");
 			string screen = Host.Program.Show();
 			Assert.Contains("descLabel: Pull units from the Supply Drop crate.", screen);
 			Assert.Contains("nameLabel: Supply Drop", screen);
@@ -153,13 +144,13 @@ namespace Game.Tests
 		public void InfopediaTabsListUnitsEquipmentAndSkills()
 		{
 			World.BootVeteranBase();
-			Run("HomeBaseController OnTapInfopedia");
+			World.Run("HomeBaseController OnTapInfopedia");
 			Assert.Contains("nameLabel: Gunship", Host.Program.Show());
-			Run("InfopediaPopup OnTapSkills");
+			World.Run("InfopediaPopup OnTapSkills");
 			string screen = Host.Program.Show();
 			Assert.Contains("Name: Pierce", screen);
 			Assert.DoesNotContain("nameLabel: Gunship", screen);
-			Run("InfopediaPopup OnTapEquipment");
+			World.Run("InfopediaPopup OnTapEquipment");
 			Assert.Contains("nameLabel: Evasion Module", Host.Program.Show());
 		}
 
@@ -167,16 +158,16 @@ namespace Game.Tests
 		public void EntryShowsItsFusionTreeAndBackReturnsToTheList()
 		{
 			World.BootVeteranBase();
-			Run("HomeBaseController OnTapInfopedia", "CardsPanel/Grid/gridElement#6 OnTappedUnit");
+			World.Run("HomeBaseController OnTapInfopedia", "CardsPanel/Grid/gridElement#6 OnTappedUnit");
 			World.RunUntil(() => Host.Program.Show().Contains("FuseFrom1"));
 			string screen = Host.Program.Show();
 			Assert.Contains("TitleTextSlot:  - Gunship", screen);
 			Assert.Contains("nameLabel: Rifleman", screen);
 			Assert.Contains("nameLabel: Scout", screen);
-			Run("FuseFrom1 OnTappedUnitFrom");
+			World.Run("FuseFrom1 OnTappedUnitFrom");
 			World.RunUntil(() => Host.Program.Show().Contains("FuseInto0"));
 			Assert.Contains("TitleTextSlot:  - Scout", Host.Program.Show());
-			Run("UnitPanel Pop");
+			World.Run("UnitPanel Pop");
 			Assert.Contains("CardsPanel", Host.Program.Show());
 		}
 
@@ -184,13 +175,13 @@ namespace Game.Tests
 		public void EquipmentEntryShowsWhatItIsFusedFromAndInto()
 		{
 			World.BootVeteranBase();
-			Run("HomeBaseController OnTapInfopedia", "InfopediaPopup OnTapEquipment", "EquipPanel/Grid/gridElement#3 OnTappedEquip");
+			World.Run("HomeBaseController OnTapInfopedia", "InfopediaPopup OnTapEquipment", "EquipPanel/Grid/gridElement#3 OnTappedEquip");
 			World.RunUntil(() => Host.Program.Show().Contains("FuseFrom1"));
 			string screen = Host.Program.Show();
 			Assert.Contains("TitleTextSlot:  - Evasion Module", screen);
 			Assert.Contains("nameLabel: Combat Armor", screen);
 			Assert.Contains("nameLabel: Rifle Scope", screen);
-			Run("FuseFrom0 OnTappedEquipFrom");
+			World.Run("FuseFrom0 OnTappedEquipFrom");
 			World.RunUntil(() => Host.Program.Show().Contains("FuseInto0"));
 			Assert.Contains("TitleTextSlot:  - Combat Armor", Host.Program.Show());
 		}
@@ -199,7 +190,7 @@ namespace Game.Tests
 		public void EntryOpensFromAnObjectivesUnit()
 		{
 			BootOfficerBase();
-			Run("HomeBaseController onTapQuests", "achievementPopup onUnitTapped", "unitInfoPopup onTapCodex");
+			World.Run("HomeBaseController onTapQuests", "achievementPopup onUnitTapped", "unitInfoPopup onTapCodex");
 			World.RunUntil(() => Host.Program.Show().Contains("FuseFrom1"));
 			string screen = Host.Program.Show();
 			Assert.Contains("TitleTextSlot:  - Sniper", screen);
@@ -211,11 +202,11 @@ namespace Game.Tests
 		public void CodexMenuShowsOnePanelAtATime()
 		{
 			World.BootVeteranBase();
-			Run("HomeBaseController onTapCodex");
+			World.Run("HomeBaseController onTapCodex");
 			string screen = Host.Program.Show();
 			Assert.Contains("levelLabel: Level 5", screen);
 			Assert.DoesNotContain("SkillsPanel", screen);
-			Run("CodexMenu onSkillsTapped");
+			World.Run("CodexMenu onSkillsTapped");
 			screen = Host.Program.Show();
 			Assert.Contains("Name: Strike", screen);
 			Assert.DoesNotContain("ProfilePanel", screen);
@@ -225,13 +216,13 @@ namespace Game.Tests
 		public void UnitsFilterByRarityAndTheSameRarityTwiceClearsIt()
 		{
 			World.BootVeteranBase();
-			Run("HomeBaseController onTapCodex", "CodexMenu onUnitsTapped", "UnitsPanel SetRarity2");
+			World.Run("HomeBaseController onTapCodex", "CodexMenu onUnitsTapped", "UnitsPanel SetRarity2");
 			Assert.Equal(new[] { "Medic", "Tank" }, UnitsShown());
-			Run("units/gridElement#2 onUnitTapped");
+			World.Run("units/gridElement#2 onUnitTapped");
 			string screen = Host.Program.Show();
 			Assert.Contains("nameLabel: Tank", screen);
 			Assert.Contains("Label: Armored", screen);
-			Run("UnitsPanel SetRarity2");
+			World.Run("UnitsPanel SetRarity2");
 			Assert.Equal(6, UnitsShown().Length);
 		}
 
@@ -244,7 +235,7 @@ namespace Game.Tests
 		public void RankingsPanelOpensWithNoRowsSinceNothingFillsIt()
 		{
 			World.BootVeteranBase();
-			Run("HomeBaseController onTapCodex", "CodexMenu onRankingsTapped");
+			World.Run("HomeBaseController onTapCodex", "CodexMenu onRankingsTapped");
 			Assert.True(GameObject.Find("CodexMenu/RankingsPanel") != null);
 			Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(Table)));
 		}
@@ -253,7 +244,7 @@ namespace Game.Tests
 		public void SkillTooltipNamesAndDescribesTheSkill()
 		{
 			World.BootVeteranBase();
-			Run("HomeBaseController onTapCodex", "CodexMenu onUnitsTapped", "UnitsPanel SetRarity2", "units/gridElement#2 onUnitTapped",
+			World.Run("HomeBaseController onTapCodex", "CodexMenu onUnitsTapped", "UnitsPanel SetRarity2", "units/gridElement#2 onUnitTapped",
 				"UnitsPanel/statPanel/gridElement#3 onSkillTapped");
 			string screen = Host.Program.Show();
 			Assert.Contains("TooltipPopup [popup]", screen);

@@ -8,11 +8,9 @@ namespace Game.Tests
 	/// <summary>The squad, unit, equipment, fusion and salvage jobs, driven from the Base screen as the host drives them.</summary>
 	public class SquadTests
 	{
-		static GameServer.User Veteran => World.Server.State.Users[5000001];
+		static JsonNode Unit(int unitIndex) => World.Veteran.Units.FirstOrDefault(u => (int)u["unit_index"] == unitIndex);
 
-		static JsonNode Unit(int unitIndex) => Veteran.Units.FirstOrDefault(u => (int)u["unit_index"] == unitIndex);
-
-		static int InDeck(int deckId) => Veteran.Units.Count(u => (int)u["deck_id"] == deckId);
+		static int InDeck(int deckId) => World.Veteran.Units.Count(u => (int)u["deck_id"] == deckId);
 
 		/// <summary>Runs the host's commands, a second of game time after each, as a player typing them.</summary>
 		static void Play(params string[] commands)
@@ -56,7 +54,7 @@ namespace Game.Tests
 			World.BootVeteranBase();
 			Play("tap squadPoint", "squadPopup onOpenSquadList", "squadGrid/gridElement#2 onButtonTapped");
 			World.RunUntil(() => Managers.Deck.CurrentDeckID == 2);
-			Assert.Equal(2, (int)Veteran.Data["active_deck"]);
+			Assert.Equal(2, (int)World.Veteran.Data["active_deck"]);
 			Assert.Contains("Repairing: ", Shown("squadPopup"));
 		}
 
@@ -143,8 +141,8 @@ namespace Game.Tests
 			World.BootVeteranBase();
 			Play("tap squadPoint", "squadPopup onOpenSquadList", "squadGrid/gridElement#2 onButtonTapped", "squadPopup onRushTapped", "ConfirmPopup OKTapped");
 			World.RunUntil(() => !Shown("squadPopup").Contains("Repairing: "));
-			Assert.Equal(0, (int)Veteran.Decks[1]["squad_damage"]);
-			Assert.Equal(100 - 4, (int)Veteran.Data["tokens"]);
+			Assert.Equal(0, (int)World.Veteran.Decks[1]["squad_damage"]);
+			Assert.Equal(100 - 4, (int)World.Veteran.Data["tokens"]);
 		}
 
 		[Fact]
@@ -184,10 +182,10 @@ namespace Game.Tests
 		{
 			World.BootVeteranBase();
 			Play("tap storePoint", "fusionPopup onFuseTapped", "ConfirmPopup OKTapped");
-			World.RunUntil(() => (int?)Veteran.Tasks["forging_item_id"] == 1);
+			World.RunUntil(() => (int?)World.Veteran.Tasks["forging_item_id"] == 1);
 			Assert.Null(Unit(1));
 			Assert.Null(Unit(2));
-			Assert.Equal(1, (int)Veteran.Inventory.First(i => (int)i["item_id"] == 104)["num_owned"]);
+			Assert.Equal(1, (int)World.Veteran.Inventory.First(i => (int)i["item_id"] == 104)["num_owned"]);
 			World.RunUntil(() => Shown("fusionPopup").Contains("Fusing - "));
 		}
 
@@ -205,20 +203,20 @@ namespace Game.Tests
 		{
 			World.BootVeteranBase();
 			Play("tap storePoint", "fusionPopup onFuseTapped", "ConfirmPopup OKTapped", "fusionPopup onRushTapped", "ConfirmPopup OKTapped");
-			World.RunUntil(() => (int)Veteran.Data["tokens"] == 90);
+			World.RunUntil(() => (int)World.Veteran.Data["tokens"] == 90);
 		}
 
 		[Fact]
 		public void FinishedFusionHandsOutTheNewUnit()
 		{
 			World.BootVeteranBase();
-			Veteran.Tasks["forging_item_id"] = 1;
-			Veteran.Tasks["forging_start_time"] = GameServer.State.Now - 10;
-			Veteran.Tasks["forging_end_time"] = GameServer.State.Now - 1;
+			World.Veteran.Tasks["forging_item_id"] = 1;
+			World.Veteran.Tasks["forging_start_time"] = GameServer.State.Now - 10;
+			World.Veteran.Tasks["forging_end_time"] = GameServer.State.Now - 1;
 			Managers.Initialization.Refresh();
 			World.RunUntil(() => Managers.Deck.Inventory.Any(c => c.CardID == 6));
 			Engine.RunFrame();
-			Assert.Equal(0, (int)Veteran.Tasks["forging_item_id"]);
+			Assert.Equal(0, (int)World.Veteran.Tasks["forging_item_id"]);
 			Assert.Contains("newUnitsPopup [popup]", Host.Program.Show());
 		}
 

@@ -10,11 +10,9 @@ namespace Game.Tests
 	/// <summary>The store jobs: browsing, buying with credits and Volt Coins, boxes, new units, Volt Coin packs and credits.</summary>
 	public class StoreTests
 	{
-		static GameServer.User Veteran => World.Server.State.Users[5000001];
+		static int Money => (int)World.Veteran.Data["money"];
 
-		static int Money => (int)Veteran.Data["money"];
-
-		static int Coins => (int)Veteran.Data["tokens"];
+		static int Coins => (int)World.Veteran.Data["tokens"];
 
 		/// <summary>The veteran on the base with the store open and its items in.</summary>
 		static void OpenStore()
@@ -25,15 +23,10 @@ namespace Game.Tests
 			object cached = Managers.Store.StoreItems;
 			Host.Program.Run("HomeBaseController onTapStore");
 			World.RunUntil(() => Managers.Store.StoreItems != cached);
-			Until("titleLabel: Gunship");
+			World.RunUntilShown("titleLabel: Gunship");
 		}
 
 		static string Screen => Host.Program.Show();
-
-		static void Until(string shown)
-		{
-			World.RunUntil(() => Screen.Contains(shown));
-		}
 
 		static void Shows(params string[] texts)
 		{
@@ -45,7 +38,7 @@ namespace Game.Tests
 		static void Run(string command, string shown)
 		{
 			Host.Program.Run(command);
-			Until(shown);
+			World.RunUntilShown(shown);
 		}
 
 		/// <summary>What show prints for the first store tile with that title.</summary>
@@ -59,7 +52,7 @@ namespace Game.Tests
 			return string.Join("\n", lines[start..end]);
 		}
 
-		static int NewestUnit => (int)Veteran.Units.Last()["unit_id"];
+		static int NewestUnit => (int)World.Veteran.Units.Last()["unit_id"];
 
 		[Fact]
 		public void TheStoreListsItsItemsSortedWithPricesGreyingWhatTheFactoryCannotMake()
@@ -74,7 +67,7 @@ namespace Game.Tests
 			Assert.DoesNotContain("costLabel", Tile("Gunship"));
 			Assert.Contains("timeLeftLabel: 2", Tile("Field Promotion"));
 			// A timed tile counts down and hides when its time is up.
-			Veteran.Store.First(i => (int)i["id"] == 5)["end_time"] = GameServer.State.Now + 3;
+			World.Veteran.Store.First(i => (int)i["id"] == 5)["end_time"] = GameServer.State.Now + 3;
 			Run("HomeBaseController onTapStore", "timeLeftLabel: 00:00:0");
 			World.RunUntil(() => !Screen.Contains("titleLabel: Field Promotion"));
 		}
@@ -83,10 +76,10 @@ namespace Game.Tests
 		public void BuyingWithCreditsTakesThemGivesTheUnitAndRefreshesTheStore()
 		{
 			OpenStore();
-			int units = Veteran.Units.Count;
+			int units = World.Veteran.Units.Count;
 			Run("tap gridElement(Clone)#2", "newUnitsPopup [popup]");
 			Assert.Equal(4500, Money);
-			Assert.Equal(units + 1, Veteran.Units.Count);
+			Assert.Equal(units + 1, World.Veteran.Units.Count);
 			Assert.Equal(4, NewestUnit);
 			Shows("softCurrencyLabel: 4500/");
 			// A purchase that gave a unit says nothing of cards; one that gave none says so.
@@ -94,8 +87,8 @@ namespace Game.Tests
 			Host.Program.Run("NewUnitPopup CloseButtonTapped");
 			Run("tap gridElement(Clone)#4", "MessagePopup [popup]");
 			Assert.Equal(4300, Money);
-			Assert.Equal(50, (int)Veteran.Data["salvage"]);
-			Assert.Equal(units + 1, Veteran.Units.Count);
+			Assert.Equal(50, (int)World.Veteran.Data["salvage"]);
+			Assert.Equal(units + 1, World.Veteran.Units.Count);
 		}
 
 		[Fact]
@@ -119,14 +112,14 @@ namespace Game.Tests
 		public void ARealMoneyBundleGoesToTheAppStoreWhichTakesNoPayment()
 		{
 			OpenStore();
-			int units = Veteran.Units.Count;
+			int units = World.Veteran.Units.Count;
 			Run("tap gridElement(Clone)#6", "PriceText: $2.99");
 			Host.Program.Run("StoreInfoPopup YesTapped");
 			World.RunUntil(() => !Screen.Contains("titleLabel: Starter Bundle"));
 			Assert.False(Managers.IAP.IsTransactionPending);
 			Assert.Equal(100, Coins);
-			Assert.Equal(units, Veteran.Units.Count);
-			Assert.Contains(Veteran.Store, i => (int)i["id"] == 7);
+			Assert.Equal(units, World.Veteran.Units.Count);
+			Assert.Contains(World.Veteran.Store, i => (int)i["id"] == 7);
 		}
 
 		[Fact]
@@ -149,11 +142,11 @@ namespace Game.Tests
 			Shows("cost: 20", "Label: 0/2");
 			Host.Program.Run("GachaPopup ShowInstr");
 			Shows("MessagePopup [popup]");
-			int units = Veteran.Units.Count;
+			int units = World.Veteran.Units.Count;
 			foreach (int unit in new[] { 3, 5, 6, 6 })
 			{
 				Host.Program.Run("GachaPopup PurchaseGacha");
-				World.RunUntil(() => Veteran.Units.Count == units + 1 && Screen.Contains("newUnitsPopup [popup]"));
+				World.RunUntil(() => World.Veteran.Units.Count == units + 1 && Screen.Contains("newUnitsPopup [popup]"));
 				units++;
 				Assert.Equal(unit, NewestUnit);
 				Host.Program.Run("NewUnitPopup CloseButtonTapped");
@@ -187,7 +180,7 @@ namespace Game.Tests
 			World.RunUntil(() => !Screen.Contains("WarBondPopup [popup]"));
 			Assert.False(Managers.IAP.IsTransactionPending);
 			Assert.Equal(100, Coins);
-			Assert.Equal(0, (int)Veteran.Data["tokens_bought"]);
+			Assert.Equal(0, (int)World.Veteran.Data["tokens_bought"]);
 		}
 
 		[Fact]
@@ -222,27 +215,27 @@ namespace Game.Tests
 			StorePopup list = holder.AddComponent<StorePopup>();
 			holder.SetActive(true);
 			list.OpenPopup();
-			Until("NameLabel: Recruit");
+			World.RunUntilShown("NameLabel: Recruit");
 			Host.Program.Send("infoPanel", "YesTapped", null);
 			World.RunUntil(() => Money == 4500);
 			Assert.Equal(4, NewestUnit);
-			int units = Veteran.Units.Count;
+			int units = World.Veteran.Units.Count;
 			// The Gunship: first too few Volt Coins, then too low a factory, both refused by the server alone.
 			list.loadItem(4);
 			Host.Program.Send("infoPanel", "YesTapped", null);
-			Until("MessagePopup [popup]");
-			Veteran.Data["tokens"] = 200;
+			World.RunUntilShown("MessagePopup [popup]");
+			World.Veteran.Data["tokens"] = 200;
 			Host.Program.Send("MessagePopup", "CloseButtonTapped", null);
 			Host.Program.Send("infoPanel", "YesTapped", null);
-			Until("MessagePopup [popup]");
+			World.RunUntilShown("MessagePopup [popup]");
 			// A bundle is not sold for currency.
 			list.loadItem(7);
 			Host.Program.Send("MessagePopup", "CloseButtonTapped", null);
 			Host.Program.Send("infoPanel", "YesTapped", null);
-			Until("MessagePopup [popup]");
+			World.RunUntilShown("MessagePopup [popup]");
 			Assert.Equal(200, Coins);
-			Assert.Equal(units, Veteran.Units.Count);
-			Assert.Contains(Veteran.Store, i => (int)i["id"] == 7);
+			Assert.Equal(units, World.Veteran.Units.Count);
+			Assert.Contains(World.Veteran.Store, i => (int)i["id"] == 7);
 		}
 
 		[Fact]
@@ -268,16 +261,16 @@ namespace Game.Tests
 			Run("HomeBaseController onTapPremiumCurrency", "WarBondPopup [popup]");
 			Host.Program.Run("tap gridElement(Clone)");
 			World.RunUntil(() => Coins == 220 && !Screen.Contains("WarBondPopup [popup]"));
-			Assert.Equal(120, (int)Veteran.Data["tokens_bought"]);
+			Assert.Equal(120, (int)World.Veteran.Data["tokens_bought"]);
 			// The bundle gives its unit and Volt Coins and leaves the store.
-			int units = Veteran.Units.Count;
+			int units = World.Veteran.Units.Count;
 			Run("HomeBaseController onTapStore", "titleLabel: Starter Bundle");
 			Run("tap gridElement(Clone)#6", "PriceText: $2.99");
 			Run("StoreInfoPopup YesTapped", "newUnitsPopup [popup]");
 			Assert.Equal(270, Coins);
-			Assert.Equal(units + 1, Veteran.Units.Count);
+			Assert.Equal(units + 1, World.Veteran.Units.Count);
 			Assert.Equal(4, NewestUnit);
-			Assert.DoesNotContain(Veteran.Store, i => (int)i["id"] == 7);
+			Assert.DoesNotContain(World.Veteran.Store, i => (int)i["id"] == 7);
 		}
 	}
 }

@@ -7,22 +7,13 @@ namespace Game.Tests
 	/// <summary>The tutorial, the guides after it and the story dialogs, driven as the host drives them.</summary>
 	public class TutorialTests
 	{
-		static void Run(params string[] commands)
-		{
-			foreach (string command in commands)
-			{
-				Host.Program.Run(command);
-				Engine.RunFrame();
-			}
-		}
-
 		static string Dialog => Managers.ScreenMgr.DialogPopup.isOpen() ? Managers.ScreenMgr.DialogPopup.allyText.text : "";
 
 		/// <summary>Taps the dialog and waits for its next line, or for it to close.</summary>
 		static void TapDialog()
 		{
 			string before = Dialog;
-			Run("DialogPopup onTapped");
+			World.Run("DialogPopup onTapped");
 			World.RunUntil(() => Dialog != before);
 		}
 
@@ -60,7 +51,7 @@ namespace Game.Tests
 			for (int i = 0; i < cards.Length; i++)
 			{
 				World.RunUntil(() => ReadLines(() => GameObject.Find("HandPanel") != null && GameObject.Find(cards[i]) != null));
-				Run("drag \"" + cards[i] + "\" slot" + i);
+				World.Run("drag \"" + cards[i] + "\" slot" + i);
 				if (i == 0)
 				{
 					World.RunUntil(() => Dialog.StartsWith("Well done."));
@@ -73,7 +64,7 @@ namespace Game.Tests
 			Assert.Equal(1, (int)user.Campaigns[0]["progress"]);
 			Assert.Equal(1100, (int)user.Data["money"]);
 			// The scrap button goes to the base as the outcome's OK does.
-			Run("OutcomePopup SPButtonTapped");
+			World.Run("OutcomePopup SPButtonTapped");
 			World.RunUntil(() => Dialog.StartsWith("Victory!"));
 			TapDialog();
 			Assert.StartsWith("The Generator makes credits", Dialog);
@@ -84,22 +75,22 @@ namespace Game.Tests
 			TapDialog();
 			bool collected = false;
 			Messenger.AddListener("UPGRADES_UPDATED", () => collected = true);
-			Run("tap bankPoint");
+			World.Run("tap bankPoint");
 			Assert.StartsWith("Credits pay", Dialog);
 			// The collection's reply: the base again, or a message to close first.
 			World.RunUntil(() => collected || Managers.ScreenMgr.IsPopupOpen);
 			if (Managers.ScreenMgr.IsPopupOpen)
 			{
-				Run("ScreenMgr/MessagePopup CloseButtonTapped");
+				World.Run("ScreenMgr/MessagePopup CloseButtonTapped");
 			}
 			TapDialog();
 			Assert.Equal("heli.2", Managers.Tutorial.getArrowTarget().ElementID);
 			TapDialog();
-			Run("tap squadPoint");
+			World.Run("tap squadPoint");
 			Assert.StartsWith("Up to eight units", Dialog);
-			Run("squadPopup CloseButtonTapped");
+			World.Run("squadPopup CloseButtonTapped");
 			Assert.StartsWith("Your next missions are on the map.", Dialog);
-			Run("HomeBaseController onTapMap");
+			World.Run("HomeBaseController onTapMap");
 			World.RunUntil(() => Engine.LoadedLevel == "Map" && Managers.Player.TutorialSetting == -1);
 			Assert.True(Managers.Tutorial.Disabled);
 			Assert.False(Locked("MessagePopup/OKButton"));
@@ -112,7 +103,7 @@ namespace Game.Tests
 			World.RunUntil(() => Dialog.StartsWith("Welcome, Commander."));
 			TapDialog();
 			Assert.Equal("Bring the enemy commander's health to zero to win.", Dialog);
-			Run("MessagePopup OKTapped");
+			World.Run("MessagePopup OKTapped");
 			Assert.Equal("Drag a card from your hand onto the battlefield.", Dialog);
 		}
 
@@ -121,11 +112,11 @@ namespace Game.Tests
 		{
 			World.BootIntoFirstBattle();
 			World.RunUntil(() => Dialog.StartsWith("Welcome, Commander."));
-			Run("MessagePopup SkipTutorialTapped", "ConfirmDisable(Clone) NoTapped");
+			World.Run("MessagePopup SkipTutorialTapped", "ConfirmDisable(Clone) NoTapped");
 			Assert.StartsWith("Welcome, Commander.", Dialog);
 			Assert.Null(GameObject.Find("ConfirmDisable(Clone)"));
 			Assert.Equal(0, ServerFlag);
-			Run("MessagePopup SkipTutorialTapped", "ConfirmDisable(Clone) YesTapped");
+			World.Run("MessagePopup SkipTutorialTapped", "ConfirmDisable(Clone) YesTapped");
 			World.RunUntil(() => ServerFlag == -1 && Managers.Tutorial.Disabled);
 			Assert.Equal("", Dialog);
 			Assert.False(Locked("MessagePopup/OKButton"));
@@ -145,14 +136,14 @@ namespace Game.Tests
 		public void GuidesShowOnceAfterTheTutorialWithoutLocking()
 		{
 			World.BootVeteranBase();
-			Run("HomeBaseController onTapStore");
+			World.Run("HomeBaseController onTapStore");
 			Assert.Equal("The Quartermaster sells units for credits and war bonds.", Dialog);
 			Assert.False(Locked("MessagePopup/OKButton"));
 			TapDialog();
 			Assert.Equal("A bigger Factory unlocks better units.", Dialog);
 			TapDialog();
 			Assert.Equal(1, PlayerPrefs.GetInt("guide.2"));
-			Run("storePopup CloseButtonTapped", "HomeBaseController onTapStore");
+			World.Run("storePopup CloseButtonTapped", "HomeBaseController onTapStore");
 			Assert.Equal("", Dialog);
 		}
 

@@ -115,6 +115,25 @@ namespace Game.Tests
 			RunUntil(() => Managers.Combat.LastCombatData != null);
 		}
 
+		/// <summary>The seed's player with progress, as the server holds it.</summary>
+		public static GameServer.User Veteran => Server.State.Users[5000001];
+
+		/// <summary>Runs each command as the host does, a frame after each.</summary>
+		public static void Run(params string[] commands)
+		{
+			foreach (string command in commands)
+			{
+				Host.Program.Run(command);
+				Engine.RunFrame();
+			}
+		}
+
+		/// <summary>Runs frames until the screen shows the text.</summary>
+		public static void RunUntilShown(string text)
+		{
+			RunUntil(() => Host.Program.Show().Contains(text));
+		}
+
 		/// <summary>The seed's player with progress on the Base screen, the review prompt answered before.</summary>
 		public static void BootVeteranBase()
 		{
