@@ -128,18 +128,7 @@ public class StoreManager : GameManager
 
 	public void UpgradeCard(int unitIndex)
 	{
-		StartCoroutine(Service.UpgradeCard(unitIndex, OnCardUpgraded));
-	}
-
-	/// <summary>
-	/// The reply's user data and timers apply as it is read; a refusal is shown.
-	/// </summary>
-	private void OnCardUpgraded(APIResponse response)
-	{
-		if (!string.IsNullOrEmpty(response.Response.ResultMessage))
-		{
-			Managers.ScreenMgr.Say(response.Response.ResultMessage);
-		}
+		StartCoroutine(Service.UpgradeCard(unitIndex, OnStoreUpdated));
 	}
 
 	public void rushForging()
@@ -165,7 +154,7 @@ public class StoreManager : GameManager
 	}
 
 	/// <summary>
-	/// Reading the reply applies it (user, units, tasks, new units); a refusal is shown.
+	/// Reading the reply applies it (user, units, tasks, new units, timers); a refusal is shown.
 	/// </summary>
 	private void OnStoreUpdated(APIResponse response)
 	{
