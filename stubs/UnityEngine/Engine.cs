@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -122,6 +123,8 @@ namespace UnityEngine
 			LoadedLevel = null;
 			QuitRequested = false;
 			Physics._underFinger = null;
+			// Requests of the world before are no longer waited for.
+			WWW._last = Task.CompletedTask;
 			Input._held = false;
 			Input._keyFrame = 0;
 			PlayerPrefs._values = null;

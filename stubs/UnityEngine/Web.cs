@@ -18,7 +18,7 @@ namespace UnityEngine
 		static readonly HttpClient _client = new HttpClient();
 		static readonly object _queue = new object();
 		// The request made last: each waits for the one before it, so the server sees them in the order the game made them.
-		static Task _last = Task.CompletedTask;
+		internal static Task _last = Task.CompletedTask;
 		volatile bool _done;
 		string _text = "", _error;
 
