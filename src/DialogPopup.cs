@@ -388,9 +388,11 @@ public class DialogPopup : MonoBehaviour
 			hideShadow();
 			
             // Without a completion callback the dialog stays active, and popLine on an empty list
-            // closes it and confirms the tutorial.
+            // closes it and confirms the tutorial. With one it closes at once, and the fade is
+            // stopped, since its popLine would come when the dialog opens again.
             if(onLinesComplete != null)
             {
+                iTween.Stop(fader.gameObject);
                 gameObject.SetActive(false);
                 onLinesComplete();
                 onLinesComplete = null;

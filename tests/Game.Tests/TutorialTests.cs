@@ -136,6 +136,13 @@ namespace Game.Tests
 		public void GuidesShowOnceAfterTheTutorialWithoutLocking()
 		{
 			World.BootVeteranBase();
+			// The map's intro is read and closed first; the guide still opens at its first line.
+			World.Run("HomeBaseController onTapMap");
+			World.RunUntil(() => Dialog == "The jungle hides their snipers.");
+			TapDialog();
+			TapDialog();
+			World.Run("MapController onTapReturn");
+			World.RunUntil(() => Engine.LoadedLevel == "Base" && Managers.ScreenMgr.CurrentScreen == TScreen.Base);
 			World.Run("HomeBaseController onTapStore");
 			Assert.Equal("The Quartermaster sells units for credits and war bonds.", Dialog);
 			Assert.False(Locked("MessagePopup/OKButton"));
