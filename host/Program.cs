@@ -159,7 +159,11 @@ namespace Host
 			{
 				object value = argument;
 				Type type = parameters[0].ParameterType;
-				if (type.IsEnum)
+				if (argument == null && parameters[0].HasDefaultValue)
+				{
+					value = parameters[0].DefaultValue;
+				}
+				else if (type.IsEnum)
 				{
 					value = Enum.Parse(type, argument);
 				}
