@@ -34,6 +34,12 @@ namespace Host
 			Engine.MapField(typeof(GachaGrid), "gridElement", typeof(GachaGridBox));
 			Engine.LeaveEmpty(typeof(StoreGridBox), "storeController");
 			Engine.LeaveEmpty(typeof(NewEventPopup), "storeController");
+			// A crate (not its effect) opens with its animation, whose clip's events light the effect, then show the unit won.
+			Engine.Prefab("crate/", crate =>
+			{
+				if (!crate.name.StartsWith("crate_fx"))
+					crate.AddComponent<Animation>().clip.events = new[] { new AnimationEvent { functionName = "PlayVFX" }, new AnimationEvent { functionName = "DisplayUnit" } };
+			});
 			// The objectives' rows; the infopedia's three lists, its fusion tree's slots, and its detail panels that hold no
 			// list; the codex's skills; the level indicators' boxes are drawn.
 			Engine.MapField(typeof(AchievementList), "gridElement", typeof(AchievementBox));

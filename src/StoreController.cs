@@ -181,6 +181,7 @@ public class StoreController : MonoBehaviour
 			}
 			return 0;
 		});
+		this.storeBanner.gameObject.SetActive(Managers.Store.StoreBanner != null);
 		if (Managers.Store.StoreBanner != null)
 		{
 			this.storeBanner.UpdateElement(Managers.Store.StoreBanner);

@@ -76,6 +76,7 @@ public class StoreManager : GameManager
 		purchase.userData = response.userData;
 		purchase.NewCards = response.NewCards ?? new List<ServiceCardData>();
 		purchase.StoreItems = response.StoreItems;
+		purchase.StoreBanner = response.StoreBanner;
 		Messenger<BuyResponse>.Broadcast("STORE_PURCHASE", purchase);
 	}
 

@@ -1,5 +1,6 @@
 // Stand-in for the app store's in-app billing: payments are not enabled here, so no purchase goes through. Only a test's own call may set it to paid.
 using System;
+using UnityEngine;
 
 public static class AppStoreBilling
 {
@@ -13,17 +14,32 @@ public static class AppStoreBilling
 	public static bool CanMakePayments { get { return Paid; } }
 
 	/// <summary>
-	/// Asks the store to sell a product. Unpaid, the store answers that the purchase was not made; paid, it answers
-	/// with the purchase's receipt and its signature.
+	/// Asks the store to sell a product; the store answers on a later frame, after its own dialog. Unpaid, it answers
+	/// that the purchase was not made; paid, it answers with the purchase's receipt and its signature.
 	/// </summary>
 	public static void Purchase(string productId, Action<string, string> purchased, Action<string> failed)
 	{
+		StoreDialog dialog = new GameObject("AppStoreBilling").AddComponent<StoreDialog>();
 		if (!Paid)
 		{
-			failed("In-app purchases are not enabled on this device.");
+			dialog.Answer = () => failed("In-app purchases are not enabled on this device.");
 			return;
 		}
-		_orders++;
-		purchased("{\"orderId\":\"order." + _orders + "\",\"productId\":\"" + productId + "\"}", "signed." + _orders);
+		int order = ++_orders;
+		dialog.Answer = () => purchased("{\"orderId\":\"order." + order + "\",\"productId\":\"" + productId + "\"}", "signed." + order);
+	}
+
+	/// <summary>
+	/// The store's own dialog: it gives its answer on the next frame and is gone.
+	/// </summary>
+	private class StoreDialog : MonoBehaviour
+	{
+		public Action Answer;
+
+		private void Update()
+		{
+			Destroy(gameObject);
+			Answer();
+		}
 	}
 }

@@ -88,15 +88,27 @@ namespace UnityEngine
 		public float speed { get; set; } = 1;
 	}
 
-	public class AnimationClip : Object { }
+	public class AnimationEvent
+	{
+		public string functionName { get; set; }
+	}
 
-	// Clips do not exist here: playing finishes at once.
+	public class AnimationClip : Object
+	{
+		public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+	}
+
+	// Playing finishes at once: the clip's events are sent in their order to the object's components.
 	public class Animation : Behaviour
 	{
 		readonly System.Collections.Generic.Dictionary<string, AnimationState> _states = new System.Collections.Generic.Dictionary<string, AnimationState>();
 		public AnimationClip clip { get; set; } = new AnimationClip { name = "clip" };
 		public bool isPlaying => false;
-		public bool Play() => true;
+		public bool Play()
+		{
+			foreach (AnimationEvent e in clip.events) gameObject.SendMessage(e.functionName);
+			return true;
+		}
 		public bool Play(string animation) => true;
 		public void Stop() { }
 		public AnimationState this[string name] => _states.TryGetValue(name, out AnimationState s) ? s : _states[name] = new AnimationState { name = name };

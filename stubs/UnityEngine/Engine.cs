@@ -27,6 +27,7 @@ namespace UnityEngine
 		internal static readonly List<Coroutine> _coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> _invokes = new List<Invocation>();
 		internal static readonly Dictionary<string, Object> _resources = new Dictionary<string, Object>();
+		internal static readonly List<(string Folder, Action<GameObject> Build)> _prefabs = new List<(string, Action<GameObject>)>();
 		static readonly List<Object> _destroyQueue = new List<Object>();
 		static readonly List<(Object Obj, double At)> _delayed = new List<(Object, double)>();
 		internal static string _pendingLevel;
@@ -78,6 +79,8 @@ namespace UnityEngine
 		/// screens left such a field empty.
 		/// </summary>
 		public static void FoundAboveOnly(Type type) => _aboveOnly.Add(type);
+		/// <summary>What the prefabs of a Resources folder held that the game's logic rests on: each placeholder loaded from there is built with it.</summary>
+		public static void Prefab(string folder, Action<GameObject> build) => _prefabs.Add((folder, build));
 		public static void LoadFirstScene(string name) => BuildScene(name);
 
 		public static void RunFrame()

@@ -112,6 +112,7 @@ namespace UnityEngine
 				{
 					var g = new GameObject(name) { _placeholder = true, _prefab = true, _activeSelf = false };
 					Engine._roots.Remove(g);
+					foreach (var prefab in Engine._prefabs) if (path.StartsWith(prefab.Folder)) prefab.Build(g);
 					found = g;
 				}
 				else if (type.IsAbstract || type == typeof(TextAsset)) return null;

@@ -218,6 +218,7 @@ namespace Game.Tests
 			Engine.RunFrame();
 			Assert.Equal(0, (int)World.Veteran.Tasks["forging_item_id"]);
 			Assert.Contains("newUnitsPopup [popup]", Host.Program.Show());
+			World.RunUntilShown("nameLabel: Gunship");
 		}
 
 		[Fact]

@@ -78,10 +78,14 @@ namespace Game.Tests
 			OpenStore();
 			int units = World.Veteran.Units.Count;
 			Run("tap gridElement(Clone)#2", "newUnitsPopup [popup]");
+			// The crate lands and opens on the unit won.
+			World.RunUntilShown("nameLabel: Tank");
+			Shows("TitleTextSlot:  - Tank");
 			Assert.Equal(4500, Money);
 			Assert.Equal(units + 1, World.Veteran.Units.Count);
 			Assert.Equal(4, NewestUnit);
-			Shows("softCurrencyLabel: 4500/");
+			// The store, its banner too, is as the reply left it.
+			Shows("softCurrencyLabel: 4500/", "bannerName: Supply Drop");
 			// A purchase that gave a unit says nothing of cards; one that gave none says so.
 			Assert.DoesNotContain("MessagePopup [popup]", Screen);
 			Host.Program.Run("NewUnitPopup CloseButtonTapped");
@@ -143,17 +147,20 @@ namespace Game.Tests
 			Host.Program.Run("GachaPopup ShowInstr");
 			Shows("MessagePopup [popup]");
 			int units = World.Veteran.Units.Count;
-			foreach (int unit in new[] { 3, 5, 6, 6 })
+			foreach ((int unit, string name) in new[] { (3, "Medic"), (5, "Sniper"), (6, "Gunship"), (6, "Gunship") })
 			{
 				Host.Program.Run("GachaPopup PurchaseGacha");
 				World.RunUntil(() => World.Veteran.Units.Count == units + 1 && Screen.Contains("newUnitsPopup [popup]"));
 				units++;
 				Assert.Equal(unit, NewestUnit);
+				World.RunUntilShown("nameLabel: " + name);
 				Host.Program.Run("NewUnitPopup CloseButtonTapped");
 			}
 			Assert.Equal(20, Coins);
 			World.RunUntil(() => !Screen.Contains("gachaPopup [popup]"));
 			Assert.DoesNotContain("titleLabel: Supply Drop", Screen);
+			// Nor does the banner stay that featured it.
+			Assert.DoesNotContain("bannerName", Screen);
 		}
 
 		[Fact]
@@ -176,6 +183,10 @@ namespace Game.Tests
 			Assert.Contains("titleLabel: 120", packs);
 			Assert.Contains("costLabel: $9.99", packs);
 			Assert.DoesNotContain("$2.99", packs.Substring(packs.IndexOf("WarBondPopup")));
+			Host.Program.Run("tap WarBondPopup/storeGrid/gridElement");
+			World.RunUntil(() => !Screen.Contains("WarBondPopup [popup]"));
+			// A second tap on a pack ends as the first did.
+			Run("tap gridElement", "WarBondPopup [popup]");
 			Host.Program.Run("tap WarBondPopup/storeGrid/gridElement");
 			World.RunUntil(() => !Screen.Contains("WarBondPopup [popup]"));
 			Assert.False(Managers.IAP.IsTransactionPending);
