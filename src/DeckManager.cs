@@ -427,6 +427,11 @@ public class DeckManager : GameManager
 
     public void UpdateInventory(List<ServiceCardData> cards)
     {
+        // A squad queued for saving holds moves the server has not seen yet; its save's reply brings the units.
+        if (dirtyDecks != null && dirtyDecks.Count > 0)
+        {
+            return;
+        }
         // This must run before the old inventory is replaced, because it compares the old
         // quantities with the new ones.
         DetermineNewCards(_InventoryCards, cards);
@@ -570,11 +575,13 @@ public class DeckManager : GameManager
         {
 			Managers.ScreenMgr.Say("Set Deck", response.Response.ResultMessage);
         }
-		// The server has answered, so the cooldown is lifted and the next queued save can go out
-		// on the following Update.
+		// The server has answered, so the cooldown is lifted and a deck queued meanwhile goes out now.
 		deckUpdateTime = 0;
 		response.updateData();
         Messenger.Broadcast("DECK_UPDATED");
+		if (dirtyDecks.Count > 0) {
+			SaveCurrentDeck(dirtyDecks[0]);
+		}
     }
 
     public void SetActiveDeck(int deckID)

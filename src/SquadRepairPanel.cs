@@ -105,6 +105,7 @@ public class SquadRepairPanel : MonoBehaviour {
 
     public void onDeckUpdated()
     {
+        deck_id = Managers.Deck.CurrentDeckID;
         Refresh();
     }
 

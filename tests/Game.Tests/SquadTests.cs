@@ -56,6 +56,10 @@ namespace Game.Tests
 			World.RunUntil(() => Managers.Deck.CurrentDeckID == 2);
 			Assert.Equal(2, (int)World.Veteran.Data["active_deck"]);
 			Assert.Contains("Repairing: ", Shown("squadPopup"));
+			// The repair panel shows the squad chosen, and its rush repairs that squad.
+			World.RunUntil(() => Shown("repairEnergyPanel").Contains("Destroyed: 5 damage"));
+			Play("repairEnergyPanel onRushTapped");
+			World.RunUntil(() => (int)World.Veteran.Decks[1]["squad_damage"] == 0);
 		}
 
 		[Fact]
@@ -66,6 +70,21 @@ namespace Game.Tests
 			World.RunUntil(() => InDeck(1) == 4);
 			Assert.Equal(3, (int)Unit(9)["slot_id"]);
 			Assert.Contains("nameLabel: Sniper", Shown("unitGrid"));
+		}
+
+		[Fact]
+		public void AMoveMadeWhileTheLastIsSavingIsSavedToo()
+		{
+			World.BootVeteranBase();
+			Play("tap squadPoint", "squadPopup onEditSquadTapped");
+			// The server answers nothing until both moves are made: the second comes while the first save is on its way.
+			lock (World.Server.State)
+			{
+				World.Run("drag reservesGrid/gridElement/thumbnail#1 unitGrid/gridElement#4", "drag reservesGrid/gridElement/thumbnail#1 unitGrid/gridElement#5");
+			}
+			World.RunUntil(() => InDeck(1) == 5);
+			Assert.Equal(4, (int)Unit(8)["slot_id"]);
+			Assert.Contains("nameLabel: Tank", Shown("unitGrid"));
 		}
 
 		[Fact]
