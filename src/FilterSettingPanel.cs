@@ -54,13 +54,18 @@ public class FilterSettingPanel : MonoBehaviour
     }
     
     /// <summary>
-    /// Clears only the setting's list; the unit grid's skillFilter and inventory keep their old
-    /// values.
+    /// Clears the setting's list and, for a skill filter, the unit grid's skillFilter, and shows
+    /// the unit grid again.
     /// </summary>
     public void resetSelection()
     {
         setting.resetSelection();
         iconGrid.ForceUpdate();
+        if (filterType == FilterSetting.Type.Skill)
+        {
+            unitGrid.skillFilter.Clear();
+        }
+        unitGrid.LoadInventory();
     }
 
     /// <summary>

@@ -2,6 +2,7 @@
 // timers that end on update.
 using System;
 using System.Collections.Specialized;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -49,6 +50,7 @@ namespace GameServer
 		private void RushUpgrade(JsonObject reply, User user, NameValueCollection args)
 		{
 			RushTask(reply, user, "upgrading_id", "upgrade", "Nothing is being researched.", FinishResearch);
+			reply["fusion_recipes"] = new JsonArray(Recipes(user).ToArray());
 		}
 
 		/// <summary>

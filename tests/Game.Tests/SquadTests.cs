@@ -133,6 +133,9 @@ namespace Game.Tests
 			reserves = Shown("reservesGrid");
 			Assert.Contains("nameLabel: Scout", reserves);
 			Assert.DoesNotContain("Tank", reserves);
+			// A reset shows the whole list again.
+			Play("filterPanel onReset");
+			Assert.Contains("nameLabel: Tank", Shown("reservesGrid"));
 		}
 
 		[Fact]
@@ -215,6 +218,11 @@ namespace Game.Tests
 			Play("tap storePoint", "fusions/gridElement#2 onTapped", "fusionPopup onFuseTapped");
 			Assert.Contains("fuseLabel: Research", Shown("fusionPopup"));
 			Assert.Contains("upgradeInfoPopup [popup]", Host.Program.Show());
+			// Researched with a speed-up, the recipe fuses.
+			Play("upgradeInfoPopup onUpgradeTapped", "upgradeInfoPopup onRushTapped", "ConfirmPopup OKTapped");
+			World.RunUntil(() => Managers.Upgrade.getUpgradeLevel(8) == 1);
+			Play("fusions/gridElement#2 onTapped");
+			Assert.Contains("fuseLabel: Fuse", Shown("fusionPopup"));
 		}
 
 		[Fact]
