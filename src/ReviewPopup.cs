@@ -22,7 +22,10 @@ public class ReviewPopup : Popup {
 		if(Managers.Player.Level <= 4)
 			return;
 		
+		// The popup's labels wake when it first shows, so their text is set once it is open.
 		OpenPopup();
+		TitleTextSlot.SetText(reviewTitle);
+		DetailTextSlot.SetText(reviewMessage);
 		
 	}
 	

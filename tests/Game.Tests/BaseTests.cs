@@ -193,6 +193,8 @@ namespace Game.Tests
 		{
 			World.BootInto("Base", "5000001", "veteran");
 			Assert.True(Base.reviewPopup.gameObject.activeSelf);
+			Assert.Contains("TitleTextSlot: Do you like this game?", Host.Program.Show());
+			Assert.Contains("DetailTextSlot: Please review the game if you do!", Host.Program.Show());
 			EtceteraAndroid.Calls.Clear();
 			Host.Program.Send("reviewPopup", "onReviewTapped", null);
 			Assert.Contains(EtceteraAndroid.Calls, c => c.StartsWith("showWebView https://play.google.com/store/apps/details?id="));

@@ -223,6 +223,9 @@ namespace Game.Tests
 			World.RunUntil(() => Managers.Upgrade.getUpgradeLevel(8) == 1);
 			Play("fusions/gridElement#2 onTapped");
 			Assert.Contains("fuseLabel: Fuse", Shown("fusionPopup"));
+			// The item recipe's research is its own.
+			Play("fusions/gridElement#3 onTapped", "fusionPopup onFuseTapped");
+			Assert.Contains("descLabel: Fuses an Evasion Module.", Shown("upgradeInfoPopup"));
 		}
 
 		[Fact]
