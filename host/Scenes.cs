@@ -117,6 +117,11 @@ namespace Host
 				}
 				// The unit popup's next-level gains are stat rows.
 				Element<StatValue>(c.unitInfoPopup.transform.Find("skillsGrid").GetComponent<PagedGrid>());
+				// The research and unit popups' widgets hold the labels shown with them, so that hiding a widget hides them.
+				HeliUpgradeInfoPopup research = c.upgradeInfoPopup;
+				Into(research.upgradeWidget, research.upgradeTimeLabel, research.upgradeCostLabel, research.playerLevelReq, research.ratingReq);
+				Into(research.rushWidget, research.timerProgress, research.rushCostLabel);
+				Into(c.unitInfoPopup.speedUpPanel, c.unitInfoPopup.upgradeProgressBar, c.unitInfoPopup.rushCostLabel, c.unitInfoPopup.rushCostIcon);
 				// Drawn things: the codex buttons (the level indicators' boxes are drawn wherever they are, above).
 				c.unitInfoPopup.transform.Find("codexButton").gameObject.AddComponent<MeshRenderer>();
 				c.fusionPopup.codexButton.gameObject.AddComponent<MeshRenderer>();

@@ -240,6 +240,8 @@ namespace Game.Tests
 			Assert.False(Managers.Card.isUpgrading());
 			Assert.Equal(99, Managers.Player.WarBonds);
 			Assert.Equal(99, Server(u => u.Data["tokens"]));
+			World.RunUntil(() => !Base.unitInfoPopup.speedUpPanel.activeSelf);
+			Assert.DoesNotContain("Upgrading - ", Host.Program.Show());
 		}
 
 		[Fact]
@@ -304,6 +306,7 @@ namespace Game.Tests
 			Assert.False(Managers.Upgrade.isUpgrading());
 			Assert.Equal(99, Managers.Player.WarBonds);
 			Assert.Contains("ValueLabel: 2", Host.Program.Show());
+			Assert.DoesNotContain(" left", Host.Program.Show());
 		}
 
 		[Fact]

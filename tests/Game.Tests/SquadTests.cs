@@ -221,6 +221,7 @@ namespace Game.Tests
 			// Researched with a speed-up, the recipe fuses.
 			Play("upgradeInfoPopup onUpgradeTapped", "upgradeInfoPopup onRushTapped", "ConfirmPopup OKTapped");
 			World.RunUntil(() => Managers.Upgrade.getUpgradeLevel(8) == 1);
+			Assert.DoesNotContain("upgradeCostLabel", Shown("upgradeInfoPopup"));
 			Play("fusions/gridElement#2 onTapped");
 			Assert.Contains("fuseLabel: Fuse", Shown("fusionPopup"));
 			// The item recipe's research is its own.
