@@ -193,6 +193,8 @@ namespace Game.Tests
 		{
 			World.BootInto("Base", "5000001", "veteran");
 			Assert.True(Base.reviewPopup.gameObject.activeSelf);
+			Assert.Contains("TitleTextSlot: Do you like this game?", Host.Program.Show());
+			Assert.Contains("DetailTextSlot: Please review the game if you do!", Host.Program.Show());
 			EtceteraAndroid.Calls.Clear();
 			Host.Program.Send("reviewPopup", "onReviewTapped", null);
 			Assert.Contains(EtceteraAndroid.Calls, c => c.StartsWith("showWebView https://play.google.com/store/apps/details?id="));
@@ -238,6 +240,8 @@ namespace Game.Tests
 			Assert.False(Managers.Card.isUpgrading());
 			Assert.Equal(99, Managers.Player.WarBonds);
 			Assert.Equal(99, Server(u => u.Data["tokens"]));
+			World.RunUntil(() => !Base.unitInfoPopup.speedUpPanel.activeSelf);
+			Assert.DoesNotContain("Upgrading - ", Host.Program.Show());
 		}
 
 		[Fact]
@@ -302,6 +306,7 @@ namespace Game.Tests
 			Assert.False(Managers.Upgrade.isUpgrading());
 			Assert.Equal(99, Managers.Player.WarBonds);
 			Assert.Contains("ValueLabel: 2", Host.Program.Show());
+			Assert.DoesNotContain(" left", Host.Program.Show());
 		}
 
 		[Fact]
