@@ -410,6 +410,7 @@ public class CombatPlayer : MonoBehaviour {
         foreach( Entity e in entities ) {
             Managers.Entity.removeEntity(e);
         }
+        Managers.Combat.setCombatActive(false);
     }
 
     public void OnOutcomeConfirmed() {

@@ -104,13 +104,11 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Opens a battle against the enemy unless one is still being fought, which goes on instead (one
-		/// battle a user), and answers with it.
+		/// Opens a battle against the enemy in place of any unfinished one (one battle a user), and answers with it.
 		/// </summary>
 		private void OpenBattle(JsonObject reply, User user, NameValueCollection args, JsonObject enemy)
 		{
-			if (user.Battle == null || user.Battle.ContainsKey("winner"))
-				user.Battle = NewBattle(user, 0, enemy);
+			user.Battle = NewBattle(user, 0, enemy);
 			GetBattleResults(reply, user, args);
 		}
 

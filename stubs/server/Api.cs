@@ -158,8 +158,7 @@ namespace GameServer
 
 		private void StartCampaign(JsonObject reply, User user, NameValueCollection args)
 		{
-			if (user.Battle == null || user.Battle.ContainsKey("winner"))
-				user.Battle = CampaignBattle(user, Int(args["campaign_id"]));
+			user.Battle = CampaignBattle(user, Int(args["campaign_id"]));
 			GetBattleResults(reply, user, args);
 		}
 

@@ -226,12 +226,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void LaunchingARivalOpensOneHuntAgainstThatRival()
+		public void LaunchingARivalAfterLeavingAMissionUnfinishedOpensOneHuntAgainstThatRival()
 		{
 			BootOnMap();
+			Launch();
+			Host.Program.Send("CombatController", "onTapReturn", null);
+			World.RunUntil(() => Engine.LoadedLevel == "Base");
+			OpenMap();
+			ShowsTarget("Green Hell");
 			Host.Program.Run("tap r1/battleMarkerPrefab(Clone)");
 			ShowsTarget(Rival(0));
 			Launch();
+			// The rival's battle alone is drawn: its enemy, one commander a side.
+			World.RunUntil(() => GameObject.Find("Card 101") != null);
+			string screen = Host.Program.Show();
+			Assert.Contains("nameLabel: " + Rival(0), screen);
+			Assert.DoesNotContain("Green Hell", screen);
+			Assert.Equal(2, screen.Split('\n').Count(l => l.Trim() == "commander(Clone)"));
 			Assert.Equal(Rival(0), (string)Player.Battle["enemy_name"]);
 			Assert.Equal(Managers.Combat.BattleID, (long)Player.Battle["battle_id"]);
 			// No campaign battle follows the hunt.
