@@ -83,7 +83,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The player gives up: the battle ends at once as a defeat.
+		/// The player gives up: the battle ends at once as a defeat, and the active squad takes its retreat_damage on the
+		/// damage not yet repaired (one point a repair_speed seconds, as the client counts it) and repairs from now.
 		/// </summary>
 		private void ForfeitBattle(JsonObject reply, User user, NameValueCollection args)
 		{
@@ -94,7 +95,14 @@ namespace GameServer
 				return;
 			}
 			EndBattle(user, battle, false);
+			JsonNode deck = Deck(user, Int(user.Data["active_deck"]));
+			long now = State.Now;
+			long repaired = (now - (long)deck["repair_start_time"]) / Int(deck["repair_speed"]);
+			deck["squad_damage"] = Math.Max(Int(deck["squad_damage"]) - repaired, 0) + Int(deck["retreat_damage"]);
+			deck["repair_start_time"] = now;
+			deck["repair_end_time"] = now + (long)deck["squad_damage"] * Int(deck["repair_speed"]);
 			BattleReply(reply, user);
+			reply["user_decks"] = user.Decks.DeepClone();
 		}
 
 		private static JsonObject ActiveBattle(User user)

@@ -161,6 +161,15 @@ namespace Game.Tests
 			Assert.Contains("TitleTextSlot: Defeat", Host.Program.Show());
 			Assert.False((bool)World.Veteran.Battle["winner"]);
 			Assert.Equal(1, (int)World.Veteran.Campaigns[1]["progress"]);
+
+			// The squad took the damage the popup told of, and repairs it.
+			Host.Program.Send("OutcomePopup", "OKButtonTapped", null);
+			World.RunUntil(() => Engine.LoadedLevel == "Base" && Managers.ScreenMgr.CurrentScreen == TScreen.Base);
+			Engine.RunFrame();
+			World.Run("tap squadPoint", "squadPopup onOpenSquadList");
+			string bay = Host.Program.Show();
+			Assert.Contains("Squad Health: 14/15", bay);
+			Assert.Contains("Repairing: ", bay);
 		}
 
 		[Fact]
