@@ -10,18 +10,8 @@ public class StatsManager : GameManager
 		StartCoroutine(Service.GetBattleReports(null));
 	}
 
-	private APIResponse _rivals;
-
-	/// <summary>
-	/// The rivals last received are broadcast at once, so a screen can select one as it starts; the
-	/// fresh list follows when it arrives.
-	/// </summary>
 	public void GetRivalsData()
 	{
-		if (_rivals != null)
-		{
-			Messenger<APIResponse>.Broadcast("HUNTING_RIVALS_UPDATED", _rivals);
-		}
 		StartCoroutine(Service.GetHuntingRivals(OnRivalsData));
 	}
 
@@ -29,7 +19,6 @@ public class StatsManager : GameManager
 	{
 		if (response.rivals != null)
 		{
-			_rivals = response;
 			Messenger<APIResponse>.Broadcast("HUNTING_RIVALS_UPDATED", response);
 		}
 	}

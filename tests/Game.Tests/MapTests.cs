@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.Json.Nodes;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -85,19 +86,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ScreenParamsPreselectACampaignOrARival()
+		public void ScreenParamsPreselectACampaignAndALaterVisitShowsTheRivalsTheServerHoldsThen()
 		{
 			World.BootVeteranBase();
 			Host.Program.Send("HomeBaseController", "onTapMap", null);
 			Managers.ScreenMgr.ScreenParams.Add("campaign_id", "5");
 			ShowsTarget("Frostbite");
 			Assert.Contains("subtitleLabel: Tundra", Host.Program.Show());
+			// The first visit's rivals are in before the player leaves.
+			World.RunUntil(() => Markers().Length == 7);
 			Host.Program.Send("MapController", "onTapReturn", null);
 			World.RunUntil(() => Engine.LoadedLevel == "Base");
-			// On a later visit the rivals last received are there as the map starts.
-			Host.Program.Send("HomeBaseController", "onTapMap", null);
-			Managers.ScreenMgr.ScreenParams.Add("pvp", "1");
+			// Meanwhile the rivals' time ran out on the server, which finds them again for 500 seconds.
+			World.Server.State.Seed["rival_time"] = 500;
+			foreach (JsonNode target in Player.Targets)
+			{
+				target["end_time"] = State.Now;
+			}
+			OpenMap();
+			Host.Program.Run("tap r1/battleMarkerPrefab(Clone)");
 			ShowsTarget(Rival(0));
+			Engine.RunFrame();
+			Assert.Contains("timerValue: 00:08:", Host.Program.Show());
 		}
 
 		[Fact]
