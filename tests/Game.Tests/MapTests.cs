@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.Json.Nodes;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -85,19 +86,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ScreenParamsPreselectACampaignOrARival()
+		public void ScreenParamsPreselectACampaignAndALaterVisitShowsTheRivalsTheServerHoldsThen()
 		{
 			World.BootVeteranBase();
 			Host.Program.Send("HomeBaseController", "onTapMap", null);
 			Managers.ScreenMgr.ScreenParams.Add("campaign_id", "5");
 			ShowsTarget("Frostbite");
 			Assert.Contains("subtitleLabel: Tundra", Host.Program.Show());
+			// The first visit's rivals are in before the player leaves.
+			World.RunUntil(() => Markers().Length == 7);
 			Host.Program.Send("MapController", "onTapReturn", null);
 			World.RunUntil(() => Engine.LoadedLevel == "Base");
-			// On a later visit the rivals last received are there as the map starts.
-			Host.Program.Send("HomeBaseController", "onTapMap", null);
-			Managers.ScreenMgr.ScreenParams.Add("pvp", "1");
+			// Meanwhile the rivals' time ran out on the server, which finds them again for 500 seconds.
+			World.Server.State.Seed["rival_time"] = 500;
+			foreach (JsonNode target in Player.Targets)
+			{
+				target["end_time"] = State.Now;
+			}
+			OpenMap();
+			Host.Program.Run("tap r1/battleMarkerPrefab(Clone)");
 			ShowsTarget(Rival(0));
+			Engine.RunFrame();
+			Assert.Contains("timerValue: 00:08:", Host.Program.Show());
 		}
 
 		[Fact]
@@ -226,12 +236,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void LaunchingARivalOpensOneHuntAgainstThatRival()
+		public void LaunchingARivalAfterLeavingAMissionUnfinishedOpensOneHuntAgainstThatRival()
 		{
 			BootOnMap();
+			Launch();
+			Host.Program.Send("CombatController", "onTapReturn", null);
+			World.RunUntil(() => Engine.LoadedLevel == "Base");
+			OpenMap();
+			ShowsTarget("Green Hell");
 			Host.Program.Run("tap r1/battleMarkerPrefab(Clone)");
 			ShowsTarget(Rival(0));
 			Launch();
+			// The rival's battle alone is drawn: its enemy, one commander a side.
+			World.RunUntil(() => GameObject.Find("Card 101") != null);
+			string screen = Host.Program.Show();
+			Assert.Contains("nameLabel: " + Rival(0), screen);
+			Assert.DoesNotContain("Green Hell", screen);
+			Assert.Equal(2, screen.Split('\n').Count(l => l.Trim() == "commander(Clone)"));
 			Assert.Equal(Rival(0), (string)Player.Battle["enemy_name"]);
 			Assert.Equal(Managers.Combat.BattleID, (long)Player.Battle["battle_id"]);
 			// No campaign battle follows the hunt.
