@@ -214,17 +214,21 @@ public class ChatRoom
         }
     }
 
+	/// <summary>
+	/// Empties the room and fetches it from the start on the next update, as for a room never shown.
+	/// </summary>
 	public void clear()
 	{
 		this.chatMessages.Clear();
+		this.queuedMessages.Clear();
+		this.latestTimeIndex = 0;
+		this.refreshTime = 0;
 		
         this.dirtyMessages();
 	}
 
     /// <summary>
-    /// Trims to the newest 100 messages before building the text. The latest index becomes one past
-    /// the newest server time seen, for example 1700 becomes 1701; local messages have time 0, below
-    /// every server line.
+    /// Trims to the newest 100 messages before building the text.
     /// </summary>
     private void dirtyMessages()
     {
@@ -238,9 +242,6 @@ public class ChatRoom
         {
             string message = cd.getMessage();
             chatStr += message + "\n";
-
-            if (cd.time >= latestTimeIndex)
-                latestTimeIndex = cd.time + 1;
         }
 
         if (!online)
@@ -257,12 +258,19 @@ public class ChatRoom
     /// <summary>
     /// The first batch into an empty room is shown at once. Later batches are queued with an offset
     /// of how far game time is ahead of the first message's gametime, capped at 15, so they show up
-    /// gradually.
+    /// gradually. The latest index becomes one past the newest server time received, for example
+    /// 1700 becomes 1701, so the next fetch asks for none of these lines again, queued or dropped.
     /// </summary>
     public void addMessages(List<ServiceChatData> messages)
     {
         if (messages.Count <= 0)
             return;
+
+        foreach (ServiceChatData cd in messages)
+        {
+            if (cd.time >= latestTimeIndex)
+                latestTimeIndex = cd.time + 1;
+        }
 
         if (chatMessages.Count <= 0)
         {

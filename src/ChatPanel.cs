@@ -17,6 +17,7 @@ public class ChatPanel: MonoBehaviour
 	[SerializeField]
 	private string room_id;
     private string message;
+	private string _guildId;
 
     // Use this for initialization
     void Start () 
@@ -27,6 +28,12 @@ public class ChatPanel: MonoBehaviour
     // Update is called once per frame
     void Update () 
     {
+		// The room holds one guild's lines: shown first, or in another guild, it is fetched anew.
+		if (_guildId != Managers.Guild.myGuildData.guild_id)
+		{
+			_guildId = Managers.Guild.myGuildData.guild_id;
+			Managers.Chat.clearRoom(room_id);
+		}
 		// Polled every frame; new text arrives through onChatUpdated.
 		Managers.Chat.updateChat(room_id);
     }

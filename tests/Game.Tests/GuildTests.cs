@@ -256,15 +256,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void G14_GuildChatShowsItsLinesOnceAndGoesOffline()
+		public void G14_GuildChatShowsTheGuildsLinesOnceAndGoesOffline()
 		{
-			OpenGuildScreen();
+			JoinIronWolves();
+			Run("GuildController onChatTapped");
+			World.RunUntilShown("Count me in.");
+			Run("GuildController leaveGuild");
+			World.RunUntil(() => !Managers.Guild.IsInGuild);
 			Run("GuildController onNoGuildInvitesTapped");
 			World.RunUntilShown("nameLabel: 2. Steel Rain");
 			Run("inviteGuildsList/gridElement(Clone)#1 onTapped", "ConfirmPopup OKTapped");
 			World.RunUntilShown("guildNameLabel: Steel Rain");
 			Run("GuildController onChatTapped");
 			World.RunUntilShown("Kai^CffffffFF: Good, we need a fifth squad.");
+			// The guild left took its lines along.
+			Assert.DoesNotContain("Count me in.", Show());
 			// Three polls (every 5 s) later each line is still there once.
 			float until = Time.time + 16;
 			World.RunUntil(() => Time.time > until);
@@ -291,6 +297,32 @@ namespace Game.Tests
 			Run("ChatPanel onChatInputTapped", "type ");
 			RunASecond();
 			Assert.Equal(lines, Social.GuildOf(World.Veteran).Chat.Count);
+		}
+
+		[Fact]
+		public void G14_LinesArrivingLaterShowOnceWhoeverWroteThem()
+		{
+			JoinIronWolves();
+			Run("GuildController onChatTapped");
+			World.RunUntilShown("Count me in.");
+			Run("ChatPanel onChatInputTapped", "type Hello wolves");
+			World.RunUntilShown("Veteran^CffffffFF: Hello wolves");
+			List<JsonObject> chat = Social.GuildOf(World.Veteran).Chat;
+			World.RunUntil(() => chat.Any(l => (string)l["text"] == "Hello wolves"));
+			// The frames run far ahead of the server's clock; the player's line is dated a minute back, as if Eli
+			// answered a minute after it.
+			lock (World.Server.State)
+			{
+				chat.Last()["gametime"] = State.Now - 60;
+			}
+			Call(5000055, "eli", "sendChat", "chat_room=guild", "text=Hi Veteran", "last_chat_id=0");
+			World.RunUntilShown("Eli^CffffffFF: Hi Veteran");
+			// Three polls (every 5 s) later each line is there once.
+			float until = Time.time + 16;
+			World.RunUntil(() => Time.time > until);
+			string screen = Show();
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(screen, "Hi Veteran"));
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(screen, "Hello wolves"));
 		}
 
 		/// <summary>No code opens the faction popup; the test opens it as a scene button would, and picks a faction as its row does.</summary>
