@@ -65,29 +65,40 @@ public class GuildManager : GameManager
 		}
 	}
 
+	/// <summary>
+	/// A join, accept, invite, kick or promote the server refuses shows its message.
+	/// </summary>
+	private void OnGuildCallAnswered(APIResponse response)
+	{
+		if (!response.Response.Result)
+		{
+			Managers.ScreenMgr.Say(string.Empty, response.Response.ResultMessage);
+		}
+	}
+
 	public void joinGuild(string guildID)
 	{
-		StartCoroutine(Service.joinGuild(guildID));
+		StartCoroutine(Service.joinGuild(guildID, OnGuildCallAnswered));
 	}
 
 	public void acceptGuildInvite(string guildID)
 	{
-		StartCoroutine(Service.acceptGuildInvite(guildID));
+		StartCoroutine(Service.acceptGuildInvite(guildID, OnGuildCallAnswered));
 	}
 
 	public void invitePlayer(string userID)
 	{
-		StartCoroutine(Service.invitePlayer(userID));
+		StartCoroutine(Service.invitePlayer(userID, OnGuildCallAnswered));
 	}
 
 	public void kickMember(string userID)
 	{
-		StartCoroutine(Service.kickGuildMember(userID));
+		StartCoroutine(Service.kickGuildMember(userID, OnGuildCallAnswered));
 	}
 
 	public void promoteMember(string userID)
 	{
-		StartCoroutine(Service.promoteGuildMember(userID));
+		StartCoroutine(Service.promoteGuildMember(userID, OnGuildCallAnswered));
 	}
 
 	public void setGuildMessage(string message)

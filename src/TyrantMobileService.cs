@@ -601,8 +601,8 @@ public class TyrantMobileService : IGameService
 	}
 
 	/// <summary>
-	/// These guild and chat calls go through SendAPI with no callback. They do not use callAPI, so
-	/// no reply is logged or dispatched here.
+	/// These guild and chat calls go through SendAPI, with no callback unless one is taken. They do
+	/// not use callAPI, so no reply is logged or dispatched here.
 	/// </summary>
 	public IEnumerator leaveGuild()
 	{
@@ -638,18 +638,18 @@ public class TyrantMobileService : IGameService
 		return callAPI("getGuildMemberDeck", args, callback);
 	}
 
-	public IEnumerator kickGuildMember(string member_id)
+	public IEnumerator kickGuildMember(string member_id, APICallback callback)
 	{
 		Hashtable args = new Hashtable();
 		args.Add("target_user_id", member_id);
-		return _server.SendAPI("kickFactionMember", args, true, null);
+		return _server.SendAPI("kickFactionMember", args, true, callback);
 	}
 
-	public IEnumerator promoteGuildMember(string member_id)
+	public IEnumerator promoteGuildMember(string member_id, APICallback callback)
 	{
 		Hashtable args = new Hashtable();
 		args.Add("target_user_id", member_id);
-		return _server.SendAPI("assignFactionLeader", args, true, null);
+		return _server.SendAPI("assignFactionLeader", args, true, callback);
 	}
 
 	public IEnumerator findRecruits(string name)
@@ -677,25 +677,25 @@ public class TyrantMobileService : IGameService
 		return _server.SendAPI("getUsersLFG", args, true, null);
 	}
 
-	public IEnumerator invitePlayer(string user_id)
+	public IEnumerator invitePlayer(string user_id, APICallback callback)
 	{
 		Hashtable args = new Hashtable();
 		args.Add("target_user_id", user_id);
-		return _server.SendAPI("sendFactionInvite", args, true, null);
+		return _server.SendAPI("sendFactionInvite", args, true, callback);
 	}
 
-	public IEnumerator joinGuild(string guildID)
+	public IEnumerator joinGuild(string guildID, APICallback callback)
 	{
 		Hashtable args = new Hashtable();
 		args.Add("faction_id", guildID);
-		return _server.SendAPI("joinFaction", args, true, null);
+		return _server.SendAPI("joinFaction", args, true, callback);
 	}
 
-	public IEnumerator acceptGuildInvite(string guildID)
+	public IEnumerator acceptGuildInvite(string guildID, APICallback callback)
 	{
 		Hashtable args = new Hashtable();
 		args.Add("faction_id", guildID);
-		return _server.SendAPI("acceptFactionInvite", args, true, null);
+		return _server.SendAPI("acceptFactionInvite", args, true, callback);
 	}
 
 	/// <summary>

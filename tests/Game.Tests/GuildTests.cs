@@ -227,6 +227,10 @@ namespace Game.Tests
 			World.RunUntilShown("nameLabel: Leader: Hana");
 			Assert.DoesNotContain("editSettingsButton", Show());
 			Assert.Equal(5000058, Social.GuildOf(World.Veteran).LeaderId);
+			// No longer the leader, he is told why a kick is refused.
+			Run("memberList/gridElement(Clone)#1 onTapped", "memberPopup onKickTapped", "ConfirmPopup OKTapped");
+			World.RunUntilShown("DetailTextSlot: Only the guild leader can do that.");
+			Assert.Equal(Social.GuildOf(World.Veteran).Id, (int)World.Server.State.Users[5000058].Data["faction_id"]);
 		}
 
 		[Fact]
