@@ -13,6 +13,16 @@ public class ConfirmPopup: Popup
         OpenPopup();
     }
 
+    /// <summary>
+    /// A question asked with a title and a text shows as openConfirm shows one, in place of the
+    /// question before it.
+    /// </summary>
+    public override void OpenPopup(string titleText, string detailText, Action closeCallback)
+    {
+        _closeCallback = closeCallback;
+        openConfirm(titleText, detailText);
+    }
+
     public void setConfirmCallback(Action callback)
     {
         _confirmCallback = callback;

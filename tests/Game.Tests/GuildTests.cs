@@ -105,7 +105,7 @@ namespace Game.Tests
 		{
 			OpenGuildScreen();
 			Run("recruitingGuildsList/gridElement(Clone)#2 onTapped");
-			Assert.Contains("DetailTextSlot: Join Night Owls?", Show());
+			Assert.Contains("textLabel: Join Night Owls?", Show());
 			Run("ConfirmPopup OKTapped");
 			World.RunUntilShown("guildNameLabel: Night Owls");
 			Assert.Equal(102, (int)World.Veteran.Data["faction_id"]);
@@ -237,6 +237,8 @@ namespace Game.Tests
 		public void G12_ARecruitFoundByNameIsInvited()
 		{
 			JoinIronWolves();
+			// A kick asked and cancelled first: the invite's popup then asks only its own question.
+			Run("memberList/gridElement(Clone)#1 onTapped", "memberPopup onKickTapped", "ConfirmPopup CloseButtonTapped", "memberPopup CloseButtonTapped");
 			Run("GuildController onRecruitsTapped");
 			World.RunUntilShown("nameLabel: Ivo");
 			Run("RecruitPanel onTapRecruitLabel", "type Han");
@@ -244,7 +246,11 @@ namespace Game.Tests
 			Run("RecruitPanel onSearchRecruits");
 			World.RunUntil(() => !Show().Contains("nameLabel: Ivo"));
 			Run("recruitsList/gridElement(Clone)#2 onTapped");
-			Assert.Contains("DetailTextSlot: Invite Hana to your guild?", Show());
+			string popup = Show();
+			Assert.Contains("TitleTextSlot: Invite", popup);
+			Assert.Contains("textLabel: Invite Hana to your guild?", popup);
+			Assert.DoesNotContain("Kick Ana", popup);
+			Assert.DoesNotContain("Remove this player", popup);
 			Run("ConfirmPopup OKTapped");
 			World.RunUntil(() => Social.GuildOf(World.Veteran).Invites.Contains(5000058));
 		}
