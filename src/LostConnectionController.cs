@@ -7,7 +7,7 @@ using UnityEngine;
 
 /// <summary>
 /// Lost-connection screen; counts down, then tests the server and either reloads or offers a manual
-/// retry.
+/// retry and counts down again.
 /// </summary>
 public class LostConnectionController : MonoBehaviour
 {
@@ -47,13 +47,13 @@ public class LostConnectionController : MonoBehaviour
 
 	private void Start()
 	{
+		ResetTimers();
 	}
 
     #region Timer methods
 
     private void ResetTimers()
     {
-        // ResetTimers is not called in this class.
         _seconds = ReconnectWaitSeconds;
         OnUpdateDisplay();
 
@@ -117,6 +117,7 @@ public class LostConnectionController : MonoBehaviour
                 ReconnectCountDown.text = _origMessage;
             }
             ReconnectButton.gameObject.SetActive(true);
+            ResetTimers();
         }
 	}
 

@@ -49,12 +49,14 @@ namespace Game.Tests
 			{
 				Managers.Initialization.Refresh();
 				World.RunUntil(() => Engine.LoadedLevel == "LostConnection");
+				World.RunUntilShown("ReconnectCountDown: Reconnecting in 3 seconds...");
+				// The try fails while the server is down, and the count starts again.
+				World.RunUntilShown("ReconnectCountDown: Reconnecting in 5 seconds...");
 			}
 			finally
 			{
 				World.Server.Open();
 			}
-			Host.Program.Send("LostConnectionController", "ReconnectTapped", null);
 			World.RunUntil(() => Engine.LoadedLevel == "ResetScreen");
 			World.RunUntil(() => Engine.LoadedLevel == "Base");
 		}
