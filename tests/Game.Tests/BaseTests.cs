@@ -421,11 +421,14 @@ namespace Game.Tests
 			EtceteraAndroid.Calls.Clear();
 			StartBankResearch();
 			Assert.Contains(EtceteraAndroid.Calls, c => c.StartsWith("scheduleNotification ") && c.EndsWith(" Your Bank research has completed."));
+			int research = PlayerPrefs.GetInt("notification.research");
 			Host.Program.Send("HomeBaseController", "onTapNotif", null);
-			Scrap(10);
 			EtceteraAndroid.Calls.Clear();
+			Scrap(10);
 			StartUnitUpgrade(4);
-			Assert.Empty(EtceteraAndroid.Calls);
+			// Off, the research's notification is cancelled and none is scheduled.
+			Assert.Equal(new[] { "cancelNotification " + research }, EtceteraAndroid.Calls);
+			Assert.False(PlayerPrefs.HasKey("notification.research"));
 		}
 
 		[Fact]

@@ -10,8 +10,14 @@ namespace Zaldatra.Utils
 			clearNotifications();
 		}
 		
+		/// <summary>
+		/// Cancels the game's scheduled notifications, each by the id kept for its key.
+		/// </summary>
 		public static void clearNotifications()
 		{
+			cancelNotification("fusion");
+			cancelNotification("research");
+			cancelNotification("unit_upgrade");
 		}
 
         public static void cancelNotification(string key)
