@@ -105,7 +105,7 @@ namespace Game.Tests
 		{
 			OpenGuildScreen();
 			Run("recruitingGuildsList/gridElement(Clone)#2 onTapped");
-			Assert.Contains("DetailTextSlot: Join Night Owls?", Show());
+			Assert.Contains("textLabel: Join Night Owls?", Show());
 			Run("ConfirmPopup OKTapped");
 			World.RunUntilShown("guildNameLabel: Night Owls");
 			Assert.Equal(102, (int)World.Veteran.Data["faction_id"]);
@@ -227,12 +227,18 @@ namespace Game.Tests
 			World.RunUntilShown("nameLabel: Leader: Hana");
 			Assert.DoesNotContain("editSettingsButton", Show());
 			Assert.Equal(5000058, Social.GuildOf(World.Veteran).LeaderId);
+			// No longer the leader, he is told why a kick is refused.
+			Run("memberList/gridElement(Clone)#1 onTapped", "memberPopup onKickTapped", "ConfirmPopup OKTapped");
+			World.RunUntilShown("DetailTextSlot: Only the guild leader can do that.");
+			Assert.Equal(Social.GuildOf(World.Veteran).Id, (int)World.Server.State.Users[5000058].Data["faction_id"]);
 		}
 
 		[Fact]
 		public void G12_ARecruitFoundByNameIsInvited()
 		{
 			JoinIronWolves();
+			// A kick asked and cancelled first: the invite's popup then asks only its own question.
+			Run("memberList/gridElement(Clone)#1 onTapped", "memberPopup onKickTapped", "ConfirmPopup CloseButtonTapped", "memberPopup CloseButtonTapped");
 			Run("GuildController onRecruitsTapped");
 			World.RunUntilShown("nameLabel: Ivo");
 			Run("RecruitPanel onTapRecruitLabel", "type Han");
@@ -240,7 +246,11 @@ namespace Game.Tests
 			Run("RecruitPanel onSearchRecruits");
 			World.RunUntil(() => !Show().Contains("nameLabel: Ivo"));
 			Run("recruitsList/gridElement(Clone)#2 onTapped");
-			Assert.Contains("DetailTextSlot: Invite Hana to your guild?", Show());
+			string popup = Show();
+			Assert.Contains("TitleTextSlot: Invite", popup);
+			Assert.Contains("textLabel: Invite Hana to your guild?", popup);
+			Assert.DoesNotContain("Kick Ana", popup);
+			Assert.DoesNotContain("Remove this player", popup);
 			Run("ConfirmPopup OKTapped");
 			World.RunUntil(() => Social.GuildOf(World.Veteran).Invites.Contains(5000058));
 		}
@@ -256,15 +266,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void G14_GuildChatShowsItsLinesOnceAndGoesOffline()
+		public void G14_GuildChatShowsTheGuildsLinesOnceAndGoesOffline()
 		{
-			OpenGuildScreen();
+			JoinIronWolves();
+			Run("GuildController onChatTapped");
+			World.RunUntilShown("Count me in.");
+			Run("GuildController leaveGuild");
+			World.RunUntil(() => !Managers.Guild.IsInGuild);
 			Run("GuildController onNoGuildInvitesTapped");
 			World.RunUntilShown("nameLabel: 2. Steel Rain");
 			Run("inviteGuildsList/gridElement(Clone)#1 onTapped", "ConfirmPopup OKTapped");
 			World.RunUntilShown("guildNameLabel: Steel Rain");
 			Run("GuildController onChatTapped");
 			World.RunUntilShown("Kai^CffffffFF: Good, we need a fifth squad.");
+			// The guild left took its lines along.
+			Assert.DoesNotContain("Count me in.", Show());
 			// Three polls (every 5 s) later each line is still there once.
 			float until = Time.time + 16;
 			World.RunUntil(() => Time.time > until);
@@ -291,6 +307,32 @@ namespace Game.Tests
 			Run("ChatPanel onChatInputTapped", "type ");
 			RunASecond();
 			Assert.Equal(lines, Social.GuildOf(World.Veteran).Chat.Count);
+		}
+
+		[Fact]
+		public void G14_LinesArrivingLaterShowOnceWhoeverWroteThem()
+		{
+			JoinIronWolves();
+			Run("GuildController onChatTapped");
+			World.RunUntilShown("Count me in.");
+			Run("ChatPanel onChatInputTapped", "type Hello wolves");
+			World.RunUntilShown("Veteran^CffffffFF: Hello wolves");
+			List<JsonObject> chat = Social.GuildOf(World.Veteran).Chat;
+			World.RunUntil(() => chat.Any(l => (string)l["text"] == "Hello wolves"));
+			// The frames run far ahead of the server's clock; the player's line is dated a minute back, as if Eli
+			// answered a minute after it.
+			lock (World.Server.State)
+			{
+				chat.Last()["gametime"] = State.Now - 60;
+			}
+			Call(5000055, "eli", "sendChat", "chat_room=guild", "text=Hi Veteran", "last_chat_id=0");
+			World.RunUntilShown("Eli^CffffffFF: Hi Veteran");
+			// Three polls (every 5 s) later each line is there once.
+			float until = Time.time + 16;
+			World.RunUntil(() => Time.time > until);
+			string screen = Show();
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(screen, "Hi Veteran"));
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(screen, "Hello wolves"));
 		}
 
 		/// <summary>No code opens the faction popup; the test opens it as a scene button would, and picks a faction as its row does.</summary>
