@@ -159,17 +159,24 @@ namespace Host
 			{
 				object value = argument;
 				Type type = parameters[0].ParameterType;
-				if (argument == null && parameters[0].HasDefaultValue)
+				try
 				{
-					value = parameters[0].DefaultValue;
+					if (argument == null && parameters[0].HasDefaultValue)
+					{
+						value = parameters[0].DefaultValue;
+					}
+					else if (type.IsEnum)
+					{
+						value = Enum.Parse(type, argument);
+					}
+					else if (type != typeof(string) && typeof(IConvertible).IsAssignableFrom(type))
+					{
+						value = Convert.ChangeType(argument, type, System.Globalization.CultureInfo.InvariantCulture);
+					}
 				}
-				else if (type.IsEnum)
+				catch (Exception e) when (e is FormatException || e is InvalidCastException || e is ArgumentException || e is OverflowException)
 				{
-					value = Enum.Parse(type, argument);
-				}
-				else if (type != typeof(string) && typeof(IConvertible).IsAssignableFrom(type))
-				{
-					value = Convert.ChangeType(argument, type, System.Globalization.CultureInfo.InvariantCulture);
+					return method + " takes " + type.Name + (argument == null ? "" : ", not " + argument);
 				}
 				obj.SendMessage(method, value);
 			}

@@ -99,7 +99,7 @@ namespace Host
 				Target(squads.unitGrid.gridElement.gameObject, squads.unitGrid.gridElement.gameObject, "onAddUnit");
 				Target(squads.reservesPanel, squads.gameObject, "onRemoveUnit");
 				Target(squads.transform.Find("scrapCrusherTop").gameObject, squads.gameObject, "onScrapUnit");
-				squads.repairEnergyPanel.AddComponent<SquadRepairPanel>();
+				SquadRepairPanel repair = squads.repairEnergyPanel.AddComponent<SquadRepairPanel>();
 				squads.reservesPanel.transform.SetParent(squads.transform.Find("Inventory"), false);
 				squads.reservesGrid.transform.SetParent(squads.reservesPanel.transform, false);
 				// The filter panel: a rarity filter and a skill filter (a grid of skill icons) over the reserves.
@@ -123,11 +123,13 @@ namespace Host
 				}
 				// The unit popup's next-level gains are stat rows.
 				Element<StatValue>(c.unitInfoPopup.transform.Find("skillsGrid").GetComponent<PagedGrid>());
-				// The research and unit popups' widgets hold the labels shown with them, so that hiding a widget hides them.
+				// The research, unit and squad popups' widgets hold the labels shown with them, so that hiding a widget hides them.
 				HeliUpgradeInfoPopup research = c.upgradeInfoPopup;
 				Into(research.upgradeWidget, research.upgradeTimeLabel, research.upgradeCostLabel, research.playerLevelReq, research.ratingReq);
 				Into(research.rushWidget, research.timerProgress, research.rushCostLabel);
 				Into(c.unitInfoPopup.speedUpPanel, c.unitInfoPopup.upgradeProgressBar, c.unitInfoPopup.rushCostLabel, c.unitInfoPopup.rushCostIcon);
+				Into(squads.rushWidget, squads.rushCostLabel, squads.rushCostIcon);
+				Into(repair.rushButton, repair.rushCostLabel, repair.rushCostIcon);
 				// Drawn things: the codex buttons (the level indicators' boxes are drawn wherever they are, above).
 				c.unitInfoPopup.transform.Find("codexButton").gameObject.AddComponent<MeshRenderer>();
 				c.fusionPopup.codexButton.gameObject.AddComponent<MeshRenderer>();
@@ -145,6 +147,8 @@ namespace Host
 				c.newEventPopup.storeController = store;
 				// The new unit's crate falls its 600 in half a second, as long as it then waits to open.
 				Field(store.newUnitsPopup, "DropSpeed", 1200f);
+				// The buy-again panel holds its button, so that a reveal with nothing to buy again hides the button.
+				Into(store.newUnitsPopup.buyAgainPanel, store.newUnitsPopup.buyAgainButton, store.newUnitsPopup.buyAgainIcon, store.newUnitsPopup.buyAgainCost);
 				// The research popup's category tabs (ids 1 to 3: base, equipment, fusion), and the notice that slides
 				// in over the base.
 				c.heliPopup.categoryButtons = new[] { Child<ResearchCategoryBox>(c.heliPopup, "heliCategory"),

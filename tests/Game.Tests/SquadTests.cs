@@ -60,6 +60,9 @@ namespace Game.Tests
 			World.RunUntil(() => Shown("repairEnergyPanel").Contains("Destroyed: 5 damage"));
 			Play("repairEnergyPanel onRushTapped");
 			World.RunUntil(() => (int)World.Veteran.Decks[1]["squad_damage"] == 0);
+			// The rush price goes with the rush.
+			World.RunUntil(() => Shown("squadPopup").Contains("Squad Health: 15/15"));
+			Assert.DoesNotContain("rushCostLabel", Shown("squadPopup"));
 		}
 
 		[Fact]
@@ -250,6 +253,10 @@ namespace Game.Tests
 			Assert.Equal(0, (int)World.Veteran.Tasks["forging_item_id"]);
 			Assert.Contains("newUnitsPopup [popup]", Host.Program.Show());
 			World.RunUntilShown("nameLabel: Gunship");
+			// A fused unit was not bought: the popup offers to view it, not to buy it again.
+			Play("wait 1");
+			Assert.Contains("viewButton", Shown("newUnitsPopup"));
+			Assert.DoesNotContain("buyAgainButton", Shown("newUnitsPopup"));
 		}
 
 		[Fact]
