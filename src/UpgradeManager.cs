@@ -152,7 +152,7 @@ public class UpgradeManager : GameManager
 	{
 		int amount = getAmountToCollect();
 		// Local state changes before the request. The response only broadcasts or shows a message.
-		Managers.Player.taskData.BankAmount -= amount;
+		Managers.Player.taskData.BankAmount = getCurrentBankAmount() - amount;
 		Managers.Player.taskData.LastCollectTime = DorvaDex.AbstractManagers.GameTime.seconds;
 		base.StartCoroutine(GameManager.Service.collectMoney(new APICallback(this.onUpgradesUpdated)));
 	}

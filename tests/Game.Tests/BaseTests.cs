@@ -134,6 +134,17 @@ namespace Game.Tests
 			Frames(0.5f);
 			Assert.Equal(collected, Managers.Player.taskData.LastCollectTime);
 			Assert.Equal(5300, Server(u => u.Data["money"]));
+			// 150 earned since the last collect, 100 of them fit under the credit cap: the gauge shows the 50 left.
+			Server(u =>
+			{
+				u.Tasks["money_collect_time"] = GameServer.State.Now - 5400;
+				u.Data["money"] = 9900;
+			});
+			World.Restart("5000001", "veteran", "skipReview");
+			World.RunUntil(() => Base != null);
+			Frames(1.5f);
+			Host.Program.Run("tap bankPoint");
+			Assert.Equal(0.1f, Base.bankPoint.getTooltip().gauge.Gauge.scale.x, 2);
 		}
 
 		[Fact]
