@@ -117,6 +117,7 @@ public class HeliUpgradePopup : Popup {
 			long endTime = Managers.Upgrade.getUpgradeEndTime();
 			long startTime = Managers.Upgrade.getUpgradeStartTime();
 			int timeLeft = (int)(endTime - GameTime.seconds);
+			rushCost = Managers.Store.getSpeedUpCost(timeLeft);
 		}
 	}
 
@@ -125,10 +126,9 @@ public class HeliUpgradePopup : Popup {
 		ServiceUpgradeDefinition def = Managers.Upgrade.getDefinition(upgrade_id);
 		var nextLevel = def.getLevel(level+1);
 
-		// The soft cost is stored in rushCost, and onRushTapped later reads that value.
-		rushCost = nextLevel.SoftCost;
+		int cost = nextLevel.SoftCost;
 
-		if (Managers.Store.canAffordCoins(rushCost) ) {
+		if (Managers.Store.canAffordCoins(cost) ) {
 			Managers.Upgrade.startUpgrade(upgrade_id);
 			timer.StartTimer();
 		}

@@ -311,6 +311,10 @@ namespace Game.Tests
 			World.BootVeteranBase();
 			StartBankResearch();
 			World.RunUntil(() => Base.upgradeInfoPopup.rushCostLabel.text == "1");
+			// The research list asks the same price.
+			Host.Program.Send("HomeBaseController", "onTapUpgradeHeli", "2");
+			Host.Program.Send("heliPopup", "onRushTapped", null);
+			Assert.Equal("Speed up Research for 1 Volt Coins?", Managers.ScreenMgr.ConfirmPopup.textLabel.text);
 			Host.Program.Send("upgradeInfoPopup", "onRushTapped", null);
 			Confirm("Speed up Research for 1 Volt Coins?");
 			World.RunUntil(() => Managers.Upgrade.getUpgradeLevel(2) == 2);
