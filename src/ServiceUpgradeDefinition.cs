@@ -25,10 +25,9 @@ public class ServiceUpgradeDefinition: ServiceData
 	public string 	Skill {get;set;}
 	public int Card {get;set;}
 	/// <summary>
-	/// Stays null when the JSON has no "stats" field, so getMaxLevel and getLevel throw on a
-	/// definition mapped without one.
+	/// Stays empty when the JSON has no "stats" field.
 	/// </summary>
-	protected List<ServiceUpgradeLevelDefinition> Levels {get; set;}
+	protected List<ServiceUpgradeLevelDefinition> Levels {get; set;} = new List<ServiceUpgradeLevelDefinition>();
 	public override void Map (JSONObject json)
 	{
 		base.Map (json);
@@ -125,9 +124,9 @@ public class ServiceUpgradeLevelDefinition: ServiceData
 		MoneyPerHour	= json.ToJSONInt	("sc_per_hour"		,0);
 		CreditCap       = json.ToJSONInt	("sc_max"           ,0);
 		CommanderHealth	= json.ToJSONInt	("commander_health"	,0);
-		// Read as a string and parsed, so a missing field gives 0; float.Parse uses the current
-		// culture and throws on text it cannot read.
-		RepairBoost		= float.Parse(json.ToJSONString	("repair_boost"		,"0"));
+		// Read as a string and parsed with the invariant culture, so a missing field gives 0;
+		// float.Parse throws on text it cannot read.
+		RepairBoost		= float.Parse(json.ToJSONString	("repair_boost"		,"0"), System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 }

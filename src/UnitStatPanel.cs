@@ -115,12 +115,12 @@ public class UnitStatPanel : PagedGrid {
 	{
 		_dataSource = new List<DataObject>();
 
-		if (next == null)
-			next = current;
 		// A missing current is shown against an empty definition, so every delta equals the next
 		// value.
 		if (current == null)
 			current = new ServiceUpgradeLevelDefinition();
+		if (next == null)
+			next = current;
 
 		_dataSource.Add(new ServiceStatData("Level", "" + current.Level, "" + next.Level));
 

@@ -289,6 +289,33 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ResearchInfoReadsTheServersLevelsOnACommaDecimalDevice()
+		{
+			World.BootVeteranBase();
+			// The Repair Bay's next level repairs a quarter faster; Engineering has no levels. The device writes decimals with a comma.
+			lock (World.Server.State)
+			{
+				World.Server.State.Seed["upgrades_data"][2]["stats"][1]["repair_boost"] = "0.25";
+				World.Server.State.Seed["upgrades_data"][5]["stats"] = new JsonArray();
+			}
+			System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			try
+			{
+				Managers.Initialization.Refresh();
+				World.RunUntil(() => Managers.Upgrade.getUpgradeMaxLevel(6) == 0);
+			}
+			finally
+			{
+				System.Globalization.CultureInfo.CurrentCulture = culture;
+			}
+			Assert.Equal(0.25f, Managers.Upgrade.getDefinition(3).getLevel(2).RepairBoost);
+			// A research with no level for now or next shows its info all the same.
+			Host.Program.Send("HomeBaseController", "openUpgradeInfo", "6");
+			Assert.Contains("Label: Level", Host.Program.Show());
+		}
+
+		[Fact]
 		public void ResearchRunsOneAtATime()
 		{
 			World.BootVeteranBase();
