@@ -121,7 +121,8 @@ public class FusionPopup : Popup
 
 	/// <summary>
 	/// Locked unless every card requirement slot holds a unit; unit index 0 or below counts as
-	/// empty. With no fusion loaded it stays locked.
+	/// empty. A fusion still to research stays unlocked for its Research button. With no fusion
+	/// loaded it stays locked.
 	/// </summary>
 	public void updateFusionLock()
 	{
@@ -135,7 +136,7 @@ public class FusionPopup : Popup
 					unlocked = false;
 				}
 			}
-			fusionLock.gameObject.SetActive (!unlocked);
+			fusionLock.gameObject.SetActive (!unlocked && fusionData.isResearched);
 		}
 		else 
 		{

@@ -233,6 +233,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void RecipeToResearchStaysOpenWhenTheRecipesComeAgain()
+		{
+			World.BootVeteranBase();
+			// Without the Sniper recipe's Tanks.
+			lock (World.Server.State)
+			{
+				foreach (JsonNode tank in World.Veteran.Units.Where(u => (int)u["unit_id"] == 4).ToArray())
+				{
+					World.Veteran.Units.Remove(tank);
+				}
+			}
+			Managers.Initialization.Refresh();
+			World.RunUntil(() => !Managers.Deck.Inventory.Any(c => c.CardID == 4));
+			Play("tap storePoint", "fusions/gridElement#2 onTapped");
+			bool sent = false;
+			Messenger.AddListener("FUSIONS_UPDATED", () => sent = true);
+			Managers.Initialization.Refresh();
+			World.RunUntil(() => sent);
+			Assert.Contains("fuseLabel: Research", Shown("fusionPopup"));
+			Assert.DoesNotContain("fusionLock", Shown("fusionPopup"));
+		}
+
+		[Fact]
 		public void RushingTheFusionSpendsVoltCoinsAndEndsTheForgeTimer()
 		{
 			World.BootVeteranBase();
