@@ -1,3 +1,4 @@
+	using System.Globalization;
 	using DorvaDex.Data;
 	using Tyrant.Data;
 	
@@ -39,7 +40,10 @@
                 PowerMultiplier = 1f;
             }
             else
+            {
                 Map(json);
+                CardID = JSONUtils.ToJSONInt(json, "unit_id", cardID);
+            }
         }
 		
 		public int UnitIndex { get; set; }
@@ -81,9 +85,9 @@
 			CurrentSP = JSONUtils.ToJSONInt(json, "sp");
 			float cardPow = 1f;
 			// On a parse failure TryParse sets cardPow to 0, not 1, so bad text gives power 0.
-			float.TryParse(JSONUtils.ToJSONString(json, "power_multiplier", "1"), out cardPow);
+			float.TryParse(JSONUtils.ToJSONString(json, "power_multiplier", "1"), NumberStyles.Float, CultureInfo.InvariantCulture, out cardPow);
             PowerMultiplier = cardPow;
-			float.TryParse(JSONUtils.ToJSONString(json, "next_power_multiplier", "1"), out cardPow);
+			float.TryParse(JSONUtils.ToJSONString(json, "next_power_multiplier", "1"), NumberStyles.Float, CultureInfo.InvariantCulture, out cardPow);
             NextPowerMultiplier = cardPow;
 
             // Always 1 after mapping; grouping code may raise it later.

@@ -86,7 +86,7 @@ namespace Tyrant.Data
             cardLevelStats.Level = element.NodeToInt("level", 1);
             cardLevelStats.Attack = element.NodeToInt("attack", lastLevel.Attack);
             cardLevelStats.Health = element.NodeToInt("health", lastLevel.Health);
-            cardLevelStats.Cost = lastLevel.Cost;
+            cardLevelStats.Cost = element.NodeToInt("cost", lastLevel.Cost);
             cardLevelStats.Skills = new List<CardSkill>();
             foreach (XmlNode node in element.SelectAllNodes("skill"))
             {
