@@ -48,6 +48,7 @@ public class SalvagePanel : MonoBehaviour
         scrapValue.color = Color.white;
         if (unitMesh != null)
             unitMesh.clearMesh();
+        cardData = null;
         acceptUnits = true;
     }
 
@@ -81,8 +82,9 @@ public class SalvagePanel : MonoBehaviour
 
     public void onAddUnit(UnitInfoThumbnail thumb)
     {
-        // A unit that is being upgraded at that moment cannot be put on the salvage panel.
-        if (thumb == null || (Managers.Card.isUpgrading() && Managers.Card.getUpgradingIndex() == thumb.card.UnitIndex))
+        // A unit that is being upgraded at that moment, or one added before the last salvage's
+        // delayed clear, cannot be put on the salvage panel.
+        if (!acceptUnits || thumb == null || (Managers.Card.isUpgrading() && Managers.Card.getUpgradingIndex() == thumb.card.UnitIndex))
             return;
 
         cardData = thumb.card;

@@ -41,6 +41,8 @@ public class SelectUnitBox : SwipeElement
 
     public void onUnitTapped()
     {
+        if (_card == null)
+            return;
         selectUnitPopup.onUnitTapped(_card.UnitIndex);
     }
 }
