@@ -440,12 +440,13 @@ public class CardManager : GameManager
 	
 	/// <summary>
 	/// Sends the finished event straight away without waiting for isUpgrading to see the change,
-	/// and without reading the response.
+	/// and without reading the response; isUpgrading then does not send it again.
 	/// </summary>
 	protected void onRush(APIResponse response)
     {
         Messenger.Broadcast("UPGRADE_CARD_SUCCESS");
         Managers.Tutorial.SendEvent("upgradeCardFinished", "1");
+        this.wasUpgrading = false;
     }
 	#endregion
 	/// <summary>

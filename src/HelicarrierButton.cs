@@ -54,7 +54,7 @@ public class HelicarrierButton : MonoBehaviour {
 
 	public void OnDestroy() {
 		if (tooltip != null) {
-			Destroy(tooltip);
+			Destroy(tooltip.gameObject);
 			tooltip = null;
 		}
 	}

@@ -29,7 +29,7 @@ public class InfoSkillElement : SwipeElement
 		}
 	}
 	
-	private void OnTapped()
+	public override void OnTapped()
     {
 		Debug.Log("View " + name);
     }

@@ -69,6 +69,7 @@ public class Patrol : MonoBehaviour
     void OnDisable()
     {
         StopAllCoroutines();
+        isInBehavior = false;
     }
 
     private IEnumerator FlyToward(Vector3 finalPosition)

@@ -84,7 +84,7 @@ public class UnitDragController : MonoBehaviour
 	//Update drag when user moves swipe gesture over compatible region
 	protected void FingerGestures_OnFingerDragMove( int fingerIndex, Vector2 fingerPos, Vector2 delta )
 	{
-		if (dragElement == null) {
+		if (dragElement == null || fingerIndex != _dragFingerIndex) {
 		    return;
 		}
 		

@@ -106,11 +106,11 @@ public class UnitInfoThumbnail : MonoBehaviour
   /// that this thumbnail took it, so only that thumbnail hides it later.
   /// </summary>
   protected void updateAnimation() {
-    if (upgradeAnimation == null || card == null) {
+    if (upgradeAnimation == null) {
       return;
     }
 
-    if (Managers.Card.isUpgrading() && Managers.Card.getUpgradingIndex() == card.UnitIndex) {
+    if (card != null && Managers.Card.isUpgrading() && Managers.Card.getUpgradingIndex() == card.UnitIndex) {
       upgradeAnimation.parent = portraitTransform;
       upgradeAnimation.localPosition = Vector3.zero;
       upgradeAnimation.localRotation = Quaternion.identity;

@@ -117,7 +117,6 @@ public class UnitInfopediaPanel : InfopediaPanel {
 	private void Push(InfoStackItem card, bool isReversed = false) 
 	{	
 		int multiplier = isReversed? -1 : 1;
-		top = card;
 		
 		this.prevCard.Activate(prevCard.SlideMagnitude * multiplier);
 		
@@ -128,6 +127,7 @@ public class UnitInfopediaPanel : InfopediaPanel {
 		} else {
   			this.activeCard.Deactivate();
 		}
+		top = card;
 		
 		SwapActivePrev();
 	}
