@@ -134,6 +134,17 @@ namespace Game.Tests
 			Frames(0.5f);
 			Assert.Equal(collected, Managers.Player.taskData.LastCollectTime);
 			Assert.Equal(5300, Server(u => u.Data["money"]));
+			// 150 earned since the last collect, 100 of them fit under the credit cap: the gauge shows the 50 left.
+			Server(u =>
+			{
+				u.Tasks["money_collect_time"] = GameServer.State.Now - 5400;
+				u.Data["money"] = 9900;
+			});
+			World.Restart("5000001", "veteran", "skipReview");
+			World.RunUntil(() => Base != null);
+			Frames(1.5f);
+			Host.Program.Run("tap bankPoint");
+			Assert.Equal(0.1f, Base.bankPoint.getTooltip().gauge.Gauge.scale.x, 2);
 		}
 
 		[Fact]
@@ -278,6 +289,33 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ResearchInfoReadsTheServersLevelsOnACommaDecimalDevice()
+		{
+			World.BootVeteranBase();
+			// The Repair Bay's next level repairs a quarter faster; Engineering has no levels. The device writes decimals with a comma.
+			lock (World.Server.State)
+			{
+				World.Server.State.Seed["upgrades_data"][2]["stats"][1]["repair_boost"] = "0.25";
+				World.Server.State.Seed["upgrades_data"][5]["stats"] = new JsonArray();
+			}
+			System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			try
+			{
+				Managers.Initialization.Refresh();
+				World.RunUntil(() => Managers.Upgrade.getUpgradeMaxLevel(6) == 0);
+			}
+			finally
+			{
+				System.Globalization.CultureInfo.CurrentCulture = culture;
+			}
+			Assert.Equal(0.25f, Managers.Upgrade.getDefinition(3).getLevel(2).RepairBoost);
+			// A research with no level for now or next shows its info all the same.
+			Host.Program.Send("HomeBaseController", "openUpgradeInfo", "6");
+			Assert.Contains("Label: Level", Host.Program.Show());
+		}
+
+		[Fact]
 		public void ResearchRunsOneAtATime()
 		{
 			World.BootVeteranBase();
@@ -300,6 +338,10 @@ namespace Game.Tests
 			World.BootVeteranBase();
 			StartBankResearch();
 			World.RunUntil(() => Base.upgradeInfoPopup.rushCostLabel.text == "1");
+			// The research list asks the same price.
+			Host.Program.Send("HomeBaseController", "onTapUpgradeHeli", "2");
+			Host.Program.Send("heliPopup", "onRushTapped", null);
+			Assert.Equal("Speed up Research for 1 Volt Coins?", Managers.ScreenMgr.ConfirmPopup.textLabel.text);
 			Host.Program.Send("upgradeInfoPopup", "onRushTapped", null);
 			Confirm("Speed up Research for 1 Volt Coins?");
 			World.RunUntil(() => Managers.Upgrade.getUpgradeLevel(2) == 2);
