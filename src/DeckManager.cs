@@ -20,8 +20,8 @@ public class DeckManager : GameManager
 	public int MaxDecks { get; private set; }
 	protected float deckUpdateTime = 0;
 	/// <summary>
-	/// Deck IDs whose save arrived while the five-second cooldown was running. Update flushes only
-	/// the first one when the cooldown ends.
+	/// Deck IDs whose save arrived while the five-second cooldown was running. The save's reply, or
+	/// Update when the cooldown ends, sends the first one.
 	/// </summary>
 	protected List<int> dirtyDecks;
 
@@ -121,7 +121,7 @@ public class DeckManager : GameManager
 		if (deckUpdateTime > 0) {
 			deckUpdateTime -= Time.deltaTime;
 			// Only one deck is saved per expiry. That save sets the timer back to five seconds, so
-			// a second dirty deck waits for another full cycle.
+			// a second dirty deck waits for its reply or another full cycle.
 			if (deckUpdateTime <= 0 && dirtyDecks.Count > 0) {
 				SaveCurrentDeck(dirtyDecks[0]);
 			}
