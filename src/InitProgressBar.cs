@@ -10,7 +10,7 @@ public class InitProgressBar : MonoBehaviour {
 		Messenger<int>.AddListener("INIT_PROGRESS", onInitUpdate);
 	}
 	
-	void OnDisable () 
+	void OnDestroy () 
 	{
 		Messenger<int>.RemoveListener("INIT_PROGRESS", onInitUpdate);	
 	}
@@ -18,7 +18,7 @@ public class InitProgressBar : MonoBehaviour {
 	public void onInitUpdate (int val) {
 		// A value that goes backwards is only logged, then accepted as is.
 		if (val < lastVal) {
-			Debug.Log("Init value = val");
+			Debug.Log("Init value = " + val);
 		}
 		lastVal = val;
 		// Any progress message re-shows the bar, even after it was hidden.

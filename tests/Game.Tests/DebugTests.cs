@@ -249,6 +249,9 @@ namespace Game.Tests
 			string atReady = null;
 			Func<string> bar = () => GameObject.Find("InitProgressBar")?.GetComponent<InitProgressBar>().progress.Label.text;
 			Messenger.AddListener("MANAGERS_BECAME_READY", () => atReady = bar());
+			// Hidden once, the bar comes back with the next progress.
+			World.RunUntil(() => bar() != null);
+			GameObject.Find("InitProgressBar").SetActive(false);
 			World.RunUntil(() =>
 			{
 				if (bar() != null)
