@@ -31,11 +31,11 @@ public class CameraDrag : MonoBehaviour
 			snapTimeLeft = snapDelay;
 			return;
 		}
-		if (!Input.GetMouseButton(0)) return;
+		if (!Input.GetMouseButton(0) && !hasMoved) return;
 		 
 		// The mouse delta is converted to viewport units, so the drag speed does not depend on
-		// resolution.
-		Vector3 pos = Camera.main.ScreenToViewportPoint(Input.mousePosition - dragOrigin);
+		// resolution. A released button moves nothing, so the idle countdown below runs.
+		Vector3 pos = Input.GetMouseButton(0) ? Camera.main.ScreenToViewportPoint(Input.mousePosition - dragOrigin) : Vector3.zero;
 		float nx = pos.x*dragSpeed;
 		float ny = pos.y*dragSpeed;
 		
@@ -60,8 +60,8 @@ public class CameraDrag : MonoBehaviour
 		}
 
 		
-		// A zero step counts as idle, whether the mouse was held still or pinned at the clamp
-		// edge.
+		// A zero step counts as idle, whether the mouse was held still, released or pinned at the
+		// clamp edge.
 		if (hasMoved && nx == 0 && ny == 0)
 		{
 			if (snapTimeLeft>0 )

@@ -170,6 +170,8 @@ namespace Game.Tests
 			position = orbit.position;
 			Host.Program.Run("pinch 100");
 			Assert.NotEqual(position, orbit.position);
+			// Let go, the dragged view snaps back to where it rests.
+			World.RunUntil(() => Base.heliCamera.transform.position == heli);
 		}
 
 		[Fact]
