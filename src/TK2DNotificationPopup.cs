@@ -64,8 +64,8 @@ public class TK2DNotificationPopup : AbstractNotificationPopup
         }
 
         yield return new WaitForSeconds(this.DisplayTime);
-        // A tap may already have cleared current during the wait; then the popup is not
-        // transitioned out a second time.
+        // A tap may already have slid the popup out during the wait, which cleared current; then
+        // the popup is not transitioned out a second time.
         if (current == null)
         {
             yield break;
@@ -102,12 +102,12 @@ public class TK2DNotificationPopup : AbstractNotificationPopup
     void OnTapNotification()
     {
         TransitionOut();
-        // current is only cleared here when it has a callback; otherwise the clearing waits for
-        // the end of the transition.
+        // The callback runs once; current is cleared at the end of the transition, so Show waits
+        // for the slide-out.
         if (current.Callback != null)
         {
             current.Callback();
-            current = null;
+            current.Callback = null;
         }
     }
 }
