@@ -68,9 +68,9 @@ public class SlideGrid : MonoBehaviour {
         }
 
         if (Mathf.Abs(velocity) > 0) {
-            // Friction is applied per second, not per frame. With 0.8, velocity falls to 80% after
-            // one second whatever the frame rate.
-            velocity *= Mathf.Pow(friction, Time.deltaTime);
+            // Friction is applied per frame: with 0.8, velocity falls to 80% each frame, so a flick
+            // glides about four times its last move.
+            velocity *= friction;
             if(!dragging) {
                 Vector3 newPos = new Vector3(_startPos.x, _startPos.y + velocity, _startPos.z);
                 transform.localPosition = newPos;

@@ -40,8 +40,8 @@ public class SlidePanel : MonoBehaviour {
     protected virtual void Update() {
         
         if (Mathf.Abs(velocity) > 0) {
-            // Friction is applied per second, so the decay is the same at any frame rate.
-            velocity *= Mathf.Pow(friction, Time.deltaTime);
+            // Friction is applied per frame, so a flick glides about four times its last move.
+            velocity *= friction;
             if(!dragging) {
                 Vector3 newPos = new Vector3(_startPos.x, _startPos.y + velocity, _startPos.z);
                 transform.localPosition = newPos;
