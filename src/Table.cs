@@ -280,8 +280,8 @@ public class Table : MonoBehaviour
         var image = (tk2dSlicedSprite)GameObject.Instantiate(BgTemplate);
         image.dimensions = new Vector2(TableWidth - 2, RowHeight);
         image.transform.parent = FrameSlot.transform;
-        // The rows step down by RowSpacing, not by RowHeight.
-        image.transform.localPosition = Tyrant.Utils.ScreenUtil.ToWholeVector(new Vector3(1, -HeaderHeight + index * -RowSpacing, -1));
+        // The rows step down by RowHeight, so a full page fills the height ResizeToRows gives the frame.
+        image.transform.localPosition = Tyrant.Utils.ScreenUtil.ToWholeVector(new Vector3(1, -HeaderHeight + index * -RowHeight, -1));
 
         tk2dTextMesh[] columns = new tk2dTextMesh[MaxCols];
 
