@@ -40,7 +40,7 @@ public class TypeWriterLabel : TextLabel
 		if (soundDelayLeft >= 0f)	soundDelayLeft -= Time.deltaTime;
 		if (startDelayLeft >= 0f)	startDelayLeft -= Time.deltaTime;
 
-		if (_IsTyping && startDelayLeft <= 0)
+		if (_IsTyping && !_CancelTyping && startDelayLeft <= 0)
 		{
 			timeSinceUpdate += Time.deltaTime;
 			// Several characters may appear in one frame; the leftover time carries over, e.g.
@@ -85,14 +85,14 @@ public class TypeWriterLabel : TextLabel
 
 	public void SetTextNow(string text)
 	{
-		// Typing continues in Update after this, and can overwrite the text set here.
+		// Typing stops here, so Update leaves the text set here.
 		_CancelTyping = true;
 		base.SetText (text);
 	}
 
 	public bool isTyping()
 	{
-		// Reports false after SetTextNow even while the Update loop is still typing.
+		// Reports false once SetTextNow has stopped the typing.
 		return _IsTyping && !_CancelTyping;
 	}
 }
