@@ -21,14 +21,17 @@ public class HavocPopupTransition : PopupTransition {
   	//--------------------------------------------------------------------------
   	public override void hide () {
   		iTween.Stop(this.gameObject);
-  		// Hide moves the panel 768 units down, and stack moves it up. The GameObject is
-  		// deactivated once the move completes.
+  		// A show still moving never completes now, so its ShowComplete runs here and the anchor
+  		// puts the panel back. Hide moves the panel 768 units down, and stack moves it up. The
+  		// GameObject is deactivated once the move completes.
+  		ShowComplete();
   		DoAnimationHide(-768);
   	}
  
  	//--------------------------------------------------------------------------
  	public override void stack () {
  		iTween.Stop(this.gameObject);
+  		ShowComplete();
   		DoAnimationHide(768);
  	}
   	
