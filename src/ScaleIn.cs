@@ -64,7 +64,7 @@ public class ScaleIn : MonoBehaviour
 		Vector3 tempPos = transform.position;
 		transform.position = new Vector3 (tempPos.x, tempPos.y - 768, tempPos.z);
 
-		iTween.MoveTo (this.gameObject, tempPos, 0.1f);
+		iTween.MoveTo (this.gameObject, iTween.Hash("position", tempPos, "time", 0.1f, "oncomplete", "ShowComplete"));
 	}
 	
 
@@ -75,15 +75,15 @@ public class ScaleIn : MonoBehaviour
 	
 
 	/// <summary>
-	/// This moves the popup down but never calls the callback, so Popup.CloseButtonTapped does not
-	/// close through this path.
+	/// This moves the popup down, then HideComplete calls the callback, so Popup.CloseButtonTapped
+	/// closes once the move ends.
 	/// </summary>
 	protected virtual void DoAnimationHide(CallbackPopup callback)
 	{
 		Vector3 tempPos = transform.position;
 		Vector3 bottomPos = new Vector3 (tempPos.x, tempPos.y - 768, tempPos.z);
 
-		iTween.MoveTo (this.gameObject, bottomPos, 0.1f);
+		iTween.MoveTo (this.gameObject, iTween.Hash("position", bottomPos, "time", 0.1f, "oncomplete", "HideComplete", "oncompleteparams", callback));
 	}
 	
 
