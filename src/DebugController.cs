@@ -78,13 +78,18 @@ public class DebugController : MonoBehaviour
     }
 
     /// <summary>
-    /// The response is never checked: the success sound and the refresh run even when the request
-    /// fails.
+    /// A failed or empty response is reported by IsResponseValid and plays the fail sound; only a
+    /// good one plays the success sound and refreshes.
     /// </summary>
     private IEnumerator DoAPI(string message, Hashtable args)
     {   
         WWW www = _server.CallAPI(message, args, true);
         yield return www;
+        if (!IsResponseValid(www))
+        {
+            Managers.Audio.PlaySound(FailSound);
+            yield break;
+        }
 
         Managers.Audio.PlaySound(SuccessSound);
         Managers.Initialization.ForceRefresh();

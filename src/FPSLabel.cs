@@ -40,7 +40,7 @@ public class FPSLabel : MonoBehaviour
         {
             // Averages over the roughly 0.5 s window, then resets the sums. Update keeps summing
             // even when the label is off.
-            float fps = accum / frames;
+            float fps = frames > 0 ? accum / frames : 0;
             fpsLabel.text = "FPS: " + Mathf.RoundToInt(fps);
             fpsLabel.Commit();
 
