@@ -46,8 +46,10 @@ public class ExperimentManager : GameManager
     	string val = getVariableString(key, null);
     	int ret = def;
 		if (!string.IsNullOrEmpty(val)) {
-			// If the value does not parse, TryParse sets ret to 0 rather than keeping def.
-			int.TryParse(val, out ret);
+			// A value that does not parse gives def, as an absent one does.
+			if (!int.TryParse(val, out ret)) {
+				ret = def;
+			}
 		}
 		return ret;
     }

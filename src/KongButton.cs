@@ -9,9 +9,10 @@ public class KongButton : MonoBehaviour
 	
 	private void Start()
 	{
-		// GameObject.Find returns null when no object named Kongregate exists, and GetComponent
-		// then throws before the null check below.
-		this._kong = GameObject.Find("Kongregate").GetComponent<KongGameObject>();
+		// GameObject.Find returns null when no object named Kongregate exists; _kong then stays
+		// null and the checks below skip it.
+		GameObject kong = GameObject.Find("Kongregate");
+		this._kong = kong != null ? kong.GetComponent<KongGameObject>() : null;
 		
 		if (this._kong != null) {
 			this._kong.SetCallback(Refresh);

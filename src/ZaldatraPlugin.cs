@@ -82,7 +82,7 @@ public class ZaldatraPlugin
   {
     Debug.Log("SET ANDROID NOTIFICATION");
     // Skipped in the Editor and once loading has failed; the log line above still prints.
-    if (!Application.isEditor && _pluginError == null)
+    if (!Application.isEditor && GetPluginClass() != null)
     {
       GetPluginClass().CallStatic("setLocalNotification", GetUnityActivity(), title, message, icon);
     }
