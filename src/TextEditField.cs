@@ -45,6 +45,12 @@ public class TextEditField : MonoBehaviour
 				textField.text = _keyboard.text;
 			}
 		}
+		else if (_keyboardWasActive)
+		{
+			// Once the keyboard closes the field keeps what was typed, without the cursor.
+			_keyboardWasActive = false;
+			textField.text = _keyboard.text.Replace(CURSOR_INDICATOR, string.Empty);
+		}
 	}
 
 	void OnGUI()
