@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using DorvaDex.Data;
 using System.Collections.Generic;
 
@@ -254,28 +255,28 @@ public class APIResponse : GameServiceResponse
 
       if (json.HasField("sc_b"))
       {
-          // Store pricing values arrive as strings; float.Parse uses the current culture and
-          // throws on malformed text.
-          Managers.Store.SC_BASE = float.Parse( JSONUtils.ToJSONString(json, "sc_b", "0"));
+          // Store pricing values arrive as strings with a dot for decimals, whatever the device's
+          // culture; float.Parse throws on malformed text.
+          Managers.Store.SC_BASE = float.Parse( JSONUtils.ToJSONString(json, "sc_b", "0"), CultureInfo.InvariantCulture);
       }
 
       if (json.HasField("sc_e"))
       {
-          Managers.Store.SC_EXP = float.Parse(JSONUtils.ToJSONString(json, "sc_e", "0"));
+          Managers.Store.SC_EXP = float.Parse(JSONUtils.ToJSONString(json, "sc_e", "0"), CultureInfo.InvariantCulture);
       }
 
       if (json.HasField("hc_f"))
       {
-          Managers.Store.HC_FREE = float.Parse(JSONUtils.ToJSONString(json, "hc_f", "0"));
+          Managers.Store.HC_FREE = float.Parse(JSONUtils.ToJSONString(json, "hc_f", "0"), CultureInfo.InvariantCulture);
       }
       if (json.HasField("hc_ph"))
       {
-          Managers.Store.HC_PER_HOUR = float.Parse(JSONUtils.ToJSONString(json, "hc_ph", "0"));
+          Managers.Store.HC_PER_HOUR = float.Parse(JSONUtils.ToJSONString(json, "hc_ph", "0"), CultureInfo.InvariantCulture);
       }
 
       if (json.HasField("hc_e"))
       {
-          Managers.Store.HC_EXP = float.Parse(JSONUtils.ToJSONString(json, "hc_e", "0"));
+          Managers.Store.HC_EXP = float.Parse(JSONUtils.ToJSONString(json, "hc_e", "0"), CultureInfo.InvariantCulture);
       }
 
       // Deck, task, notification and analytics updates wait until managers are ready; otherwise

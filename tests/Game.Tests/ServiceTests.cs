@@ -11,9 +11,18 @@ namespace Game.Tests
 		public void InitReplyFillsUserCardsAndSquads()
 		{
 			World.Boot();
+			lock (World.Server.State)
+			{
+				World.Server.State.Seed["init"]["hc_ph"] = "2.5";
+			}
 			InitResponse reply = null;
-			Managers.Player.StartCoroutine(GameManager.Service.InitGame(r => reply = r));
-			World.RunUntil(() => reply != null);
+			// The server's numbers are read alike on a device that writes decimals with a comma.
+			World.InCommaCulture(() =>
+			{
+				Managers.Player.StartCoroutine(GameManager.Service.InitGame(r => reply = r));
+				World.RunUntil(() => reply != null);
+			});
+			Assert.Equal(2.5f, Managers.Store.HC_PER_HOUR);
 			Assert.Equal("Player" + PlayerPrefs.GetString("user_id"), reply.userData.Name);
 			Assert.Equal(1000, reply.userData.Money);
 			Assert.Equal(new[] { 1, 2, 3, 4 }, reply.Cards.Select(c => c.CardID));

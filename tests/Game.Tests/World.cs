@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -97,6 +98,21 @@ namespace Game.Tests
 				Assert.True(watch.Elapsed.TotalSeconds < 20, "timed out");
 				Engine.RunFrame();
 				Thread.Sleep(1);
+			}
+		}
+
+		/// <summary>Runs the action as on a device whose culture writes decimals with a comma, then restores the culture.</summary>
+		public static void InCommaCulture(Action action)
+		{
+			CultureInfo before = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				action();
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = before;
 			}
 		}
 
