@@ -1,3 +1,4 @@
+using System.Globalization;
 using DorvaDex.Data;
 
 public class ServiceGuildBonusData : ServiceData
@@ -59,14 +60,13 @@ public class ServiceGuildBonusData : ServiceData
 
         if (data.HasField("gold_bonus"))
         {
-            // float.Parse uses the current culture, so a comma-decimal locale can read "0.15"
-            // differently or throw.
-            goldBonus = float.Parse(data.ToJSONString("gold_bonus", "0"));
+            // The server writes "0.15" with a dot, whatever the device's culture.
+            goldBonus = float.Parse(data.ToJSONString("gold_bonus", "0"), CultureInfo.InvariantCulture);
         }
 
         if (data.HasField("upgrade_time"))
         {
-            upgradeTime = float.Parse(data.ToJSONString("upgrade_time", "0"));
+            upgradeTime = float.Parse(data.ToJSONString("upgrade_time", "0"), CultureInfo.InvariantCulture);
         }
     }
 };

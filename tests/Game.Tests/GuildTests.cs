@@ -258,9 +258,13 @@ namespace Game.Tests
 		[Fact]
 		public void G13_PerksShowWhichTheActiveMembersReach()
 		{
-			JoinIronWolves();
-			Run("GuildController openPerksPopup");
-			World.RunUntilShown("nameLabel: Upgrade Times -15%");
+			// The server's "0.15" reads alike on a device that writes decimals with a comma.
+			World.InCommaCulture(() =>
+			{
+				JoinIronWolves();
+				Run("GuildController openPerksPopup");
+				World.RunUntilShown("nameLabel: Upgrade Times -15%");
+			});
 			Assert.Contains("valueLabel: Active Members: 5+", Show());
 			Assert.Equal(new[] { true, false, false }, Managers.Guild.bonusList.Select(b => b.isActive));
 		}
