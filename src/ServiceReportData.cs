@@ -53,8 +53,9 @@ public class ServiceReportData : ServiceData
 			sp 			= rewards.ToJSONInt("sp", 0);
 			gold		= rewards.ToJSONInt("gold", 0);
 			
-			// The reward item id is the key of the first entry in "item"; only one item is kept.
-			if(rewards.GetField("item").list.Count > 0)
+			// The reward item id is the key of the first entry in "item"; only one item is kept, and
+			// none when the rewards have no "item".
+			if(rewards.HasField("item") && rewards.GetField("item").list.Count > 0)
 			{
 				item		= System.Convert.ToInt32(rewards.GetField("item")[0].Key);
 			}

@@ -393,7 +393,9 @@ namespace Game.Tests
 			Assert.Contains("ElapsedTime: 2h 0m", screen);
 			lock (World.Server.State)
 			{
-				Social.AddBattleReport(World.Veteran, World.Server.State.Users[5000059], true, 10, 75, 2);
+				// A report whose rewards name no item.
+				JsonObject report = Social.AddBattleReport(World.Veteran, World.Server.State.Users[5000059], true, 10, 75, 2);
+				report["data"] = ((string)report["data"]).Replace(",\"item\":{}", "");
 			}
 			Run("socialPopup CloseButtonTapped", "HomeBaseController onTapReports");
 			World.RunUntilShown("PlayerName: Hank");
