@@ -107,7 +107,7 @@ public class StoreGridBox : SwipeElement
 			}
 			titleLabel.text = string.Empty + storeData.ItemTitle;
 			costLabel.text = string.Empty + storeData.Cost;
-			if (storeData.CostIcon.Length > 0)
+			if (!string.IsNullOrEmpty(storeData.CostIcon))
 			{
 				Managers.Sprite.SwapSprite(costIcon, TSprite.UI, storeData.CostIcon);
 				costIcon.gameObject.SetActive(value: true);

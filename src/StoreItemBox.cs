@@ -90,7 +90,7 @@ public class StoreItemBox : SwipeElement
 				storeData.Cost = Managers.IAP.getBundleCost(storeData.Bundle);
 			}
 			costLabel.text = string.Empty + storeData.Cost;
-			if (storeData.CostIcon.Length > 0)
+			if (!string.IsNullOrEmpty(storeData.CostIcon))
 			{
 				Managers.Sprite.SwapSprite(costIcon, TSprite.UI, storeData.CostIcon);
 				costIcon.gameObject.SetActive(value: true);

@@ -70,6 +70,10 @@ namespace Game.Tests
 			World.Veteran.Store.First(i => (int)i["id"] == 5)["end_time"] = GameServer.State.Now + 3;
 			Run("HomeBaseController onTapStore", "timeLeftLabel: 00:00:0");
 			World.RunUntil(() => !Screen.Contains("titleLabel: Field Promotion"));
+			// An item with no price shows none, and the tiles after it still show theirs.
+			World.Veteran.Store.Add(System.Text.Json.Nodes.JsonNode.Parse("{\"id\": 8, \"name\": \"Gift\", \"picture\": \"store_unit\", \"card\": 4, \"factory_level_req\": 0}"));
+			Run("HomeBaseController onTapStore", "titleLabel: Gift");
+			Assert.Contains("titleLabel: Recruit", Screen);
 		}
 
 		[Fact]
