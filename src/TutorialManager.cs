@@ -547,7 +547,7 @@ public class TutorialManager : GameManager
 		
         if (_elementsNotFound)
         {
-            Debug.LogWarning("elements not found for tutorial " + CurrentTutorial.ID + ", step " + CurrentStep.ID);
+            Debug.LogWarning("elements not found for " + (_currentGuide ? "guide " + _currentGuide.ID : "tutorial " + CurrentTutorial.ID) + ", step " + CurrentStep.ID);
 		}
 		else 
 		{

@@ -1,4 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using Tyrant.Data;
 using UnityEngine;
 using Xunit;
 
@@ -141,9 +144,14 @@ namespace Game.Tests
 			World.RunUntil(() => Dialog == "The jungle hides their snipers.");
 			TapDialog();
 			TapDialog();
+			object items = Managers.Store.StoreItems;
 			World.Run("MapController onTapReturn");
-			World.RunUntil(() => Engine.LoadedLevel == "Base" && Managers.ScreenMgr.CurrentScreen == TScreen.Base);
+			World.RunUntil(() => Engine.LoadedLevel == "Base" && Managers.ScreenMgr.CurrentScreen == TScreen.Base && Managers.Store.StoreItems != items);
+			// The store's guide: its first line points at an item the store no longer sells; the store still fills.
+			Guide guide = ((List<Guide>)typeof(TutorialManager).GetField("_guides", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Managers.Tutorial)).Find(g => g.ID == 2);
+			guide.Steps[0].Arrows.Add(new TutorialArrow { ID = "storeItem.8" });
 			World.Run("HomeBaseController onTapStore");
+			World.RunUntilShown("titleLabel: Gunship");
 			Assert.Equal("The Quartermaster sells units for credits and war bonds.", Dialog);
 			Assert.False(Locked("MessagePopup/OKButton"));
 			TapDialog();
