@@ -645,8 +645,8 @@ public class TutorialManager : GameManager
 						}
 					}
 				}
-				// if current step is satisified, go to the next guide step
-				if (this.IsCurrentStepSatisfied(CurrentStep)) {
+				// if current step is satisified and the next one's requirements are met, go to the next guide step
+				if (this.IsCurrentStepSatisfied(CurrentStep) && (NextStep == null || this.IsNextStepSatisfied(NextStep))) {
 					GotoNextGuideStep();
 				}
 			}

@@ -147,8 +147,10 @@ namespace Game.Tests
 			object items = Managers.Store.StoreItems;
 			World.Run("MapController onTapReturn");
 			World.RunUntil(() => Engine.LoadedLevel == "Base" && Managers.ScreenMgr.CurrentScreen == TScreen.Base && Managers.Store.StoreItems != items);
-			// The store's guide: its first line points at an item the store no longer sells; the store still fills.
+			// The store's guide: its first line needs no confirming and points at an item the store no longer sells; the
+			// store still fills.
 			Guide guide = ((List<Guide>)typeof(TutorialManager).GetField("_guides", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Managers.Tutorial)).Find(g => g.ID == 2);
+			guide.Steps[0].MessageConfirmRequired = false;
 			guide.Steps[0].Arrows.Add(new TutorialArrow { ID = "storeItem.8" });
 			World.Run("HomeBaseController onTapStore");
 			World.RunUntilShown("titleLabel: Gunship");
