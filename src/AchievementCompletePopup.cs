@@ -70,8 +70,8 @@ public class AchievementCompletePopup : Popup
   }
 
   /// <summary>
-  /// Takes exactly one entry per call and removes it from the caller's list. Entries with no gold
-  /// and no war bonds are dropped without opening the popup.
+  /// Takes entries from the caller's list, removing each, until one opens the popup. Entries with
+  /// no gold and no war bonds are dropped without opening it.
   /// </summary>
   void onDataUpdated(List<DataObject> dataList)
   {
@@ -84,7 +84,10 @@ public class AchievementCompletePopup : Popup
         LoadAchievement(data);
       }
       dataList.Remove(data);
-
+      if(data.gold <= 0 && data.wb <= 0)
+      {
+        onDataUpdated(dataList);
+      }
     }
   }
 }

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using DorvaDex.Data;
 using UnityEngine;
 using Xunit;
 
@@ -82,6 +84,10 @@ namespace Game.Tests
 			Assert.Contains("GoldLabel: 200", screen);
 			World.Run("achievementCompletePopup CloseButtonTapped");
 			Assert.DoesNotContain("achievementCompletePopup", Host.Program.Show());
+			// One completed with neither credits nor Volt Coins opens none, and the next one still shows.
+			Managers.Achievement.UpdateCompleted(new List<ServiceAchievementData> { new ServiceAchievementData(new JSONObject("{\"name\":\"Scout\"}")),
+				new ServiceAchievementData(new JSONObject("{\"name\":\"Hold\",\"reward\":{\"sc\":300}}")) });
+			Assert.Contains("NameLabel: Hold", Host.Program.Show());
 		}
 
 		[Fact]
