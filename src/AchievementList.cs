@@ -45,8 +45,8 @@ public class AchievementList : SwipeGrid
     _dataSource = Managers.Achievement.getAchievements();
     // Order: complete entries first, then larger endTime first, then ascending id. For example,
     // endTimes 500, 200 and 0 sort in that order. Every element must be a ServiceAchievementData
-    // or the cast throws.
-    _dataSource.Sort(delegate(DataObject i1, DataObject i2)
+    // or the cast throws. Before the manager has any data there is no list to sort.
+    _dataSource?.Sort(delegate(DataObject i1, DataObject i2)
       {
       ServiceAchievementData a1 = (ServiceAchievementData)i1;
       ServiceAchievementData a2 = (ServiceAchievementData)i2;
