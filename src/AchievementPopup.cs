@@ -162,8 +162,12 @@ public class AchievementPopup : Popup
       ViewAchievementButton.gameObject.SetActive(false);
     }
 
-    // This runs after the progress check, so it decides the view button's final visibility.
-    setupViewButton();
+    // This runs after the progress check, so it decides the view button's final visibility; with
+    // no data the button stays hidden.
+    if (data)
+    {
+      setupViewButton();
+    }
     // Show selection around this achievement.
     achievementList.ForceUpdate();
   }
