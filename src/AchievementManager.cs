@@ -174,14 +174,14 @@ public class AchievementManager : GameManager
     }
 	
 	/// <summary>
-	/// Progress is sent as a fraction of the threshold, e.g. 1500 gives 1.5, 0.75 and 0.375, while
-	/// the milestone reports elsewhere send 100.
+	/// Progress is sent as a percentage of the threshold, e.g. 1500 gives 150, 75 and 37.5, on the
+	/// same 0-100 scale as the milestone reports elsewhere, which send 100.
 	/// </summary>
 	public void recordPvpRating(int rating)
 	{
-		recordProgress(ACHIEVEMENT_PVP_1000, rating / 1000f);
-		recordProgress(ACHIEVEMENT_PVP_2000, rating / 2000f);
-		recordProgress(ACHIEVEMENT_PVP_4000, rating / 4000f);
+		recordProgress(ACHIEVEMENT_PVP_1000, rating * 100f / 1000);
+		recordProgress(ACHIEVEMENT_PVP_2000, rating * 100f / 2000);
+		recordProgress(ACHIEVEMENT_PVP_4000, rating * 100f / 4000);
 		Social.ReportScore(rating, LEADERBOARD_PVP, null);
 	}
 	
