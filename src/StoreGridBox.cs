@@ -119,8 +119,8 @@ public class StoreGridBox : SwipeElement
 			specialIconName = storeData.SpecialIcon;
 			endTime = storeData.EndTime;
 			image.scale = Vector3.one;
-			// Children of image are leftover web-loaded sprites from an earlier entry; they are
-			// destroyed before a new picture is chosen.
+			// Children of image are leftover web-loaded sprites and animated pictures from an earlier
+			// entry; they are destroyed before a new picture is chosen.
 			foreach (Transform child in image.transform)
 			{
 				Object.Destroy(child.gameObject);
@@ -139,7 +139,7 @@ public class StoreGridBox : SwipeElement
 			{
 				Managers.Sprite.SwapSprite(image, TSprite.UI, "black_pixel");
 				Transform transform = (Transform)Object.Instantiate(Resources.Load("Game Objects/Store/" + storeData.AnimImage, typeof(Transform)));
-				transform.parent = base.transform;
+				transform.parent = image.transform;
 				transform.localPosition = Vector3.zero;
 			}
 			else if (!string.IsNullOrEmpty(storeData.WebImage))

@@ -102,7 +102,8 @@ public class StoreItemBox : SwipeElement
 			specialIconName = storeData.SpecialIcon;
 			endTime = storeData.EndTime;
 			image.scale = Vector3.one;
-			// Children of image are web sprites left by an earlier entry on this reused tile.
+			// Children of image are web sprites and animated pictures left by an earlier entry on this
+			// reused tile.
 			foreach (Transform child in image.transform)
 			{
 				Object.Destroy(child.gameObject);
@@ -116,7 +117,7 @@ public class StoreItemBox : SwipeElement
 			{
 				Managers.Sprite.SwapSprite(image, TSprite.UI, "black_pixel");
 				Transform transform = (Transform)Object.Instantiate(Resources.Load("Game Objects/Store/" + storeData.AnimImage, typeof(Transform)));
-				transform.parent = base.transform;
+				transform.parent = image.transform;
 				transform.localPosition = Vector3.zero;
 			}
 			else if (!string.IsNullOrEmpty(storeData.WebImage))

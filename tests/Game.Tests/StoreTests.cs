@@ -74,6 +74,11 @@ namespace Game.Tests
 			World.Veteran.Store.Add(System.Text.Json.Nodes.JsonNode.Parse("{\"id\": 8, \"name\": \"Gift\", \"picture\": \"store_unit\", \"card\": 4, \"factory_level_req\": 0}"));
 			Run("HomeBaseController onTapStore", "titleLabel: Gift");
 			Assert.Contains("titleLabel: Recruit", Screen);
+			// An animated picture is replaced, not piled up, when its tile is drawn again.
+			World.Veteran.Store.First(i => (int)i["id"] == 1)["anim_picture"] = "recruit_anim";
+			Run("HomeBaseController onTapStore", "recruit_anim");
+			World.Run("HomeBaseController onTapStore");
+			Assert.Single(Screen.Split('\n'), l => l.Contains("recruit_anim"));
 		}
 
 		[Fact]
