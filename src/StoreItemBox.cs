@@ -61,6 +61,17 @@ public class StoreItemBox : SwipeElement
 		costIcon.gameObject.SetActive(value: false);
 		string specialIconName;
 		bool isSelected = false;
+		// Children of image are web sprites and animated pictures left by an earlier entry on this
+		// reused tile; they and its crate go, whatever the new entry is.
+		foreach (Transform child in image.transform)
+		{
+			Object.Destroy(child.gameObject);
+		}
+		if (mesh != null)
+		{
+			Managers.meshPool.releaseMesh(mesh);
+			mesh = null;
+		}
 		if (data.GetType() == typeof(WarBondData))
 		{
 			wbData = (WarBondData)data;
@@ -102,17 +113,6 @@ public class StoreItemBox : SwipeElement
 			specialIconName = storeData.SpecialIcon;
 			endTime = storeData.EndTime;
 			image.scale = Vector3.one;
-			// Children of image are web sprites and animated pictures left by an earlier entry on this
-			// reused tile.
-			foreach (Transform child in image.transform)
-			{
-				Object.Destroy(child.gameObject);
-			}
-			if (mesh != null)
-			{
-				Managers.meshPool.releaseMesh(mesh);
-				mesh = null;
-			}
 			if (!string.IsNullOrEmpty(storeData.AnimImage))
 			{
 				Managers.Sprite.SwapSprite(image, TSprite.UI, "black_pixel");
