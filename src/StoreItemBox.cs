@@ -75,6 +75,7 @@ public class StoreItemBox : SwipeElement
 		if (data.GetType() == typeof(WarBondData))
 		{
 			wbData = (WarBondData)data;
+			storeData = null;
 			isWarBondPackage = true;
 			costLabel.text = string.Empty + wbData.WarBondCost;
 			specialIconName = wbData.SpecialIcon;
@@ -141,8 +142,7 @@ public class StoreItemBox : SwipeElement
 				Managers.Sprite.SwapSprite(image, TSprite.UI, storeData.ItemImage);
 			}
 		}
-		// storeData persists from earlier calls, so a war bond entry may be judged against an old
-		// item's level requirement.
+		// A war bond entry has no store item, so no level requirement.
 		if (storeData != null && storeData.FactoryLevelReq > Managers.Upgrade.getUpgradeLevel(1))
 		{
 			costIcon.gameObject.SetActive(value: false);
