@@ -41,9 +41,9 @@ public class WebLoadingSprite : MonoBehaviour
 			// A black pixel fills the slot until the download arrives.
 			Managers.Sprite.SwapSprite(_sprite, TSprite.UI, "black_pixel");
 			if (cached)
-				{Managers.Sprite.LoadCachedSprite(webImage, ImageLoaded, true);}
+				{Managers.Sprite.LoadCachedSprite(webImage, sprite => ImageLoaded(sprite, webImage), true);}
 			else
-				{Managers.Sprite.LoadWebSprite(webImage, ImageLoaded, true);}
+				{Managers.Sprite.LoadWebSprite(webImage, sprite => ImageLoaded(sprite, webImage), true);}
 		}
 		else
 		{
@@ -53,10 +53,20 @@ public class WebLoadingSprite : MonoBehaviour
 
 	/// <summary>
 	/// Each loaded image comes with its own sprite collection, which is destroyed along with the
-	/// sprite when cleared.
+	/// sprite when cleared. An image replaced or cleared before its download came is destroyed so.
 	/// </summary>
-	private void ImageLoaded(GameObject sprite)
+	private void ImageLoaded(GameObject sprite, string webImage)
 	{
+		if (webImage != _webImage)
+		{
+			var collection = sprite.GetComponent<tk2dSprite>().Collection;
+			if (collection != null)
+			{
+				Destroy(collection.gameObject);
+			}
+			Destroy(sprite);
+			return;
+		}
 		sprite.transform.parent = transform;
 		sprite.transform.localPosition = Vector3.zero;
 		sprite.transform.localScale = Vector3.one;
