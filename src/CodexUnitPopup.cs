@@ -27,6 +27,7 @@ public class CodexUnitPopup : CodexPanel {
 	{
 		UnityEngine.Debug.Log("CODEX UNIT POPUP OPENED");
 		SetVisibleUnits();
+		_cardData = card;
 		DisplayCard(card);
 	}
 
