@@ -7,8 +7,14 @@ public class BattleReportsList : SwipeGrid
     public void LoadReports()
     {
         EmptyData();
-        // Adds a listener on every call; repeated calls can register it more than once.
+        // Listens once however often it is called, until the list is destroyed.
+        Messenger<GetReportsResponse>.RemoveListener("BATTLE_REPORTS_UPDATED", OnReportsRetrieved);
         Messenger<GetReportsResponse>.AddListener("BATTLE_REPORTS_UPDATED", OnReportsRetrieved);
+    }
+
+    void OnDestroy()
+    {
+        Messenger<GetReportsResponse>.RemoveListener("BATTLE_REPORTS_UPDATED", OnReportsRetrieved);
     }
 
     public void OnReportsRetrieved(GetReportsResponse responce)
