@@ -121,7 +121,7 @@ public class GuildController : MonoBehaviour
     public void onNoGuildInvitesTapped()
     {
         setTab("noGuildInvites");
-        onRecruitsUpdated();
+        inviteGuildsList.setData(Managers.Guild.guildInvites, GuildList.TYPE_ACCEPT);
     }
 
 	public void onMyGuildInfoTapped()
