@@ -82,7 +82,7 @@ namespace Tyrant.Data
 
         override public string ToString()
         {
-            return string.Format("[TutorialStep: ID={0}, Confirm={1}, Requirements={2}, Arrows={3}, Highlights={4}]", StepID, MessageConfirmRequired, Requirements, Arrows, Highlights);
+            return string.Format("[TutorialStep: ID={0}, Confirm={1}, Requirements={2}, Arrows={3}, Highlights={4}]", ID, MessageConfirmRequired, Requirements, Arrows, Highlights);
         }
     }
 }
