@@ -61,9 +61,21 @@ public class StoreItemBox : SwipeElement
 		costIcon.gameObject.SetActive(value: false);
 		string specialIconName;
 		bool isSelected = false;
+		// Children of image are web sprites and animated pictures left by an earlier entry on this
+		// reused tile; they and its crate go, whatever the new entry is.
+		foreach (Transform child in image.transform)
+		{
+			Object.Destroy(child.gameObject);
+		}
+		if (mesh != null)
+		{
+			Managers.meshPool.releaseMesh(mesh);
+			mesh = null;
+		}
 		if (data.GetType() == typeof(WarBondData))
 		{
 			wbData = (WarBondData)data;
+			storeData = null;
 			isWarBondPackage = true;
 			costLabel.text = string.Empty + wbData.WarBondCost;
 			specialIconName = wbData.SpecialIcon;
@@ -90,7 +102,7 @@ public class StoreItemBox : SwipeElement
 				storeData.Cost = Managers.IAP.getBundleCost(storeData.Bundle);
 			}
 			costLabel.text = string.Empty + storeData.Cost;
-			if (storeData.CostIcon.Length > 0)
+			if (!string.IsNullOrEmpty(storeData.CostIcon))
 			{
 				Managers.Sprite.SwapSprite(costIcon, TSprite.UI, storeData.CostIcon);
 				costIcon.gameObject.SetActive(value: true);
@@ -102,21 +114,11 @@ public class StoreItemBox : SwipeElement
 			specialIconName = storeData.SpecialIcon;
 			endTime = storeData.EndTime;
 			image.scale = Vector3.one;
-			// Children of image are web sprites left by an earlier entry on this reused tile.
-			foreach (Transform child in image.transform)
-			{
-				Object.Destroy(child.gameObject);
-			}
-			if (mesh != null)
-			{
-				Managers.meshPool.releaseMesh(mesh);
-				mesh = null;
-			}
 			if (!string.IsNullOrEmpty(storeData.AnimImage))
 			{
 				Managers.Sprite.SwapSprite(image, TSprite.UI, "black_pixel");
 				Transform transform = (Transform)Object.Instantiate(Resources.Load("Game Objects/Store/" + storeData.AnimImage, typeof(Transform)));
-				transform.parent = base.transform;
+				transform.parent = image.transform;
 				transform.localPosition = Vector3.zero;
 			}
 			else if (!string.IsNullOrEmpty(storeData.WebImage))
@@ -140,8 +142,7 @@ public class StoreItemBox : SwipeElement
 				Managers.Sprite.SwapSprite(image, TSprite.UI, storeData.ItemImage);
 			}
 		}
-		// storeData persists from earlier calls, so a war bond entry may be judged against an old
-		// item's level requirement.
+		// A war bond entry has no store item, so no level requirement.
 		if (storeData != null && storeData.FactoryLevelReq > Managers.Upgrade.getUpgradeLevel(1))
 		{
 			costIcon.gameObject.SetActive(value: false);

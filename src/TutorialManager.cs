@@ -547,7 +547,7 @@ public class TutorialManager : GameManager
 		
         if (_elementsNotFound)
         {
-            Debug.LogWarning("elements not found for tutorial " + CurrentTutorial.ID + ", step " + CurrentStep.ID);
+            Debug.LogWarning("elements not found for " + (_currentGuide ? "guide " + _currentGuide.ID : "tutorial " + CurrentTutorial.ID) + ", step " + CurrentStep.ID);
 		}
 		else 
 		{
@@ -645,8 +645,8 @@ public class TutorialManager : GameManager
 						}
 					}
 				}
-				// if current step is satisified, go to the next guide step
-				if (this.IsCurrentStepSatisfied(CurrentStep)) {
+				// if current step is satisified and the next one's requirements are met, go to the next guide step
+				if (this.IsCurrentStepSatisfied(CurrentStep) && (NextStep == null || this.IsNextStepSatisfied(NextStep))) {
 					GotoNextGuideStep();
 				}
 			}

@@ -258,9 +258,13 @@ namespace Game.Tests
 		[Fact]
 		public void G13_PerksShowWhichTheActiveMembersReach()
 		{
-			JoinIronWolves();
-			Run("GuildController openPerksPopup");
-			World.RunUntilShown("nameLabel: Upgrade Times -15%");
+			// The server's "0.15" reads alike on a device that writes decimals with a comma.
+			World.InCommaCulture(() =>
+			{
+				JoinIronWolves();
+				Run("GuildController openPerksPopup");
+				World.RunUntilShown("nameLabel: Upgrade Times -15%");
+			});
 			Assert.Contains("valueLabel: Active Members: 5+", Show());
 			Assert.Equal(new[] { true, false, false }, Managers.Guild.bonusList.Select(b => b.isActive));
 		}
@@ -389,7 +393,9 @@ namespace Game.Tests
 			Assert.Contains("ElapsedTime: 2h 0m", screen);
 			lock (World.Server.State)
 			{
-				Social.AddBattleReport(World.Veteran, World.Server.State.Users[5000059], true, 10, 75, 2);
+				// A report whose rewards name no item.
+				JsonObject report = Social.AddBattleReport(World.Veteran, World.Server.State.Users[5000059], true, 10, 75, 2);
+				report["data"] = ((string)report["data"]).Replace(",\"item\":{}", "");
 			}
 			Run("socialPopup CloseButtonTapped", "HomeBaseController onTapReports");
 			World.RunUntilShown("PlayerName: Hank");
