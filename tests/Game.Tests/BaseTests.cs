@@ -300,17 +300,11 @@ namespace Game.Tests
 				World.Server.State.Seed["upgrades_data"][2]["stats"][1]["repair_boost"] = "0.25";
 				World.Server.State.Seed["upgrades_data"][5]["stats"] = new JsonArray();
 			}
-			System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
-			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
-			try
+			World.InCommaCulture(() =>
 			{
 				Managers.Initialization.Refresh();
 				World.RunUntil(() => Managers.Upgrade.getUpgradeMaxLevel(6) == 0);
-			}
-			finally
-			{
-				System.Globalization.CultureInfo.CurrentCulture = culture;
-			}
+			});
 			Assert.Equal(0.25f, Managers.Upgrade.getDefinition(3).getLevel(2).RepairBoost);
 			// A research with no level for now or next shows its info all the same.
 			Host.Program.Send("HomeBaseController", "openUpgradeInfo", "6");
