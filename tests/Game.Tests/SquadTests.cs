@@ -222,8 +222,11 @@ namespace Game.Tests
 			Assert.Contains("fuseLabel: Research", Shown("fusionPopup"));
 			Assert.Contains("upgradeInfoPopup [popup]", Host.Program.Show());
 			// Researched with a speed-up, the recipe fuses.
+			int researched = Managers.Fusion.getNumFusions();
 			Play("upgradeInfoPopup onUpgradeTapped", "upgradeInfoPopup onRushTapped", "ConfirmPopup OKTapped");
-			World.RunUntil(() => Managers.Upgrade.getUpgradeLevel(8) == 1);
+			World.RunUntil(() => Managers.Upgrade.getUpgradeLevel(8) == 1 && Managers.Fusion.getNumFusions() > researched);
+			// The recipe list shows the researched recipe a frame later.
+			Engine.RunFrame();
 			Assert.DoesNotContain("upgradeCostLabel", Shown("upgradeInfoPopup"));
 			Play("fusions/gridElement#2 onTapped");
 			Assert.Contains("fuseLabel: Fuse", Shown("fusionPopup"));
