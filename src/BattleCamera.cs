@@ -77,9 +77,8 @@ public class BattleCamera : UnityEngine.MonoBehaviour {
 		shaking = true;		
 		shakeAmount = amount;
 		this.duration = duration;
-		// Decay per second becomes amount/duration². The shake then lasts about duration² seconds.
-		// With amount 0.5 and duration 2 it lasts 4 seconds.
-		shakeTotal = shakeAmount/duration;
+		// Decay per second is amount/duration, so the shake lasts duration seconds.
+		shakeTotal = shakeAmount;
 		startPos= transform.position;
 	}
 	
@@ -87,13 +86,15 @@ public class BattleCamera : UnityEngine.MonoBehaviour {
 	{
 		if (shaking)
 		{
-			// This sets the local position around zero, not around startPos. It stays at the last
-			// offset when shaking ends.
-			transform.localPosition = new Vector3(Random.Range(-shakeAmount, shakeAmount), Random.Range(-shakeAmount, shakeAmount),0);
+			// The camera jitters around startPos and goes back there when shaking ends.
+			transform.position = startPos + new Vector3(Random.Range(-shakeAmount, shakeAmount), Random.Range(-shakeAmount, shakeAmount),0);
 			shakeAmount -= (shakeTotal / duration)*Time.deltaTime;
 
-			if (shakeAmount<= 0)						
-				shaking = false;			
+			if (shakeAmount<= 0)
+			{
+				shaking = false;
+				transform.position = startPos;
+			}
 		}
 	}
 	

@@ -83,6 +83,16 @@ namespace Game.Tests
 			Assert.Null(GameObject.Find("Card 101"));
 			Assert.Null(GameObject.Find("slot0"));
 			Assert.NotNull(GameObject.Find("Card 102"));
+
+			// A two-second shake, once the drops' shakes are over, lasts two seconds and puts the camera back.
+			BattleCamera camera = Object.FindObjectOfType<BattleCamera>();
+			float end = Time.time + 2f;
+			World.RunUntil(() => Time.time >= end);
+			Vector3 rest = camera.transform.position;
+			camera.shake(5f, 2f);
+			end = Time.time + 2.5f;
+			World.RunUntil(() => Time.time >= end);
+			Assert.True(camera.transform.position == rest);
 		}
 
 		[Fact]
