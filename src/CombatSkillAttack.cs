@@ -54,11 +54,17 @@ public class CombatSkillAttack : CombatSkill
 	protected override void DoActionOnCard(CombatEntity target, int targetID = 0 )
 	{
 		if (target==null)return;
+		// Without an actor there is no turret to turn: the target still takes the action's damage.
+		if (actor==null)
+		{
+			base.DoActionOnCard( target );
+			return;
+		}
 		//point gun turret to the specific target and delay value, execute attack method once the turning is done
-		actor.pointTurretAt( target , Managers.Player.CombatInterval * 0.5f , CreateVFX );
+		actor.pointTurretAt( target , Managers.Player.CombatInterval * 0.5f , () => {CreateVFX(target);} );
 	}
 	
-	private void CreateVFX()
+	private void CreateVFX(CombatEntity target)
 	{
 		ProjectileEntity bolt;
 		switch (AttackType)

@@ -93,6 +93,14 @@ namespace Game.Tests
 			end = Time.time + 2.5f;
 			World.RunUntil(() => Time.time >= end);
 			Assert.True(camera.transform.position == rest);
+
+			// An attack on two targets shoots where the turret turned, at the second; one whose shooter is gone still hits.
+			CombatPlayer player = Object.FindObjectOfType<CombatPlayer>();
+			player.DoSkill(new ServiceCombatActionData(new DorvaDex.Data.JSONObject("{\"card_uid\": 101, \"targets\": [201, -2], \"value\": 1}")));
+			World.RunUntil(() => Unit(-2).getHealth() < 18 || Unit(201).getHealth() < 2);
+			Assert.Equal(17, Unit(-2).getHealth());
+			player.DoSkill(new ServiceCombatActionData(new DorvaDex.Data.JSONObject("{\"card_uid\": 999, \"targets\": [201], \"value\": 1}")));
+			Assert.Equal(1, Unit(201).getHealth());
 		}
 
 		[Fact]
