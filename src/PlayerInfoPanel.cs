@@ -25,10 +25,7 @@ public class PlayerInfoPanel : MonoBehaviour {
 		Messenger<CombatEntity>.AddListener("COMBAT_ENTITY_DESTROYED", onCombatEntityRemoved);
 	}
 	
-	/// <summary>
-	/// This is named Destroy, not OnDestroy.
-	/// </summary>
-	void Destroy()
+	void OnDestroy()
 	{
 		Messenger<CombatEntity>.RemoveListener("COMBAT_ENTITY_REMOVED", onCombatEntityRemoved);
 		Messenger<CombatEntity>.RemoveListener("COMBAT_ENTITY_DESTROYED", onCombatEntityRemoved);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Net.Http;
+using System.Reflection;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
@@ -199,6 +200,9 @@ namespace Game.Tests
 			Host.Program.Send("CombatController", "onTapReturn", null);
 			World.RunUntil(() => Engine.LoadedLevel == "Base");
 			Assert.False(World.Veteran.Battle.ContainsKey("winner"));
+			// The battle's side panels stopped listening for its units when its scene went.
+			var listeners = (Dictionary<string, List<System.Delegate>>)typeof(Messenger).GetField("_listeners", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			Assert.DoesNotContain(listeners["COMBAT_ENTITY_REMOVED"], d => d.Target is PlayerInfoPanel);
 
 			World.Restart("5000001", "veteran", "skipReview");
 			// The resume went out before any battle reply came: its ids are the init reply's.
