@@ -545,7 +545,9 @@ public class CombatEntity : Entity
 		// The instances are destroyed but the ids stay in statusMap, so a later setStatusEffect
 		// with the same id spawns no new visual.
 		foreach (Transform text in statusMap.Values) {
-			GameObject.Destroy (text.gameObject);
+			if (text != null) {
+				GameObject.Destroy (text.gameObject);
+			}
 		}
 	}
 		
