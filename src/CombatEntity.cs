@@ -392,7 +392,7 @@ public class CombatEntity : Entity
 		if (root == null) {
 			return new Vector3 (0.0f, yOffset, 0.0f);
 		} 
-		return root.transform.position;
+		return root.transform.position + new Vector3 (0.0f, yOffset, 0.0f);
 	}
 
 	public Vector3 getWeaponPoint() {
