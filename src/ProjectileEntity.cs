@@ -56,10 +56,10 @@ public class ProjectileEntity : Entity {
 		speed = 1f; //should be quick normally
 		
 		effect = Managers.Effects.GetInstance(TEffect.Skill, effectName, 1);
-		// With no effect instance the projectile is left without a parent, position or
-		// destination.
+		// With no effect instance a blank object stands in for it, so the projectile still
+		// travels and finishes the skill.
 		if(effect == null) {
-			return;
+			effect = new GameObject(effectName).transform;
 		}
 		
 		// Emitters stay off while the effect is moved, so no particles spawn along the jump to
