@@ -97,19 +97,19 @@ public class ServiceCombatTurnData : ServiceData
     #region equality operators
     /// <summary>
     /// Turns count as equal on turn number and the size of each section; the content of entries and
-    /// removals is not compared.
+    /// removals is not compared. No turn equals null.
     /// </summary>
     public bool Equals(ServiceCombatTurnData other)
     {
-        return this.Turn == other.Turn && this.BeginData.Count == other.BeginData.Count && this.Draws.Count == other.Draws.Count && this.Plays.Count == other.Plays.Count && this.Upkeep.Count == other.Upkeep.Count && this.Actions.Count == other.Actions.Count && this.EndData.Count == other.EndData.Count;
+        return (object)other != null && this.Turn == other.Turn && this.BeginData.Count == other.BeginData.Count && this.Draws.Count == other.Draws.Count && this.Plays.Count == other.Plays.Count && this.Upkeep.Count == other.Upkeep.Count && this.Actions.Count == other.Actions.Count && this.EndData.Count == other.EndData.Count;
     }
 
     /// <summary>
-    /// The operator calls Equals on a, so a null left operand throws.
+    /// Two nulls are equal; otherwise the operator calls Equals on a.
     /// </summary>
     public static bool operator ==(ServiceCombatTurnData a, ServiceCombatTurnData b)
     {
-        return a.Equals(b);
+        return (object)a == null ? (object)b == null : a.Equals(b);
     }
 
     public static bool operator !=(ServiceCombatTurnData a, ServiceCombatTurnData b)
