@@ -120,6 +120,10 @@ public class NavigationPath : MonoBehaviour {
 		{
 			return Vector3.zero;
 		}
+		if(currentPoint == goalPoint)
+		{
+			return goalPoint.transform.position;
+		}
 		//step 2 find closest connection to goal
 		NavigationPoint nextPoint = null;
 		float closestNextCurrent = float.MaxValue;
