@@ -1,4 +1,5 @@
 	using System.Collections.Generic;
+	using System.Globalization;
 	using DorvaDex.Data;
 	
 	/// <summary>
@@ -33,9 +34,9 @@
             Name = JSONUtils.ToJSONString(json, "name", "???");
             Level = JSONUtils.ToJSONInt(json, "level");
             // float.Parse throws on text that is not a number; the default "1" applies only when
-            // the field is missing. Parsing follows the current culture.
-            PowerLevel = float.Parse(JSONUtils.ToJSONString(json, "power_level", "1"));
-            PowerLevelRating = float.Parse(JSONUtils.ToJSONString(json, "difficulty_level", "0"));
+            // the field is missing. The server writes a decimal point whatever the device's culture.
+            PowerLevel = float.Parse(JSONUtils.ToJSONString(json, "power_level", "1"), CultureInfo.InvariantCulture);
+            PowerLevelRating = float.Parse(JSONUtils.ToJSONString(json, "difficulty_level", "0"), CultureInfo.InvariantCulture);
             EndTime = JSONUtils.ToJSONLong(json, "end_time");
 
             Skills = new List<string>();

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Text.Json.Nodes;
 using GameServer;
@@ -75,7 +76,19 @@ namespace Game.Tests
 		[Fact]
 		public void MapShowsTheTargetsAndSelectsTheFirstUnfinishedMission()
 		{
-			MapController map = BootOnMap();
+			// On a device that writes a decimal comma, the server's difficulty 0.4 still reads 0.4.
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			MapController map;
+			try
+			{
+				map = BootOnMap();
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
+			Assert.Equal(0.4f, Markers().Single(b => b.marker.battle_id == "4").marker.PowerLevelRating);
 			string screen = Host.Program.Show();
 			Assert.Contains("subtitleLabel: Jungle", screen);
 			Assert.Contains("squadPowerValue: 4", screen);
