@@ -159,10 +159,9 @@ public class MapCameraController : MonoBehaviour
 		dragMomentum = recentWorldMovement / (float) size;
 		maxDragMomentum = tempWorld.magnitude;
 
-		// A slow release, averaging under minDragMomentumTrigger pixels per move, gets no fling.
-		// With size 0 this divides by zero, the comparison with NaN is false, and the momentum
-		// remains whatever the zero division produced.
-		if ((recentScreenMovement / size).magnitude < minDragMomentumTrigger)
+		// A slow release, averaging under minDragMomentumTrigger pixels per move, gets no fling,
+		// nor does a drag with no recorded moves.
+		if (size == 0 || (recentScreenMovement / size).magnitude < minDragMomentumTrigger)
 		{
 			dragMomentum = Vector3.zero;
 		}

@@ -163,6 +163,9 @@ namespace Game.Tests
 			Assert.True(map.camera.transform.position.x < before.x);
 			Host.Program.Run("pinch 100");
 			Assert.Equal(-1100f, map.camera.transform.position.z, 1);
+			// A drag while the pinch still holds moves nothing, and leaves no fling.
+			World.Run("drag r4 r5");
+			Assert.Equal(-1100f, map.camera.transform.position.z, 1);
 			Host.Program.Run("pinch -400");
 			Assert.Equal(-2400f, map.camera.transform.position.z, 1);
 		}
