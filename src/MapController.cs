@@ -368,12 +368,15 @@ public class MapController : MonoBehaviour
 			// only apply updates to region colors when necessary
 			updateRegionColors();
 
-			// selectedButton is assumed non-null here; a newly hidden selection is replaced and
-			// refocused.
-			if (!selectedButton.gameObject.activeSelf)
+			// A newly hidden selection is replaced and refocused; with nothing left to select the
+			// info panel hides.
+			if (selectedButton != null && !selectedButton.gameObject.activeSelf)
 			{
 				selectedButton = FindInitialSelectedButton();
-				FocusOnTarget(selectedButton);
+				if (selectedButton != null)
+					FocusOnTarget(selectedButton);
+				else
+					mapInfoPanel.Hide(infoPanelTransitionDuration);
 			}
 		}
 	}

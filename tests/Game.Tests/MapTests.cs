@@ -327,6 +327,30 @@ namespace Game.Tests
 			// The selection goes back to the first unfinished mission, and the rivals' region is safe again.
 			ShowsTarget("Green Hell");
 			Assert.Same(map.safeMaterial, Region(map, 1));
+
+			// With nothing selected, or nothing left to select, the rivals still vanish cleanly.
+			Host.Program.Send("MapController", "onTapReturn", null);
+			World.RunUntil(() => Engine.LoadedLevel == "Base");
+			string log = DebugTests.Logged(() =>
+			{
+				// Opened for a campaign no longer on the map, it selects nothing.
+				Host.Program.Send("HomeBaseController", "onTapMap", null);
+				Managers.ScreenMgr.ScreenParams.Add("campaign_id", "1");
+				World.RunUntil(() => Engine.LoadedLevel == "Map" && Markers().Length == 7);
+				World.RunUntil(() => Markers().Length == 4);
+				// Every campaign won: the raid's nodes alone are left, which the selection passes over.
+				foreach (JsonNode campaign in Player.Campaigns)
+				{
+					campaign["level"] = 1;
+				}
+				World.Restart("5000001", "veteran", "skipReview");
+				Host.Program.Send("HomeBaseController", "onTapMap", null);
+				World.RunUntil(() => Engine.LoadedLevel == "Map" && Markers().Length == 5);
+				Host.Program.Run("tap r1/battleMarkerPrefab(Clone)");
+				ShowsTarget(Rival(0));
+				World.RunUntil(() => Markers().Length == 2);
+			});
+			Assert.DoesNotContain("Exception", log);
 		}
 
 		[Fact]
