@@ -582,6 +582,16 @@ public class MapController : MonoBehaviour
 				FocusOnTarget(button);
 			}
 		}
+
+		// A selected rival that the update dropped is replaced, as an expired one is.
+		if (selectedButton != null && !battleButtons.Contains(selectedButton))
+		{
+			selectedButton = FindInitialSelectedButton();
+			if (selectedButton != null)
+				FocusOnTarget(selectedButton);
+			else
+				mapInfoPanel.Hide(infoPanelTransitionDuration);
+		}
 		updateRegionColors();
 	}
 
