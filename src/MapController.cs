@@ -84,6 +84,8 @@ public class MapController : MonoBehaviour
 	}
 	
 	private bool isCameraMoving;
+	// Set when the map opens for a rival: the first rival marker to arrive is selected.
+	private bool _selectRival;
 
 	#endregion
 	
@@ -133,6 +135,7 @@ public class MapController : MonoBehaviour
 		if (Managers.ScreenMgr.ScreenParams.ContainsKey("pvp"))
 		{
 			selectedButton = FindMapMarker(TCombatType.Hunting);
+			_selectRival = true;
 		}
 		else if (Managers.ScreenMgr.ScreenParams.ContainsKey("mission_id"))
 		{
@@ -577,8 +580,10 @@ public class MapController : MonoBehaviour
 			button.marker = battle;
 
 			// When the response names a new rival, the camera focuses on each created button in
-			// turn, so the last one created ends up selected.
-			if (!string.IsNullOrEmpty(response.newRival)) {
+			// turn, so the last one created ends up selected. A map opened for a rival focuses the
+			// first one.
+			if (!string.IsNullOrEmpty(response.newRival) || _selectRival) {
+				_selectRival = false;
 				FocusOnTarget(button);
 			}
 		}

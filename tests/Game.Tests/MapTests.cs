@@ -121,6 +121,13 @@ namespace Game.Tests
 			ShowsTarget(Rival(0));
 			Engine.RunFrame();
 			Assert.Contains("timerValue: 00:08:", Host.Program.Show());
+
+			// A map opened for a rival selects the first rival once the rivals are in.
+			Host.Program.Send("MapController", "onTapReturn", null);
+			World.RunUntil(() => Engine.LoadedLevel == "Base");
+			Host.Program.Send("HomeBaseController", "onTapMap", null);
+			Managers.ScreenMgr.ScreenParams.Add("pvp", "1");
+			ShowsTarget(Rival(0));
 		}
 
 		[Fact]
