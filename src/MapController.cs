@@ -657,6 +657,8 @@ public class MapController : MonoBehaviour
 
 	private void SwitchSelected(int direction)
 	{
+		if (battleButtons.Count == 0)
+			return;
 		int index = 0;
 		if (selectedButton != null)
 		{
@@ -664,8 +666,7 @@ public class MapController : MonoBehaviour
 		}
 
 		// Adding Count keeps the index non-negative when stepping left from 0. If selectedButton
-		// isn't in the list, IndexOf gives -1; then left lands on Count - 2 and right on 0. An
-		// empty list divides by zero.
+		// isn't in the list, IndexOf gives -1; then left lands on Count - 2 and right on 0.
 		index = (index + battleButtons.Count + direction) % battleButtons.Count;
 		selectedButton = battleButtons[index];
 		mapInfoPanel.PopulateWith(selectedButton);
