@@ -392,7 +392,7 @@ public class CombatEntity : Entity
 		if (root == null) {
 			return new Vector3 (0.0f, yOffset, 0.0f);
 		} 
-		return root.transform.position;
+		return root.transform.position + new Vector3 (0.0f, yOffset, 0.0f);
 	}
 
 	public Vector3 getWeaponPoint() {
@@ -545,7 +545,9 @@ public class CombatEntity : Entity
 		// The instances are destroyed but the ids stay in statusMap, so a later setStatusEffect
 		// with the same id spawns no new visual.
 		foreach (Transform text in statusMap.Values) {
-			GameObject.Destroy (text.gameObject);
+			if (text != null) {
+				GameObject.Destroy (text.gameObject);
+			}
 		}
 	}
 		

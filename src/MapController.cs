@@ -84,6 +84,8 @@ public class MapController : MonoBehaviour
 	}
 	
 	private bool isCameraMoving;
+	// Set when the map opens for a rival: the first rival marker to arrive is selected.
+	private bool _selectRival;
 
 	#endregion
 	
@@ -133,6 +135,7 @@ public class MapController : MonoBehaviour
 		if (Managers.ScreenMgr.ScreenParams.ContainsKey("pvp"))
 		{
 			selectedButton = FindMapMarker(TCombatType.Hunting);
+			_selectRival = true;
 		}
 		else if (Managers.ScreenMgr.ScreenParams.ContainsKey("mission_id"))
 		{
@@ -368,12 +371,15 @@ public class MapController : MonoBehaviour
 			// only apply updates to region colors when necessary
 			updateRegionColors();
 
-			// selectedButton is assumed non-null here; a newly hidden selection is replaced and
-			// refocused.
-			if (!selectedButton.gameObject.activeSelf)
+			// A newly hidden selection is replaced and refocused; with nothing left to select the
+			// info panel hides.
+			if (selectedButton != null && !selectedButton.gameObject.activeSelf)
 			{
 				selectedButton = FindInitialSelectedButton();
-				FocusOnTarget(selectedButton);
+				if (selectedButton != null)
+					FocusOnTarget(selectedButton);
+				else
+					mapInfoPanel.Hide(infoPanelTransitionDuration);
 			}
 		}
 	}
@@ -574,10 +580,22 @@ public class MapController : MonoBehaviour
 			button.marker = battle;
 
 			// When the response names a new rival, the camera focuses on each created button in
-			// turn, so the last one created ends up selected.
-			if (!string.IsNullOrEmpty(response.newRival)) {
+			// turn, so the last one created ends up selected. A map opened for a rival focuses the
+			// first one.
+			if (!string.IsNullOrEmpty(response.newRival) || _selectRival) {
+				_selectRival = false;
 				FocusOnTarget(button);
 			}
+		}
+
+		// A selected rival that the update dropped is replaced, as an expired one is.
+		if (selectedButton != null && !battleButtons.Contains(selectedButton))
+		{
+			selectedButton = FindInitialSelectedButton();
+			if (selectedButton != null)
+				FocusOnTarget(selectedButton);
+			else
+				mapInfoPanel.Hide(infoPanelTransitionDuration);
 		}
 		updateRegionColors();
 	}
@@ -639,6 +657,8 @@ public class MapController : MonoBehaviour
 
 	private void SwitchSelected(int direction)
 	{
+		if (battleButtons.Count == 0)
+			return;
 		int index = 0;
 		if (selectedButton != null)
 		{
@@ -646,8 +666,7 @@ public class MapController : MonoBehaviour
 		}
 
 		// Adding Count keeps the index non-negative when stepping left from 0. If selectedButton
-		// isn't in the list, IndexOf gives -1; then left lands on Count - 2 and right on 0. An
-		// empty list divides by zero.
+		// isn't in the list, IndexOf gives -1; then left lands on Count - 2 and right on 0.
 		index = (index + battleButtons.Count + direction) % battleButtons.Count;
 		selectedButton = battleButtons[index];
 		mapInfoPanel.PopulateWith(selectedButton);

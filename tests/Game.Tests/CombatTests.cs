@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Net.Http;
+using System.Reflection;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
@@ -83,6 +84,24 @@ namespace Game.Tests
 			Assert.Null(GameObject.Find("Card 101"));
 			Assert.Null(GameObject.Find("slot0"));
 			Assert.NotNull(GameObject.Find("Card 102"));
+
+			// A two-second shake, once the drops' shakes are over, lasts two seconds and puts the camera back.
+			BattleCamera camera = Object.FindObjectOfType<BattleCamera>();
+			float end = Time.time + 2f;
+			World.RunUntil(() => Time.time >= end);
+			Vector3 rest = camera.transform.position;
+			camera.shake(5f, 2f);
+			end = Time.time + 2.5f;
+			World.RunUntil(() => Time.time >= end);
+			Assert.True(camera.transform.position == rest);
+
+			// An attack on two targets shoots where the turret turned, at the second; one whose shooter is gone still hits.
+			CombatPlayer player = Object.FindObjectOfType<CombatPlayer>();
+			player.DoSkill(new ServiceCombatActionData(new DorvaDex.Data.JSONObject("{\"card_uid\": 101, \"targets\": [201, -2], \"value\": 1}")));
+			World.RunUntil(() => Unit(-2).getHealth() < 18 || Unit(201).getHealth() < 2);
+			Assert.Equal(17, Unit(-2).getHealth());
+			player.DoSkill(new ServiceCombatActionData(new DorvaDex.Data.JSONObject("{\"card_uid\": 999, \"targets\": [201], \"value\": 1}")));
+			Assert.Equal(1, Unit(201).getHealth());
 		}
 
 		[Fact]
@@ -181,6 +200,9 @@ namespace Game.Tests
 			Host.Program.Send("CombatController", "onTapReturn", null);
 			World.RunUntil(() => Engine.LoadedLevel == "Base");
 			Assert.False(World.Veteran.Battle.ContainsKey("winner"));
+			// The battle's side panels stopped listening for its units when its scene went.
+			var listeners = (Dictionary<string, List<System.Delegate>>)typeof(Messenger).GetField("_listeners", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			Assert.DoesNotContain(listeners["COMBAT_ENTITY_REMOVED"], d => d.Target is PlayerInfoPanel);
 
 			World.Restart("5000001", "veteran", "skipReview");
 			// The resume went out before any battle reply came: its ids are the init reply's.

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Text.Json.Nodes;
 using GameServer;
@@ -75,7 +76,19 @@ namespace Game.Tests
 		[Fact]
 		public void MapShowsTheTargetsAndSelectsTheFirstUnfinishedMission()
 		{
-			MapController map = BootOnMap();
+			// On a device that writes a decimal comma, the server's difficulty 0.4 still reads 0.4.
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			MapController map;
+			try
+			{
+				map = BootOnMap();
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
+			Assert.Equal(0.4f, Markers().Single(b => b.marker.battle_id == "4").marker.PowerLevelRating);
 			string screen = Host.Program.Show();
 			Assert.Contains("subtitleLabel: Jungle", screen);
 			Assert.Contains("squadPowerValue: 4", screen);
@@ -108,6 +121,13 @@ namespace Game.Tests
 			ShowsTarget(Rival(0));
 			Engine.RunFrame();
 			Assert.Contains("timerValue: 00:08:", Host.Program.Show());
+
+			// A map opened for a rival selects the first rival once the rivals are in.
+			Host.Program.Send("MapController", "onTapReturn", null);
+			World.RunUntil(() => Engine.LoadedLevel == "Base");
+			Host.Program.Send("HomeBaseController", "onTapMap", null);
+			Managers.ScreenMgr.ScreenParams.Add("pvp", "1");
+			ShowsTarget(Rival(0));
 		}
 
 		[Fact]
@@ -149,6 +169,9 @@ namespace Game.Tests
 			// The finger moved right, so the camera moves left and the map follows the finger.
 			Assert.True(map.camera.transform.position.x < before.x);
 			Host.Program.Run("pinch 100");
+			Assert.Equal(-1100f, map.camera.transform.position.z, 1);
+			// A drag while the pinch still holds moves nothing, and leaves no fling.
+			World.Run("drag r4 r5");
 			Assert.Equal(-1100f, map.camera.transform.position.z, 1);
 			Host.Program.Run("pinch -400");
 			Assert.Equal(-2400f, map.camera.transform.position.z, 1);
@@ -311,6 +334,30 @@ namespace Game.Tests
 			// The selection goes back to the first unfinished mission, and the rivals' region is safe again.
 			ShowsTarget("Green Hell");
 			Assert.Same(map.safeMaterial, Region(map, 1));
+
+			// With nothing selected, or nothing left to select, the rivals still vanish cleanly.
+			Host.Program.Send("MapController", "onTapReturn", null);
+			World.RunUntil(() => Engine.LoadedLevel == "Base");
+			string log = DebugTests.Logged(() =>
+			{
+				// Opened for a campaign no longer on the map, it selects nothing.
+				Host.Program.Send("HomeBaseController", "onTapMap", null);
+				Managers.ScreenMgr.ScreenParams.Add("campaign_id", "1");
+				World.RunUntil(() => Engine.LoadedLevel == "Map" && Markers().Length == 7);
+				World.RunUntil(() => Markers().Length == 4);
+				// Every campaign won: the raid's nodes alone are left, which the selection passes over.
+				foreach (JsonNode campaign in Player.Campaigns)
+				{
+					campaign["level"] = 1;
+				}
+				World.Restart("5000001", "veteran", "skipReview");
+				Host.Program.Send("HomeBaseController", "onTapMap", null);
+				World.RunUntil(() => Engine.LoadedLevel == "Map" && Markers().Length == 5);
+				Host.Program.Run("tap r1/battleMarkerPrefab(Clone)");
+				ShowsTarget(Rival(0));
+				World.RunUntil(() => Markers().Length == 2);
+			});
+			Assert.DoesNotContain("Exception", log);
 		}
 
 		[Fact]
