@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Linq;
 using System.Text.Json.Nodes;
 using GameServer;
@@ -77,17 +76,8 @@ namespace Game.Tests
 		public void MapShowsTheTargetsAndSelectsTheFirstUnfinishedMission()
 		{
 			// On a device that writes a decimal comma, the server's difficulty 0.4 still reads 0.4.
-			CultureInfo culture = CultureInfo.CurrentCulture;
-			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-			MapController map;
-			try
-			{
-				map = BootOnMap();
-			}
-			finally
-			{
-				CultureInfo.CurrentCulture = culture;
-			}
+			MapController map = null;
+			World.InCommaCulture(() => map = BootOnMap());
 			Assert.Equal(0.4f, Markers().Single(b => b.marker.battle_id == "4").marker.PowerLevelRating);
 			string screen = Host.Program.Show();
 			Assert.Contains("subtitleLabel: Jungle", screen);
