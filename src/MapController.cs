@@ -290,7 +290,10 @@ public class MapController : MonoBehaviour
 	{
 		selectedButton = target;
 
+		// With no target nothing is selected, and the info panel only hides.
 		mapInfoPanel.Hide(infoPanelTransitionDuration);
+		if (target == null)
+			return;
 		Reticle.ClearText();
 		Reticle.OnSetTargetComplete = callback;
 
@@ -376,10 +379,7 @@ public class MapController : MonoBehaviour
 			if (selectedButton != null && !selectedButton.gameObject.activeSelf)
 			{
 				selectedButton = FindInitialSelectedButton();
-				if (selectedButton != null)
-					FocusOnTarget(selectedButton);
-				else
-					mapInfoPanel.Hide(infoPanelTransitionDuration);
+				FocusOnTarget(selectedButton);
 			}
 		}
 	}
@@ -592,10 +592,7 @@ public class MapController : MonoBehaviour
 		if (selectedButton != null && !battleButtons.Contains(selectedButton))
 		{
 			selectedButton = FindInitialSelectedButton();
-			if (selectedButton != null)
-				FocusOnTarget(selectedButton);
-			else
-				mapInfoPanel.Hide(infoPanelTransitionDuration);
+			FocusOnTarget(selectedButton);
 		}
 		updateRegionColors();
 	}
