@@ -59,12 +59,7 @@ public class WebLoadingSprite : MonoBehaviour
 	{
 		if (webImage != _webImage)
 		{
-			var collection = sprite.GetComponent<tk2dSprite>().Collection;
-			if (collection != null)
-			{
-				Destroy(collection.gameObject);
-			}
-			Destroy(sprite);
+			DestroyWebSprite(sprite);
 			return;
 		}
 		sprite.transform.parent = transform;
@@ -79,15 +74,20 @@ public class WebLoadingSprite : MonoBehaviour
 	{
 		if (_webSprite != null)
 		{
-			var collection = _webSprite.GetComponent<tk2dSprite>().Collection;
-			if (collection != null)
-			{
-				Destroy(collection.gameObject);
-			}
-			
-			Destroy(_webSprite);
+			DestroyWebSprite(_webSprite);
 			_webSprite = null;
 		}
+	}
+
+	private void DestroyWebSprite(GameObject sprite)
+	{
+		var collection = sprite.GetComponent<tk2dSprite>().Collection;
+		if (collection != null)
+		{
+			Destroy(collection.gameObject);
+		}
+		
+		Destroy(sprite);
 	}
 	
 	void OnDestroy()
