@@ -174,11 +174,11 @@ public class CombatEntity : Entity
 		autoPointTurret ();
 		// Slot 1 of attackBuff lasts until the next turn begins, and slot 2 lasts until the
 		// current turn ends. The remaining slots persist.
-		attackBuff [1] = 0;
+		attackBuff [(int)AttackBuffType.TempClearBegin] = 0;
 	}
 
 	public void handleTurnEnd() {
-		attackBuff [2] = 0;
+		attackBuff [(int)AttackBuffType.TempClearEnd] = 0;
 	}
 
 	public void autoPointTurret() {
