@@ -118,10 +118,10 @@ public class CombatEntity : Entity
 		loadMesh (cardInfo);
 
 		// get our meshes, and combat script.
-		CombatComponent script = (CombatComponent) mesh.getGameObject ().AddComponent<CombatComponent> ();
+		CombatComponent script = mesh.getGameObject ().AddComponent<CombatComponent> ();
 		script.entity = this;
 
-		BoxCollider collider = (BoxCollider) mesh.getGameObject ().AddComponent<BoxCollider> ();
+		BoxCollider collider = mesh.getGameObject ().AddComponent<BoxCollider> ();
 		// A 6×6×6 box raised 4 units so it sits on the mesh for picking. onMeshDelayedLoad adds
 		// the same setup again once the mesh has loaded.
 		collider.size = new Vector3 (6.0f, 6.0f, 6.0f);
@@ -159,10 +159,10 @@ public class CombatEntity : Entity
 		// Objects loaded late must be moved to the GameMain layer again, or the battle camera may
 		// not draw them.
 		updateLayer ();
-		CombatComponent script = (CombatComponent)mesh.getGameObject ().AddComponent<CombatComponent> ();
+		CombatComponent script = mesh.getGameObject ().AddComponent<CombatComponent> ();
 		script.entity = this;
 
-		BoxCollider collider = (BoxCollider) mesh.getGameObject ().AddComponent<BoxCollider> ();
+		BoxCollider collider = mesh.getGameObject ().AddComponent<BoxCollider> ();
 		collider.size = new Vector3 (6.0f, 6.0f, 6.0f);
 		collider.center = new Vector3 (0.0f, 4.0f, 0.0f);
 		setAnimation("awake");
@@ -196,9 +196,9 @@ public class CombatEntity : Entity
 		effect.PlayImmediate = false;
 		Managers.Audio.PlaySound ("unit_drop");
 		this.doEffect(effect,false);
-		int rarity = Managers.Card.getCardRarity ((int)this.cardData.CardID);
+		int rarity = Managers.Card.getCardRarity (this.cardData.CardID);
 		// Shake strength grows with rarity: rarity 4 gives 1.0.
-		this.controller.battleCamera.shake(5f, 0.25f*(float)rarity);
+		this.controller.battleCamera.shake(5f, 0.25f*rarity);
 		autoPointTurret();
 	}
 
@@ -834,7 +834,7 @@ public class CombatEntity : Entity
 			if (tr == null) {
 				tr = root.transform;
 			}
-			this.recoil = (RecoilEffect)tr.gameObject.AddComponent<RecoilEffect>();
+			this.recoil = tr.gameObject.AddComponent<RecoilEffect>();
 		}
 		return recoil;
 	}
@@ -845,7 +845,7 @@ public class CombatEntity : Entity
 
 	private MaterialSwap getMaterialSwap() {
 		if (this.materialSwap == null) {
-			this.materialSwap = (MaterialSwap)this.mesh.getGameObject ().AddComponent<MaterialSwap> ();
+			this.materialSwap = this.mesh.getGameObject ().AddComponent<MaterialSwap> ();
 		}
 		return materialSwap;
 

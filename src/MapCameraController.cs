@@ -156,7 +156,7 @@ public class MapCameraController : MonoBehaviour
 		}
 
 		velocity = tempWorld;
-		dragMomentum = recentWorldMovement / (float) size;
+		dragMomentum = recentWorldMovement / size;
 		maxDragMomentum = tempWorld.magnitude;
 
 		// A slow release, averaging under minDragMomentumTrigger pixels per move, gets no fling,

@@ -501,9 +501,7 @@ public class MapController : MonoBehaviour
 		}
 		
 		markerList.Sort(delegate(BattleData a, BattleData b) {
-			BattleData ma = a as BattleData;
-			BattleData mb = b as BattleData;
-			return ma.location_id.CompareTo(mb.location_id);
+			return a.location_id.CompareTo(b.location_id);
 		});
 	}
 	
