@@ -50,8 +50,7 @@ public class EntityManager : GameManager
 
 	public Entity getEntity(string uid) {
 		if (hasEntity(uid)) {
-			Entity entity = entityMap[uid];
-			return entity;
+			return entityMap[uid];
 		}
 		return null;
 	}

@@ -559,7 +559,7 @@ public class MapController : MonoBehaviour
 				}
 			}			
 			//cur rival can no longer be found in updated rival list, destroy it.
-			if (found == false)
+			if (!found)
 			{
 				Destroy(battleButtons[i].gameObject);
 				// Decrements i so the button shifted into slot i is still checked.

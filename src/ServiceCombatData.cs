@@ -170,7 +170,7 @@ public class ServiceCombatData : ServiceData
         // Turn lists of different lengths fail at once, before any element is compared.
         bool turnsEqual = this.Turns.Count == other.Turns.Count;
         int turn = 0;
-        if (turnsEqual == true)
+        if (turnsEqual)
         {
             foreach (ServiceCombatTurnData item in Turns)
             {
@@ -185,8 +185,7 @@ public class ServiceCombatData : ServiceData
                 turn++;
             }
         }
-        bool equal = this.BattleID == other.BattleID && HostID == other.HostID && HasOutcome == other.HasOutcome && turnsEqual == true;
-        return equal;
+        return this.BattleID == other.BattleID && HostID == other.HostID && HasOutcome == other.HasOutcome && turnsEqual;
     }
     #endregion
 }
