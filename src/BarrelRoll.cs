@@ -33,9 +33,9 @@ public class BarrelRoll : MonoBehaviour
                 RaycastHit[] hits = Physics.RaycastAll(ray, float.PositiveInfinity);
                 foreach (var hit in hits)
                 {
-                    if (hit.collider.gameObject == this.gameObject)
+                    if (hit.collider.gameObject == gameObject)
                     {
-                            StartCoroutine(Roll());
+                        StartCoroutine(Roll());
                         return;
                     }
                 }

@@ -29,7 +29,7 @@ public class CombatManager : GameManager
     public void ResumeCombat()
     {
         Managers.Combat.CombatType = TCombatType.Resume;
-       	base.StartCoroutine (GameManager.Service.GetBattleResults(this.HostID, this.BattleID, OnBattleStarted));
+        StartCoroutine (GameManager.Service.GetBattleResults(this.HostID, this.BattleID, OnBattleStarted));
 
         Managers.ScreenMgr.NavigateTo(TScreen.Combat, false, string.Empty);
     }
@@ -73,11 +73,11 @@ public class CombatManager : GameManager
 		// revenge path.
 		if(timestamp == string.Empty)
 		{
-        	base.StartCoroutine(GameManager.Service.StartHunting(this.targetID, OnBattleStarted));
+			StartCoroutine(GameManager.Service.StartHunting(this.targetID, OnBattleStarted));
 		}
 		else
 		{
-			base.StartCoroutine(GameManager.Service.StartRevenge(this.targetID, timestamp, OnBattleStarted));
+			StartCoroutine(GameManager.Service.StartRevenge(this.targetID, timestamp, OnBattleStarted));
 		}
 
 		Managers.ScreenMgr.NavigateTo(TScreen.Combat, false, "regular");

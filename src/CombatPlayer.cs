@@ -770,7 +770,7 @@ public class CombatPlayer : MonoBehaviour {
         // The camera moves only in x and z, by the gap between the unit and the point at screen
         // center, so the unit ends up centered.
         Vector3 amount = new Vector3((newPoint.x - focusWorldPoint.x) * zoomLevel, 0f, (newPoint.z - focusWorldPoint.z) * zoomLevel);
-        iTween.MoveBy(combatController.battleCamera.gameObject, new Hashtable(){{"easetype", iTween.EaseType.easeInOutQuad}, {"amount", amount}, {"time", 0.5f}, {"oncomplete", "finishPanning"}, {"oncompletetarget", this.gameObject} });
+        iTween.MoveBy(combatController.battleCamera.gameObject, new Hashtable(){{"easetype", iTween.EaseType.easeInOutQuad}, {"amount", amount}, {"time", 0.5f}, {"oncomplete", "finishPanning"}, {"oncompletetarget", gameObject} });
 
         combatController.battleCamera.zoom(200f, 0.5f, false);
     }

@@ -71,13 +71,13 @@ public class CombatSkillAttack : CombatSkill
 		{
 			case ATTACK_LASER:
 				Managers.Audio.PlaySound( "laser" );
-				bolt = this.createProjectile( target, "laser_attack" );
+				bolt = createProjectile( target, "laser_attack" );
 				bolt.setLine( 0.75f,0 );
 				bolt.setActor( actor );
 				break;
 			case ATTACK_CANNON:
 				Managers.Audio.PlaySound( "cannon_2" );
-				bolt = this.createProjectile( target, "cannon_projectile" );
+				bolt = createProjectile( target, "cannon_projectile" );
 				bolt.setDirect( 1200 );
 				if ( actor!= null ) 
 				{
@@ -86,7 +86,7 @@ public class CombatSkillAttack : CombatSkill
 				break;
 			case ATTACK_INCENDIARY:
 				Managers.Audio.PlaySound( "incendiary" );
-				bolt = this.createProjectile( target, "flamethrower_mid" );
+				bolt = createProjectile( target, "flamethrower_mid" );
 				bolt.setActor( actor );
 				// Unlike the other branches this dereferences actor with no null check.
 				bolt.setEmitter(actor.getWeaponPointTransform(),1.5f);
@@ -97,7 +97,7 @@ public class CombatSkillAttack : CombatSkill
 				int i = Random.Range(1,5);
 				Managers.Audio.PlaySound("mgun"+i);
 				
-				bolt = this.createProjectile( target, "basic_gun_line" );
+				bolt = createProjectile( target, "basic_gun_line" );
 				bolt.setLine(0.5f,0.5f);
 				bolt.setActor( actor );
 				

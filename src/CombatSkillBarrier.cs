@@ -13,7 +13,7 @@ public class CombatSkillBarrier : CombatSkill
 			return;
 		}
 		Managers.Audio.PlaySound( "barrier" );
-		ProjectileEntity suppressBolt = this.createProjectile( target, "barrier_projectile" );
+		ProjectileEntity suppressBolt = createProjectile( target, "barrier_projectile" );
 		suppressBolt.setMissile( 8.0f, 800.0f, 6.0f );
 	}
 	

@@ -54,7 +54,7 @@ public class CombatSkillCounter : CombatSkill
 		{
 			case ATTACK_CANNON:
 			{
-				bolt = this.createProjectile( target, "cannon_projectile" );
+				bolt = createProjectile( target, "cannon_projectile" );
 				bolt.setDirect( 1200 );
 		
 				
@@ -69,14 +69,14 @@ public class CombatSkillCounter : CombatSkill
 			break;
 			case ATTACK_INCENDIARY:
 			{
-				bolt = this.createProjectile( target, "flame_lime" );
+				bolt = createProjectile( target, "flame_lime" );
 				bolt.setLine( 1.0f, 0.25f );
 				bolt.setActor( actor );
 			}
 			break;
 			default:
 			{
-				bolt = this.createProjectile( target, "basic_gun_line" );
+				bolt = createProjectile( target, "basic_gun_line" );
 				bolt.setLine( 0.5f, 0.5f );
 				bolt.setActor( actor );
 				

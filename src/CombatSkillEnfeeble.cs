@@ -25,7 +25,7 @@ public class CombatSkillEnfeeble : CombatSkill
     
     private void CreateVFX ( CombatEntity target )
     {
-		ProjectileEntity bolt = this.createProjectile( target, "laser_line" );
+		ProjectileEntity bolt = createProjectile( target, "laser_line" );
 		// The beam lasts half a combat interval, the same as the turn time.
 		bolt.setLine(Managers.Player.CombatInterval * 0.5f, 0);
 		bolt.setActor( actor );

@@ -12,7 +12,7 @@ public class CombatSkillStrike : CombatSkill
             return;
         }
         
-        ProjectileEntity missile = this.createProjectile( target, "missile_projectile" );
+        ProjectileEntity missile = createProjectile( target, "missile_projectile" );
         // Slower missile than weaken (400 against 600), so the hit lands later.
         missile.setMissile(2.0f, 400.0f, 6.0f);
     }

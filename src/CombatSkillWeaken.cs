@@ -13,7 +13,7 @@ public class CombatSkillWeaken : CombatSkill
             return;
         }
 
-        ProjectileEntity suppressBolt = this.createProjectile( target, "suppression_projectile" );
+        ProjectileEntity suppressBolt = createProjectile( target, "suppression_projectile" );
         suppressBolt.setMissile( 2.0f, 600.0f, 15.0f );
     }
     

@@ -127,7 +127,7 @@ public class MapCameraController : MonoBehaviour
 		// Panning by the difference of the two map points under the finger keeps the touched spot
 		// under the finger at any zoom; a raw pixel delta would drift.
 		Vector3 mapPointOffset = ScreenToMapPoint(fingerPos) - ScreenToMapPoint(fingerPos - delta);
-		this.transform.Translate(-mapPointOffset);
+		transform.Translate(-mapPointOffset);
 
 		// Keeps only the last dragInputHistorySize moves, so the fling momentum reflects the end
 		// of the drag, not its whole length.
@@ -173,7 +173,7 @@ public class MapCameraController : MonoBehaviour
 		{
 			// Each frame's fling step is capped at the length of the last drag step, so the glide
 			// never moves faster than the finger did.
-			this.transform.Translate(Vector3.ClampMagnitude(dragMomentum, maxDragMomentum));
+			transform.Translate(Vector3.ClampMagnitude(dragMomentum, maxDragMomentum));
 			dragMomentum = Vector3.SmoothDamp(dragMomentum, Vector3.zero, ref velocity, momentumDuration);
 		}
 

@@ -16,7 +16,7 @@ public class RegionButton : MonoBehaviour
 	
 	public RegionButton()
 	{
-		this.state = STATE_DARK;
+		state = STATE_DARK;
 	}
 	
 	/// <summary>
