@@ -23,7 +23,7 @@ public class BarrelRoll : MonoBehaviour
     /// Casts from every camera so the tap hits the object whichever camera renders it; one hit
     /// starts a single roll and stops the search.
     /// </summary>
-    void FingerGuestures_OnTap(Vector2 fingerPosition)
+    void FingerGestures_OnTap(Vector2 fingerPosition)
     {
         if (!isInRoll)
         {
@@ -45,7 +45,7 @@ public class BarrelRoll : MonoBehaviour
 
     void OnEnable()
     {
-        FingerGestures.OnTap += FingerGuestures_OnTap;
+        FingerGestures.OnTap += FingerGestures_OnTap;
     }
 
     /// <summary>
@@ -54,7 +54,7 @@ public class BarrelRoll : MonoBehaviour
     void OnDisable()
     {
         StopAllCoroutines();
-        FingerGestures.OnTap -= FingerGuestures_OnTap;
+        FingerGestures.OnTap -= FingerGestures_OnTap;
         transform.rotation = _rotation;
         isInRoll = false;
     }

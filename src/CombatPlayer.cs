@@ -8,7 +8,7 @@ using Tyrant.Data;
 
 public class CombatPlayer : MonoBehaviour {
 
-    public const float COMBAT_TIMER_INVERVAL = 1.5f; 
+    public const float COMBAT_TIMER_INTERVAL = 1.5f; 
 
     private const float turnDisplayTime = 15f;
 
@@ -228,7 +228,7 @@ public class CombatPlayer : MonoBehaviour {
         _combatTimer = gameObject.AddComponent<LocalTimer>();
         // The step interval shrinks as the speed setting grows: at speed 2, 1.5 / 2 = 0.75 seconds
         // per step.
-        _combatTimer.Interval = COMBAT_TIMER_INVERVAL / Managers.Player.CombatSpeedSetting;
+        _combatTimer.Interval = COMBAT_TIMER_INTERVAL / Managers.Player.CombatSpeedSetting;
         _combatTimer.NotifyMethod = "OnCombatTimer";
     }
 
@@ -360,7 +360,7 @@ public class CombatPlayer : MonoBehaviour {
 
 
     private void OnPlayerSettingUpdated() {
-        _combatTimer.Interval = COMBAT_TIMER_INVERVAL / Managers.Player.CombatSpeedSetting;
+        _combatTimer.Interval = COMBAT_TIMER_INTERVAL / Managers.Player.CombatSpeedSetting;
     }
 
     public void OnCardSelected(int cardUID, int fieldOrder) {
@@ -974,7 +974,7 @@ public class CombatPlayer : MonoBehaviour {
     private void ResetSkipAnimations() {
         Debug.Log("Resetting Skip Animations");
         _skipAnimations = false;
-        _combatTimer.Interval = COMBAT_TIMER_INVERVAL / Managers.Player.CombatSpeedSetting;
+        _combatTimer.Interval = COMBAT_TIMER_INTERVAL / Managers.Player.CombatSpeedSetting;
     }
 
     private void EnableSkipAnimations(bool enabled) {
