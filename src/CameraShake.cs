@@ -6,7 +6,7 @@ using UnityEngine;
 public class CameraShake : MonoBehaviour 
 {
     float shakeAmount;
-    float shakeTotal;
+    float shakeDecay;
     float duration;
 
     /// <summary>
@@ -17,7 +17,7 @@ public class CameraShake : MonoBehaviour
 	{
         shakeAmount = amount;
         this.duration = duration;
-        shakeTotal = shakeAmount/duration;
+        shakeDecay = shakeAmount/duration;
 	}
 	
 	void Update () 
@@ -26,7 +26,7 @@ public class CameraShake : MonoBehaviour
 			return;
 		
 		transform.localPosition = new Vector3(Random.Range(-shakeAmount, shakeAmount), Random.Range(-shakeAmount, shakeAmount), Random.Range(-shakeAmount, shakeAmount));
-		shakeAmount -= shakeTotal*Time.deltaTime;
+		shakeAmount -= shakeDecay*Time.deltaTime;
 	
 		// The position returns to the local origin once the shake is spent.
 		if (shakeAmount <= 0f)

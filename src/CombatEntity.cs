@@ -529,9 +529,9 @@ public class CombatEntity : Entity
 			return;
 		}
 		if (statusMap.ContainsKey (effect_id)) {
-			Transform text = (Transform)statusMap [effect_id];
-			if ( text != null) {
-				GameObject.Destroy (text.gameObject);
+			Transform visual = (Transform)statusMap [effect_id];
+			if ( visual != null) {
+				GameObject.Destroy (visual.gameObject);
 			}
 			statusMap.Remove (effect_id);
 		}
@@ -544,9 +544,9 @@ public class CombatEntity : Entity
 
 		// The instances are destroyed but the ids stay in statusMap, so a later setStatusEffect
 		// with the same id spawns no new visual.
-		foreach (Transform text in statusMap.Values) {
-			if (text != null) {
-				GameObject.Destroy (text.gameObject);
+		foreach (Transform visual in statusMap.Values) {
+			if (visual != null) {
+				GameObject.Destroy (visual.gameObject);
 			}
 		}
 	}

@@ -61,25 +61,25 @@ public class CombatSkill
 		// Targets that cannot be found are still added as null, and DoActionOnCard receives null.
 		foreach(var targetID in action.Targets)
 		{
-			var targe = _controller.GetEntity(targetID);
-			targets.Add(targe);
-			DoActionOnCard(targe, targetID);
+			var targetEntity = _controller.GetEntity(targetID);
+			targets.Add(targetEntity);
+			DoActionOnCard(targetEntity, targetID);
 		}
 		
 		// Blocks run after targets; each one gets its own skill from the factory.
-		foreach(var blockEntity in action.Block)
+		foreach(var block in action.Block)
 		{
-			var blockCard = _controller.GetEntity(blockEntity.CardUID);
+			var blockCard = _controller.GetEntity(block.CardUID);
 			
-			var skill = CardSkillFactory.Create(_controller, blockEntity.SkillID);
-			skill.DoBlock(blockCard, blockEntity.SkillID, blockEntity.Value);
+			var skill = CardSkillFactory.Create(_controller, block.SkillID);
+			skill.DoBlock(blockCard, block.SkillID, block.Value);
 		}
 
-		foreach(var statusEntity in action.Status)
+		foreach(var statusData in action.Status)
 		{
-			var statusCard = _controller.GetEntity(statusEntity.CardUID);
-			var status = CombatStatusEffectFactory.Create(_controller, statusEntity.StatusFlag);
-			status.DoEffect(_controller.GetEntity(statusEntity.CardUID), statusEntity.StatusValue);
+			var statusCard = _controller.GetEntity(statusData.CardUID);
+			var status = CombatStatusEffectFactory.Create(_controller, statusData.StatusFlag);
+			status.DoEffect(statusCard, statusData.StatusValue);
 		}
 	}
 	

@@ -13,8 +13,8 @@ public class CombatSkillBarrier : CombatSkill
 			return;
 		}
 		Managers.Audio.PlaySound( "barrier" );
-		ProjectileEntity suppressBolt = createProjectile( target, "barrier_projectile" );
-		suppressBolt.setMissile( 8.0f, 800.0f, 6.0f );
+		ProjectileEntity bolt = createProjectile( target, "barrier_projectile" );
+		bolt.setMissile( 8.0f, 800.0f, 6.0f );
 	}
 	
 	/// <summary>

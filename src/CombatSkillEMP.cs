@@ -13,9 +13,9 @@ public class CombatSkillEMP : CombatSkill
 		}
 		
 		Managers.Audio.PlaySound( "laser" );
-		ProjectileEntity suppressBolt = createProjectile( target, "emp_projectile" );
+		ProjectileEntity bolt = createProjectile( target, "emp_projectile" );
 		// Same missile values as the weaken projectile, but the EMP sound.
-		suppressBolt.setMissile( 2.0f, 600.0f, 15.0f );
+		bolt.setMissile( 2.0f, 600.0f, 15.0f );
 	}
 	
 	/// <summary>

@@ -14,7 +14,7 @@ public class CombatStatusEffectPoison : CombatStatusEffect
 		// Infantry get the flame on the ground, lowered by 3 and pushed 3 forward; other units use
 		// no offset.
 		if(statusValue > 0) {
-			var cardData = Managers.Card.GetCardByID(target.cardData.CardID);
+			var card = Managers.Card.GetCardByID(target.cardData.CardID);
 			var effect = new CombatEffect() {
 				SkillID = _skillID,
 				Amount = statusValue,
@@ -24,8 +24,8 @@ public class CombatStatusEffectPoison : CombatStatusEffect
 				PlayImmediate = false,
 				IsDebuff = true,
 				StatusName = "Enflamed",
-                OnGround = cardData.IsInfantry,
-                Offset = (cardData.IsInfantry ? new Vector3(0f, -3, 3f) : Vector3.zero)
+                OnGround = card.IsInfantry,
+                Offset = (card.IsInfantry ? new Vector3(0f, -3, 3f) : Vector3.zero)
 			};
 			// Replaces any earlier visual stored under the same skill ID.
 			target.setStatusEffect(_skillID, effect);

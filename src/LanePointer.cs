@@ -21,8 +21,8 @@ public class LanePointer : MonoBehaviour {
 		
 		transform.position = center;
 		// The offset cycles once per second only when this method is called again.
-		float offsetSpeed = Mathf.Repeat(Time.time, 1f);
-		laneMaterial.mainTextureOffset = new Vector2(offsetSpeed, 1f);
+		float offset = Mathf.Repeat(Time.time, 1f);
+		laneMaterial.mainTextureOffset = new Vector2(offset, 1f);
 		target.localPosition = new Vector3(targetX - center.x, 0f, 0f);
 	}
 }

@@ -136,11 +136,11 @@ public class PlayerInfoPanel : MonoBehaviour {
 	/// </summary>
 	public int getRandomOpenPosition()
 	{
-        int numLanes = NUM_LANES*NUM_ROWS;
-		int startIndex = Random.Range(0, numLanes);
-		for(int i=0;i<numLanes;i++)
+        int numSlots = NUM_LANES*NUM_ROWS;
+		int startIndex = Random.Range(0, numSlots);
+		for(int i=0;i<numSlots;i++)
 		{
-			int index = (startIndex + i) % numLanes;
+			int index = (startIndex + i) % numSlots;
 			if(getEntityByIndex(index) == null) {
 				return index;
 			}

@@ -25,7 +25,7 @@ public class ProjectileEntity : Entity {
 	protected TrajectoryType trajectory;
 	protected float DURATION = 3f;
 	protected float mainDuration = 1f; //only for lightning, DURATION = mainDuration + endDuration;
-    protected CombatSkill parentEffect;
+    protected CombatSkill parentSkill;
 	
 	protected float time;
 	
@@ -38,19 +38,19 @@ public class ProjectileEntity : Entity {
 		UID = "projectile" + COUNT;
 	}
 	
-	public ProjectileEntity(CombatSkill parentEffect, CombatEntity target, string effectName, Vector3 startPos)
+	public ProjectileEntity(CombatSkill parentSkill, CombatEntity target, string effectName, Vector3 startPos)
 	{
         COUNT++;
 		UID = "projectile" + COUNT;
-		init(parentEffect, target, effectName, startPos);
+		init(parentSkill, target, effectName, startPos);
 	}
 	
 	/// <summary>
 	/// Projectiles start as DIRECT at speed 1; the set methods below change that after init.
 	/// </summary>
-	public void init(CombatSkill parentEffect, CombatEntity target, string effectName, Vector3 startPos)
+	public void init(CombatSkill parentSkill, CombatEntity target, string effectName, Vector3 startPos)
 	{
-        this.parentEffect = parentEffect;
+        this.parentSkill = parentSkill;
 		this.target = target;
 		trajectory = TrajectoryType.DIRECT; //default straight proj
 		speed = 1f; //should be quick normally
@@ -209,8 +209,8 @@ public class ProjectileEntity : Entity {
 		
 		// Each projectile reports its own target, so multi-target skills finish one target at a
 		// time.
-		if(parentEffect != null) {
-			parentEffect.finishSkill(target);
+		if(parentSkill != null) {
+			parentSkill.finishSkill(target);
 		}
 	}
 	
