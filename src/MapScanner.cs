@@ -89,12 +89,12 @@ public class MapScanner : MonoBehaviour
 		else 
 		{
 			// This is the number of whole charges missing. Max 5 with stamina 0.4 gives 5.
-			int staminaTimeToCompletion = (int)(Managers.Player.MaxStamina - Math.Floor(Managers.Player.Stamina));
+			int missingScans = (int)(Managers.Player.MaxStamina - Math.Floor(Managers.Player.Stamina));
 
 			// The recharge end time is counted from the last stamina tick.
-			long timeDuration = staminaTimeToCompletion * Managers.Player.StaminaRechargeTime;
+			long timeDuration = missingScans * Managers.Player.StaminaRechargeTime;
 		
-			Managers.ScreenMgr.SpeedUpPopup.setInfo (SpeedUpPopup.SPEED_UP_SCANNER, "Recharge " + staminaTimeToCompletion + " scans?", string.Empty, Managers.Player.LastStaminaTime, Managers.Player.LastStaminaTime + timeDuration);
+			Managers.ScreenMgr.SpeedUpPopup.setInfo (SpeedUpPopup.SPEED_UP_SCANNER, "Recharge " + missingScans + " scans?", string.Empty, Managers.Player.LastStaminaTime, Managers.Player.LastStaminaTime + timeDuration);
 		}
 	}
 }

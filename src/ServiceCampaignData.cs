@@ -68,12 +68,12 @@
         /// <summary>
         /// Same rule as in the achievement class: an empty list when there is no "line" block.
         /// </summary>
-        private List<MissionSpeechLine> getSpeechLines(JSONObject obj)
+        private List<MissionSpeechLine> getSpeechLines(JSONObject speechJson)
         {
             List<MissionSpeechLine> speeches = new List<MissionSpeechLine>();
-            if (obj != null && obj.HasField("line"))
+            if (speechJson != null && speechJson.HasField("line"))
             {
-                speeches = JSONObjectExtension_ServiceData.ToJSONList<MissionSpeechLine>(obj, "line");
+                speeches = JSONObjectExtension_ServiceData.ToJSONList<MissionSpeechLine>(speechJson, "line");
             }
             return speeches;
         }

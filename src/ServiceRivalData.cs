@@ -62,17 +62,17 @@ public class ServiceRivalData : ServiceBattleData
         if (json.HasField("items"))
         {
 			int i = 0;
-            JSONObject cards = json.GetField("items");
+            JSONObject itemsJson = json.GetField("items");
 			
 			// i follows the position in "items", so the matching key is used even when an entry is
 			// skipped.
-			foreach (JSONObject card in cards.list)
+			foreach (JSONObject item in itemsJson.list)
 			{
-				if(card.Key != null)
+				if(item.Key != null)
 				{
 					// The item id is the entry's key in "items", passed in because the entry body
 					// may not hold "item_id".
-					items.Add(new ServiceItemData(Convert.ToInt32(cards.keys[i]),card));
+					items.Add(new ServiceItemData(Convert.ToInt32(itemsJson.keys[i]),item));
 				}
 				
 				i++;
