@@ -501,9 +501,7 @@ public class MapController : MonoBehaviour
 		}
 		
 		markerList.Sort(delegate(BattleData a, BattleData b) {
-			BattleData ma = a as BattleData;
-			BattleData mb = b as BattleData;
-			return ma.location_id.CompareTo(mb.location_id);
+			return a.location_id.CompareTo(b.location_id);
 		});
 	}
 	
@@ -561,7 +559,7 @@ public class MapController : MonoBehaviour
 				}
 			}			
 			//cur rival can no longer be found in updated rival list, destroy it.
-			if (found == false)
+			if (!found)
 			{
 				Destroy(battleButtons[i].gameObject);
 				// Decrements i so the button shifted into slot i is still checked.
