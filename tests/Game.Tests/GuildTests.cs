@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The guild, chat, faction and battle report jobs (G1–G19), driven as the host drives them.</summary>
+	/// <summary>The guild, chat, faction and battle report jobs, driven as the host drives them.</summary>
 	public class GuildTests
 	{
 		static SocialState Social => World.Server.State.Social;
@@ -87,7 +87,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void G1_GuildScreenOpensWithoutAGuildAndSwitchesTabs()
+		public void GuildScreenOpensWithoutAGuildAndSwitchesTabs()
 		{
 			OpenGuildScreen();
 			string screen = Show();
@@ -101,7 +101,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void G2_JoiningARecruitingGuildAsksFirst()
+		public void JoiningARecruitingGuildAsksFirst()
 		{
 			OpenGuildScreen();
 			Run("recruitingGuildsList/gridElement(Clone)#2 onTapped");
@@ -112,7 +112,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void G3_AnAcceptedInviteJoinsThatGuild()
+		public void AnAcceptedInviteJoinsThatGuild()
 		{
 			OpenGuildScreen();
 			Run("GuildController onNoGuildInvitesTapped");
@@ -125,7 +125,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void G4_TopGuildsAreRankedByRating()
+		public void TopGuildsAreRankedByRating()
 		{
 			OpenGuildScreen();
 			Run("GuildController onTopGuildListTapped");
@@ -139,7 +139,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void G5_AGuildNeedsAValidFreeName()
+		public void AGuildNeedsAValidFreeName()
 		{
 			OpenGuildScreen();
 			Run("GuildController onTapNewGuild", "type ab");
@@ -153,7 +153,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void G6_MyGuildShowsItsStandingAndSortedMembers()
+		public void MyGuildShowsItsStandingAndSortedMembers()
 		{
 			JoinIronWolves();
 			string screen = Show();
@@ -168,7 +168,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void G7_LeavingShowsTheGuildsToJoinAgain()
+		public void LeavingShowsTheGuildsToJoinAgain()
 		{
 			JoinIronWolves();
 			Run("GuildController leaveGuild");
@@ -179,7 +179,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void G8_TheLeaderSavesMessageAndRecruitment()
+		public void TheLeaderSavesMessageAndRecruitment()
 		{
 			CreateRedfox();
 			Run("GuildController onEditSettings", "editSettingsPopup onRecruitmentUp", "editSettingsPopup onMinRatingUp", "editSettingsPopup onMinRatingUp",
@@ -195,7 +195,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void G9_AMembersSquadLoadsInTheirPopup()
+		public void AMembersSquadLoadsInTheirPopup()
 		{
 			JoinIronWolves();
 			Run("memberList/gridElement(Clone)#1 onTapped");
@@ -208,7 +208,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void G10_TheLeaderKicksAMember()
+		public void TheLeaderKicksAMember()
 		{
 			LeadRedfoxWithHana();
 			Run("memberList/gridElement(Clone)#2 onTapped", "memberPopup onKickTapped");
@@ -219,7 +219,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void G11_TheLeaderHandsTheGuildToAMember()
+		public void TheLeaderHandsTheGuildToAMember()
 		{
 			LeadRedfoxWithHana();
 			Assert.Contains("editSettingsButton", Show());
@@ -234,7 +234,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void G12_ARecruitFoundByNameIsInvited()
+		public void ARecruitFoundByNameIsInvited()
 		{
 			JoinIronWolves();
 			// A kick asked and cancelled first: the invite's popup then asks only its own question.
@@ -256,7 +256,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void G13_PerksShowWhichTheActiveMembersReach()
+		public void PerksShowWhichTheActiveMembersReach()
 		{
 			// The server's "0.15" reads alike on a device that writes decimals with a comma.
 			World.InCommaCulture(() =>
@@ -270,7 +270,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void G14_GuildChatShowsTheGuildsLinesOnceAndGoesOffline()
+		public void GuildChatShowsTheGuildsLinesOnceAndGoesOffline()
 		{
 			JoinIronWolves();
 			Run("GuildController onChatTapped");
@@ -297,7 +297,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void G15_ALineSentStaysOnceAndOthersLinesComeBack()
+		public void ALineSentStaysOnceAndOthersLinesComeBack()
 		{
 			JoinIronWolves();
 			Run("GuildController onChatTapped");
@@ -314,7 +314,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void G14_LinesArrivingLaterShowOnceWhoeverWroteThem()
+		public void LinesArrivingLaterShowOnceWhoeverWroteThem()
 		{
 			JoinIronWolves();
 			Run("GuildController onChatTapped");
@@ -348,7 +348,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void G16_JoiningAFactionTakesItsLevel()
+		public void JoiningAFactionTakesItsLevel()
 		{
 			World.BootVeteranBase();
 			FactionPopup popup = OpenFactionPopup();
@@ -368,7 +368,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void G17_LeavingAFactionAsksFirst()
+		public void LeavingAFactionAsksFirst()
 		{
 			World.BootVeteranBase();
 			FactionPopup popup = OpenFactionPopup();
@@ -383,7 +383,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void G18_ReportsListTheBattlesNewestFirst()
+		public void ReportsListTheBattlesNewestFirst()
 		{
 			World.BootVeteranBase();
 			Run("HomeBaseController onTapReports");
@@ -407,7 +407,7 @@ namespace Game.Tests
 		/// SwipeElements); the test makes one as a scene would.
 		/// </summary>
 		[Fact]
-		public void G19_RevengeOpensTheCombatScreenWithoutABattle()
+		public void RevengeOpensTheCombatScreenWithoutABattle()
 		{
 			World.BootVeteranBase();
 			JsonObject report = Social.Reports(World.Veteran)[0];
