@@ -265,7 +265,7 @@ public class TutorialManager : GameManager
 		if (tutorial == null) { 
 			return true;
 		}
-		foreach (TutorialFlaqReq condition in tutorial.Completion)
+		foreach (TutorialFlagReq condition in tutorial.Completion)
 		{
 			if (!condition.Satisfied) {
 				return false;	
@@ -279,7 +279,7 @@ public class TutorialManager : GameManager
 		if (step == null) { 
 			return false;
 		}
-		foreach (TutorialFlaqReq condition in step.Requirements)
+		foreach (TutorialFlagReq condition in step.Requirements)
 		{
 			if (!condition.Satisfied) {
 				return false;	
@@ -623,7 +623,7 @@ public class TutorialManager : GameManager
 		if (this._status != TManagerStatus.Started) {
             return;
         }
-		TutorialFlaqReq req = new TutorialFlaqReq()	
+		TutorialFlagReq req = new TutorialFlagReq()	
 		{
 			ID = id,
 			Key = key,
@@ -637,7 +637,7 @@ public class TutorialManager : GameManager
 				// we are in a guide -- now check if it's satisfied
 				if (this.NextStep != null)
 				{
-					foreach (TutorialFlaqReq condition in NextStep.Requirements) {
+					foreach (TutorialFlagReq condition in NextStep.Requirements) {
 						if (!condition.Satisfied) {
 							// Flags are sticky: later non-matching events don't reset a satisfied
 							// flag.
@@ -658,7 +658,7 @@ public class TutorialManager : GameManager
 					bool equal = true;
 					// A guide needs every trigger to equal this event and must not be complete.
 					// With no triggers the loop never runs, so such a guide matches any event.
-					foreach (TutorialFlaqReq trigger in guide.Triggers)
+					foreach (TutorialFlagReq trigger in guide.Triggers)
 					{
 						if (isGuideComplete(guide.ID) || !trigger.Equals(req)) {
 							equal = false;
@@ -681,7 +681,7 @@ public class TutorialManager : GameManager
 		{
 			if (this.CurrentTutorial != null) 
 			{
-				foreach (TutorialFlaqReq condition in CurrentTutorial.Completion) 
+				foreach (TutorialFlagReq condition in CurrentTutorial.Completion) 
 				{
 					if (!condition.Satisfied) {
 						condition.Satisfied = condition.Equals(req);
@@ -689,7 +689,7 @@ public class TutorialManager : GameManager
 				}
 				if (this.NextStep != null)
 				{
-					foreach (TutorialFlaqReq condition in NextStep.Requirements) {
+					foreach (TutorialFlagReq condition in NextStep.Requirements) {
 						if (!condition.Satisfied) {
 							condition.Satisfied = condition.Equals(req);
 						}
@@ -698,7 +698,7 @@ public class TutorialManager : GameManager
 				// The current step's prerequisites are collected only until they are met.
 				if (this.CurrentStep != null && !this.CurrentStep.PreReqSatisfied) 
 				{
-					foreach (TutorialFlaqReq condition in CurrentStep.Requirements) {
+					foreach (TutorialFlagReq condition in CurrentStep.Requirements) {
 						if (!condition.Satisfied) {
 							condition.Satisfied = condition.Equals(req);
 						}

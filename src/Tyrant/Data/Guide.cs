@@ -8,9 +8,9 @@ namespace Tyrant.Data
 
 
         /// <summary>
-        /// Flags that start the guide; compared with TutorialFlaqReq.Equals.
+        /// Flags that start the guide; compared with TutorialFlagReq.Equals.
         /// </summary>
-        public List<TutorialFlaqReq> Triggers { get; set; }
+        public List<TutorialFlagReq> Triggers { get; set; }
 
 
         public List<TutorialStep> Steps { get; set; }

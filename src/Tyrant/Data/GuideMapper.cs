@@ -30,12 +30,12 @@ namespace Tyrant.Data
             Guide guide = new Guide();
             guide.ID = element.NodeToInt("id");
             guide.Name = element.NodeToString("name");
-            guide.Triggers = new List<TutorialFlaqReq>();
+            guide.Triggers = new List<TutorialFlagReq>();
             // Each guide must have a trigger element; SelectSingleNode returns null when it is
             // absent.
             foreach (XmlNode element2 in element.SelectSingleNode("trigger").SelectAllNodes("flagreq"))
             {
-                TutorialFlaqReq item = new TutorialFlaqReq
+                TutorialFlagReq item = new TutorialFlagReq
                 {
                     ID = element2.OwnAttributeToString("id"),
                     Key = element2.OwnAttributeToString("key"),
@@ -54,10 +54,10 @@ namespace Tyrant.Data
                 // messages use one format.
                 tutorialStep.Messages = TutorialMapper.getSpeechLines(element3, "message");
                 tutorialStep.MessageConfirmRequired = element3.NodeToBool("confirm");
-                tutorialStep.Requirements = new List<TutorialFlaqReq>();
+                tutorialStep.Requirements = new List<TutorialFlagReq>();
                 foreach (XmlNode element4 in element3.SelectAllNodes("flagreq"))
                 {
-                    TutorialFlaqReq item2 = new TutorialFlaqReq
+                    TutorialFlagReq item2 = new TutorialFlagReq
                     {
                         ID = element4.OwnAttributeToString("id"),
                         Key = element4.OwnAttributeToString("key"),

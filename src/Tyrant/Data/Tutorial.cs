@@ -8,7 +8,7 @@ namespace Tyrant.Data
         /// <summary>
         /// Flags whose match marks the tutorial done.
         /// </summary>
-        public List<TutorialFlaqReq> Completion { get; set; }
+        public List<TutorialFlagReq> Completion { get; set; }
 
         public List<TutorialStep> Steps { get; set; }
     }

@@ -33,11 +33,11 @@ namespace Tyrant.Data
 			Tutorial tutorial = new Tutorial();
 			tutorial.ID = element.NodeToInt("id");
 			tutorial.Name = element.NodeToString("name");
-			tutorial.Completion = new List<TutorialFlaqReq>();
+			tutorial.Completion = new List<TutorialFlagReq>();
 			// A tutorial without a completion element gets a null from SelectSingleNode.
 			foreach (XmlNode node in element.SelectSingleNode("completion").SelectAllNodes("flagreq"))
 			{
-				TutorialFlaqReq item = new TutorialFlaqReq
+				TutorialFlagReq item = new TutorialFlagReq
 				{
 					ID = node.OwnAttributeToString("id"),
 					Key = node.OwnAttributeToString("key"),
@@ -53,10 +53,10 @@ namespace Tyrant.Data
 				tutorialStep.ID = element2.NodeToInt("step_id");
 				tutorialStep.Messages = TutorialMapper.getSpeechLines(element2, "message");
 				tutorialStep.MessageConfirmRequired = element2.NodeToBool("confirm");
-				tutorialStep.Requirements = new List<TutorialFlaqReq>();
+				tutorialStep.Requirements = new List<TutorialFlagReq>();
 				foreach (XmlNode node2 in element2.SelectAllNodes("flagreq"))
 				{
-					TutorialFlaqReq item2 = new TutorialFlaqReq
+					TutorialFlagReq item2 = new TutorialFlagReq
 					{
 						ID = node2.OwnAttributeToString("id"),
 						Key = node2.OwnAttributeToString("key"),

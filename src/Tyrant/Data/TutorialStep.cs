@@ -38,7 +38,7 @@ namespace Tyrant.Data
             set;
         }
 
-        public List<TutorialFlaqReq> Requirements
+        public List<TutorialFlagReq> Requirements
         {
             get;
             set;
@@ -72,8 +72,8 @@ namespace Tyrant.Data
         {
             get
             {
-                foreach (var flaqReq in Requirements)
-                    if (!flaqReq.Satisfied)
+                foreach (var flagReq in Requirements)
+                    if (!flagReq.Satisfied)
                         return false;
 
                 return true;

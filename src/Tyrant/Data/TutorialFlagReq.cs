@@ -5,7 +5,7 @@ namespace Tyrant.Data
     /// <summary>
     /// A flag check; Equals lets a value ending in "+" act as a minimum.
     /// </summary>
-    public class TutorialFlaqReq
+    public class TutorialFlagReq
     {
         public string ID { get; set; }
 
@@ -22,7 +22,7 @@ namespace Tyrant.Data
 
         public override string ToString()
         {
-            return string.Format("[TutorialFlaqReq: ID={0}, Key={1}, Value={2}, Popup={3}]", new object[]
+            return string.Format("[TutorialFlagReq: ID={0}, Key={1}, Value={2}, Popup={3}]", new object[]
             {
                 this.ID,
                 this.Key,
@@ -36,14 +36,14 @@ namespace Tyrant.Data
         /// </summary>
         public override bool Equals(object obj)
         {
-            TutorialFlaqReq tutorialFlaqReq = obj as TutorialFlaqReq;
-            if (tutorialFlaqReq == null)
+            TutorialFlagReq tutorialFlagReq = obj as TutorialFlagReq;
+            if (tutorialFlagReq == null)
             {
                 return false;
             }
-            bool flag = this.ID == tutorialFlaqReq.ID;
-            bool flag2 = this.Key == tutorialFlaqReq.Key;
-            bool flag3 = this.Value == tutorialFlaqReq.Value;
+            bool flag = this.ID == tutorialFlagReq.ID;
+            bool flag2 = this.Key == tutorialFlagReq.Key;
+            bool flag3 = this.Value == tutorialFlagReq.Value;
             if (!flag3)
             {
                 // A value like "3+" matches any other value that parses to 3 or more, for example
@@ -54,20 +54,20 @@ namespace Tyrant.Data
                     string s = this.Value.Replace("+", string.Empty);
                     int.TryParse(s, out num);
                     int num2 = 0;
-                    int.TryParse(tutorialFlaqReq.Value, out num2);
+                    int.TryParse(tutorialFlagReq.Value, out num2);
                     flag3 = (num2 >= num);
                 }
-                else if (tutorialFlaqReq.Value.Contains("+"))
+                else if (tutorialFlagReq.Value.Contains("+"))
                 {
                     int num3 = 0;
                     int.TryParse(this.Value, out num3);
                     int num4 = 0;
-                    string s2 = tutorialFlaqReq.Value.Replace("+", string.Empty);
+                    string s2 = tutorialFlagReq.Value.Replace("+", string.Empty);
                     int.TryParse(s2, out num4);
                     flag3 = (num3 >= num4);
                 }
             }
-            bool flag4 = this.Popup == tutorialFlaqReq.Popup;
+            bool flag4 = this.Popup == tutorialFlagReq.Popup;
             return flag && flag2 && flag3 && flag4;
         }
     }
