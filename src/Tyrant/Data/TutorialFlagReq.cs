@@ -36,39 +36,39 @@ namespace Tyrant.Data
         /// </summary>
         public override bool Equals(object obj)
         {
-            TutorialFlagReq tutorialFlagReq = obj as TutorialFlagReq;
-            if (tutorialFlagReq == null)
+            TutorialFlagReq other = obj as TutorialFlagReq;
+            if (other == null)
             {
                 return false;
             }
-            bool flag = this.ID == tutorialFlagReq.ID;
-            bool flag2 = this.Key == tutorialFlagReq.Key;
-            bool flag3 = this.Value == tutorialFlagReq.Value;
-            if (!flag3)
+            bool idMatches = this.ID == other.ID;
+            bool keyMatches = this.Key == other.Key;
+            bool valueMatches = this.Value == other.Value;
+            if (!valueMatches)
             {
                 // A value like "3+" matches any other value that parses to 3 or more, for example
                 // "5". Unparseable numbers count as 0.
                 if (this.Value.Contains("+"))
                 {
-                    int num = 0;
-                    string s = this.Value.Replace("+", string.Empty);
-                    int.TryParse(s, out num);
-                    int num2 = 0;
-                    int.TryParse(tutorialFlagReq.Value, out num2);
-                    flag3 = (num2 >= num);
+                    int minimum = 0;
+                    string minimumText = this.Value.Replace("+", string.Empty);
+                    int.TryParse(minimumText, out minimum);
+                    int value = 0;
+                    int.TryParse(other.Value, out value);
+                    valueMatches = (value >= minimum);
                 }
-                else if (tutorialFlagReq.Value.Contains("+"))
+                else if (other.Value.Contains("+"))
                 {
-                    int num3 = 0;
-                    int.TryParse(this.Value, out num3);
-                    int num4 = 0;
-                    string s2 = tutorialFlagReq.Value.Replace("+", string.Empty);
-                    int.TryParse(s2, out num4);
-                    flag3 = (num3 >= num4);
+                    int value = 0;
+                    int.TryParse(this.Value, out value);
+                    int minimum = 0;
+                    string minimumText = other.Value.Replace("+", string.Empty);
+                    int.TryParse(minimumText, out minimum);
+                    valueMatches = (value >= minimum);
                 }
             }
-            bool flag4 = this.Popup == tutorialFlagReq.Popup;
-            return flag && flag2 && flag3 && flag4;
+            bool popupMatches = this.Popup == other.Popup;
+            return idMatches && keyMatches && valueMatches && popupMatches;
         }
     }
 }
