@@ -33,57 +33,57 @@ namespace Tyrant.Data
             guide.Triggers = new List<TutorialFlagReq>();
             // Each guide must have a trigger element; SelectSingleNode returns null when it is
             // absent.
-            foreach (XmlNode element2 in element.SelectSingleNode("trigger").SelectAllNodes("flagreq"))
+            foreach (XmlNode triggerNode in element.SelectSingleNode("trigger").SelectAllNodes("flagreq"))
             {
-                TutorialFlagReq item = new TutorialFlagReq
+                TutorialFlagReq trigger = new TutorialFlagReq
                 {
-                    ID = element2.OwnAttributeToString("id"),
-                    Key = element2.OwnAttributeToString("key"),
-                    Value = element2.OwnAttributeToString("value"),
-                    Popup = element2.OwnAttributeToString("popup")
+                    ID = triggerNode.OwnAttributeToString("id"),
+                    Key = triggerNode.OwnAttributeToString("key"),
+                    Value = triggerNode.OwnAttributeToString("value"),
+                    Popup = triggerNode.OwnAttributeToString("popup")
                 };
-                guide.Triggers.Add(item);
+                guide.Triggers.Add(trigger);
             }
             guide.Steps = new List<TutorialStep>();
             // Step children are cast to XmlElement, so only element nodes are expected here.
-            foreach (XmlElement element3 in element.SelectAllNodes("step"))
+            foreach (XmlElement stepElement in element.SelectAllNodes("step"))
             {
                 TutorialStep tutorialStep = new TutorialStep();
-                tutorialStep.ID = element3.NodeToInt("step_id");
+                tutorialStep.ID = stepElement.NodeToInt("step_id");
                 // Speech lines are parsed by the shared tutorial helper, so guide and tutorial
                 // messages use one format.
-                tutorialStep.Messages = TutorialMapper.getSpeechLines(element3, "message");
-                tutorialStep.MessageConfirmRequired = element3.NodeToBool("confirm");
+                tutorialStep.Messages = TutorialMapper.getSpeechLines(stepElement, "message");
+                tutorialStep.MessageConfirmRequired = stepElement.NodeToBool("confirm");
                 tutorialStep.Requirements = new List<TutorialFlagReq>();
-                foreach (XmlNode element4 in element3.SelectAllNodes("flagreq"))
+                foreach (XmlNode flagNode in stepElement.SelectAllNodes("flagreq"))
                 {
-                    TutorialFlagReq item2 = new TutorialFlagReq
+                    TutorialFlagReq requirement = new TutorialFlagReq
                     {
-                        ID = element4.OwnAttributeToString("id"),
-                        Key = element4.OwnAttributeToString("key"),
-                        Value = element4.OwnAttributeToString("value"),
-                        Popup = element4.OwnAttributeToString("popup")
+                        ID = flagNode.OwnAttributeToString("id"),
+                        Key = flagNode.OwnAttributeToString("key"),
+                        Value = flagNode.OwnAttributeToString("value"),
+                        Popup = flagNode.OwnAttributeToString("popup")
                     };
-                    tutorialStep.Requirements.Add(item2);
+                    tutorialStep.Requirements.Add(requirement);
                 }
                 tutorialStep.Arrows = new List<TutorialArrow>();
-                foreach (XmlNode element5 in element3.SelectAllNodes("arrow"))
+                foreach (XmlNode arrowNode in stepElement.SelectAllNodes("arrow"))
                 {
-                    TutorialArrow item3 = new TutorialArrow
+                    TutorialArrow arrow = new TutorialArrow
                     {
-                        ID = element5.OwnAttributeToString("id"),
-                        TargetID = element5.OwnAttributeToString("target_id")
+                        ID = arrowNode.OwnAttributeToString("id"),
+                        TargetID = arrowNode.OwnAttributeToString("target_id")
                     };
-                    tutorialStep.Arrows.Add(item3);
+                    tutorialStep.Arrows.Add(arrow);
                 }
                 tutorialStep.Highlights = new List<TutorialHighlight>();
-                foreach (XmlNode element6 in element3.SelectAllNodes("highlight"))
+                foreach (XmlNode highlightNode in stepElement.SelectAllNodes("highlight"))
                 {
-                    TutorialHighlight item4 = new TutorialHighlight
+                    TutorialHighlight highlight = new TutorialHighlight
                     {
-                        ID = element6.OwnAttributeToString("id")
+                        ID = highlightNode.OwnAttributeToString("id")
                     };
-                    tutorialStep.Highlights.Add(item4);
+                    tutorialStep.Highlights.Add(highlight);
                 }
                 guide.Steps.Add(tutorialStep);
             }

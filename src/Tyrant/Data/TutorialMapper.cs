@@ -35,54 +35,54 @@ namespace Tyrant.Data
 			tutorial.Name = element.NodeToString("name");
 			tutorial.Completion = new List<TutorialFlagReq>();
 			// A tutorial without a completion element gets a null from SelectSingleNode.
-			foreach (XmlNode node in element.SelectSingleNode("completion").SelectAllNodes("flagreq"))
+			foreach (XmlNode completionNode in element.SelectSingleNode("completion").SelectAllNodes("flagreq"))
 			{
-				TutorialFlagReq item = new TutorialFlagReq
+				TutorialFlagReq condition = new TutorialFlagReq
 				{
-					ID = node.OwnAttributeToString("id"),
-					Key = node.OwnAttributeToString("key"),
-					Value = node.OwnAttributeToString("value"),
-					Popup = node.OwnAttributeToString("popup")
+					ID = completionNode.OwnAttributeToString("id"),
+					Key = completionNode.OwnAttributeToString("key"),
+					Value = completionNode.OwnAttributeToString("value"),
+					Popup = completionNode.OwnAttributeToString("popup")
 				};
-				tutorial.Completion.Add(item);
+				tutorial.Completion.Add(condition);
 			}
 			tutorial.Steps = new List<TutorialStep>();
-			foreach (XmlElement element2 in element.SelectAllNodes("step"))
+			foreach (XmlElement stepElement in element.SelectAllNodes("step"))
 			{
 				TutorialStep tutorialStep = new TutorialStep();
-				tutorialStep.ID = element2.NodeToInt("step_id");
-				tutorialStep.Messages = TutorialMapper.getSpeechLines(element2, "message");
-				tutorialStep.MessageConfirmRequired = element2.NodeToBool("confirm");
+				tutorialStep.ID = stepElement.NodeToInt("step_id");
+				tutorialStep.Messages = TutorialMapper.getSpeechLines(stepElement, "message");
+				tutorialStep.MessageConfirmRequired = stepElement.NodeToBool("confirm");
 				tutorialStep.Requirements = new List<TutorialFlagReq>();
-				foreach (XmlNode node2 in element2.SelectAllNodes("flagreq"))
+				foreach (XmlNode flagNode in stepElement.SelectAllNodes("flagreq"))
 				{
-					TutorialFlagReq item2 = new TutorialFlagReq
+					TutorialFlagReq requirement = new TutorialFlagReq
 					{
-						ID = node2.OwnAttributeToString("id"),
-						Key = node2.OwnAttributeToString("key"),
-						Value = node2.OwnAttributeToString("value"),
-						Popup = node2.OwnAttributeToString("popup")
+						ID = flagNode.OwnAttributeToString("id"),
+						Key = flagNode.OwnAttributeToString("key"),
+						Value = flagNode.OwnAttributeToString("value"),
+						Popup = flagNode.OwnAttributeToString("popup")
 					};
-					tutorialStep.Requirements.Add(item2);
+					tutorialStep.Requirements.Add(requirement);
 				}
 				tutorialStep.Arrows = new List<TutorialArrow>();
-				foreach (XmlNode node3 in element2.SelectAllNodes("arrow"))
+				foreach (XmlNode arrowNode in stepElement.SelectAllNodes("arrow"))
 				{
-					TutorialArrow item3 = new TutorialArrow
+					TutorialArrow arrow = new TutorialArrow
 					{
-						ID = node3.OwnAttributeToString("id"),
-						TargetID = node3.OwnAttributeToString("target_id")
+						ID = arrowNode.OwnAttributeToString("id"),
+						TargetID = arrowNode.OwnAttributeToString("target_id")
 					};
-					tutorialStep.Arrows.Add(item3);
+					tutorialStep.Arrows.Add(arrow);
 				}
 				tutorialStep.Highlights = new List<TutorialHighlight>();
-				foreach (XmlNode node4 in element2.SelectAllNodes("highlight"))
+				foreach (XmlNode highlightNode in stepElement.SelectAllNodes("highlight"))
 				{
-					TutorialHighlight item4 = new TutorialHighlight
+					TutorialHighlight highlight = new TutorialHighlight
 					{
-						ID = node4.OwnAttributeToString("id")
+						ID = highlightNode.OwnAttributeToString("id")
 					};
-					tutorialStep.Highlights.Add(item4);
+					tutorialStep.Highlights.Add(highlight);
 				}
 				tutorial.Steps.Add(tutorialStep);
 			}
@@ -116,9 +116,9 @@ namespace Tyrant.Data
 			List<MissionSpeechLine> list = new List<MissionSpeechLine>();
 			foreach (XmlNode node in element.SelectAllNodes(tag))
 			{
-				foreach (XmlElement element2 in node.SelectAllNodes("line"))
+				foreach (XmlElement line in node.SelectAllNodes("line"))
 				{
-					list.Add(TutorialMapper.getSpeechLine(element2));
+					list.Add(TutorialMapper.getSpeechLine(line));
 				}
 			}
 			return list;
