@@ -583,9 +583,9 @@ public class TutorialManager : GameManager
 	}
     protected void AddExceptionOverrides()
 	{
-        foreach (TutorialException obj in FindObjectsOfType(typeof(TutorialException)) as TutorialException[])
+        foreach (TutorialException exception in FindObjectsOfType(typeof(TutorialException)) as TutorialException[])
         {
-			this._exceptions.Add(obj.gameObject);
+			this._exceptions.Add(exception.gameObject);
         }
 	}
 	protected bool isGuideComplete(int guide)
