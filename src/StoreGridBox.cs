@@ -138,9 +138,9 @@ public class StoreGridBox : SwipeElement
 			if (!string.IsNullOrEmpty(storeData.AnimImage))
 			{
 				Managers.Sprite.SwapSprite(image, TSprite.UI, "black_pixel");
-				Transform transform = (Transform)Object.Instantiate(Resources.Load("Game Objects/Store/" + storeData.AnimImage, typeof(Transform)));
-				transform.parent = image.transform;
-				transform.localPosition = Vector3.zero;
+				Transform animPicture = (Transform)Object.Instantiate(Resources.Load("Game Objects/Store/" + storeData.AnimImage, typeof(Transform)));
+				animPicture.parent = image.transform;
+				animPicture.localPosition = Vector3.zero;
 			}
 			else if (!string.IsNullOrEmpty(storeData.WebImage))
 			{
@@ -203,19 +203,19 @@ public class StoreGridBox : SwipeElement
 		}
 		if (specialIconName != null && specialIconName.Length > 0)
 		{
-			this.specialIcon.gameObject.SetActive(value: true);
-			Managers.Sprite.SwapSprite(this.specialIcon, TSprite.UI, specialIconName);
+			specialIcon.gameObject.SetActive(value: true);
+			Managers.Sprite.SwapSprite(specialIcon, TSprite.UI, specialIconName);
 		}
 		// Side tiles in the swipe strip are always darkened, whatever their level requirement.
 		if (_isSide)
 		{
 			blackOut.gameObject.SetActive(value: true);
 		}
-		TutorialElement component = base.gameObject.GetComponent<TutorialElement>();
-		if (component != null && storeData != null)
+		TutorialElement tutorialElement = gameObject.GetComponent<TutorialElement>();
+		if (tutorialElement != null && storeData != null)
 		{
 			// Gives the tutorial arrow a stable ID such as "storeItem.12" to point at.
-			component.ElementID = "storeItem." + storeData.ItemID;
+			tutorialElement.ElementID = "storeItem." + storeData.ItemID;
 		}
 	}
 
@@ -223,14 +223,14 @@ public class StoreGridBox : SwipeElement
 	{
 		// Whole seconds left until endTime by game clock; once it goes negative the tile hides
 		// itself.
-		long num = (long)(endTime - AbstractManagers.GameTime.seconds);
-		if (num < 0)
+		long secondsLeft = (long)(endTime - AbstractManagers.GameTime.seconds);
+		if (secondsLeft < 0)
 		{
-			base.gameObject.SetActive(value: false);
+			gameObject.SetActive(value: false);
 		}
 		else
 		{
-			timeLeftLabel.text = string.Empty + FormatUtils.TimeDigital(num);
+			timeLeftLabel.text = string.Empty + FormatUtils.TimeDigital(secondsLeft);
 		}
 	}
 
@@ -238,17 +238,17 @@ public class StoreGridBox : SwipeElement
 	{
 		sprite.transform.parent = image.transform;
 		sprite.transform.localPosition = Vector3.zero;
-		tk2dSprite component = sprite.GetComponent<tk2dSprite>();
-		Bounds bounds = component.GetBounds();
+		tk2dSprite webSprite = sprite.GetComponent<tk2dSprite>();
+		Bounds bounds = webSprite.GetBounds();
 		// Web images use lower height limits than bundled sprites, for example 300x160 is drawn at
 		// three quarters.
 		if (bounds.size.x > 320f || bounds.size.y > 200f)
 		{
-			component.scale = new Vector3(0.5f, 0.5f, 0.5f);
+			webSprite.scale = new Vector3(0.5f, 0.5f, 0.5f);
 		}
 		else if (bounds.size.x > 250f || bounds.size.y > 140f)
 		{
-			component.scale = new Vector3(0.75f, 0.75f, 0.75f);
+			webSprite.scale = new Vector3(0.75f, 0.75f, 0.75f);
 		}
 	}
 
@@ -273,10 +273,10 @@ public class StoreGridBox : SwipeElement
 		}
 		// Pops the tile: it jumps to 108% and iTween eases back to the scale captured before the
 		// jump.
-		Hashtable hashtable = new Hashtable();
-		hashtable.Add("scale", base.transform.localScale);
-		hashtable.Add("time", 0.1);
-		iTween.ScaleTo(base.gameObject, hashtable);
-		base.transform.localScale *= 1.08f;
+		Hashtable args = new Hashtable();
+		args.Add("scale", transform.localScale);
+		args.Add("time", 0.1);
+		iTween.ScaleTo(gameObject, args);
+		transform.localScale *= 1.08f;
 	}
 }

@@ -117,9 +117,9 @@ public class StoreItemBox : SwipeElement
 			if (!string.IsNullOrEmpty(storeData.AnimImage))
 			{
 				Managers.Sprite.SwapSprite(image, TSprite.UI, "black_pixel");
-				Transform transform = (Transform)Object.Instantiate(Resources.Load("Game Objects/Store/" + storeData.AnimImage, typeof(Transform)));
-				transform.parent = image.transform;
-				transform.localPosition = Vector3.zero;
+				Transform animPicture = (Transform)Object.Instantiate(Resources.Load("Game Objects/Store/" + storeData.AnimImage, typeof(Transform)));
+				animPicture.parent = image.transform;
+				animPicture.localPosition = Vector3.zero;
 			}
 			else if (!string.IsNullOrEmpty(storeData.WebImage))
 			{
@@ -165,27 +165,27 @@ public class StoreItemBox : SwipeElement
 		}
 		if (specialIconName != null && specialIconName.Length > 0)
 		{
-			this.specialIcon.gameObject.SetActive(value: true);
-			Managers.Sprite.SwapSprite(this.specialIcon, TSprite.UI, specialIconName);
+			specialIcon.gameObject.SetActive(value: true);
+			Managers.Sprite.SwapSprite(specialIcon, TSprite.UI, specialIconName);
 		}
-		TutorialElement component = base.gameObject.GetComponent<TutorialElement>();
-		if (component != null && storeData != null)
+		TutorialElement tutorialElement = gameObject.GetComponent<TutorialElement>();
+		if (tutorialElement != null && storeData != null)
 		{
-			component.ElementID = "storeItem." + storeData.ItemID;
+			tutorialElement.ElementID = "storeItem." + storeData.ItemID;
 		}
 	}
 
 	private void updateTime()
 	{
-		long num = (long)(endTime - AbstractManagers.GameTime.seconds);
+		long secondsLeft = (long)(endTime - AbstractManagers.GameTime.seconds);
 		// Seconds left by game clock; the tile hides itself once the offer has run out.
-		if (num < 0)
+		if (secondsLeft < 0)
 		{
-			base.gameObject.SetActive(value: false);
+			gameObject.SetActive(value: false);
 		}
 		else
 		{
-			timeLeftLabel.text = string.Empty + FormatUtils.TimeDigital(num);
+			timeLeftLabel.text = string.Empty + FormatUtils.TimeDigital(secondsLeft);
 		}
 	}
 
@@ -215,10 +215,10 @@ public class StoreItemBox : SwipeElement
 			storeController.AddWarBondsTapped();
 		}
 		// Same tap pop as the grid tile: jump to 108% then ease back.
-		Hashtable hashtable = new Hashtable();
-		hashtable.Add("scale", base.transform.localScale);
-		hashtable.Add("time", 0.1);
-		iTween.ScaleTo(base.gameObject, hashtable);
-		base.transform.localScale *= 1.08f;
+		Hashtable args = new Hashtable();
+		args.Add("scale", transform.localScale);
+		args.Add("time", 0.1);
+		iTween.ScaleTo(gameObject, args);
+		transform.localScale *= 1.08f;
 	}
 }
