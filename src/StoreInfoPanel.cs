@@ -46,19 +46,19 @@ public class StoreInfoPanel : MonoBehaviour
 	{
 		this.item = item;
 		// Items paid in war bonds show the hard currency icon and war bond cost; others show gold.
-		int num = (item.UsesWarBonds ? item.WarBondCost : item.Cost);
-		string text = string.Empty + num;
+		int price = (item.UsesWarBonds ? item.WarBondCost : item.Cost);
+		string priceText = string.Empty + price;
 		string spriteName = (item.UsesWarBonds ? "icon_currency_hard" : "icon_currency_soft");
 		// Bundles show the platform price string with no currency icon, so the text is centred
 		// instead of sitting beside the icon.
 		if (!string.IsNullOrEmpty(item.Bundle))
 		{
-			text = Managers.IAP.getBundleCost(item.Bundle);
+			priceText = Managers.IAP.getBundleCost(item.Bundle);
 			spriteName = string.Empty;
 		}
 		NameLabel.text = item.Name;
 		DetailLabel.text = item.Desc;
-		PriceText.text = text;
+		PriceText.text = priceText;
 		if (!string.IsNullOrEmpty(spriteName))
 		{
 			Managers.Sprite.SwapSprite(PriceIcon, TSprite.UI, spriteName);
@@ -93,7 +93,7 @@ public class StoreInfoPanel : MonoBehaviour
 		}
 		// Counts the bonus thumbnails shown: two use the left and right slots, one goes in the
 		// centre, none falls back to the item picture.
-		int num2 = 0;
+		int bonusCount = 0;
 		itemUnit.gameObject.SetActive(value: false);
 		itemThumbnail.gameObject.SetActive(value: false);
 		itemImage.gameObject.SetActive(value: true);
@@ -104,21 +104,21 @@ public class StoreInfoPanel : MonoBehaviour
 			unit = new ServiceCardData(item.UnitID);
 			unit.Level = item.UnitLevel;
 			itemUnit.LoadCard(unit);
-			num2++;
+			bonusCount++;
 		}
 		if (item.ItemBonus > 0)
 		{
 			itemThumbnail.gameObject.SetActive(value: true);
 			itemImage.gameObject.SetActive(value: false);
 			itemThumbnail.Load(item.ItemBonus);
-			num2++;
+			bonusCount++;
 		}
-		if (num2 == 2)
+		if (bonusCount == 2)
 		{
 			setBonusParent(itemUnit.gameObject, leftSlot);
 			setBonusParent(itemThumbnail.gameObject, rightSlot);
 		}
-		else if (num2 == 1)
+		else if (bonusCount == 1)
 		{
 			// Both go to the centre because only one of them is active.
 			setBonusParent(itemUnit.gameObject, centerSlot);
@@ -149,8 +149,8 @@ public class StoreInfoPanel : MonoBehaviour
 	{
 		sprite.transform.parent = itemImage.transform;
 		sprite.transform.localPosition = Vector3.zero;
-		tk2dSprite component = sprite.GetComponent<tk2dSprite>();
-		Bounds bounds = component.GetBounds();
+		tk2dSprite webSprite = sprite.GetComponent<tk2dSprite>();
+		Bounds bounds = webSprite.GetBounds();
 	}
 
 	/// <summary>

@@ -46,20 +46,20 @@ public class StoreInfoPopup : Popup
 	{
 		this.item = item;
 		_controller = controller;
-		int num = (item.UsesWarBonds ? item.WarBondCost : item.Cost);
-		string text = string.Empty + num;
-		string text2 = (item.UsesWarBonds ? "icon_currency_hard" : "icon_currency_soft");
+		int price = (item.UsesWarBonds ? item.WarBondCost : item.Cost);
+		string priceText = string.Empty + price;
+		string spriteName = (item.UsesWarBonds ? "icon_currency_hard" : "icon_currency_soft");
 		if (!string.IsNullOrEmpty(item.Bundle))
 		{
-			text = Managers.IAP.getBundleCost(item.Bundle);
-			text2 = string.Empty;
+			priceText = Managers.IAP.getBundleCost(item.Bundle);
+			spriteName = string.Empty;
 		}
 		setTitle(item.Name);
 		DetailLabel.text = item.Desc;
-		PriceText.text = text;
-		if (!string.IsNullOrEmpty(text2))
+		PriceText.text = priceText;
+		if (!string.IsNullOrEmpty(spriteName))
 		{
-			Managers.Sprite.SwapSprite(PriceIcon, TSprite.UI, text2);
+			Managers.Sprite.SwapSprite(PriceIcon, TSprite.UI, spriteName);
 			PriceIcon.gameObject.SetActive(value: true);
 			PriceText.anchor = TextAnchor.MiddleRight;
 		}
@@ -68,7 +68,7 @@ public class StoreInfoPopup : Popup
 			PriceIcon.gameObject.SetActive(value: false);
 			PriceText.anchor = TextAnchor.MiddleCenter;
 			// A bundle with no price string yet still needs readable button text.
-			if (string.IsNullOrEmpty(text))
+			if (string.IsNullOrEmpty(priceText))
 			{
 				PriceText.text = "Buy";
 			}
@@ -85,7 +85,7 @@ public class StoreInfoPopup : Popup
 			scrapLabel.gameObject.SetActive(value: true);
 			scrapLabel.text = string.Empty + item.ScrapBonus;
 		}
-		int num2 = 0;
+		int bonusCount = 0;
 		itemUnit.gameObject.SetActive(value: false);
 		itemThumbnail.gameObject.SetActive(value: false);
 		itemImage.gameObject.SetActive(value: true);
@@ -96,14 +96,14 @@ public class StoreInfoPopup : Popup
 			unit = new ServiceCardData(item.UnitID);
 			unit.Level = item.UnitLevel;
 			itemUnit.LoadCard(unit);
-			num2++;
+			bonusCount++;
 		}
 		if (item.ItemBonus > 0)
 		{
 			itemThumbnail.gameObject.SetActive(value: true);
 			itemImage.gameObject.SetActive(value: false);
 			itemThumbnail.Load(item.ItemBonus);
-			num2++;
+			bonusCount++;
 		}
 		// The previous item's crate goes back to the pool before layout, whatever this item shows.
 		if (mesh != null)
@@ -112,12 +112,12 @@ public class StoreInfoPopup : Popup
 			Managers.meshPool.releaseMesh(mesh);
 			mesh = null;
 		}
-		if (num2 == 2)
+		if (bonusCount == 2)
 		{
 			setBonusParent(itemUnit.gameObject, leftSlot);
 			setBonusParent(itemThumbnail.gameObject, rightSlot);
 		}
-		else if (num2 == 1)
+		else if (bonusCount == 1)
 		{
 			setBonusParent(itemUnit.gameObject, centerSlot);
 			setBonusParent(itemThumbnail.gameObject, centerSlot);
@@ -130,7 +130,7 @@ public class StoreInfoPopup : Popup
 			mesh.transform.localScale = Vector3.one;
 			mesh.transform.localPosition = Vector3.zero;
 			mesh.transform.localRotation = Quaternion.identity;
-			((Rotate)(mesh.GetComponent<Rotate>() ?? mesh.AddComponent<Rotate>())).enabled = true;
+			(mesh.GetComponent<Rotate>() ?? mesh.AddComponent<Rotate>()).enabled = true;
 			itemImage.gameObject.SetActive(value: false);
 		}
 		else
@@ -161,17 +161,17 @@ public class StoreInfoPopup : Popup
 	{
 		sprite.transform.parent = itemImage.transform;
 		sprite.transform.localPosition = Vector3.zero;
-		tk2dSprite component = sprite.GetComponent<tk2dSprite>();
-		Bounds bounds = component.GetBounds();
+		tk2dSprite webSprite = sprite.GetComponent<tk2dSprite>();
+		Bounds bounds = webSprite.GetBounds();
 		// Same fit rule as the grid tiles: over 320x200 is halved, over 250x140 is drawn at three
 		// quarters.
 		if (bounds.size.x > 320f || bounds.size.y > 200f)
 		{
-			component.scale = new Vector3(0.5f, 0.5f, 0.5f);
+			webSprite.scale = new Vector3(0.5f, 0.5f, 0.5f);
 		}
 		else if (bounds.size.x > 250f || bounds.size.y > 140f)
 		{
-			component.scale = new Vector3(0.75f, 0.75f, 0.75f);
+			webSprite.scale = new Vector3(0.75f, 0.75f, 0.75f);
 		}
 	}
 
