@@ -39,7 +39,7 @@ public class StoreBanner : MonoBehaviour
 		this.storeData = data;
 		this.bannerName.text = string.Empty + this.storeData.Name;
 		string discount = this.storeData.Discount;
-		this.endTime = (double)this.storeData.EndTime;
+		this.endTime = this.storeData.EndTime;
 		// Any positive end time counts as limited; the remaining time is not shown.
 		if (this.endTime > 0.0)
 		{

@@ -38,11 +38,11 @@ public class StoreController : MonoBehaviour
 	
 	private void Awake()
 	{
-		Messenger<BuyResponse>.AddListener("STORE_PURCHASE", new _MessengerCallbacks.Callback<BuyResponse>(this.OnPurchase));
-		Messenger.AddListener("STORE_ITEMS_UPDATED", new Callback(this.OnItemsUpdated));
-		Messenger<List<ServiceCardData>>.AddListener("NEW_UNITS_RECEIVED", new _MessengerCallbacks.Callback<List<ServiceCardData>>(this.onNewUnitsReceived));
-		Messenger<int>.AddListener("PREMIUM_CURRENCY_REQUESTED", new _MessengerCallbacks.Callback<int>(this.onWarBondsNeeded));
-		Messenger<int>.AddListener("SOFT_CURRENCY_REQUESTED", new _MessengerCallbacks.Callback<int>(this.AddResources));
+		Messenger<BuyResponse>.AddListener("STORE_PURCHASE", this.OnPurchase);
+		Messenger.AddListener("STORE_ITEMS_UPDATED", this.OnItemsUpdated);
+		Messenger<List<ServiceCardData>>.AddListener("NEW_UNITS_RECEIVED", this.onNewUnitsReceived);
+		Messenger<int>.AddListener("PREMIUM_CURRENCY_REQUESTED", this.onWarBondsNeeded);
+		Messenger<int>.AddListener("SOFT_CURRENCY_REQUESTED", this.AddResources);
 		// Build the list from cached data at once; the refresh calls below update it later.
 		this.OnItemsUpdated();
 		Managers.IAP.RefreshItems();
@@ -53,7 +53,7 @@ public class StoreController : MonoBehaviour
 	{
 		Managers.Tutorial.SendEvent("nav", "store");
 		Managers.Tutorial.SendEvent("inCombat", "0");
-		this.storeTimer = base.gameObject.AddComponent<LocalTimer>();
+		this.storeTimer = this.gameObject.AddComponent<LocalTimer>();
 		this.storeTimer.Interval = 5f;
 		this.storeTimer.NotifyMethod = "checkForForgeItem";
 		this.storeTimer.StartTimer();
@@ -61,11 +61,11 @@ public class StoreController : MonoBehaviour
 	
 	private void OnDestroy()
 	{
-		Messenger<BuyResponse>.RemoveListener("STORE_PURCHASE", new _MessengerCallbacks.Callback<BuyResponse>(this.OnPurchase));
-		Messenger.RemoveListener("STORE_ITEMS_UPDATED", new Callback(this.OnItemsUpdated));
-		Messenger<List<ServiceCardData>>.RemoveListener("NEW_UNITS_RECEIVED", new _MessengerCallbacks.Callback<List<ServiceCardData>>(this.onNewUnitsReceived));
-		Messenger<int>.RemoveListener("PREMIUM_CURRENCY_REQUESTED", new _MessengerCallbacks.Callback<int>(this.onWarBondsNeeded));
-		Messenger<int>.RemoveListener("SOFT_CURRENCY_REQUESTED", new _MessengerCallbacks.Callback<int>(this.AddResources));
+		Messenger<BuyResponse>.RemoveListener("STORE_PURCHASE", this.OnPurchase);
+		Messenger.RemoveListener("STORE_ITEMS_UPDATED", this.OnItemsUpdated);
+		Messenger<List<ServiceCardData>>.RemoveListener("NEW_UNITS_RECEIVED", this.onNewUnitsReceived);
+		Messenger<int>.RemoveListener("PREMIUM_CURRENCY_REQUESTED", this.onWarBondsNeeded);
+		Messenger<int>.RemoveListener("SOFT_CURRENCY_REQUESTED", this.AddResources);
 	}
 	
 	private void OnPurchase(BuyResponse response)
@@ -83,9 +83,9 @@ public class StoreController : MonoBehaviour
 	
 	protected void OnSuccessPack(BuyResponse response)
 	{
-		List<Card> list = Managers.Card.BuildFromCardData(response.NewCards, true);
+		List<Card> cards = Managers.Card.BuildFromCardData(response.NewCards, true);
 		string picture = this._lastPromoItem?.Picture;
-		if (list.Count == 0)
+		if (cards.Count == 0)
 		{
 			Managers.ScreenMgr.Say("Purchase did not return any cards.");
 		}
@@ -152,30 +152,30 @@ public class StoreController : MonoBehaviour
 			item.FactoryLevelReq = current.FactoryLevelReq;
 			item.ItemID = current.ItemID;
 			item.DiscountString = current.Discount;
-			item.EndTime = (double)current.EndTime;
+			item.EndTime = current.EndTime;
 			item.Bundle = current.Bundle;
 			this.items.Add(item);
 		}
 		this.items.Sort(delegate(DorvaDex.Data.DataObject a, DorvaDex.Data.DataObject b)
 		{
 			int upgradeLevel = Managers.Upgrade.getUpgradeLevel(1);
-			StoreData storeData = (StoreData)a;
-			StoreData storeData2 = (StoreData)b;
+			StoreData first = (StoreData)a;
+			StoreData second = (StoreData)b;
 			// Order is level requirement ascending, then item ID, so equal items keep a stable
 			// order.
-			if (storeData.FactoryLevelReq > storeData2.FactoryLevelReq)
+			if (first.FactoryLevelReq > second.FactoryLevelReq)
 			{
 				return 1;
 			}
-			if (storeData.FactoryLevelReq < storeData2.FactoryLevelReq)
+			if (first.FactoryLevelReq < second.FactoryLevelReq)
 			{
 				return -1;
 			}
-			if (storeData.ItemID > storeData2.ItemID)
+			if (first.ItemID > second.ItemID)
 			{
 				return 1;
 			}
-			if (storeData.ItemID < storeData2.ItemID)
+			if (first.ItemID < second.ItemID)
 			{
 				return -1;
 			}

@@ -31,7 +31,7 @@ public class StorePopup : Popup
 		// The timer component is added once and kept across disable and enable.
 		if (updateTimer == null)
 		{
-			updateTimer = base.gameObject.AddComponent<LocalTimer>();
+			updateTimer = gameObject.AddComponent<LocalTimer>();
 			updateTimer.Interval = 1f;
 			updateTimer.NotifyMethod = "onUpdateTime";
 		}
