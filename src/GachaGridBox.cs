@@ -22,8 +22,8 @@ public class GachaGridBox : SwipeElement
 		this._index = index;
 		this.gachaUnit = (data as GachaUnit);
 		this.setLabel(this.gachaUnit.labelType);
-		Tyrant.Data.Card cardByID = Managers.Card.GetCardByID(this.gachaUnit.unitID);
-		this.thumbnail.setUnit(cardByID.ID);
+		Tyrant.Data.Card card = Managers.Card.GetCardByID(this.gachaUnit.unitID);
+		this.thumbnail.setUnit(card.ID);
 		// The overlay shows once num reaches max, so num above max still reads as complete.
 		this.completedPicture.gameObject.SetActive(this.gachaUnit.num >= this.gachaUnit.max);
 		if (this.progressBar)
@@ -40,22 +40,17 @@ public class GachaGridBox : SwipeElement
 		{
 			UnityEngine.Object.Destroy(this.specialLabel);
 		}
-		UnityEngine.GameObject gameObject = null;
-		int num = label;
+		UnityEngine.GameObject template = null;
 		// Only label type 1 has a template; any other value leaves the cell with no label.
-		if (num != 1)
+		if (label == 1)
 		{
+			template = this.newSkillTemplate;
 		}
-		else
-		{
-			gameObject = this.newSkillTemplate;
-		}
-		if (gameObject == null)
+		if (template == null)
 		{
 			return;
 		}
-		UnityEngine.Object @object = UnityEngine.Object.Instantiate(gameObject);
-		this.specialLabel = (UnityEngine.GameObject)@object;
+		this.specialLabel = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(template);
 		this.specialLabel.transform.parent = this.specialLabelParent;
 		this.specialLabel.transform.localPosition = UnityEngine.Vector3.zero;
 	}

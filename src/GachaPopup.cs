@@ -27,13 +27,13 @@ public class GachaPopup : Popup
 	protected override void Awake()
 	{
 		base.Awake();
-		Messenger.AddListener("STORE_ITEMS_UPDATED", new Callback(this.OnItemsUpdated));
+		Messenger.AddListener("STORE_ITEMS_UPDATED", this.OnItemsUpdated);
 	}
 	
 	private void OnDestroy()
 	{
 		// Removal must mirror the Awake subscription so a destroyed popup is not called back.
-		Messenger.RemoveListener("STORE_ITEMS_UPDATED", new Callback(this.OnItemsUpdated));
+		Messenger.RemoveListener("STORE_ITEMS_UPDATED", this.OnItemsUpdated);
 	}
 	
 	public override void onShow()
@@ -60,7 +60,7 @@ public class GachaPopup : Popup
 		// The timer is added once and reused on later opens.
 		if (this._timer == null)
 		{
-			this._timer = base.gameObject.AddComponent<LocalTimer>();
+			this._timer = this.gameObject.AddComponent<LocalTimer>();
 			this._timer.Interval = this.refreshInterval;
 			this._timer.NotifyMethod = "UpdateTime";
 			this._timer.StartTimer();
@@ -78,10 +78,10 @@ public class GachaPopup : Popup
 	private void UpdateTime()
 	{
 		// Seconds remaining; becomes negative once the end time has passed.
-		long num = this._gachaData.EndTime - DorvaDex.AbstractManagers.GameTime.seconds;
+		long secondsLeft = this._gachaData.EndTime - DorvaDex.AbstractManagers.GameTime.seconds;
 		if (this.time != null)
 		{
-			this.time.text = FormatUtils.TimeConcise(num, 2) + " left";
+			this.time.text = FormatUtils.TimeConcise(secondsLeft, 2) + " left";
 		}
 	}
 	

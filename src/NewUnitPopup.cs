@@ -82,7 +82,7 @@ public class NewUnitPopup : Popup
 		// bundles and no last item fall back to the view button.
 		if (this.item != null && string.IsNullOrEmpty(this.item.Bundle) && !Managers.Tutorial.InTutorial)
 		{
-			Managers.Sprite.SwapSprite(this.buyAgainIcon, TSprite.UI, (!this.item.UsesWarBonds) ? "icon_currency_soft" : "icon_currency_hard");
+			Managers.Sprite.SwapSprite(this.buyAgainIcon, TSprite.UI, this.item.UsesWarBonds ? "icon_currency_hard" : "icon_currency_soft");
 			this.buyAgainCost.text = string.Empty + this.item.Cost;
 			this.viewButton.gameObject.SetActive(false);
 			this.buyAgainPanel.gameObject.SetActive(true);
@@ -123,10 +123,10 @@ public class NewUnitPopup : Popup
 		// Start at DropHeight; with the defaults, 600 units at speed 1 per second takes about 600
 		// seconds.
 		this.currentHeight = this.DropHeight;
-		string text = "crate/T1_crate";
+		string fallbackMesh = "crate/T1_crate";
 		// Without a last item, and as the pool fallback, the tier-one crate is used.
-		string text2 = (this.item == null) ? text : ("crate/" + this.item.MeshName);
-		this.crate = Managers.meshPool.getMesh(text2, text);
+		string meshName = (this.item == null) ? fallbackMesh : ("crate/" + this.item.MeshName);
+		this.crate = Managers.meshPool.getMesh(meshName, fallbackMesh);
 		OpenCrateController openCrateController = this.crate.GetComponent<OpenCrateController>() ?? this.crate.AddComponent<OpenCrateController>();
 		// The card is shown only when the crate controller calls back during the opening.
 		openCrateController.Callback_DisplayUnit = delegate()
@@ -141,7 +141,7 @@ public class NewUnitPopup : Popup
 		this.crate.transform.localPosition = Vector3.zero;
 		this.crate.transform.localRotation = Quaternion.identity;
 		this.portraitTransform.localPosition = this.finalPosition + Vector3.up * this.currentHeight;
-		base.StartCoroutine(this.Drop(card));
+		this.StartCoroutine(this.Drop(card));
 	}
 	
 	protected virtual IEnumerator Drop(ServiceCardData card)
