@@ -17,14 +17,14 @@ public class BattleReportsList : SwipeGrid
         Messenger<GetReportsResponse>.RemoveListener("BATTLE_REPORTS_UPDATED", OnReportsRetrieved);
     }
 
-    public void OnReportsRetrieved(GetReportsResponse responce)
+    public void OnReportsRetrieved(GetReportsResponse response)
     {
         EmptyData();
         // Marks the grid dirty so it redraws with the new list.
         _dirty = true;
-        foreach (DorvaDex.Data.DataObject user in responce.reports)
+        foreach (DorvaDex.Data.DataObject report in response.reports)
         {
-            AddData(user as ServiceReportData);
+            AddData(report as ServiceReportData);
         }
     }
 

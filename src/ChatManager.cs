@@ -52,7 +52,7 @@ public class ChatManager : GameManager
     public void updateChat(string room_id)
     {
 		ChatRoom room = this.getRoom(room_id);
-        if (CHAT_ENABLED && room.updateChat((float)REFRESH_TIME))
+        if (CHAT_ENABLED && room.updateChat(REFRESH_TIME))
         {
             StartCoroutine(GameManager.Service.getChatMessages(room.getRoomID(), room.getLatestTimeIndex()));
         }
@@ -67,7 +67,7 @@ public class ChatManager : GameManager
         if (!CHAT_ENABLED) return;
 
         ChatRoom room = this.getRoom(room_id);
-        base.StartCoroutine (GameManager.Service.sendChatMessage(room_id, message, room.getLatestTimeIndex()));
+        StartCoroutine(GameManager.Service.sendChatMessage(room_id, message, room.getLatestTimeIndex()));
 
         // local chat messages
         room.addPlayerMessage(message);
