@@ -13,17 +13,17 @@ public class FactionBox : SwipeElement {
 		_index = index;
 		factionData = data as ServiceFactionData;
 
-		tk2dSlicedSprite s = GetComponent<tk2dSlicedSprite>();
-		if(s != null) {
+		tk2dSlicedSprite frame = GetComponent<tk2dSlicedSprite>();
+		if(frame != null) {
 			// The currently selected faction gets the amber background and all others get grey;
 			// when nothing is selected the value is 0.
 			if(factionPopup.getSelectedFaction() == factionData.id) {
-				Managers.Sprite.SwapSprite(s, TSprite.UI, "generic_button_amber");
+				Managers.Sprite.SwapSprite(frame, TSprite.UI, "generic_button_amber");
 			}else {
-				Managers.Sprite.SwapSprite(s, TSprite.UI, "generic_button_grey");
+				Managers.Sprite.SwapSprite(frame, TSprite.UI, "generic_button_grey");
 			}
 			// Build is called after swapping the sprite so the sliced sprite is rebuilt with it.
-			s.Build();
+			frame.Build();
 		}
 
 		

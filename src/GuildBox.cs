@@ -43,13 +43,13 @@ public class GuildBox : GridElement {
 		// Mode 1 is a join request, mode 2 accepts an invite, and mode 3 or any other value does
 		// nothing.
 		switch(boxData.mode) {
-			case 2:
+			case GuildList.TYPE_ACCEPT:
 				onAcceptTapped();
 				break;
-			case 1:
+			case GuildList.TYPE_APPLY:
 				onJoinTapped();
 				break;
-			case 3:
+			case GuildList.TYPE_VIEW:
 				break;
 		}
 	}

@@ -39,11 +39,9 @@ public class ServiceGuildData : ServiceData
 	
 	public string								message																										{ get; private set; }
 
-	public override void Map(JSONObject json)
+	public override void Map(JSONObject data)
 	{	
-		base.Map(json);
-		
-		JSONObject data = json;
+		base.Map(data);
 		
 		// The server calls the alliance "faction", so the id comes from "faction_id".
 		guild_id = data.ToJSONString("faction_id", string.Empty);
@@ -108,11 +106,9 @@ public class ServiceGuildMemberData : ServiceData
 
 	public string			message											{ get; private set; }
 	
-	public override void Map(JSONObject json)
+	public override void Map(JSONObject data)
 	{
-		base.Map(json);
-		
-		JSONObject data = json;
+		base.Map(data);
 		
 		this.guild_id = data.ToJSONString("faction_id", string.Empty);
 		
