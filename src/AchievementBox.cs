@@ -85,15 +85,15 @@ public class AchievementBox : SwipeElement
 
     switch(achievementData.type)
     {
-    case 2:
+    case ServiceAchievementData.BATTLE_TYPE:
     return "icon_pvp_objective";
-    case 3:
+    case ServiceAchievementData.HELI_UPGRADE_TYPE:
       return "icon_upgrade_objective";
-    case 4:
+    case ServiceAchievementData.LEVEL_TYPE:
       return "icon_level_objective";
-    case 5:
+    case ServiceAchievementData.UNIT_UPGRADE_TYPE:
       return "icon_unitupgrade_objective";
-    case 10:
+    case ServiceAchievementData.MISSION_TYPE:
       return "icon_story_objective";
     default:
       return "icon_player_objective";

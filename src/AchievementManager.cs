@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using DorvaDex.Data;
 using UnityEngine;
-using Achieve = DorvaDex.Data.DataObject;
 
 [AddComponentMenu("Tyrant/Managers/Achievement Manager")]
 public class AchievementManager : GameManager
@@ -60,7 +59,7 @@ public class AchievementManager : GameManager
 	{
 		if(_achievements == null) return false;
 		
-		foreach(Achieve achieve in _achievements)
+		foreach(DataObject achieve in _achievements)
 		{
 			ServiceAchievementData r = (ServiceAchievementData)achieve;
 			if(r.achievement_id == achievement_id) return true;
@@ -81,7 +80,7 @@ public class AchievementManager : GameManager
 		}
 		
 		// The list is replaced after the check so the check compares against the previous list.
-		_achievements = Achieve.convertDataList(data);
+		_achievements = DataObject.convertDataList(data);
 		Messenger.Broadcast("ACHIEVEMENTS_UPDATED");
 	}
 	
@@ -92,7 +91,7 @@ public class AchievementManager : GameManager
 
 	public void UpdateCompleted(List<ServiceAchievementData> data)
 	{
-		_completed = Achieve.convertDataList(data);
+		_completed = DataObject.convertDataList(data);
 
 		// Completed achievements are stored during battle but only broadcast outside it;
 		// BroadcastCompleted sends them later.
@@ -113,7 +112,7 @@ public class AchievementManager : GameManager
 	{
 		if(_achievements == null) return false;
 		
-		foreach(Achieve achieve in _achievements)
+		foreach(DataObject achieve in _achievements)
 		{
 			ServiceAchievementData r = (ServiceAchievementData)achieve;
 			if(r.progress >= r.max_progress) return true;

@@ -193,18 +193,18 @@ public class AchievementPopup : Popup
     ViewAchievementButton.gameObject.SetActive(true);
     switch (data.type)
     {
-    case 2:
+    case ServiceAchievementData.BATTLE_TYPE:
       break;
-    case 3:
+    case ServiceAchievementData.HELI_UPGRADE_TYPE:
       break;
-    case 4:
+    case ServiceAchievementData.LEVEL_TYPE:
       ViewAchievementButton.gameObject.SetActive(false);
       break;
-    case 5:
+    case ServiceAchievementData.UNIT_UPGRADE_TYPE:
       break;
-    case 10:
+    case ServiceAchievementData.MISSION_TYPE:
       break;
-    case 6:
+    case ServiceAchievementData.KONG_TYPE:
       break;
     }
 
@@ -218,7 +218,7 @@ public class AchievementPopup : Popup
     ClosePopup();
     switch (data.type)
     {
-    case 2:
+    case ServiceAchievementData.BATTLE_TYPE:
       // A squad that needs repairs is sent to the squad screen with a message instead of the map.
       if(Managers.Deck.needsRepairs())
       {
@@ -231,13 +231,13 @@ public class AchievementPopup : Popup
         Managers.ScreenMgr.ScreenParams.Add("pvp", "1");
       }
       break;
-    case 3:
+    case ServiceAchievementData.HELI_UPGRADE_TYPE:
         controller.onTapUpgradeHeli(data.upgradeID);
       break;
-	  case 5:
+	  case ServiceAchievementData.UNIT_UPGRADE_TYPE:
         controller.onTapSquads(false);
       break;
-	  case 10:
+	  case ServiceAchievementData.MISSION_TYPE:
         if(Managers.Deck.needsRepairs())
         {
             controller.onTapSquads(false);
@@ -249,10 +249,10 @@ public class AchievementPopup : Popup
             Managers.ScreenMgr.ScreenParams.Add("campaign_id", string.Empty + data.campaign_id);
         }
       break;
-    case 6:
+    case ServiceAchievementData.KONG_TYPE:
         controller.onTapKong();
       break;
-    case 8:
+    case ServiceAchievementData.FUSION_TYPE:
         controller.onTapArmory();
       break;
     }

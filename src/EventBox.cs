@@ -39,12 +39,12 @@ public class EventBox : SwipeElement
 		nameLabel.text = eventData.Name; 
 
 		// Seconds left and total span; e.g. start 1000, end 4600, now 1600 gives 3000 left of 3600
-		// and a bar at 600 of 3600. Past the end, lastTime is negative.
-		int lastTime = (int)(eventData.EndTime - DorvaDex.AbstractManagers.GameTime.seconds);
+		// and a bar at 600 of 3600. Past the end, timeLeft is negative.
+		int timeLeft = (int)(eventData.EndTime - DorvaDex.AbstractManagers.GameTime.seconds);
 		int totalTime = (int)(eventData.EndTime - eventData.StartTime);
-		timeLeftLabel.text = FormatUtils.TimeDigital(lastTime);
+		timeLeftLabel.text = FormatUtils.TimeDigital(timeLeft);
 		
-		progressBar.SetValue(totalTime-lastTime,totalTime);
+		progressBar.SetValue(totalTime-timeLeft,totalTime);
 	}
 	
 	private string getIcon()
