@@ -21,16 +21,16 @@ public class BonusBox : SwipeElement {
 	public override void UpdateElement(int index, DataObject data) {
 		_index = index;
 
-		ServiceGuildBonusData d = data as ServiceGuildBonusData;
+		ServiceGuildBonusData bonus = data as ServiceGuildBonusData;
 		
-		nameLabel.text = d.Title;
-		valueLabel.text = d.Value;
+		nameLabel.text = bonus.Title;
+		valueLabel.text = bonus.Value;
 
-		nameLabel.color = d.isActive ? Color.green : Color.grey;
+		nameLabel.color = bonus.isActive ? Color.green : Color.grey;
 		// The value turns grey while the guild has fewer active members than the bonus needs; an
 		// equal count counts as met.
-		valueLabel.color = d.numActiveMembers <= Managers.Guild.getNumActiveMembers() ? Color.white : Color.grey;
+		valueLabel.color = bonus.numActiveMembers <= Managers.Guild.getNumActiveMembers() ? Color.white : Color.grey;
 
-		Managers.Sprite.SwapSprite(indicatorSprite, TSprite.UI, (d.isActive ? activeBonusSpriteName : inactiveBonusSpriteName));
+		Managers.Sprite.SwapSprite(indicatorSprite, TSprite.UI, (bonus.isActive ? activeBonusSpriteName : inactiveBonusSpriteName));
 	}
 }

@@ -18,11 +18,11 @@ public class OpenCrateController : MonoBehaviour
 
     void PlayVFX()
     {
-        GameObject goReverse = Resources.Load(VFXName) as GameObject;
+        GameObject vfxPrefab = Resources.Load(VFXName) as GameObject;
         // The clone is placed at this object's position and rotation, then parented, so its local
         // rotation is reset to the prefab's own.
-        GameObject vfx = Instantiate(goReverse, transform.position, transform.rotation) as GameObject;
+        GameObject vfx = Instantiate(vfxPrefab, transform.position, transform.rotation) as GameObject;
         vfx.transform.parent = this.transform;
-        vfx.transform.localRotation = goReverse.transform.localRotation;
+        vfx.transform.localRotation = vfxPrefab.transform.localRotation;
     }
 }
