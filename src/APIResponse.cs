@@ -89,23 +89,23 @@ public class APIResponse : GameServiceResponse
 
       if ( json.HasField ( "locations" ) )
       {
-          Locations = ((JSONObject)json).ToJSONList<Location>( "locations" );
+          Locations = json.ToJSONList<Location>( "locations" );
       }
 
       if ( json.HasField ( "current_campaigns" ) )
       {
-          CurrentCampaigns = ((JSONObject)json).ToJSONList<ServiceCampaignData>( "current_campaigns" );
+          CurrentCampaigns = json.ToJSONList<ServiceCampaignData>( "current_campaigns" );
       }
       
       if (json.HasField("factions"))
       {
-          factions = ((JSONObject)json).ToJSONList<ServiceFactionData>( "factions" );
+          factions = json.ToJSONList<ServiceFactionData>( "factions" );
           Managers.Faction.UpdateFactions(factions);
       }
             
       if (json.HasField("faction_levels"))
       {
-          List<ServiceFactionLevelData> factionLevels = ((JSONObject)json).ToJSONList<ServiceFactionLevelData>("faction_levels" );
+          List<ServiceFactionLevelData> factionLevels = json.ToJSONList<ServiceFactionLevelData>("faction_levels" );
           Managers.Faction.UpdateFactionLevels(factionLevels);
       }
 
@@ -129,13 +129,13 @@ public class APIResponse : GameServiceResponse
       
       if (json.HasField("equipment"))
       {
-          Equipment = ((JSONObject)json).ToJSONList<ServiceEquipmentData>("equipment");
+          Equipment = json.ToJSONList<ServiceEquipmentData>("equipment");
           Managers.Equipment.setEquipmentData(Equipment);
       }
 
       if (json.HasField("user_inventory"))
       {
-          Inventory = ((JSONObject)json).ToJSONList<ServiceInventoryData>("user_inventory");
+          Inventory = json.ToJSONList<ServiceInventoryData>("user_inventory");
           Managers.Inventory.setInventory(Inventory);
       }
       
@@ -146,7 +146,7 @@ public class APIResponse : GameServiceResponse
       
       if (json.HasField("store_items"))
       {
-          StoreItems = ((JSONObject)json).ToJSONList<ServiceStoreItemData>("store_items");
+          StoreItems = json.ToJSONList<ServiceStoreItemData>("store_items");
       }
 
       if (json.HasField("store_banner"))
@@ -157,12 +157,12 @@ public class APIResponse : GameServiceResponse
       
       if (json.HasField("new_units"))
       {
-          NewCards = ((JSONObject)json).ToJSONList<ServiceCardData>("new_units");
+          NewCards = json.ToJSONList<ServiceCardData>("new_units");
       }
 
       if (json.HasField("fusion_recipes"))
       {
-          List<ServiceFusionData> fusionData = ((JSONObject)json).ToJSONList<ServiceFusionData>("fusion_recipes");
+          List<ServiceFusionData> fusionData = json.ToJSONList<ServiceFusionData>("fusion_recipes");
           Managers.Fusion.setFusionData ( fusionData );
       }
       
@@ -178,27 +178,25 @@ public class APIResponse : GameServiceResponse
       }
 
       if (json.HasField("base_upgrades"))
-          Upgrades = ((JSONObject)json).ToJSONList<ServiceUpgradeData>("base_upgrades");
+          Upgrades = json.ToJSONList<ServiceUpgradeData>("base_upgrades");
      
       if (json.HasField("upgrades_data"))
       { 
-          List<ServiceUpgradeDefinition> data = ((JSONObject)json).ToJSONList<ServiceUpgradeDefinition> ( "upgrades_data" );
+          List<ServiceUpgradeDefinition> data = json.ToJSONList<ServiceUpgradeDefinition> ( "upgrades_data" );
           Managers.Upgrade.setUpgradeData(data);
       }
 
       if (json.HasField("user_units")) 
       {
           Cards = new List<ServiceCardData> ();
-          int index = 0;
-          JSONObject obj = json.GetField ("user_units");
-          // Null entries are skipped; index counts every entry but is otherwise unused.
-          foreach (JSONObject unit in obj.list.ToArray()) 
+          JSONObject units = json.GetField ("user_units");
+          // Null entries are skipped.
+          foreach (JSONObject unit in units.list) 
           {
               if (unit) 
               {
                   Cards.Add (new ServiceCardData ( unit ));
               }
-              index++;
           }
       }
       
@@ -240,7 +238,7 @@ public class APIResponse : GameServiceResponse
 
       if ( json.HasField("unit_sp_gained"))
       {
-          BattleData.CardLevelUpData = ((JSONObject)json).ToJSONList<ServiceCardLevelUpData>( "unit_sp_gained" );
+          BattleData.CardLevelUpData = json.ToJSONList<ServiceCardLevelUpData>( "unit_sp_gained" );
       }
 
       if (json.HasField("hunting_targets"))
@@ -368,7 +366,7 @@ public class APIResponse : GameServiceResponse
 
     if (NewCards != null)
     {
-        Messenger<System.Collections.Generic.List<ServiceCardData> >.Broadcast("NEW_UNITS_RECEIVED", NewCards);
+        Messenger<List<ServiceCardData>>.Broadcast("NEW_UNITS_RECEIVED", NewCards);
     }
     
   }

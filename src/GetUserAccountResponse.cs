@@ -22,8 +22,8 @@ public class GetUserAccountResponse : GameServiceResponse
     NameMessage = JSONUtils.ToJSONString(json, "name_message");
     PlatformLink = JSONUtils.ToJSONString(json, "platform_link");
     // Any positive value turns staging on; new_install must be exactly 1.
-    UseStaging = JSONUtils.ToJSONInt(json, "use_staging") > 0 ? true : false;
-    IsNewInstall = JSONUtils.ToJSONInt(json, "new_install") == 1 ? true : false;
+    UseStaging = JSONUtils.ToJSONInt(json, "use_staging") > 0;
+    IsNewInstall = JSONUtils.ToJSONInt(json, "new_install") == 1;
 
 
     UserData = new ServiceUserData ( json.GetField ("user_data") );
@@ -31,16 +31,16 @@ public class GetUserAccountResponse : GameServiceResponse
 
     Cards = new List<ServiceCardData> ();
     int index = 0;
-    JSONObject obj = json.GetField ("user_cards");
+    JSONObject userCards = json.GetField ("user_cards");
     // Decks are read only when user_cards is present.
-    if(obj != null){
-      foreach (JSONObject unit in obj.list.ToArray()) 
+    if(userCards != null){
+      foreach (JSONObject unit in userCards.list) 
       {
 	      if (unit) 
 	      {
 	          // Card ids come from the object's keys, paired by position with each value, so index
 	          // must advance even on skipped entries.
-	          Cards.Add (new ServiceCardData (Convert.ToInt32(obj.keys[index]), unit));
+	          Cards.Add (new ServiceCardData (Convert.ToInt32(userCards.keys[index]), unit));
 	      }
 	      index++;
 	  }
