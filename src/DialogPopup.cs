@@ -351,7 +351,7 @@ public class DialogPopup : MonoBehaviour
 
     protected float getTransitionOffset()
     {
-        if (currentLine == null || currentLine.isEnemy == false)
+        if (currentLine == null || !currentLine.isEnemy)
             return -1000;
 
         return 1000;

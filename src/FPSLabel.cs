@@ -18,7 +18,7 @@ public class FPSLabel : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        if (AppInfo.DevMode == true)
+        if (AppInfo.DevMode)
         {
             fpsLabel = gameObject.GetComponent<tk2dTextMesh>();
             StartCoroutine(FPS());

@@ -44,7 +44,7 @@ public class Startup : MonoBehaviour {
 			Managers.ScreenMgr.NavigateTo(TScreen.Transition, false, string.Empty);
 			return;
 		}
-		else if (Managers.Initialization.LastResponse.battleToResume && Managers.Tutorial.Disabled == true)
+		else if (Managers.Initialization.LastResponse.battleToResume && Managers.Tutorial.Disabled)
 		{
 			Managers.Combat.ResumeCombat();
 		}
@@ -64,9 +64,9 @@ public class Startup : MonoBehaviour {
 		GooglePlayGames.PlayGamesPlatform.Activate();
 
 
-		if( Managers.Tutorial.InTutorial == false && gpgRequest != 1)
+		if( !Managers.Tutorial.InTutorial && gpgRequest != 1)
 		{
-			if(AppInfo.IsAmazonBuild == false)
+			if(!AppInfo.IsAmazonBuild)
 			{
 				Debug.Log("GPG ATTEMPTING TO LOGIN");
 				// Marked before authenticating so a failed or stuck attempt is not retried on the
@@ -80,7 +80,7 @@ public class Startup : MonoBehaviour {
 	private void OnAuthCB(bool result)
 	{
 		Debug.Log("GPG Got Login Response: " + result + " - ID " + Social.localUser.id);
-		if(result == true)
+		if(result)
 		{
 			PlayerPrefs.SetInt("GPGStartup", 2);
 		}

@@ -252,7 +252,7 @@ public class TyrantMobileService : IGameService
 		args.Add("deck_id", deckID);
 		args.Add("units", cardArray);
 		// The server takes flags as 0/1 ints, not bools.
-		args.Add("activeYN", (!makeActive) ? 0 : 1);
+		args.Add("activeYN", makeActive ? 1 : 0);
 		WWW www = _server.CallAPI("setDeckUnits", args, true);
 		yield return www;
 		if (!IsResponseValid(www))
@@ -339,7 +339,7 @@ public class TyrantMobileService : IGameService
 		args.Add("battle_id", battleID);
 		args.Add("card_uid", cardUID);
 		// The skip flag is sent as 0/1, like activeYN above.
-		args.Add("skip", (!skipAnimations) ? 0 : 1);
+		args.Add("skip", skipAnimations ? 1 : 0);
 		args.Add("field_order", fieldOrder);
 		return callAPI("playCard", args, callback);
 	}
