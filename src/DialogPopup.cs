@@ -183,7 +183,7 @@ public class DialogPopup : MonoBehaviour
         // switch dialog if it's changed
         if (currentLine.CommanderID != character)
         {
-            iTween.Stop(container.gameObject);
+            iTween.Stop(container);
 
             // enter from the enemies perspective if acting
             container.transform.localPosition = new Vector3(getTransitionOffset(), 0, 0);
@@ -192,7 +192,7 @@ public class DialogPopup : MonoBehaviour
             args.Add("time", 0.15f);
             args.Add("position", Vector3.zero);
             args.Add("islocal", true);
-            iTween.MoveTo(container.gameObject, args);
+            iTween.MoveTo(container, args);
     
 			// little pop for the dialog
 			dialogTransform.localScale = 0.3f * Vector3.one;
@@ -379,7 +379,7 @@ public class DialogPopup : MonoBehaviour
             args.Add("time", 0.15f);
             args.Add("position", new Vector3(getTransitionOffset(), 0, 0));
             args.Add("islocal", true);
-            iTween.MoveTo(container.gameObject, args);
+            iTween.MoveTo(container, args);
         }
         
 		// remove dialog screen

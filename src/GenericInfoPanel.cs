@@ -97,10 +97,10 @@ public class GenericInfoPanel : MonoBehaviour {
 	/// </summary>
 	public void setEquipment(int equipment_id) {
 		if (equipment_id < 0) {
-			equipmentSlot.gameObject.SetActive(false);
+			equipmentSlot.SetActive(false);
 			return;
 		}
-		equipmentSlot.gameObject.SetActive(true);
+		equipmentSlot.SetActive(true);
 		ServiceEquipmentData def = Managers.Equipment.getEquipmentByID(equipment_id);
 		if (def == null)
 		{

@@ -29,12 +29,12 @@ public class LostConnectionController : MonoBehaviour
 	{
         // Two timers: one ticks the countdown text each second, the other fires the reconnect
         // after ReconnectWaitSeconds.
-        _reconnectTimer = gameObject.AddComponent<LocalTimer>() as LocalTimer;
+        _reconnectTimer = gameObject.AddComponent<LocalTimer>();
 		// Read in Awake, so Inspector values apply but changes made later do not.
 		_reconnectTimer.Interval = ReconnectWaitSeconds;
         _reconnectTimer.NotifyMethod = "OnReconnect";
 
-        _displayTimer = gameObject.AddComponent<LocalTimer>() as LocalTimer;
+        _displayTimer = gameObject.AddComponent<LocalTimer>();
         _displayTimer.Interval = 1;
         _displayTimer.NotifyMethod = "OnUpdateDisplay";
 

@@ -24,10 +24,10 @@ public class MeshAsset{
 		// A positive bundleID loads from an asset bundle and shows a loading placeholder until the
 		// asset arrives; zero or less instantiates the mesh directly.
 		if(bundleID > 0){
-			if(!DorvaDex.AbstractManagers.AssetBundles.isBundleLoaded(bundleID)){
+			if(!AbstractManagers.AssetBundles.isBundleLoaded(bundleID)){
 				mesh = Object.Instantiate(Resources.Load<GameObject>("UI/loading")) as GameObject;
 				resetTransform();
-				DorvaDex.AbstractManagers.AssetBundles.loadBundle(bundleID);
+				AbstractManagers.AssetBundles.loadBundle(bundleID);
 			}
 
 
@@ -99,14 +99,14 @@ public class MeshAsset{
 
 	public GameObject getGameObject(){
 		if(mesh != null)
-			return mesh.gameObject;
+			return mesh;
 		else
 			return null;
 	}
 
 	public void clearMesh(){
 		if(mesh != null){
-			Object.Destroy(mesh.gameObject);
+			Object.Destroy(mesh);
 			mesh = null;
 			// meshName is reset only when a mesh exists, so a name can stay set while the mesh is
 			// still loading.

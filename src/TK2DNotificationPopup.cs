@@ -47,7 +47,7 @@ public class TK2DNotificationPopup : AbstractNotificationPopup
 
         root.SetActive(true);
         // MoveFrom starts root at the offscreen spot and animates it to where it is now.
-        iTween.MoveFrom(root.gameObject, offscreenPos.transform.position, transitionTime);
+        iTween.MoveFrom(root, offscreenPos.transform.position, transitionTime);
 
         title.text = notification.Title;
         message.text = notification.Message;
@@ -88,13 +88,13 @@ public class TK2DNotificationPopup : AbstractNotificationPopup
 
     void TransitionOut()
     {
-        iTween.MoveTo(root.gameObject, iTween.Hash("position", offscreenPos.transform.position, 
+        iTween.MoveTo(root, iTween.Hash("position", offscreenPos.transform.position, 
             "time", transitionTime, "oncomplete", "OnTransitionOutComplete", "oncompletetarget", this.gameObject));
     }
 
     void OnTransitionOutComplete()
     {
-        root.gameObject.transform.position = onScreenPos;
+        root.transform.position = onScreenPos;
         root.SetActive(false);
         current = null;
     }

@@ -17,7 +17,7 @@ public class TabButton : MonoBehaviour {
     {
         tk2dSprite myImage = this.gameObject.GetComponent<tk2dSprite>();
 
-        tabPanel.gameObject.SetActive(selected);
+        tabPanel.SetActive(selected);
 
         if (selected)
         {
