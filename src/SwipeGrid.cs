@@ -61,19 +61,19 @@ public class SwipeGrid : PagedGrid
 
     protected virtual void OnEnable()
     {
-        FingerGestures.OnFingerDragBegin += new FingerGestures.FingerDragBeginEventHandler(FingerGestures_OnFingerDragBegin);
-        FingerGestures.OnFingerDragMove += new FingerGestures.FingerDragMoveEventHandler(FingerGestures_OnFingerDragMove);
-        FingerGestures.OnFingerDragEnd += new FingerGestures.FingerDragEndEventHandler(FingerGestures_OnFingerDragEnd);
-        FingerGestures.OnFingerTap += new FingerGestures.FingerTapEventHandler(FingerGestures_OnFingerTap);
+        FingerGestures.OnFingerDragBegin += FingerGestures_OnFingerDragBegin;
+        FingerGestures.OnFingerDragMove += FingerGestures_OnFingerDragMove;
+        FingerGestures.OnFingerDragEnd += FingerGestures_OnFingerDragEnd;
+        FingerGestures.OnFingerTap += FingerGestures_OnFingerTap;
         CheckForTop();
     }
 
     protected virtual void OnDisable()
     {
-        FingerGestures.OnFingerDragBegin -= new FingerGestures.FingerDragBeginEventHandler(FingerGestures_OnFingerDragBegin);
-        FingerGestures.OnFingerDragMove -= new FingerGestures.FingerDragMoveEventHandler(FingerGestures_OnFingerDragMove);
-        FingerGestures.OnFingerDragEnd -= new FingerGestures.FingerDragEndEventHandler(FingerGestures_OnFingerDragEnd);
-        FingerGestures.OnFingerTap -= new FingerGestures.FingerTapEventHandler(FingerGestures_OnFingerTap);
+        FingerGestures.OnFingerDragBegin -= FingerGestures_OnFingerDragBegin;
+        FingerGestures.OnFingerDragMove -= FingerGestures_OnFingerDragMove;
+        FingerGestures.OnFingerDragEnd -= FingerGestures_OnFingerDragEnd;
+        FingerGestures.OnFingerTap -= FingerGestures_OnFingerTap;
     }
 
     protected override void EnsureLoaded()
@@ -110,13 +110,13 @@ public class SwipeGrid : PagedGrid
         {
             for (int c = 0; c < gridCols; ++c)
             {
-                var obj = GameObject.Instantiate(gridElement) as SwipeElement;
-                obj.transform.parent = this.transform;
-                obj.transform.localPosition = ScreenUtil.ToWholeVector(new Vector3(cellWidth * c - _offset.x, cellHeight * -r - _offset.y, -1));
-                obj.transform.localScale = Vector3.one;
-                obj.gameObject.SetActive(false);
-                _prevElements.Add(obj);
-                obj.SetSideElement(true);
+                var element = GameObject.Instantiate(gridElement) as SwipeElement;
+                element.transform.parent = this.transform;
+                element.transform.localPosition = ScreenUtil.ToWholeVector(new Vector3(cellWidth * c - _offset.x, cellHeight * -r - _offset.y, -1));
+                element.transform.localScale = Vector3.one;
+                element.gameObject.SetActive(false);
+                _prevElements.Add(element);
+                element.SetSideElement(true);
             }
         }
 
@@ -125,13 +125,13 @@ public class SwipeGrid : PagedGrid
         {
             for (int c = 0; c < gridCols; ++c)
             {
-                var obj = GameObject.Instantiate(gridElement) as SwipeElement;
-                obj.transform.parent = this.transform;
-                obj.transform.localPosition = ScreenUtil.ToWholeVector(new Vector3(cellWidth * c + _offset.x, cellHeight * -r + _offset.y, -1));
-                obj.transform.localScale = Vector3.one;
-                obj.gameObject.SetActive(false);
-                _nextElements.Add(obj);
-                obj.SetSideElement(true);
+                var element = GameObject.Instantiate(gridElement) as SwipeElement;
+                element.transform.parent = this.transform;
+                element.transform.localPosition = ScreenUtil.ToWholeVector(new Vector3(cellWidth * c + _offset.x, cellHeight * -r + _offset.y, -1));
+                element.transform.localScale = Vector3.one;
+                element.gameObject.SetActive(false);
+                _nextElements.Add(element);
+                element.SetSideElement(true);
             }
         }
     }
@@ -196,8 +196,7 @@ public class SwipeGrid : PagedGrid
     protected bool isTop(Vector2 pos)
     {
         CheckForTop();
-        var top = _top;
-        return top == this;
+        return _top == this;
     }
     
     protected void FingerGestures_OnFingerDragBegin(int fingerIndex, Vector2 fingerPos, Vector2 startPos)
@@ -230,11 +229,11 @@ public class SwipeGrid : PagedGrid
         if (isPointInGrid(fingerPos))
         {
             var pos = ScreenUtil.ToWorldPos(fingerPos);
-            Vector2 vel = (Vector2)pos - _startFinger;
+            Vector2 drag = (Vector2)pos - _startFinger;
             // Keeps only the component on the swipe axis, so the grid never moves sideways.
-            vel.Scale(isHorizontal ? Vector2.right : Vector2.up);
+            drag.Scale(isHorizontal ? Vector2.right : Vector2.up);
 
-            this.transform.localPosition = ScreenUtil.ToWholeVector(new Vector3(_startPos.x + vel.x, _startPos.y + vel.y, _startPos.z));
+            this.transform.localPosition = ScreenUtil.ToWholeVector(new Vector3(_startPos.x + drag.x, _startPos.y + drag.y, _startPos.z));
         }
         else
         {
@@ -337,11 +336,11 @@ public class SwipeGrid : PagedGrid
         {
             // A release outside the frame still waits the same 0.5 s before the drag state is
             // cleared, so OnMoveComplete still runs.
-            LocalTimer t = this.gameObject.AddComponent<LocalTimer>();
-            t.Interval = 0.5f;
-            t.RunOnce = true;
-            t.NotifyMethod = "OnMoveComplete";
-            t.StartTimer();
+            LocalTimer timer = this.gameObject.AddComponent<LocalTimer>();
+            timer.Interval = 0.5f;
+            timer.RunOnce = true;
+            timer.NotifyMethod = "OnMoveComplete";
+            timer.StartTimer();
         }
     }
 
@@ -391,19 +390,19 @@ public class SwipeGrid : PagedGrid
         var ray = Camera.main.ScreenPointToRay(screenPos);
         var raycastHits = Physics.RaycastAll(ray, float.PositiveInfinity);
 
-        int num = 0;
-        float contz = 0f;
+        int i = 0;
+        float pickedZ = 0f;
         SwipeElement item = null;
-        while (num < raycastHits.Length)
+        while (i < raycastHits.Length)
         {
-            var hit = raycastHits[num];
-            var curZ = hit.collider.transform.position;
-            if (curZ.z < contz)
+            var hit = raycastHits[i];
+            var position = hit.collider.transform.position;
+            if (position.z < pickedZ)
             {
                 item = hit.collider.GetComponent<SwipeElement>();
-                contz = curZ.z;
+                pickedZ = position.z;
             }
-            ++num;
+            ++i;
         }
 
         return item;
