@@ -429,8 +429,8 @@ public class Table : MonoBehaviour
             cell,
             longest;
 
-            header = ShowHeader ? (float)data.ColumnName.Length : 0f;
-            cell = (float)data.CellValue.Length;
+            header = ShowHeader ? data.ColumnName.Length : 0f;
+            cell = data.CellValue.Length;
 
             longest = (header > cell ? header : cell);
 
@@ -508,18 +508,18 @@ public class Table : MonoBehaviour
         if (ShowHeader)
         {
             var data = new List<TableCellData>();
-            foreach (var cd in _dataSource[0].CellData)
+            foreach (var cell in _dataSource[0].CellData)
             {
-                var tcd = new TableCellData();
-                tcd.ColumnName = cd.ColumnName;
-                tcd.CellValue = cd.ColumnName;
-                tcd.Sortable = cd.Sortable;
-                tcd.BoardID = cd.BoardID;
-                tcd.ActiveSort = cd.ActiveSort;
-                tcd.RankType = cd.RankType;
-                tcd.MaxChars = cd.ColumnName.Length;
+                var headerCell = new TableCellData();
+                headerCell.ColumnName = cell.ColumnName;
+                headerCell.CellValue = cell.ColumnName;
+                headerCell.Sortable = cell.Sortable;
+                headerCell.BoardID = cell.BoardID;
+                headerCell.ActiveSort = cell.ActiveSort;
+                headerCell.RankType = cell.RankType;
+                headerCell.MaxChars = cell.ColumnName.Length;
 
-                data.Add(tcd);
+                data.Add(headerCell);
             }
 
             _header.Refresh(data, HeaderBgSpriteName, HeaderColor);
