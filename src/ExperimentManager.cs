@@ -26,9 +26,9 @@ public class ExperimentManager : GameManager
 			// if a key repeats.
 			variables.Clear();
 			DorvaDex.Data.JSONObject jsonVariables = response.GetField("variables");
-			foreach (DorvaDex.Data.JSONObject dict in jsonVariables.list) {
-				variables.Add(dict.Key, ""+dict.ToString());
-				Debug.Log("Experiment variable: "+dict.Key+"="+dict.ToString());
+			foreach (DorvaDex.Data.JSONObject variable in jsonVariables.list) {
+				variables.Add(variable.Key, variable.ToString());
+				Debug.Log("Experiment variable: "+variable.Key+"="+variable.ToString());
 			}
         }
     }

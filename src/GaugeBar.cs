@@ -63,11 +63,11 @@ public class GaugeBar : MonoBehaviour
     // The early return compares the new fraction with the last one set, not with the previous
     // value, so repeated calls at the same level do no work. Example: Capacity 100, value 50 then
     // 50 gives 0.5 twice and the second call returns here.
-    float oldWidth = this._value / Capacity;
-    if (this._oldWidth == oldWidth) {
+    float width = this._value / Capacity;
+    if (this._oldWidth == width) {
       return;
     }
-    this._oldWidth = oldWidth;
+    this._oldWidth = width;
 
     if (Animate) {
       DoAnimation(oldVal, this._value);

@@ -38,10 +38,10 @@ public class HavocPopupTransition : PopupTransition {
 	//--------------------------------------------------------------------------
 	protected virtual void DoAnimationShow (int height) {
 		// We need to disable the camera anchor on the panel otherwise the y will get restored automatically
-		tk2dCameraAnchor cm = gameObject.GetComponent<tk2dCameraAnchor>();
+		tk2dCameraAnchor anchor = gameObject.GetComponent<tk2dCameraAnchor>();
 		// The anchor must stay disabled until ShowComplete runs, or it would snap the panel back
 		// during the move.
-		if(cm != null) cm.enabled = false;
+		if(anchor != null) anchor.enabled = false;
 		
 		Vector3 pos = transform.position;
 		transform.position = new Vector3(pos.x, pos.y + height, pos.z);
@@ -60,8 +60,8 @@ public class HavocPopupTransition : PopupTransition {
 	
 	//--------------------------------------------------------------------------
 	protected virtual void ShowComplete () {
-		tk2dCameraAnchor cm = gameObject.GetComponent<tk2dCameraAnchor>();
-		if (cm != null) cm.enabled = true;
+		tk2dCameraAnchor anchor = gameObject.GetComponent<tk2dCameraAnchor>();
+		if (anchor != null) anchor.enabled = true;
 	}
 	
 	//--------------------------------------------------------------------------

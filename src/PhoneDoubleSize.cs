@@ -21,8 +21,8 @@ public class PhoneDoubleSize : MonoBehaviour
 				// less always counts as not a phone.
 				float width = Screen.width/Screen.dpi;
 				float height = Screen.height/Screen.dpi;
-				double d = Math.Sqrt(System.Math.Pow(width, 2)+Math.Pow(height, 2));
-				return d <= 7;
+				double diagonal = Math.Sqrt(Math.Pow(width, 2)+Math.Pow(height, 2));
+				return diagonal <= 7;
 			}
 			
 

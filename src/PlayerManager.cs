@@ -153,7 +153,7 @@ public class PlayerManager : GameManager
 	/// Stamina refills fractionally from the server's last stamina time using game time, not local
 	/// time. With 2 stored, a 600s recharge and 900s elapsed, this gives 3.5, capped at MaxStamina.
 	/// </summary>
-	public float Stamina { get { float diff = DorvaDex.AbstractManagers.GameTime.seconds - _lastStaminaTime; float calc = diff/_staminaRechargeTime; return Math.Min (_stamina + calc, MaxStamina); } }
+	public float Stamina { get { float elapsed = DorvaDex.AbstractManagers.GameTime.seconds - _lastStaminaTime; float refilled = elapsed/_staminaRechargeTime; return Math.Min (_stamina + refilled, MaxStamina); } }
 	public long StaminaRechargeTime { get { return _staminaRechargeTime; } }
 	public long LastStaminaTime { get { return _lastStaminaTime; } }
 	public int MaxStamina { get { return _maxStamina; } }

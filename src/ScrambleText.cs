@@ -79,7 +79,7 @@ public class ScrambleText : MonoBehaviour
 	{
 		if (TextToScamble != null)
 		{
-			char[] arr = scrambledMessage.ToCharArray();
+			char[] chars = scrambledMessage.ToCharArray();
 
 			foreach (ScrambledLetter letter in ScrambledLetters)
 			{
@@ -92,18 +92,18 @@ public class ScrambleText : MonoBehaviour
 					if (UnityEngine.Random.Range(0, 100) <= switchChance * 100)
 					{
 						letter.waitTime = switchDelay;
-						arr[letter.scrambledChar] = message[letter.scrambledChar];
-						letter.scrambledChar = UnityEngine.Random.Range( 0, arr.Length );
+						chars[letter.scrambledChar] = message[letter.scrambledChar];
+						letter.scrambledChar = UnityEngine.Random.Range( 0, chars.Length );
 					}
 					else
 					{
 						// Random printable ASCII from space to tilde, uppercased.
-						arr[letter.scrambledChar] = Char.ToUpper(Convert.ToChar(UnityEngine.Random.Range(32, 127)));
+						chars[letter.scrambledChar] = Char.ToUpper(Convert.ToChar(UnityEngine.Random.Range(32, 127)));
 					}
 				}
 			}
 
-			scrambledMessage = new string(arr);
+			scrambledMessage = new string(chars);
 			TextToScamble.text = prefix + scrambledMessage + suffix;
 		}
 	}

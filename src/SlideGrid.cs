@@ -232,8 +232,8 @@ public class SlideGrid : MonoBehaviour {
         buttonsEnabled = enabled;
 
         SwipeButton[] buttons = this.gameObject.GetComponentsInChildren<SwipeButton>();
-        foreach(var element in buttons) {
-            element.setButtonEnabled(enabled);
+        foreach(var button in buttons) {
+            button.setButtonEnabled(enabled);
         }
     }
 

@@ -8,8 +8,8 @@ public class ZaldatraAnchor : MonoBehaviour {
     /// </summary>
     void OnEnable()
     {
-        var slicedSprite = transform.parent.GetComponent<Renderer>();
-        transform.position = new Vector3(slicedSprite.bounds.min.x, slicedSprite.bounds.min.y, transform.position.z);
+        var parentRenderer = transform.parent.GetComponent<Renderer>();
+        transform.position = new Vector3(parentRenderer.bounds.min.x, parentRenderer.bounds.min.y, transform.position.z);
     }
 
     

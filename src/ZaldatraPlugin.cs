@@ -42,8 +42,8 @@ public class ZaldatraPlugin
   {
     if (_unityActivity == null)
     {
-      AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-      _unityActivity = jc.GetStatic<AndroidJavaObject>("currentActivity");
+      AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+      _unityActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
     }
     return _unityActivity;
   }

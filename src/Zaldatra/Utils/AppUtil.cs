@@ -28,9 +28,9 @@ namespace Zaldatra.Utils
             // cancel them.
             if (PlayerPrefs.HasKey(key))
             {
-                int i = PlayerPrefs.GetInt(key);
+                int id = PlayerPrefs.GetInt(key);
                 PlayerPrefs.DeleteKey(key);
-                EtceteraAndroid.cancelNotification(i);
+                EtceteraAndroid.cancelNotification(id);
             }
         }
 
