@@ -117,8 +117,7 @@ public class SlideGrid : MonoBehaviour {
             _elements.Add(el);
         }
 
-        el = _elements[i];
-        return el;
+        return _elements[i];
     }
 
     public void RefreshData(List<DataObject> data) {

@@ -38,9 +38,7 @@ public class TextLabel : MonoBehaviour
 		// Wrapping assumes every character is as wide as the font's widest glyph, scaled; this
 		// overestimates line length.
 		var charWidth = _textSlot.font.largestWidth * _textSlot.scale.x;
-		var retText = ScreenUtil.FormatToWidth(text, charWidth, TextWidth);
-		
-		return retText;
+		return ScreenUtil.FormatToWidth(text, charWidth, TextWidth);
 	}
 	//	PUBLIC
 	public virtual void SetText(string text)
