@@ -22,7 +22,7 @@ public class InitProgressBar : MonoBehaviour {
 		}
 		lastVal = val;
 		// Any progress message re-shows the bar, even after it was hidden.
-		this.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		progress.SetValue(val, 100);
 	}
 }

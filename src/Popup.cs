@@ -199,7 +199,7 @@ public class Popup : MonoBehaviour {
 		if(transition != null){
 			transition.show ();
 		}else{
-			this.gameObject.SetActive(true);
+			gameObject.SetActive(true);
 		}
 		onShow ();
 	}
@@ -216,7 +216,7 @@ public class Popup : MonoBehaviour {
 		if(transition != null){
 			transition.hide ();
 		}else{
-			this.gameObject.SetActive(false);
+			gameObject.SetActive(false);
 		}
 		onHide ();
 	}

@@ -27,7 +27,7 @@ public class ScaleIn : MonoBehaviour
 	/// </summary>
 	void OnDisable()
 	{
-		iTween.Stop (this.gameObject);
+		iTween.Stop (gameObject);
 		ShowListedChildren(true);
 	}
 
@@ -64,7 +64,7 @@ public class ScaleIn : MonoBehaviour
 		Vector3 tempPos = transform.position;
 		transform.position = new Vector3 (tempPos.x, tempPos.y - 768, tempPos.z);
 
-		iTween.MoveTo (this.gameObject, iTween.Hash("position", tempPos, "time", 0.1f, "oncomplete", "ShowComplete"));
+		iTween.MoveTo (gameObject, iTween.Hash("position", tempPos, "time", 0.1f, "oncomplete", "ShowComplete"));
 	}
 	
 
@@ -83,7 +83,7 @@ public class ScaleIn : MonoBehaviour
 		Vector3 tempPos = transform.position;
 		Vector3 bottomPos = new Vector3 (tempPos.x, tempPos.y - 768, tempPos.z);
 
-		iTween.MoveTo (this.gameObject, iTween.Hash("position", bottomPos, "time", 0.1f, "oncomplete", "HideComplete", "oncompleteparams", callback));
+		iTween.MoveTo (gameObject, iTween.Hash("position", bottomPos, "time", 0.1f, "oncomplete", "HideComplete", "oncompleteparams", callback));
 	}
 	
 

@@ -100,7 +100,7 @@ public class SlideGrid : MonoBehaviour {
     /// </summary>
     public void ForceUpdate() {
         _dirty = true;
-        this.Update();
+        Update();
     }
 
     protected GridElement getGridElement(int i) {
@@ -230,7 +230,7 @@ public class SlideGrid : MonoBehaviour {
         }
         buttonsEnabled = enabled;
 
-        SwipeButton[] buttons = this.gameObject.GetComponentsInChildren<SwipeButton>();
+        SwipeButton[] buttons = gameObject.GetComponentsInChildren<SwipeButton>();
         foreach(var button in buttons) {
             button.setButtonEnabled(enabled);
         }

@@ -11,18 +11,18 @@ public class SocialButton: MonoBehaviour {
     
 
     void Start () {
-        this.refreshDisplay();
+        refreshDisplay();
     }
 	
     void OnEnable() {
-        this.refreshDisplay();
+        refreshDisplay();
     }
     
 	void Update () {
         timer -= Time.deltaTime;
         if(timer < 0) {
             timer = 1;
-            this.refreshDisplay();
+            refreshDisplay();
         }
 	}
     
@@ -37,7 +37,7 @@ public class SocialButton: MonoBehaviour {
         } else {
             Managers.Sprite.SwapSprite(sprite, TSprite.UI, "googleplay_off");
         }
-        this.gameObject.SetActive(true);
+        gameObject.SetActive(true);
     }
 
     //callback when a button like the friends button is tapped

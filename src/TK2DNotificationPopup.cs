@@ -35,7 +35,7 @@ public class TK2DNotificationPopup : AbstractNotificationPopup
     {
         // The position in the scene is the on-screen spot; the slide-out tween moves root away
         // from it, so it is put back after each hide.
-        onScreenPos = this.transform.position;
+        onScreenPos = transform.position;
         
         // Notifications without an icon name get the sprite set in the scene.
         defaultIconName = icon.CurrentSprite.name;
@@ -63,7 +63,7 @@ public class TK2DNotificationPopup : AbstractNotificationPopup
             Managers.Audio.PlaySound(notification.SoundName);
         }
 
-        yield return new WaitForSeconds(this.DisplayTime);
+        yield return new WaitForSeconds(DisplayTime);
         // A tap may already have slid the popup out during the wait, which cleared current; then
         // the popup is not transitioned out a second time.
         if (current == null)
@@ -89,7 +89,7 @@ public class TK2DNotificationPopup : AbstractNotificationPopup
     void TransitionOut()
     {
         iTween.MoveTo(root, iTween.Hash("position", offscreenPos.transform.position, 
-            "time", transitionTime, "oncomplete", "OnTransitionOutComplete", "oncompletetarget", this.gameObject));
+            "time", transitionTime, "oncomplete", "OnTransitionOutComplete", "oncompletetarget", gameObject));
     }
 
     void OnTransitionOutComplete()

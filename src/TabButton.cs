@@ -15,7 +15,7 @@ public class TabButton : MonoBehaviour {
     /// </summary>
     public void setSelected(bool selected)
     {
-        tk2dSprite myImage = this.gameObject.GetComponent<tk2dSprite>();
+        tk2dSprite myImage = gameObject.GetComponent<tk2dSprite>();
 
         tabPanel.SetActive(selected);
 
@@ -23,7 +23,7 @@ public class TabButton : MonoBehaviour {
         {
             if (myImage)
             {
-                Managers.Sprite.SwapSprite(myImage, TSprite.UI, this.buttonOnSprite);
+                Managers.Sprite.SwapSprite(myImage, TSprite.UI, buttonOnSprite);
             }
 
 
@@ -33,7 +33,7 @@ public class TabButton : MonoBehaviour {
             if (myImage)
             {
 
-                Managers.Sprite.SwapSprite(myImage, TSprite.UI, this.buttonOffSprite);
+                Managers.Sprite.SwapSprite(myImage, TSprite.UI, buttonOffSprite);
 
 
             }
