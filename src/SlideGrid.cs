@@ -100,7 +100,7 @@ public class SlideGrid : MonoBehaviour {
     /// </summary>
     public void ForceUpdate() {
         _dirty = true;
-        this.Update();
+        Update();
     }
 
     protected GridElement getGridElement(int i) {
@@ -117,8 +117,7 @@ public class SlideGrid : MonoBehaviour {
             _elements.Add(el);
         }
 
-        el = _elements[i];
-        return el;
+        return _elements[i];
     }
 
     public void RefreshData(List<DataObject> data) {
@@ -231,9 +230,9 @@ public class SlideGrid : MonoBehaviour {
         }
         buttonsEnabled = enabled;
 
-        SwipeButton[] buttons = this.gameObject.GetComponentsInChildren<SwipeButton>();
-        foreach(var element in buttons) {
-            element.setButtonEnabled(enabled);
+        SwipeButton[] buttons = gameObject.GetComponentsInChildren<SwipeButton>();
+        foreach(var button in buttons) {
+            button.setButtonEnabled(enabled);
         }
     }
 

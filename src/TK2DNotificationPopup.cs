@@ -35,7 +35,7 @@ public class TK2DNotificationPopup : AbstractNotificationPopup
     {
         // The position in the scene is the on-screen spot; the slide-out tween moves root away
         // from it, so it is put back after each hide.
-        onScreenPos = this.transform.position;
+        onScreenPos = transform.position;
         
         // Notifications without an icon name get the sprite set in the scene.
         defaultIconName = icon.CurrentSprite.name;
@@ -47,7 +47,7 @@ public class TK2DNotificationPopup : AbstractNotificationPopup
 
         root.SetActive(true);
         // MoveFrom starts root at the offscreen spot and animates it to where it is now.
-        iTween.MoveFrom(root.gameObject, offscreenPos.transform.position, transitionTime);
+        iTween.MoveFrom(root, offscreenPos.transform.position, transitionTime);
 
         title.text = notification.Title;
         message.text = notification.Message;
@@ -63,7 +63,7 @@ public class TK2DNotificationPopup : AbstractNotificationPopup
             Managers.Audio.PlaySound(notification.SoundName);
         }
 
-        yield return new WaitForSeconds(this.DisplayTime);
+        yield return new WaitForSeconds(DisplayTime);
         // A tap may already have slid the popup out during the wait, which cleared current; then
         // the popup is not transitioned out a second time.
         if (current == null)
@@ -88,13 +88,13 @@ public class TK2DNotificationPopup : AbstractNotificationPopup
 
     void TransitionOut()
     {
-        iTween.MoveTo(root.gameObject, iTween.Hash("position", offscreenPos.transform.position, 
-            "time", transitionTime, "oncomplete", "OnTransitionOutComplete", "oncompletetarget", this.gameObject));
+        iTween.MoveTo(root, iTween.Hash("position", offscreenPos.transform.position, 
+            "time", transitionTime, "oncomplete", "OnTransitionOutComplete", "oncompletetarget", gameObject));
     }
 
     void OnTransitionOutComplete()
     {
-        root.gameObject.transform.position = onScreenPos;
+        root.transform.position = onScreenPos;
         root.SetActive(false);
         current = null;
     }
