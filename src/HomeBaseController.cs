@@ -515,25 +515,25 @@ notifButton.gameObject.SetActive(true);
 
         switch (upgrade_id)
         {
-            case 5://Store
+            case HelicarrierButton.HELI_STORE://Store
                 onTapStore();
                 break;
-            case 1://HQ
+            case HelicarrierButton.HELI_GENERATOR://HQ
                 onTapBank();
                 break;
-            case 2://Barracks
+            case HelicarrierButton.HELI_SQUADS://Barracks
                 onTapSquads();
                 break;
-            case 4://Armory
+            case HelicarrierButton.HELI_ARMORY://Armory
                 onTapArmory();
                 break;
-            case 3://Engineering
+            case HelicarrierButton.HELI_RESEARCH://Engineering
                 heliPopup.OpenPopup(0);
                 break;
-            case 6: //Guild, go to Guild Screen
+            case HelicarrierButton.HELI_GUILD: //Guild, go to Guild Screen
                 Managers.ScreenMgr.NavigateTo(TScreen.Guild);
                 break;
-            case 7: //Command, go to Guild Screen
+            case HelicarrierButton.HELI_COMMAND: //Command, go to Guild Screen
                 Managers.ScreenMgr.NavigateTo(TScreen.Guild);
                 break;
         }

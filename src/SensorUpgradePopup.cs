@@ -14,7 +14,7 @@ public class SensorUpgradePopup : Popup
 		// Navigation happens first, then the parameter is added so the base screen can open the
 		// upgrade.
 		Managers.ScreenMgr.NavigateTo (TScreen.Base, false, string.Empty);
-		Managers.ScreenMgr.ScreenParams.Add("heliupgrade", 5.ToString());
+		Managers.ScreenMgr.ScreenParams.Add("heliupgrade", UpgradeManager.SENSOR_UPGRADE.ToString());
 		ClosePopup ();
 	}
 }

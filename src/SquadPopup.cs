@@ -302,7 +302,7 @@ public class SquadPopup : Popup {
 
     public void onUpgradeTapped()
     {
-		controller.onTapUpgradeHeli(4);
+		controller.onTapUpgradeHeli(UpgradeManager.SQUAD_UPGRADE);
     }
 
     public void onDeckUpdated()
