@@ -227,7 +227,7 @@ public class HomeBaseController : MonoBehaviour
                 // iTween calls setLocationLabelAlpha by name on this object for two seconds, from
                 // 0.75 alpha down to zero.
                 Hashtable param = iTween.Hash("from", 0.75f, "to", 0f, "time", 2f, "onupdate", "setLocationLabelAlpha");
-                iTween.ValueTo(this.gameObject, param);
+                iTween.ValueTo(gameObject, param);
             }
         }
 

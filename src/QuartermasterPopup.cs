@@ -21,7 +21,7 @@ public class QuartermasterPopup : Popup
 		// The timer is created once and stopped on disable.
 		if (this.updateTimer == null)
 		{
-			this.updateTimer = base.gameObject.AddComponent<LocalTimer>();
+			this.updateTimer = gameObject.AddComponent<LocalTimer>();
 			this.updateTimer.Interval = 1f;
 			this.updateTimer.NotifyMethod = "onUpdateTime";
 		}

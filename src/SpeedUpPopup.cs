@@ -26,7 +26,7 @@ public class SpeedUpPopup : Popup
     {
         if (timer == null)
         {
-            timer = base.gameObject.AddComponent<LocalTimer>();
+            timer = gameObject.AddComponent<LocalTimer>();
             timer.Interval = 1f;
             timer.NotifyMethod = "onUpdateTime";
         }

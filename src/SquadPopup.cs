@@ -90,7 +90,7 @@ public class SquadPopup : Popup {
 
         if (timer == null)
         {
-            timer = base.gameObject.AddComponent<LocalTimer>();
+            timer = gameObject.AddComponent<LocalTimer>();
             timer.Interval = 1f;
             timer.NotifyMethod = "onUpdateTime";
         }

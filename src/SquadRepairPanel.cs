@@ -24,7 +24,7 @@ public class SquadRepairPanel : MonoBehaviour {
 
         if (timer == null)
         {
-            timer = base.gameObject.AddComponent<LocalTimer>();
+            timer = gameObject.AddComponent<LocalTimer>();
             timer.Interval = 1f;
             timer.NotifyMethod = "onUpdateTime";
         }

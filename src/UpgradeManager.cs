@@ -140,12 +140,12 @@ public class UpgradeManager : GameManager
 	
 	public void startUpgrade(int upgrade_id)
 	{
-		base.StartCoroutine(GameManager.Service.startUpgrade(upgrade_id, new APICallback(this.onUpgradesUpdated)));
+		StartCoroutine(GameManager.Service.startUpgrade(upgrade_id, new APICallback(this.onUpgradesUpdated)));
 	}
 	
 	public void rushUpgrade()
 	{
-		base.StartCoroutine(GameManager.Service.rushUpgrade(new APICallback(this.onUpgradesUpdated)));
+		StartCoroutine(GameManager.Service.rushUpgrade(new APICallback(this.onUpgradesUpdated)));
 	}
 	
 	public void collectMoney()
@@ -154,7 +154,7 @@ public class UpgradeManager : GameManager
 		// Local state changes before the request. The response only broadcasts or shows a message.
 		Managers.Player.taskData.BankAmount = getCurrentBankAmount() - amount;
 		Managers.Player.taskData.LastCollectTime = DorvaDex.AbstractManagers.GameTime.seconds;
-		base.StartCoroutine(GameManager.Service.collectMoney(new APICallback(this.onUpgradesUpdated)));
+		StartCoroutine(GameManager.Service.collectMoney(new APICallback(this.onUpgradesUpdated)));
 	}
 	
 	public void onUpgradesUpdated(APIResponse response)
