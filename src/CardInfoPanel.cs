@@ -85,12 +85,10 @@ public class CardInfoPanel : InfopediaPanel {
 	
 	public void SwitchToLoadingIcons() 
 	{
-		// The foreach casts each InfopediaElement to GeneralThumbnail, which InfopediaElement
-		// derives from.
-		foreach (GeneralThumbnail item in this.FuseFrom) {
+		foreach (InfopediaElement item in this.FuseFrom) {
 			item.gameObject.SetActive(false);
 		}
-		foreach (GeneralThumbnail item in this.FuseInto) {
+		foreach (InfopediaElement item in this.FuseInto) {
 			item.gameObject.SetActive(false);
 		}
 		foreach (GameObject item in this.FuseLoading) {

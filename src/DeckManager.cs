@@ -109,7 +109,7 @@ public class DeckManager : GameManager
             int index = 0;
             JSONObject userInventory = response.GetField("user_units");
 			foreach (JSONObject cardData in userInventory.list) {
-				if ((bool)cardData) {
+				if (cardData) {
 					_InventoryCards.Add(new ServiceCardData(cardData));
 				}
 				index++;

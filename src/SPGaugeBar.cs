@@ -31,7 +31,7 @@ public class SPGaugeBar : GaugeBar
 
   public void UpdateText(float val, float target)
   {
-    if ((bool)level)
+    if (level)
     {
       // Casting truncates, e.g. 7.9 of 10 shows "7 / 10".
       level.text = string.Empty + (int)val + " / " + (int) target;

@@ -281,8 +281,8 @@ public class UpgradeManager : GameManager
 	
 	public float getBankPercentFull()
 	{
-		float currentAmount = (float)this.getCurrentBankAmount();
-		float totalAmount = (float)this.getBankCapacity();
+		float currentAmount = this.getCurrentBankAmount();
+		float totalAmount = this.getBankCapacity();
 		float percent = currentAmount / totalAmount;
 		if (percent < 0) { percent = 0; }
 		if (percent > 1) { percent = 1; }
