@@ -6,8 +6,6 @@ using DorvaDex.Data;
 using static DorvaDex.AbstractManagers;
 using Tyrant.Data;
 
-using System.Security.Cryptography;
-
 /// <summary>
 /// Tracks the player's unit cards and squads. A card belongs to a squad when its DeckID is
 /// non-zero, and edits are saved to the server at most once every five seconds.
@@ -106,13 +104,11 @@ public class DeckManager : GameManager
             // Replaces the whole inventory on every response that carries user_units. Entries that
             // are false or null are skipped.
             _InventoryCards = new List<ServiceCardData>();
-            int index = 0;
             JSONObject userInventory = response.GetField("user_units");
 			foreach (JSONObject cardData in userInventory.list) {
 				if (cardData) {
 					_InventoryCards.Add(new ServiceCardData(cardData));
 				}
-				index++;
 			}
         }
     }
@@ -560,7 +556,6 @@ public class DeckManager : GameManager
 			}
 			return;
 		}
-		ServiceDeckData deck = GetDeckByID(deckID);
 		SetDeckCards(deckID, false);
 		if (dirtyDecks.Contains(deckID)) {
 			dirtyDecks.Remove(deckID);

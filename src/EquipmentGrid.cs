@@ -23,8 +23,7 @@ public class EquipmentGrid : SwipeGrid
 	{
 		this.unit_index = unit_index;
 		List<DorvaDex.Data.DataObject> items = new List<DorvaDex.Data.DataObject>();
-		List<ServiceEquipmentData> lst = Managers.Equipment.getEquipmentData();
-		foreach(ServiceEquipmentData data in lst)
+		foreach(ServiceEquipmentData data in Managers.Equipment.getEquipmentData())
 		{
 			int numItems = Managers.Inventory.getNumOwned(data.EquipmentID);
 			// && binds tighter than ||, so this reads (owned and Rarity 0) or rarity matches; a

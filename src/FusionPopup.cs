@@ -89,7 +89,6 @@ public class FusionPopup : Popup
 		// fusion data right before the refresh happens
 		onFusionsUpdated();
 	
-		ServiceUserTaskData taskdata = Managers.Player.taskData;
 		int forgeItem = Managers.Player.taskData.ForgeItem;
 		if (forgeItem > 0)
 		{
@@ -158,7 +157,6 @@ public class FusionPopup : Popup
 
 		int i = 0;
 
-		i = 0;
 		for(; i<slots.Length; i++)
 		{
 			slots[i].clear();
@@ -238,10 +236,8 @@ public class FusionPopup : Popup
 	private void selectDefaultComponent(int i, int card_id)
 	{
 		ServiceCardData card_data = null;
-		List<ServiceCardData> deck = Managers.Deck.Inventory;
-
 		// loop through all cards
-		foreach(ServiceCardData data in deck)
+		foreach(ServiceCardData data in Managers.Deck.Inventory)
 		{
 			// if it matches the requirement, and is not already used
 			if (data.CardID == card_id)
@@ -306,7 +302,6 @@ public class FusionPopup : Popup
 	/// </summary>
 	private void onUpdateTime()
 	{
-		ServiceUserTaskData taskdata = Managers.Player.taskData;
 		int forgeItem = Managers.Player.taskData.ForgeItem;
 
 		// if this fusion is not targeted

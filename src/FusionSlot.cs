@@ -32,7 +32,6 @@ public class FusionSlot : MonoBehaviour
 	{
 		item_id = 0;
 		
-		ServiceCardData card = Managers.Deck.getCard(unit_index);
 		nameLabel.gameObject.SetActive(false);
 
 		thumbnail.setUnitByIndex(unit_index);

@@ -116,7 +116,6 @@ public class HeliUpgradeInfoPopup : Popup {
 			skillDetails.gameObject.SetActive(false);
 			infoPanel.gameObject.SetActive(false);
 			portrait.gameObject.SetActive(false);
-			portrait.gameObject.SetActive(false);
 			image.gameObject.SetActive(false);
 		}
 

@@ -115,7 +115,6 @@ public class HeliUpgradePopup : Popup {
 
 		if (Managers.Upgrade.isUpgrading() && Managers.Upgrade.getUpgradingID() == upgrade_id) {
 			long endTime = Managers.Upgrade.getUpgradeEndTime();
-			long startTime = Managers.Upgrade.getUpgradeStartTime();
 			int timeLeft = (int)(endTime - GameTime.seconds);
 			rushCost = Managers.Store.getSpeedUpCost(timeLeft);
 		}

@@ -9,7 +9,7 @@ public class ReserveUnitPopup : Popup
     /// Subscribes before the first load, so deck changes keep the reserve grid current while the
     /// popup is enabled.
     /// </summary>
-    public new void OnEnable()
+    public void OnEnable()
     {
         Messenger.AddListener("DECK_UPDATED", onInventoryUpdated);
         onInventoryUpdated();

@@ -12,12 +12,10 @@
 		}
 
 		/// <summary>
-		/// Builds from a local card definition; only CardID and Level are set. levelData is not
-		/// used.
+		/// Builds from a local card definition; only CardID and Level are set.
 		/// </summary>
 		public ServiceCardData(Card card, int level)
 		{
-			CardLevelStats levelData = card.getLevel(level);
 			CardID = card.ID;
 			Level = level;
 		}

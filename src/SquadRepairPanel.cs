@@ -43,11 +43,10 @@ public class SquadRepairPanel : MonoBehaviour {
     }
 
     /// <summary>
-    /// The deck lookup does nothing here; Refresh only forwards to onUpdateTime.
+    /// Refresh only forwards to onUpdateTime.
     /// </summary>
     public void Refresh()
     {
-        ServiceDeckData deck = Managers.Deck.GetDeckByID(deck_id);
         onUpdateTime();
     }
 

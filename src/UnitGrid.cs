@@ -21,8 +21,7 @@ public class UnitGrid : SwipeGrid
 		
 		List<DorvaDex.Data.DataObject> cards = new List<DorvaDex.Data.DataObject>();
 		
-		List<Card> ACards = Managers.Card.GetAllCards();
-		foreach (Card c in ACards)
+		foreach (Card c in Managers.Card.GetAllCards())
 		{
 			if ((c.Rarity >= desc.MinRarity) && (c.Rarity <= desc.MaxRarity) && (c.CardSet == desc.Set)) {
 				cards.Add(new ServiceCardData(c.ID));
@@ -62,8 +61,7 @@ public class UnitGrid : SwipeGrid
 		List<DorvaDex.Data.DataObject> cards = new List<DorvaDex.Data.DataObject>();
 		
 		// Only units that are not in a deck are listed.
-		List<ServiceCardData> dCards = Managers.Deck.GetInventoryWithoutDeck();
-		foreach (ServiceCardData c in dCards) {
+		foreach (ServiceCardData c in Managers.Deck.GetInventoryWithoutDeck()) {
             if (Rarity.HasValue && Managers.Card.getCardRarity(c.CardID) != Rarity) {
                 continue;
             }
@@ -85,8 +83,7 @@ public class UnitGrid : SwipeGrid
 	public void LoadUnitsOfType(int unit_id)
 	{
 		EmptyData();
-		List<ServiceCardData> dCards = Managers.Deck.Inventory;
-		foreach (ServiceCardData c in dCards) {
+		foreach (ServiceCardData c in Managers.Deck.Inventory) {
 			if (c.CardID == unit_id) {
 				this.AddData(c);
 			}

@@ -338,8 +338,6 @@ public class UnitInfoPopup : Popup
       salvageButton.gameObject.SetActive(false);
       salvageValueLabel.gameObject.SetActive(false);
       
-      ServiceUserTaskData taskData = Managers.Player.taskData;
-      
       int index = Managers.Card.getUpgradingIndex();
       // An upgrading index of 0 means no upgrade is active, so the speed-up panel is hidden.
       if (index == 0) {
