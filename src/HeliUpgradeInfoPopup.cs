@@ -74,7 +74,7 @@ public class HeliUpgradeInfoPopup : Popup {
 				upgrade_id = Managers.Upgrade.getUpgradingID();
 			}
 			else {
-				upgrade_id = Upgrade.MONEY_UPGRADE_ID;
+				upgrade_id = Upgrade.MONEY_GENERATOR_UPGRADE_ID;
 			}
 		}
 

@@ -12,7 +12,6 @@ public static class Upgrade
 
 	public const int STORAGE_UPGRADE_ID = UpgradeManager.STORE_UPGRADE;
 	public const int MONEY_GENERATOR_UPGRADE_ID = UpgradeManager.BANK_UPGRADE;
-	public const int MONEY_UPGRADE_ID = UpgradeManager.BANK_UPGRADE;
 	public const int HEALTH_UPGRADE_ID = UpgradeManager.REPAIRBAY_UPGRADE;
 	public const int SQUAD_SIZE_UPGRADE_ID = UpgradeManager.SQUAD_UPGRADE;
 	public const int HELIPAD_UPGRADE_ID = UpgradeManager.SENSOR_UPGRADE;
