@@ -330,17 +330,17 @@ public class DeckManager : GameManager
 
 	public List<ServiceCardData> getCardsInDeck(int deck_id)
 	{
-		List<ServiceCardData> decks = new List<ServiceCardData>();
+		List<ServiceCardData> cards = new List<ServiceCardData>();
 
 		foreach (ServiceCardData card in _InventoryCards)
 		{
 			if (card.DeckID == deck_id)
 			{
-				decks.Add(card);
+				cards.Add(card);
 			}
 		}
 
-		return decks;
+		return cards;
 	}
 
     /// <summary>

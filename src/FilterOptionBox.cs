@@ -24,7 +24,7 @@ public class FilterOptionBox : GridElement
         }
         highlight.SetActive(settingPanel.isOptionSelected(filterOption.id));
         // The dimmer is on when no owned card has this skill.
-        if (dimmer != null) dimmer.SetActive(!settingPanel.ShouldDimIcon(filterOption.id));
+        if (dimmer != null) dimmer.SetActive(!settingPanel.IsSkillOwned(filterOption.id));
     }
     
     public void onTapped()

@@ -71,7 +71,7 @@ public class FilterSettingPanel : MonoBehaviour
     /// <summary>
     /// Rebuilds the owned skill set from the whole inventory on each call, once per icon drawn.
     /// </summary>
-    public bool ShouldDimIcon(string optionID)
+    public bool IsSkillOwned(string optionID)
     {
         HashSet<SkillType> skillsOwned = new HashSet<SkillType>();
         foreach (ServiceCardData scd in Managers.Deck.Inventory)

@@ -376,18 +376,18 @@ public class HomeBaseController : MonoBehaviour
         {
             float totalTime = tasks.UnitUpgradeEndTime - tasks.UnitUpgradeStartTime;
             float timePassed = GameTime.seconds - tasks.UnitUpgradeStartTime;
-            HelicarrierButton fusionButton = getHeliButton(Upgrade.BARRACKS);
-            if (fusionButton != null)
+            HelicarrierButton squadButton = getHeliButton(Upgrade.BARRACKS);
+            if (squadButton != null)
             {
-                fusionButton.getTooltip().setProgress(timePassed / totalTime);
+                squadButton.getTooltip().setProgress(timePassed / totalTime);
             }
         }
         else
         {
-            HelicarrierButton fusionButton = getHeliButton(Upgrade.BARRACKS);
-            if (fusionButton != null)
+            HelicarrierButton squadButton = getHeliButton(Upgrade.BARRACKS);
+            if (squadButton != null)
             {
-                fusionButton.getTooltip().setProgress(0);
+                squadButton.getTooltip().setProgress(0);
             }
         }
     }

@@ -86,13 +86,13 @@ public class UnitInfoThumbnail : MonoBehaviour
     }
 
     if (fusionImage != null) {
-      string fusionFabName = Managers.Card.getCardFusionImage(card.CardID, useLargeIcon);
-      bool showFusion = !string.IsNullOrEmpty(fusionFabName);
+      string fusionImageName = Managers.Card.getCardFusionImage(card.CardID, useLargeIcon);
+      bool showFusion = !string.IsNullOrEmpty(fusionImageName);
 
       fusionImage.gameObject.SetActive(showFusion);
       fusionImage.scale = useLargeIcon ? Vector3.one * 0.5f : Vector3.one;
       if (showFusion) {
-        Managers.Sprite.SwapSprite(fusionImage, TSprite.UI, fusionFabName);
+        Managers.Sprite.SwapSprite(fusionImage, TSprite.UI, fusionImageName);
       }
     }
 
