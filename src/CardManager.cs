@@ -183,10 +183,10 @@ public class CardManager : GameManager
 		Card cardData = GetCardByID(cardID);
 		if (cardData == null) return null;
 		
-		CardLevelStats card = cardData.getLevel(level);
-		if (card == null) return null;
+		CardLevelStats levelStats = cardData.getLevel(level);
+		if (levelStats == null) return null;
         
-		foreach (CardSkill cs in card.Skills.Where(cs => cs.SkillID == skillID))
+		foreach (CardSkill cs in levelStats.Skills.Where(cs => cs.SkillID == skillID))
 		{
 			return cs;
 		}
@@ -210,10 +210,10 @@ public class CardManager : GameManager
 			return string.Empty;
 		}
 
-		CardLevelStats card = cardData.getLevel(level);
-		if (card == null) return string.Empty;
+		CardLevelStats levelStats = cardData.getLevel(level);
+		if (levelStats == null) return string.Empty;
 		
-		foreach (CardSkill cs in card.Skills.Where(cs => cs.SkillID == skillID))
+		foreach (CardSkill cs in levelStats.Skills.Where(cs => cs.SkillID == skillID))
 		{
 			string name = string.Empty;
             if (cs.S != null)
@@ -275,10 +275,10 @@ public class CardManager : GameManager
 		Card cardData = GetCardByID(card_id);
 		if (cardData == null) return 0;
 		
-		CardLevelStats card = cardData.getLevel(level);
-		if(card == null) return 0;
+		CardLevelStats levelStats = cardData.getLevel(level);
+		if(levelStats == null) return 0;
         
-		foreach (CardSkill cs in card.Skills.Where(cs => cs.SkillID == skill_id))
+		foreach (CardSkill cs in levelStats.Skills.Where(cs => cs.SkillID == skill_id))
 		{
 			return cs.X;
 		}

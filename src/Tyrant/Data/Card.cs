@@ -145,24 +145,20 @@ namespace Tyrant.Data
             {
                 // Here level is a list index, not a Level value; index 0 is the base entry, and an
                 // index past the list throws.
-                using (List<CardSkill>.Enumerator enumerator = this.stats[level.Value].Skills.GetEnumerator())
+                foreach (CardSkill cardSkill in this.stats[level.Value].Skills)
                 {
-                    while (enumerator.MoveNext())
-                    {
-                        CardSkill cardSkill = enumerator.Current;
-                        list.Add(cardSkill.SkillID);
-                    }
-                    return list;
+                    list.Add(cardSkill.SkillID);
                 }
+                return list;
             }
             // Without a level, returns each skill id once, in first-seen order across levels.
             foreach (CardLevelStats cardLevelStats in this.stats)
             {
-                foreach (CardSkill cardSkill2 in cardLevelStats.Skills)
+                foreach (CardSkill cardSkill in cardLevelStats.Skills)
                 {
-                    if (!list.Contains(cardSkill2.SkillID))
+                    if (!list.Contains(cardSkill.SkillID))
                     {
-                        list.Add(cardSkill2.SkillID);
+                        list.Add(cardSkill.SkillID);
                     }
                 }
             }

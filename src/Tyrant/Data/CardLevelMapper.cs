@@ -25,10 +25,10 @@ namespace Tyrant.Data
             cardLevel.Salvage = element.NodeToInt("salvage");
             cardLevel.SPCost = element.NodeToInt("sp_cost");
             // token_cost is optional; when absent ItemCost stays the default pair of zeros.
-            XmlNode xmlNode = element.SelectSingleNode("token_cost");
-            if (xmlNode != null)
+            XmlNode tokenCost = element.SelectSingleNode("token_cost");
+            if (tokenCost != null)
             {
-                cardLevel.ItemCost = new KeyValuePair<int, int>(xmlNode.OwnAttributeToInt("item_id"), xmlNode.OwnAttributeToInt("amount"));
+                cardLevel.ItemCost = new KeyValuePair<int, int>(tokenCost.OwnAttributeToInt("item_id"), tokenCost.OwnAttributeToInt("amount"));
             }
             return cardLevel;
         }

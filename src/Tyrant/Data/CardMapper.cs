@@ -62,9 +62,9 @@ namespace Tyrant.Data
             list.Add(cardLevelStats);
             // Each upgrade inherits from the entry just built, so the stats list is in XML order,
             // not sorted by level, and later lookups by index depend on that order.
-            foreach (XmlNode element2 in element.SelectAllNodes("upgrade"))
+            foreach (XmlNode upgrade in element.SelectAllNodes("upgrade"))
             {
-                cardLevelStats = this.loadCardLevel(element2, cardLevelStats);
+                cardLevelStats = this.loadCardLevel(upgrade, cardLevelStats);
                 list.Add(cardLevelStats);
                 if (cardLevelStats.Level > card.maxLevel)
                 {
@@ -105,19 +105,19 @@ namespace Tyrant.Data
             }
             // Carries forward earlier skills whose id is not redefined here, so a relisted id
             // replaces the old x and s values.
-            foreach (CardSkill item in lastLevel.Skills)
+            foreach (CardSkill lastSkill in lastLevel.Skills)
             {
-                bool flag = false;
-                foreach (CardSkill cardSkill2 in cardLevelStats.Skills)
+                bool relisted = false;
+                foreach (CardSkill skill in cardLevelStats.Skills)
                 {
-                    if (cardSkill2.SkillID == item.SkillID)
+                    if (skill.SkillID == lastSkill.SkillID)
                     {
-                        flag = true;
+                        relisted = true;
                     }
                 }
-                if (!flag)
+                if (!relisted)
                 {
-                    cardLevelStats.Skills.Add(item);
+                    cardLevelStats.Skills.Add(lastSkill);
                 }
             }
             // Orders skills by the card manager's skill order, so that lookup must be ready before
