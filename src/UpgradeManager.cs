@@ -44,8 +44,8 @@ public class UpgradeManager : GameManager
 	{
 		// Rebuilt from scratch; duplicate UpgradeIDs throw from Dictionary.Add.
 		this.UPGRADE_DATA = new Dictionary<int, ServiceUpgradeDefinition>();
-		foreach (ServiceUpgradeDefinition obj in upgradeData) {
-			this.UPGRADE_DATA.Add(obj.UpgradeID, obj);
+		foreach (ServiceUpgradeDefinition definition in upgradeData) {
+			this.UPGRADE_DATA.Add(definition.UpgradeID, definition);
 		}
 		Messenger.Broadcast("UPGRADES_UPDATED");
 	}
@@ -224,10 +224,10 @@ public class UpgradeManager : GameManager
 	
 	public ServiceUpgradeLevelDefinition getCurrentUpgradeLevel(int upgrade_id) 
 	{
-		ServiceUpgradeDefinition obj = this.getDefinition(upgrade_id);
-		if (obj == null) { return null; }
+		ServiceUpgradeDefinition definition = this.getDefinition(upgrade_id);
+		if (definition == null) { return null; }
 		int curLevel = this.getUpgradeLevel(upgrade_id);
-		ServiceUpgradeLevelDefinition level = obj.getLevel(curLevel);
+		ServiceUpgradeLevelDefinition level = definition.getLevel(curLevel);
 		return level;
 	}
 	
@@ -290,10 +290,10 @@ public class UpgradeManager : GameManager
 	}
 	public int getTimeUntilBankIsFull()
 	{
-		int currentAmount = this.getBankCapacity() - this.getCurrentBankAmount();
+		int missingAmount = this.getBankCapacity() - this.getCurrentBankAmount();
 		int moneyRate = this.getBankRate();
 		// Rounds up to whole seconds: 150 missing at 200/hour gives 2,700 seconds.
-		int time = (int)Math.Ceiling(3600f * currentAmount / moneyRate);
+		int time = (int)Math.Ceiling(3600f * missingAmount / moneyRate);
 		return time;
 	}
 	
