@@ -10,14 +10,14 @@ public class FusionGrid : SwipeGrid
 	{
 		EmptyData();
 
-		List<DorvaDex.Data.DataObject> uds = new List<DorvaDex.Data.DataObject>();
-		foreach(ServiceFusionData ud in fusions)
+		List<DorvaDex.Data.DataObject> recipes = new List<DorvaDex.Data.DataObject>();
+		foreach(ServiceFusionData recipe in fusions)
 		{
-			uds.Add(ud);
+			recipes.Add(recipe);
 		}
 	
 		// Researched fusions come first, then higher getOrder values within each group.
-		uds.Sort( (DorvaDex.Data.DataObject i1, DorvaDex.Data.DataObject i2) => {
+		recipes.Sort( (DorvaDex.Data.DataObject i1, DorvaDex.Data.DataObject i2) => {
 			ServiceFusionData v1 = i1 as ServiceFusionData;
 			ServiceFusionData v2 = i2 as ServiceFusionData;
 
@@ -31,6 +31,6 @@ public class FusionGrid : SwipeGrid
 			}
 		 });
 
-		RefreshData(uds);
+		RefreshData(recipes);
 	}
 }

@@ -13,13 +13,13 @@ public class GetUserCardsReponse : GameServiceResponse
         // user_cards is required here; unlike the account reply there is no null check.
         Cards = new List<ServiceCardData> ();
         int index = 0;
-        JSONObject obj = json.GetField ("user_cards");
-        foreach (JSONObject unit in obj.list.ToArray()) 
+        JSONObject userCards = json.GetField ("user_cards");
+        foreach (JSONObject unit in userCards.list.ToArray()) 
         {
             if (unit) 
             {
                 // Key at the same position gives the card id; it must parse as an integer.
-                Cards.Add (new ServiceCardData (Convert.ToInt32(obj.keys[index]), unit));
+                Cards.Add (new ServiceCardData (Convert.ToInt32(userCards.keys[index]), unit));
             }
             index++;
         }

@@ -15,7 +15,7 @@ public class ServiceItemFusionData : ServiceData
 		Map(json);
 	}
 	
-	public int 		UnitID 		{ get; set; }
+	public int 		ItemID 		{ get; set; }
 	
 	public List<int> From		{ get; set; }
 	
@@ -29,18 +29,18 @@ public class ServiceItemFusionData : ServiceData
 		From	= new List<int>();
 		Into 	= new List<int>();
 		
-		UnitID = json.ToJSONInt("item_id", 0);
+		ItemID = json.ToJSONInt("item_id", 0);
 		
 		JSONObject components = null;
 		// Either list may be absent; it is then left empty rather than null.
 		if(json.TryGetField("components",out components))
 		{
-			foreach(JSONObject card in components.list)
+			foreach(JSONObject item in components.list)
 			{
 				// Entries without an "item_id" are skipped instead of adding 0.
-				if(card.HasField("item_id"))
+				if(item.HasField("item_id"))
 				{
-					From.Add(card.ToJSONInt("item_id", 0));
+					From.Add(item.ToJSONInt("item_id", 0));
 				}
 			}
 		}
@@ -48,11 +48,11 @@ public class ServiceItemFusionData : ServiceData
 		JSONObject used_in = null;
 		if(json.TryGetField("used_in",out used_in))
 		{
-			foreach(JSONObject card in used_in.list)
+			foreach(JSONObject item in used_in.list)
 			{
-				if(card.HasField("item_id"))
+				if(item.HasField("item_id"))
 				{
-					Into.Add(card.ToJSONInt("item_id", 0));
+					Into.Add(item.ToJSONInt("item_id", 0));
 				}
 			}
 		}
