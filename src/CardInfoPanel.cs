@@ -78,8 +78,8 @@ public class CardInfoPanel : InfopediaPanel {
 			LoadFusions(response.itemFusionInfo);
 		}
 	
-		foreach (GameObject obj in FuseLoading) {
-			obj.SetActive(false);
+		foreach (GameObject loadingIcon in FuseLoading) {
+			loadingIcon.SetActive(false);
 		}
 	}
 	

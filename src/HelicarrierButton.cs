@@ -33,8 +33,8 @@ public class HelicarrierButton : MonoBehaviour {
 			// The tooltip is created on first use from a Resources prefab and placed 30 units
 			// below the building's screen position.
 			Object tooltipPrefab = Resources.Load("UI/HeliTooltip");
-			GameObject tempWidget = Instantiate(tooltipPrefab) as GameObject;
-			tooltip = tempWidget.GetComponent<HelicarrierTooltip>();
+			GameObject tooltipObject = Instantiate(tooltipPrefab) as GameObject;
+			tooltip = tooltipObject.GetComponent<HelicarrierTooltip>();
 			tooltip.setHeliButton(this);
 			tooltip.gameObject.SetActive(isEnabled());
 			updatePosition();

@@ -159,9 +159,9 @@ public class UnitGrid : SwipeGrid
 	public void RemoveUnit(ServiceCardData card)
 	{
 		// Matches by reference, not by card id.
-		int dirty_index = _dataSource.FindIndex((DorvaDex.Data.DataObject d) => { return (d as ServiceCardData) == card; });
+		int index = _dataSource.FindIndex((DorvaDex.Data.DataObject d) => { return (d as ServiceCardData) == card; });
 		
-		_dataSource.RemoveAt(dirty_index);
+		_dataSource.RemoveAt(index);
 		// Marks the grid for a redraw instead of refreshing immediately.
 		_dirty = true;
 	}
