@@ -78,19 +78,17 @@ public class CardInfoPanel : InfopediaPanel {
 			LoadFusions(response.itemFusionInfo);
 		}
 	
-		foreach (GameObject obj in FuseLoading) {
-			obj.SetActive(false);
+		foreach (GameObject loadingIcon in FuseLoading) {
+			loadingIcon.SetActive(false);
 		}
 	}
 	
 	public void SwitchToLoadingIcons() 
 	{
-		// The foreach casts each InfopediaElement to GeneralThumbnail, which InfopediaElement
-		// derives from.
-		foreach (GeneralThumbnail item in this.FuseFrom) {
+		foreach (InfopediaElement item in this.FuseFrom) {
 			item.gameObject.SetActive(false);
 		}
-		foreach (GeneralThumbnail item in this.FuseInto) {
+		foreach (InfopediaElement item in this.FuseInto) {
 			item.gameObject.SetActive(false);
 		}
 		foreach (GameObject item in this.FuseLoading) {

@@ -74,7 +74,7 @@ public class HeliUpgradeInfoPopup : Popup {
 				upgrade_id = Managers.Upgrade.getUpgradingID();
 			}
 			else {
-				upgrade_id = Upgrade.MONEY_UPGRADE_ID;
+				upgrade_id = Upgrade.MONEY_GENERATOR_UPGRADE_ID;
 			}
 		}
 
@@ -115,7 +115,6 @@ public class HeliUpgradeInfoPopup : Popup {
 			statPanelWidget.gameObject.SetActive(true);
 			skillDetails.gameObject.SetActive(false);
 			infoPanel.gameObject.SetActive(false);
-			portrait.gameObject.SetActive(false);
 			portrait.gameObject.SetActive(false);
 			image.gameObject.SetActive(false);
 		}

@@ -227,7 +227,7 @@ public class HomeBaseController : MonoBehaviour
                 // iTween calls setLocationLabelAlpha by name on this object for two seconds, from
                 // 0.75 alpha down to zero.
                 Hashtable param = iTween.Hash("from", 0.75f, "to", 0f, "time", 2f, "onupdate", "setLocationLabelAlpha");
-                iTween.ValueTo(this.gameObject, param);
+                iTween.ValueTo(gameObject, param);
             }
         }
 
@@ -376,18 +376,18 @@ public class HomeBaseController : MonoBehaviour
         {
             float totalTime = tasks.UnitUpgradeEndTime - tasks.UnitUpgradeStartTime;
             float timePassed = GameTime.seconds - tasks.UnitUpgradeStartTime;
-            HelicarrierButton fusionButton = getHeliButton(Upgrade.BARRACKS);
-            if (fusionButton != null)
+            HelicarrierButton squadButton = getHeliButton(Upgrade.BARRACKS);
+            if (squadButton != null)
             {
-                fusionButton.getTooltip().setProgress(timePassed / totalTime);
+                squadButton.getTooltip().setProgress(timePassed / totalTime);
             }
         }
         else
         {
-            HelicarrierButton fusionButton = getHeliButton(Upgrade.BARRACKS);
-            if (fusionButton != null)
+            HelicarrierButton squadButton = getHeliButton(Upgrade.BARRACKS);
+            if (squadButton != null)
             {
-                fusionButton.getTooltip().setProgress(0);
+                squadButton.getTooltip().setProgress(0);
             }
         }
     }
@@ -515,25 +515,25 @@ notifButton.gameObject.SetActive(true);
 
         switch (upgrade_id)
         {
-            case 5://Store
+            case HelicarrierButton.HELI_STORE://Store
                 onTapStore();
                 break;
-            case 1://HQ
+            case HelicarrierButton.HELI_GENERATOR://HQ
                 onTapBank();
                 break;
-            case 2://Barracks
+            case HelicarrierButton.HELI_SQUADS://Barracks
                 onTapSquads();
                 break;
-            case 4://Armory
+            case HelicarrierButton.HELI_ARMORY://Armory
                 onTapArmory();
                 break;
-            case 3://Engineering
+            case HelicarrierButton.HELI_RESEARCH://Engineering
                 heliPopup.OpenPopup(0);
                 break;
-            case 6: //Guild, go to Guild Screen
+            case HelicarrierButton.HELI_GUILD: //Guild, go to Guild Screen
                 Managers.ScreenMgr.NavigateTo(TScreen.Guild);
                 break;
-            case 7: //Command, go to Guild Screen
+            case HelicarrierButton.HELI_COMMAND: //Command, go to Guild Screen
                 Managers.ScreenMgr.NavigateTo(TScreen.Guild);
                 break;
         }

@@ -24,7 +24,7 @@ public class SquadRepairPanel : MonoBehaviour {
 
         if (timer == null)
         {
-            timer = base.gameObject.AddComponent<LocalTimer>();
+            timer = gameObject.AddComponent<LocalTimer>();
             timer.Interval = 1f;
             timer.NotifyMethod = "onUpdateTime";
         }
@@ -43,11 +43,10 @@ public class SquadRepairPanel : MonoBehaviour {
     }
 
     /// <summary>
-    /// The deck lookup does nothing here; Refresh only forwards to onUpdateTime.
+    /// Refresh only forwards to onUpdateTime.
     /// </summary>
     public void Refresh()
     {
-        ServiceDeckData deck = Managers.Deck.GetDeckByID(deck_id);
         onUpdateTime();
     }
 
