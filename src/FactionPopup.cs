@@ -22,12 +22,12 @@ public class FactionPopup : Popup {
 
 	}
 	//--------------------------------------------------------
-	new private void OnEnable() {
+	private void OnEnable() {
 		// Listens only while the popup is enabled, so faction updates never redraw a hidden popup.
 		Messenger.AddListener("FACTION_INFO_UPDATED", onFactionsUpdated);
 	}
 	//--------------------------------------------------------
-	new private void OnDisable() {
+	private void OnDisable() {
 		Messenger.RemoveListener("FACTION_INFO_UPDATED", onFactionsUpdated);
 	}
 	//--------------------------------------------------------
