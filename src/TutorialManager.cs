@@ -117,7 +117,8 @@ public class TutorialManager : GameManager
 	public bool HasMessagePending
 	{
 		get {
-			if (CurrentStep == null || !CurrentStep.PreReqSatisfied) { return false; }
+			// A disabled tutorial waits for no message; a guide still waits for its own lines.
+			if (CurrentStep == null || !CurrentStep.PreReqSatisfied || (Disabled && !_currentGuide)) { return false; }
 			return CurrentStep.MessageConfirmRequired && !CurrentStep.MessageConfirmed;
 		}
 	}

@@ -123,6 +123,10 @@ namespace Game.Tests
 			World.RunUntil(() => ServerFlag == -1 && Managers.Tutorial.Disabled);
 			Assert.Equal("", Dialog);
 			Assert.False(Locked("MessagePopup/OKButton"));
+			// Skipped on its first line, the battle no longer waits for that line: the card played, the turns go on.
+			World.RunUntil(() => GameObject.Find("HandPanel") != null && GameObject.Find("Card 101") != null);
+			World.Run("drag \"Card 101\" slot0");
+			World.RunUntilShown("TurnLabel: 3");
 		}
 
 		[Fact]
