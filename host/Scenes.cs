@@ -123,13 +123,14 @@ namespace Host
 				}
 				// The unit popup's next-level gains are stat rows.
 				Element<StatValue>(c.unitInfoPopup.transform.Find("skillsGrid").GetComponent<PagedGrid>());
-				// The research, unit and squad popups' widgets hold the labels shown with them, so that hiding a widget hides them.
+				// The research, unit, squad and fusion popups' widgets hold the labels shown with them, so that hiding a widget hides them.
 				HeliUpgradeInfoPopup research = c.upgradeInfoPopup;
 				Into(research.upgradeWidget, research.upgradeTimeLabel, research.upgradeCostLabel, research.playerLevelReq, research.ratingReq);
 				Into(research.rushWidget, research.timerProgress, research.rushCostLabel);
 				Into(c.unitInfoPopup.speedUpPanel, c.unitInfoPopup.upgradeProgressBar, c.unitInfoPopup.rushCostLabel, c.unitInfoPopup.rushCostIcon);
 				Into(squads.rushWidget, squads.rushCostLabel, squads.rushCostIcon);
 				Into(repair.rushButton, repair.rushCostLabel, repair.rushCostIcon);
+				Into(c.fusionPopup.fusionProgressPanel, c.fusionPopup.fusionProgressBar, c.fusionPopup.rushCostLabel);
 				// Drawn things: the codex buttons (the level indicators' boxes are drawn wherever they are, above).
 				c.unitInfoPopup.transform.Find("codexButton").gameObject.AddComponent<MeshRenderer>();
 				c.fusionPopup.codexButton.gameObject.AddComponent<MeshRenderer>();
@@ -269,13 +270,19 @@ namespace Host
 				{
 					Component c = g.AddComponent(root);
 					built?.Invoke(c);
-					return;
 				}
-				g.SetActive(false);
-				Component made = g.AddComponent(root);
-				held(made);
-				g.SetActive(true);
-				built?.Invoke(made);
+				else
+				{
+					g.SetActive(false);
+					Component made = g.AddComponent(root);
+					held(made);
+					g.SetActive(true);
+					built?.Invoke(made);
+				}
+				// Each info panel's equipment slot holds the equipment's name and picture, so that hiding the slot hides them.
+				foreach (GameObject top in Engine.RootObjects)
+					foreach (GenericInfoPanel panel in top.GetComponentsInChildren<GenericInfoPanel>(true))
+						Into(panel.equipmentSlot, panel.equipmentName, panel.equipmentImage);
 			});
 		}
 
