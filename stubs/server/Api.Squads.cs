@@ -106,6 +106,8 @@ namespace GameServer
 			else if (units.Contains(null) || units.Distinct().Count() != units.Count
 				|| !units.Select(u => Int(u["unit_id"])).OrderBy(c => c).SequenceEqual(cards))
 				Fail(reply, "The fusion needs other units.");
+			else if (units.Any(u => Int(user.Tasks["unit_upgrade_index"]) == Int(u["unit_index"])))
+				Fail(reply, "Units upgrading can't be fused.");
 			else if (resource.Any(r => r["item_id"] != null && ItemCount(user, Int(r["item_id"])) < Int(r["number"])))
 				Fail(reply, "You do not have the items this fusion needs.");
 			else
