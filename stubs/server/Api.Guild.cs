@@ -162,6 +162,14 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// A call of the user's: the user is active now.
+		/// </summary>
+		public void MarkActive(User user)
+		{
+			_lastActive[user.Id] = State.Now;
+		}
+
+		/// <summary>
 		/// 2 online, 1 away, 0 offline.
 		/// </summary>
 		public int Online(User user)

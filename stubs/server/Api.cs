@@ -108,6 +108,7 @@ namespace GameServer
 			else if (user.Password != args["password"])
 				return Invalid(reply);
 			reply["user_id"] = user.Id.ToString();
+			Social.MarkActive(user);
 			if (message == "getUserAccount")
 			{
 				reply["password"] = user.Password;
