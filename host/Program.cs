@@ -86,14 +86,22 @@ namespace Host
 					Console.Write(Show());
 					return true;
 				case "wait":
-					Frames(words.Length > 1 ? float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) : 1);
+					float? seconds = Amount(words, 1);
+					if (seconds != null)
+					{
+						Frames(seconds.Value);
+					}
 					return true;
 				case "type":
 					Engine.KeyboardText = line.Length > 5 ? line.Substring(5) : "";
 					return true;
 				case "pinch":
-					FingerGestures.RaisePinch(new Vector2(Screen.width / 2, Screen.height / 2), words.Length > 1 ? float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) : 100);
-					Engine.RunFrame();
+					float? amount = Amount(words, 100);
+					if (amount != null)
+					{
+						FingerGestures.RaisePinch(new Vector2(Screen.width / 2, Screen.height / 2), amount.Value);
+						Engine.RunFrame();
+					}
 					return true;
 				case "back":
 					Engine.PressKey(KeyCode.Escape);
@@ -111,6 +119,23 @@ namespace Host
 			}
 			Console.WriteLine(Send(words[0], words[1], words.Length > 2 ? words[2] : null));
 			return true;
+		}
+
+		/// <summary>
+		/// The command's number, or the given one when the line has none; null, reported as a bad argument is, when it is no number.
+		/// </summary>
+		static float? Amount(string[] words, float otherwise)
+		{
+			if (words.Length < 2)
+			{
+				return otherwise;
+			}
+			if (float.TryParse(words[1], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out float amount))
+			{
+				return amount;
+			}
+			Console.WriteLine(words[0] + " takes Single, not " + words[1]);
+			return null;
 		}
 
 		/// <summary>
