@@ -52,8 +52,9 @@ namespace UnityEngine
 			{
 				if (_values != null) return _values;
 				_values = new Dictionary<string, object>();
-				if (_file != null && File.Exists(_file) && !string.IsNullOrWhiteSpace(File.ReadAllText(_file)))
-					foreach (KeyValuePair<string, string> p in JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(_file)))
+				string saved = _file != null && File.Exists(_file) ? File.ReadAllText(_file) : "";
+				if (!string.IsNullOrWhiteSpace(saved))
+					foreach (KeyValuePair<string, string> p in JsonSerializer.Deserialize<Dictionary<string, string>>(saved))
 						_values[p.Key] = p.Value.StartsWith("i:") ? int.Parse(p.Value.Substring(2)) : p.Value.StartsWith("f:") ? float.Parse(p.Value.Substring(2), System.Globalization.CultureInfo.InvariantCulture) : p.Value.Substring(2);
 				return _values;
 			}
