@@ -15,7 +15,8 @@ namespace UnityEngine
 
 	public sealed class WWW : IDisposable
 	{
-		static readonly HttpClient _client = new HttpClient();
+		// A connection idle for 10 s is dropped, before the server stand-in's listener resets it at 15 s.
+		static readonly HttpClient _client = new HttpClient(new SocketsHttpHandler { PooledConnectionIdleTimeout = TimeSpan.FromSeconds(10) });
 		static readonly object _queue = new object();
 		// The request made last: each waits for the one before it, so the server sees them in the order the game made them.
 		internal static Task _last = Task.CompletedTask;
